@@ -77,10 +77,8 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public delegate void LowMemoryCallback();
         public static event LogCallback logMessageReceived;
         public static event Action quitting;
-        public static event LowMemoryCallback lowMemory;
         static EngineSettings S => Engine.Settings;
         public static RuntimePlatform platform => S.platform;
         public static bool isEditor => S.isEditor;

@@ -188,8 +188,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_gameObject;
-        internal bool m_removed;
-        internal override bool IsAlive => !m_destroyed && !m_removed && m_gameObject != null && m_gameObject.IsAlive;
+        internal override bool IsAlive => !m_destroyed && m_gameObject != null && m_gameObject.IsAlive;
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject?.transform;
         public override string name { get => m_gameObject?.name ?? ""; set { if (m_gameObject != null) m_gameObject.name = value; } }

@@ -1,0 +1,234 @@
+// Stand-in for the Unity engine's player: boots the game's start component, runs frames and takes typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public class PlayerOptions
+{
+    public string platform = "editor", cdn, data, channel, account, version = "1.0.0", prefs, script;
+    public const string CdnPrefix = "https://res.cdn.example/shengwang100";
+
+    /// <summary>Reads --platform, --cdn, --data, --channel, --account, --version, --prefs, --script.</summary>
+    public static PlayerOptions Parse(string[] args)
+    {
+        var o = new PlayerOptions();
+        for (int i = 0; i < args.Length; i++)
+        {
+            string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException("missing value for " + args[i]);
+            switch (args[i])
+            {
+                case "--platform": o.platform = Next(); break;
+                case "--cdn": o.cdn = Next(); break;
+                case "--data": o.data = Next(); break;
+                case "--channel": o.channel = Next(); break;
+                case "--account": o.account = Next(); break;
+                case "--version": o.version = Next(); break;
+                case "--prefs": o.prefs = Next(); break;
+                case "--script": o.script = Next(); break;
+                default: throw new ArgumentException("unknown option " + args[i]);
+            }
+        }
+        return o;
+    }
+}
+
+public class PlayerHost
+{
+    public readonly TextWriter Out;
+    public GameObject Root { get; private set; }
+    public PlayerHost(TextWriter output = null) { Out = output ?? Console.Out; }
+
+    /// <summary>Sets the engine up for the options, creates the root object and adds the game's start component.</summary>
+    public void Boot(PlayerOptions o)
+    {
+        Engine.Reset();
+        var s = Engine.Settings = new EngineSettings();
+        (s.platform, s.isEditor) = o.platform switch
+        {
+            "editor" => (RuntimePlatform.WindowsEditor, true),
+            "android" => (RuntimePlatform.Android, false),
+            "ios" => (RuntimePlatform.IPhonePlayer, false),
+            "windows" => (RuntimePlatform.WindowsPlayer, false),
+            _ => throw new ArgumentException("unknown platform " + o.platform)
+        };
+        s.isDebugBuild = s.isEditor;
+        s.version = o.version;
+        var data = Path.GetFullPath(o.data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N").Substring(0, 8)));
+        s.persistentDataPath = Path.Combine(data, "persistent");
+        s.temporaryCachePath = Path.Combine(data, "cache");
+        s.dataPath = Path.Combine(data, "Data");
+        s.streamingAssetsPath = Path.Combine(s.dataPath, "StreamingAssets");
+        s.urlMap[PlayerOptions.CdnPrefix] = Path.GetFullPath(o.cdn ?? FindCdn());
+        s.playerPrefsFile = o.prefs == null ? null : Path.GetFullPath(o.prefs);
+        if (o.channel != null) ChannelSdk.ChannelId = o.channel;
+        if (o.account != null) ChannelSdk.Account = o.account;
+        Engine.Boot();
+
+        Root = new GameObject("GameRoot");
+        var start = FindType("UnityInvoke");
+        if (start == null) Out.WriteLine("no start component: type UnityInvoke is not in the Game assembly");
+        else Root.AddComponent(start);
+    }
+
+    static string FindCdn()
+    {
+        foreach (var from in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (var d = new DirectoryInfo(from); d != null; d = d.Parent)
+            {
+                var c = Path.Combine(d.FullName, "stubs", "cdn");
+                if (Directory.Exists(c) || File.Exists(Path.Combine(d.FullName, "Game.sln"))) return c;
+            }
+        return Path.Combine(Directory.GetCurrentDirectory(), "stubs", "cdn");
+    }
+
+    static Type FindType(string name)
+    {
+        try { System.Reflection.Assembly.Load("Game"); } catch { }
+        var asms = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a.GetName().Name == "Game" ? 0 : 1);
+        foreach (var a in asms)
+        {
+            Type t = null;
+            try { t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(MonoBehaviour).IsAssignableFrom(x)); } catch { }
+            if (t != null) return t;
+        }
+        return null;
+    }
+
+    /// <summary>Runs commands until quit or the end of input; the engine quits at the end.</summary>
+    public void Run(TextReader input)
+    {
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+            if (!Execute(line)) break;
+        if (!Engine.QuitRequested) Application.Quit();
+        Print(Engine.TakeLog(), false);
+    }
+
+    /// <summary>Runs one command (at least one frame). Returns false after quit.</summary>
+    public bool Execute(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return true;
+        var parts = line.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+        string cmd = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1].Trim() : "";
+        try
+        {
+            switch (cmd)
+            {
+                case "wait":
+                    Engine.RunFor(float.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    if (!NGUIStandIn.Click(GameObject.Find(rest))) Out.WriteLine("click: no active object at " + rest);
+                    Engine.RunFrame();
+                    break;
+                case "input":
+                    {
+                        var (path, text) = SplitPathText(rest);
+                        var go = GameObject.Find(path);
+                        var inp = go?.GetComponent<UIInput>();
+                        if (inp == null) Out.WriteLine("input: no active UIInput at " + path); else inp.value = text;
+                        Engine.RunFrame();
+                        break;
+                    }
+                case "key":
+                    if (!Enum.TryParse<KeyCode>(rest, true, out var key)) { Out.WriteLine("key: unknown key " + rest); Engine.RunFrame(); break; }
+                    Engine.KeyDown(key); Engine.RunFrame();
+                    Engine.KeyUp(key); Engine.RunFrame();
+                    break;
+                case "touch":
+                    {
+                        var a = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                        var phase = a.Length == 3 ? a[0] switch { "down" => TouchPhase.Began, "move" => TouchPhase.Moved, "up" => TouchPhase.Ended, _ => (TouchPhase?)null } : null;
+                        if (phase == null) Out.WriteLine("touch: use touch down|move|up X Y");
+                        else Engine.Touch(phase.Value, new Vector2(float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture)));
+                        Engine.RunFrame();
+                        break;
+                    }
+                case "dump":
+                    Engine.RunFrame();
+                    Out.Write(Dump(rest.Length == 0 ? null : rest));
+                    break;
+                case "log":
+                    Engine.RunFrame();
+                    Print(Engine.TakeLog(), true);
+                    break;
+                case "quit":
+                    Engine.RunFrame();
+                    Application.Quit();
+                    return false;
+                default:
+                    Out.WriteLine("unknown command: " + cmd + " (wait, click, input, key, touch, dump, log, quit)");
+                    Engine.RunFrame();
+                    break;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); }
+        return !Engine.QuitRequested;
+    }
+
+    void Print(System.Collections.Generic.List<string> lines, bool always)
+    {
+        foreach (var l in lines) Out.WriteLine(l);
+        if (always && lines.Count == 0) Out.WriteLine("(no new log lines)");
+    }
+
+    /// <summary>"PATH TEXT" where PATH may be quoted when it holds spaces; otherwise the longest prefix naming an object.</summary>
+    static (string, string) SplitPathText(string s)
+    {
+        if (s.StartsWith("\"")) { int q = s.IndexOf('"', 1); if (q > 0) return (s.Substring(1, q - 1), s.Substring(q + 1).Trim()); }
+        int sp = s.IndexOf(' ');
+        var best = sp < 0 ? (s, "") : (s.Substring(0, sp), s.Substring(sp + 1));
+        for (int i = 1; i <= s.Length; i++)
+            if ((i == s.Length || s[i] == ' ') && GameObject.Find(s.Substring(0, i)) != null)
+                best = (s.Substring(0, i), i < s.Length ? s.Substring(i + 1) : "");
+        return best;
+    }
+
+    /// <summary>An object by path from the roots, active or not.</summary>
+    public static GameObject FindAny(string path)
+    {
+        var parts = path.TrimStart('/').Split(new[] { '/' }, 2);
+        foreach (var r in Engine.Roots)
+        {
+            if (r.name != parts[0]) continue;
+            var t = parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+
+    /// <summary>The hierarchy under the path (or all roots): names, local positions, label texts, sprite names; inactive objects are marked and not expanded.</summary>
+    public string Dump(string path = null)
+    {
+        var sb = new StringBuilder();
+        if (path == null) foreach (var r in Engine.Roots.ToList()) Dump(r.transform, 0, sb);
+        else
+        {
+            var go = FindAny(path);
+            if (go == null) sb.AppendLine("dump: no object at " + path); else Dump(go.transform, 0, sb);
+        }
+        return sb.ToString();
+    }
+    static void Dump(Transform t, int depth, StringBuilder sb)
+    {
+        var go = t.gameObject;
+        var p = t.localPosition;
+        sb.Append(' ', depth * 2).Append(go.name);
+        if (!go.activeSelf) sb.Append(" [inactive]");
+        if (p != Vector3.zero) sb.Append(FormattableString.Invariant($" ({p.x + 0f:0.##},{p.y + 0f:0.##},{p.z + 0f:0.##})"));
+        var label = go.GetComponent<UILabel>();
+        if (label != null) sb.Append(" label=\"").Append(label.text.Replace("\n", "\\n")).Append('"');
+        var sprite = go.GetComponent<UISprite>();
+        if (sprite != null) sb.Append(" sprite=").Append(sprite.spriteName);
+        var input = go.GetComponent<UIInput>();
+        if (input != null) sb.Append(" input=\"").Append(input.value).Append('"');
+        sb.AppendLine();
+        if (!go.activeSelf) return;
+        for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1, sb);
+    }
+}
