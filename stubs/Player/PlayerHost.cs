@@ -105,7 +105,6 @@ public class PlayerHost
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
             if (!Execute(line)) break;
         if (!Engine.QuitRequested) Application.Quit();
-        Print(Engine.TakeLog(), false);
     }
 
     /// <summary>Runs one command (at least one frame). Returns false after quit.</summary>
@@ -155,7 +154,7 @@ public class PlayerHost
                     break;
                 case "log":
                     Engine.RunFrame();
-                    Print(Engine.TakeLog(), true);
+                    PrintLog();
                     break;
                 case "quit":
                     Engine.RunFrame();
@@ -171,10 +170,11 @@ public class PlayerHost
         return !Engine.QuitRequested;
     }
 
-    void Print(System.Collections.Generic.List<string> lines, bool always)
+    void PrintLog()
     {
+        var lines = Engine.TakeLog();
         foreach (var l in lines) Out.WriteLine(l);
-        if (always && lines.Count == 0) Out.WriteLine("(no new log lines)");
+        if (lines.Count == 0) Out.WriteLine("(no new log lines)");
     }
 
     /// <summary>"PATH TEXT" where PATH may be quoted when it holds spaces; otherwise the longest prefix naming an object.</summary>

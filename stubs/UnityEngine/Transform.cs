@@ -125,7 +125,7 @@ namespace UnityEngine
         /// <summary>This transform and its descendants, depth first (skipping inactive branches unless asked).</summary>
         internal IEnumerable<Transform> SelfAndDescendants(bool includeInactive = true)
         {
-            if (!includeInactive && !gameObject.activeInHierarchy) yield break;
+            if (!includeInactive && !(IsAlive && gameObject.ActiveInTree)) yield break;
             yield return this;
             foreach (var c in m_children.ToArray())
                 foreach (var d in c.SelfAndDescendants(includeInactive)) yield return d;
