@@ -59,6 +59,10 @@ public class HotFixCfg
 
 public class HotfixCfgMgr
 {
+    private static readonly HotfixCfgMgr m_sInstance = new HotfixCfgMgr();
+
+    public static HotfixCfgMgr Instance { get { return m_sInstance; } }
+
     private string cfgName = "hotfixcfg.txt";
     
     private HotFixCfg mHotFixCfg;
