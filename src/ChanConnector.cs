@@ -15,4 +15,19 @@ public static class ChanConnector
     {
         return EnvUtils.IsUNITY_WEBGL();
     }
+
+    /// <summary>Whether the channel SDK's login is done; cleared on logout.</summary>
+    public static bool s_IsLogined = false;
+
+    public static void OnBackToLoginEnd()
+    {
+        LogModule.DebugLog("ChanConnector: back to login");
+    }
+
+    /// <summary>Leaves the game through the channel: the player (engine) quits.</summary>
+    public static void ExitGame()
+    {
+        LogModule.DebugLog("ChanConnector: exit game");
+        UnityEngine.Application.Quit();
+    }
 }

@@ -45,4 +45,22 @@ public static class EnvUtils
     {
         return Application.platform == RuntimePlatform.WebGLPlayer;
     }
+
+    /// <summary>The editor loading from asset bundles; the stand-in editor loads from Resources.</summary>
+    public static bool IsEDITOR_ABMOD()
+    {
+        return false;
+    }
+
+    /// <summary>The QQ game hall build; not this build.</summary>
+    public static bool IsLyQQ()
+    {
+        return false;
+    }
+
+    /// <summary>An iOS device with 1 GB of memory or less.</summary>
+    public static bool IsLowiOS()
+    {
+        return IsUNITY_IOS() && SystemInfo.systemMemorySize <= 1024;
+    }
 }

@@ -1,3 +1,4 @@
+using Games.GlobeDefine;
 using UnityEngine;
 
 /// <summary>
@@ -8,10 +9,15 @@ public class UnityInvoke : MonoBehaviour
 {
     public static UnityInvoke Instance;
 
+    private GameManager m_GameManager;
+    private bool m_GameStarted;
+
     void Awake()
     {
         Instance = this;
         DontDestroyOnLoad(gameObject);
+        m_GameManager = new GameManager();
+        m_GameManager.Awake();
     }
 
     void Start()
@@ -39,5 +45,46 @@ public class UnityInvoke : MonoBehaviour
             return;
         }
         Debug.Log("startup finished");
+        StartGame();
+    }
+
+    /// <summary>
+    /// After the startup: the tables are read, the managers initialised, the game initialised once,
+    /// and the login scene loaded (which asks for the login screen). GameManager is ticked from then on.
+    /// </summary>
+    private void StartGame()
+    {
+        GameManager.IsFinishReadTables = true;
+        m_GameManager.InitManagerScript();
+        m_GameManager.InitAfterLoadPublicTxt();
+        if (GlobeVar.s_FirstInitGame)
+        {
+            m_GameManager.InitGame(gameObject);
+            GlobeVar.s_FirstInitGame = false;
+        }
+        m_GameStarted = true;
+        LoadingWindow.LoadScene(GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN);
+    }
+
+    void Update()
+    {
+        if (!m_GameStarted) return;
+        m_GameManager.UIUpdate();
+        m_GameManager.ObjUpdate();
+    }
+
+    void LateUpdate()
+    {
+        if (m_GameStarted) m_GameManager.LateUpdate();
+    }
+
+    void OnApplicationPause(bool paused)
+    {
+        m_GameManager.OnApplicationPause(paused);
+    }
+
+    void OnApplicationQuit()
+    {
+        m_GameManager.OnApplicationQuit();
     }
 }

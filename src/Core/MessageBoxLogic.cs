@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The OK/Cancel box (UI MessageBox). Labels: 0 title, 1 content; buttons: 0 OK, 1 Cancel. Each
+/// button closes the box, then runs its callback. A box opened with no title shows the first
+/// text as its content.
+/// </summary>
+public class MessageBoxLogic : ComponentBase
+{
+    private static string s_Title, s_Content;
+    private static Action<object> s_OnOK, s_OnCancel;
+    private static object s_Param;
+
+    private UILabel m_Title, m_Content;
+
+    public static void OpenOKCancelBox(string title, string content, Action ok, Action cancel)
+    {
+        Open(title, content, ok == null ? (Action<object>)null : o => ok(), cancel == null ? (Action<object>)null : o => cancel(), null);
+    }
+
+    public static void OpenOKCancelBox(string title, string content, Action<object> ok, Action<object> cancel, object param)
+    {
+        Open(title, content, ok, cancel, param);
+    }
+
+    private static void Open(string title, string content, Action<object> ok, Action<object> cancel, object param)
+    {
+        if (content == null) { content = title; title = ""; }
+        s_Title = title; s_Content = content; s_OnOK = ok; s_OnCancel = cancel; s_Param = param;
+        if (!UIManager.ShowUI(UIInfo.MessageBox)) return;
+        MessageBoxLogic box = ComponentFactory.Inst.GetComponent<MessageBoxLogic>(UIManager.GetUIByUIInfo(UIInfo.MessageBox));
+        if (box != null) box.Refresh();
+    }
+
+    public override void Awake()
+    {
+        AttributeList attr = GetAttrList();
+        m_Title = attr.m_lstLabel[0];
+        m_Content = attr.m_lstLabel[1];
+        attr.m_lstUIButton[0].onClick.Add(new EventDelegate(OnOKClick));
+        attr.m_lstUIButton[1].onClick.Add(new EventDelegate(OnCancelClick));
+        Refresh();
+    }
+
+    private void Refresh()
+    {
+        m_Title.text = s_Title ?? "";
+        m_Content.text = s_Content ?? "";
+    }
+
+    private static void Close(Action<object> callback)
+    {
+        object param = s_Param;
+        s_OnOK = s_OnCancel = null;
+        s_Param = null;
+        UIManager.CloseUI(UIInfo.MessageBox);
+        if (callback != null) callback(param);
+    }
+
+    private void OnOKClick() { Close(s_OnOK); }
+    private void OnCancelClick() { Close(s_OnCancel); }
+}
+
+/// <summary>
+/// The floating tip (UI MessageTip, a tip screen): shows a client string for a few seconds.
+/// </summary>
+public class MessageTipManager
+{
+    public const float ShowSeconds = 2f;
+    private static int s_TimerId = -1;
+
+    public static void ShowTips(int dictId)
+    {
+        ShowTips(StrDictionary.GetClientDictionaryString(dictId));
+    }
+
+    public static void ShowTips(string text)
+    {
+        LogModule.DebugLog("tip: " + text);
+        if (!UIManager.ShowUI(UIInfo.MessageTip)) return;
+        AttributeList attr = UIManager.GetUIByUIInfo(UIInfo.MessageTip).GetComponent<AttributeList>();
+        if (attr != null && attr.m_lstLabel.Count > 0) attr.m_lstLabel[0].text = text;
+        if (s_TimerId >= 0) TimerManager.Inst.RemoveTimer(s_TimerId);
+        s_TimerId = TimerManager.Inst.AddTimer(ShowSeconds, 0, 1, o => { s_TimerId = -1; UIManager.CloseUI(UIInfo.MessageTip); });
+    }
+
+    public void CleanUp()
+    {
+        if (s_TimerId >= 0) TimerManager.Inst.RemoveTimer(s_TimerId);
+        s_TimerId = -1;
+        UIManager.CloseUI(UIInfo.MessageTip);
+    }
+}

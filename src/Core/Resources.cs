@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public delegate void PrefabLoadDelegate(GameObject instGo, object p1, object p2, object p3);
+
+/// <summary>A load the AssetBundleManager runs.</summary>
+public abstract class LoadTask
+{
+    public string Path;
+    public bool IsDone;
+    public abstract void Run();
+}
+
+/// <summary>Loads a prefab, instantiates it under the parent and hands the instance to the callback.</summary>
+public class PrefabLoadTask : LoadTask
+{
+    private readonly PrefabLoadDelegate m_Callback;
+    private readonly GameObject m_Parent;
+    private readonly object m_P1, m_P2, m_P3;
+
+    public PrefabLoadTask(string path, PrefabLoadDelegate callback, GameObject parent, object p1 = null, object p2 = null, object p3 = null)
+    {
+        Path = path; m_Callback = callback; m_Parent = parent; m_P1 = p1; m_P2 = p2; m_P3 = p3;
+    }
+
+    public override void Run()
+    {
+        IsDone = true;
+        GameObject prefab = ResourceManager.LoadPrefab(Path);
+        if (prefab == null) return;
+        GameObject inst = Object.Instantiate(prefab, m_Parent != null ? m_Parent.transform : null);
+        inst.name = prefab.name;
+        if (m_Callback != null) m_Callback(inst, m_P1, m_P2, m_P3);
+    }
+}
+
+/// <summary>Loads an asset ahead of use and keeps it.</summary>
+public class PreloadRsTask : LoadTask
+{
+    public int LifeTime;
+    public Object Asset;
+
+    public PreloadRsTask(string path, int lifeTime) { Path = path; LifeTime = lifeTime; }
+
+    public override void Run()
+    {
+        IsDone = true;
+        Asset = Resources.Load<Object>(Path.Replace('\\', '/'));
+    }
+}
+
+/// <summary>
+/// Runs load tasks. Bundles are not built here: with IsABMod off (the editor) or on, assets come
+/// from Resources.
+/// </summary>
+public class AssetBundleManager
+{
+    public bool IsABMod = true;
+
+    public void AddLoadTask(LoadTask task)
+    {
+        if (task != null) task.Run();
+    }
+}
+
+public static class ResourceManager
+{
+    public static GameObject LoadPrefab(string path)
+    {
+        GameObject prefab = Resources.Load<GameObject>(path.Replace('\\', '/'));
+        if (prefab == null) LogModule.ErrorLog("ResourceManager: no view " + path);
+        return prefab;
+    }
+
+    /// <summary>Instantiates the prefab at path, named name, under parent (may be null).</summary>
+    public static Object InstantiateResource(string path, string name, Transform parent)
+    {
+        GameObject prefab = LoadPrefab(path);
+        if (prefab == null) return null;
+        GameObject inst = Object.Instantiate(prefab, parent);
+        inst.name = name;
+        return inst;
+    }
+
+    public static void FlushLostDataTbToFile() { }
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using Games.Player;
+
+public enum MONEYTYPE
+{
+    MONEY_COIN = 0,
+    MONEY_YUANBAO = 1,
+    MONEY_BANDGOLD = 2,
+}
+
+/// <summary>Graphics quality levels of the settings.</summary>
+public enum EGameQualitySetting
+{
+    VeryHigh = 0,
+    High = 1,
+    Medium = 2,
+    Low = 3,
+}
+
+/// <summary>Bits of the idle ("GuaJi") settings kept in mission data MDID_GUAJISETBIT.</summary>
+public enum EGuaJiGameSetType
+{
+    AutoFight = 0,
+}
+
+namespace Games.Player
+{
+    /// <summary>The looks the player wears or previews.</summary>
+    public class AvatarData
+    {
+        public int EquipHairId = -1;
+        public int EquipClothId = -1;
+    }
+
+    /// <summary>The player's money by type.</summary>
+    public class PlayerMoney
+    {
+        private readonly Dictionary<MONEYTYPE, long> m_Money = new Dictionary<MONEYTYPE, long>();
+
+        public long GetMoney(MONEYTYPE type)
+        {
+            long n;
+            return m_Money.TryGetValue(type, out n) ? n : 0;
+        }
+
+        public void SetMoney(MONEYTYPE type, long value) { m_Money[type] = value; }
+
+        public bool CanDelMoney(MONEYTYPE type, long cost) { return cost >= 0 && GetMoney(type) >= cost; }
+    }
+}
+
+/// <summary>The logged-in player's data.</summary>
+public class PlayerData
+{
+    public bool IsChatRoomShot;
+    public AvatarData AvatarData = new AvatarData();
+    public PlayerMoney Money = new PlayerMoney();
+
+    /// <summary>Per-scene state dropped when the player changes state.</summary>
+    public void CleanUp()
+    {
+        IsChatRoomShot = false;
+    }
+
+    public void UpdateMiniMapAutoPathing() { }
+}
+
+/// <summary>Ids of the mission data slots (ints kept by the server per player).</summary>
+public enum EMissionDataId
+{
+    MDID_GUAJISETBIT = 60,
+}
+
+/// <summary>The player's missions and mission data slots.</summary>
+public class MissionContainer
+{
+    private readonly Dictionary<int, int> m_MissionData = new Dictionary<int, int>();
+
+    public int GetMissionDataById(EMissionDataId id) { return GetMissionDataById((int)id); }
+
+    public int GetMissionDataById(int id)
+    {
+        int v;
+        return m_MissionData.TryGetValue(id, out v) ? v : 0;
+    }
+
+    public void SetMissionDataById(int id, int value) { m_MissionData[id] = value; }
+}

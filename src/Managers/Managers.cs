@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// Managers GameManager builds. Those it only constructs are empty here; the issues that use
+// them add their members.
+public class LoginData { }
+public class PreLoadManager { }
+public class DestinyManager { }
+public class ShenWangDianManager { }
+public class ZhanJiaManager { }
+public class SoulPowerManager { }
+public class NewSkillSceneManager { }
+public class ServerConfig { }
+public class FriendManager { }
+public class GuildManager { }
+public class QuestionManager { }
+public class MailManager { }
+public class TeamManager { }
+public class AuctionManager { }
+public class EquipSetStoneManager { }
+public class EquipFusionManager { }
+public class MarryManager { }
+public class RankManager { }
+public class ChatManager { }
+public class OfflinePlayerData { }
+public class PhysicHelper { }
+public class NavHelper { }
+public class SceneHelper { }
+public class SevenStarData { }
+public class SceneLogic { }
+public class ProjectorManager { }
+public class MeshControlHelper { }
+public class KeyEvent : MonoBehaviour { }
+public class CombineSmrMgr : ComponentBase { }
+
+public class OtherPlayerData
+{
+    private readonly Dictionary<int, object> m_Players = new Dictionary<int, object>();
+    public void CleanUp() { m_Players.Clear(); }
+}
+
+/// <summary>Function-permission setup, run once the tables are read.</summary>
+public class FuncPerManager
+{
+    public bool IsInited;
+    public void InitFuncPerManager() { IsInited = true; }
+}
+
+public class AnalyzeManager
+{
+    public bool IsInited;
+    public void InitLogics() { IsInited = true; }
+}
+
+public class ColorManager
+{
+    public bool IsInited;
+    public void InitColor() { IsInited = true; }
+}
+
+public class GuideManager
+{
+    public bool IsInited;
+    public void InitGuide() { IsInited = true; }
+}
+
+public class GameSettingManager
+{
+    public bool IsInited;
+    public void Init() { IsInited = true; }
+}
+
+/// <summary>
+/// Function events (popups such as the update prompt, id 16) wait in a queue until the screen
+/// that shows them takes them.
+/// </summary>
+public class FuncEventManager
+{
+    private readonly List<KeyValuePair<int, object>> m_Queue = new List<KeyValuePair<int, object>>();
+    public List<KeyValuePair<int, object>> CacheEventQueue { get { return m_Queue; } }
+
+    public bool IsContainsCurList(int id)
+    {
+        return m_Queue.Exists(e => e.Key == id);
+    }
+
+    public void AddCacheEventQueue(int id, object param)
+    {
+        m_Queue.Add(new KeyValuePair<int, object>(id, param));
+    }
+}
+
+/// <summary>Group points of the current scene (built at scene load end, dropped before a change).</summary>
+public class GroupPointManager
+{
+    public readonly List<int> SceneGroupPoints = new List<int>();
+    public void ClearSceneGroupPoint() { SceneGroupPoints.Clear(); }
+    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); }
+}
+
+public class AreaItemManager
+{
+    public readonly List<int> SceneAreaItems = new List<int>();
+    public void ClearAreaItem() { SceneAreaItems.Clear(); }
+    public void InitSceneAreaItem() { SceneAreaItems.Clear(); }
+}
+
+/// <summary>Sound: volumes from the player's preferences.</summary>
+public class SoundManager
+{
+    public void Awake() { }
+    public float GetSoundVolume() { return PlayerPreferenceData.SystemMusic ? 1f : 0f; }
+    public void FixedUpdate() { }
+    public void PlaySoundEffect(int id, int count) { }
+}
+
+/// <summary>Camera effects (shake, blur, ...) by type with the table's parameters.</summary>
+public class CameraEffectManager
+{
+    public readonly Dictionary<int, List<float>> Showing = new Dictionary<int, List<float>>();
+    public void Show(int type, List<float> param) { Showing[type] = param; }
+    public void Hide(int type) { Showing.Remove(type); }
+}
+
+public class ProcessInput
+{
+    public void Update() { }
+    public void ReleaseTouch() { }
+}
+
+public class AutoSearch
+{
+    public bool IsAutoSearching { get; set; }
+    public void Update() { }
+}
+
+public class MissionRobot
+{
+    public void Start() { }
+    public void FixedUpdate() { }
+}
+
+/// <summary>Power saving: the idle time before the screen dims, from the scene table.</summary>
+public class PowerSavingModel : MonoBehaviour
+{
+    public float SceneWaitTime;
+}
+
+public class FrameCheck
+{
+    public int Frames;
+    public void Awake() { Frames = 0; }
+    public void Update() { Frames++; }
+}
+
+public class PillarLogicHelper
+{
+    public GameObject Effect1, Effect2, Effect3, AniObj, SelfObj, TargetObj;
+    public void Init(GameObject e1, GameObject e2, GameObject e3, GameObject aniObj, GameObject selfObj, GameObject targetObj)
+    {
+        Effect1 = e1; Effect2 = e2; Effect3 = e3; AniObj = aniObj; SelfObj = selfObj; TargetObj = targetObj;
+    }
+}
+
+/// <summary>A scene effect with a table id, shown or removed by GameManager's scene-effect registry.</summary>
+public class DymaticSceneEffect
+{
+    public int TabId;
+    public GameObject EffectObj, BossRoot;
+    public bool IsDefaultShow;
+    public int GetTabId() { return TabId; }
+    public void MyUpdate() { }
+    public void SetDefaultShow(bool show) { IsDefaultShow = show; if (EffectObj != null) EffectObj.SetActive(show); }
+    public void ResetBossRoot(bool active) { if (BossRoot != null) BossRoot.SetActive(active); }
+    public void RemoveEffect() { IsDefaultShow = false; if (EffectObj != null) UnityEngine.Object.Destroy(EffectObj); EffectObj = null; }
+    public void UpdateChiJiEffectAnQuanQu() { }
+}
+
+public enum EKingMoBaiType { }
+
+public class CheckDistanceKingMoBai
+{
+    public void Init() { }
+    public void Update() { }
+}
+
+public class WuHunCheckDistance
+{
+    public void Init() { }
+    public void Update() { }
+}
+
+/// <summary>The worship beam between two points.</summary>
+public class MoBaiEffectItem : ComponentBase
+{
+    public Vector3 StartPos, EndPos;
+    public int KingObjId, Type;
+    public void InitEffect(Vector3 start, Vector3 end, int kingObjId, int type)
+    {
+        StartPos = start; EndPos = end; KingObjId = kingObjId; Type = type;
+        if (gameObject != null) gameObject.transform.position = start;
+    }
+}
+
+/// <summary>A name board over an object.</summary>
+public class BillBoard : ComponentBase
+{
+    public Camera MainCarmra;
+    public GameObject m_BindObj;
+    public bool IsJumpBridge;
+    public float fDeltaHeight;
+}
+
+public class EffectManager
+{
+    public static readonly EffectManager Instance = new EffectManager();
+    public void Update() { }
+}
+
+public class QKDot
+{
+    public static readonly QKDot Instance = new QKDot();
+    public void Update() { }
+}
+
+public class FittingManager
+{
+    public void CleanUp() { }
+}
+
+public class GameObjPool
+{
+    public void Update() { }
+}
+
+public class CameraLogic
+{
+    public static readonly CameraLogic Instance = new CameraLogic();
+    public void DoLateUpdate() { }
+}
+
+public class GlobalVariables
+{
+    public static readonly GlobalVariables Instance = new GlobalVariables();
+    public bool IsClient;
+}
+
+/// <summary>Wires graphics events to the logic.</summary>
+public static class GfxEventHandler
+{
+    public static void RegistEvent() { }
+}
+
+public static class DamageBoardManager
+{
+    public static void ClearDamageDictionary() { }
+    public static void PreloadDamageBoard() { }
+}
+
+public static class SpeechRecogConnector
+{
+    public static void initSDK(bool debug) { }
+}
+
+public class QQGameWebSocket
+{
+    public static readonly QQGameWebSocket Instance = new QQGameWebSocket();
+    public void ExitGame() { }
+}
+
+/// <summary>Calls on the Android activity; the stand-in engine quits for "quit".</summary>
+public static class AndroidFuction
+{
+    public static T CallUnityPlayerActivityMethod<T>(string method)
+    {
+        if (method == "quit") Application.Quit();
+        return default(T);
+    }
+}
+
+public class AspectRatioController
+{
+    public static AspectRatioController Inst;
+    public Action QuitBackCall;
+}
+
+public static class ResTool
+{
+    public static void FlushResToFile() { }
+}
+
+public static class LogToFile
+{
+    public static void DelAll() { }
+}
+
+public class PlacardUI : ComponentBase
+{
+    public static PlacardUI inst;
+}
+
+public class KneadFaceUILogic : ComponentBase
+{
+    public static bool IsShowingQualitySetPanel;
+}
+
+public class MainChatUILogic : ComponentBase
+{
+    public static bool IsShowingChatingSetPanel;
+}
+
+public partial class LoginUI : ComponentBase
+{
+    public static bool IsShowSvrLst;
+}
+
+public partial class UpAndRedPointManager
+{
+    public void Update() { }
+}
+
+/// <summary>The switches that gate GameManager's ticks; all on.</summary>
+public class UnityPlayerInvoke
+{
+    public static bool IsUIUpdate = true, IsRedUpdate = true, IsFrameCheck = true, IsActiveScene = true, IsNetworkTick = true,
+        IsObjUpdate = true, IsEffectManager = true, IsMapAutoPath = true, IsWeatherUpdate = true, IsMissionUpdate = true,
+        IsAutoPath = true, IsProcessInput = true, IsSoundUpdate = true, IsDelaItemDel = true, IsWuhunCheck = true,
+        IsCameraLateUpdate = true, IsPoolUpdate = true;
+}
+
+/// <summary>Generic singletons.</summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T m_Instance;
+    public static T Instance { get { if (m_Instance == null) m_Instance = new T(); return m_Instance; } }
+    public static T GetInstance() { return Instance; }
+}
+
+namespace GameFramework
+{
+    public static class ProfilerUtil
+    {
+        public static void BeginSample(string name) { }
+        public static void EndSample() { }
+    }
+}
+
+namespace Shark
+{
+    /// <summary>Where the shared (common project) code writes its log.</summary>
+    public static class LogForCommonProj
+    {
+        private static Action<string> m_Output;
+        public static void SetOutput(Action<string> output) { m_Output = output; }
+        public static void Log(string msg) { if (m_Output != null) m_Output(msg); }
+    }
+}

@@ -1,0 +1,19 @@
+// Placeholders for first-commit classes whose files are not in the build yet. Each issue that
+// brings a file in (Shark/MissionManager.cs, XingYuRacingManager.cs, WeatherManager.cs) deletes
+// its placeholder here. They hold only what GameManager.cs calls.
+
+namespace Shark
+{
+    public class MissionManager
+    {
+        public MissionContainer Missions = new MissionContainer();
+    }
+}
+
+public class XingYuRacingManager { }
+
+public class WeatherManager
+{
+    public void Init() { }
+    public void FixedUpdate() { }
+}

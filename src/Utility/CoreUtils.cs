@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public static class BitOperator
+{
+    public static bool GetBitFlag(int value, int bit) { return (value & (1 << bit)) != 0; }
+    public static int SetBitFlag(int value, int bit, bool flag) { return flag ? value | (1 << bit) : value & ~(1 << bit); }
+}
+
+/// <summary>Pooled lists: Get a cleared list, Recycle it when done.</summary>
+public static class MyListPool<T>
+{
+    private static readonly Stack<List<T>> m_Pool = new Stack<List<T>>();
+    public static List<T> Get() { return m_Pool.Count > 0 ? m_Pool.Pop() : new List<T>(); }
+    public static void Recycle(List<T> list)
+    {
+        if (list == null) return;
+        list.Clear();
+        if (!m_Pool.Contains(list)) m_Pool.Push(list);
+    }
+}
+
+public static class MyStrBuilder
+{
+    private static readonly Stack<StringBuilder> m_Pool = new Stack<StringBuilder>();
+    public static StringBuilder Get() { return m_Pool.Count > 0 ? m_Pool.Pop() : new StringBuilder(); }
+    public static void Recycle(StringBuilder sb)
+    {
+        if (sb == null) return;
+        sb.Length = 0;
+        if (!m_Pool.Contains(sb)) m_Pool.Push(sb);
+    }
+}
+
+/// <summary>
+/// Server time in milliseconds since DateTime's year 1 (ticks / 10000). Until the server sends its
+/// time, the local clock is used.
+/// </summary>
+public static class ServerTimeHelper
+{
+    private static long m_OffsetMs;
+    private static long LocalMs { get { return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond; } }
+    public static long CurServerTime { get { return LocalMs + m_OffsetMs; } }
+    public static void SetServerTime(long serverMs) { m_OffsetMs = serverMs - LocalMs; }
+}
+
+/// <summary>The player's settings, kept in PlayerPrefs.</summary>
+public static class PlayerPreferenceData
+{
+    public static void Init()
+    {
+        if (!PlayerPrefs.HasKey("SettingTexture")) SettingTexture = 1;
+        if (!PlayerPrefs.HasKey("GameFrameQuality")) GameFrameQuality = (int)EGameQualitySetting.VeryHigh;
+    }
+
+    public static bool AutoCombatWhenAFK
+    {
+        get { return PlayerPrefs.GetInt("AutoCombatWhenAFK", 1) == 1; }
+        set { PlayerPrefs.SetInt("AutoCombatWhenAFK", value ? 1 : 0); }
+    }
+
+    /// <summary>Render-texture quality: 0/1 large, 2 small.</summary>
+    public static int SettingTexture
+    {
+        get { return PlayerPrefs.GetInt("SettingTexture", 1); }
+        set { PlayerPrefs.SetInt("SettingTexture", value); }
+    }
+
+    /// <summary>An EGameQualitySetting value.</summary>
+    public static int GameFrameQuality
+    {
+        get { return PlayerPrefs.GetInt("GameFrameQuality", 0); }
+        set { PlayerPrefs.SetInt("GameFrameQuality", value); }
+    }
+
+    public static bool SystemMusic
+    {
+        get { return PlayerPrefs.GetInt("SystemMusic", 1) == 1; }
+        set { PlayerPrefs.SetInt("SystemMusic", value ? 1 : 0); }
+    }
+}
+
+/// <summary>Client strings from table FB_ClientDictionary; {0}, {1}... take the arguments.</summary>
+public static class StrDictionary
+{
+    public static string GetClientDictionaryString(int id, params object[] args)
+    {
+        Shark.FB_ClientDictionary row = Shark.FB_ClientDictionaryProvider.Instance.GetDataById(id);
+        if (row == null)
+        {
+            LogModule.ErrorLog("StrDictionary: no string " + id);
+            return "";
+        }
+        return args != null && args.Length > 0 ? string.Format(row.Content, args) : row.Content;
+    }
+}
+
+public static class Utils
+{
+    /// <summary>Common strings read once the tables are loaded.</summary>
+    public static readonly Dictionary<int, string> CommonStr = new Dictionary<int, string>();
+
+    public static void InitCommonStr()
+    {
+        CommonStr.Clear();
+        foreach (Shark.FB_ClientDictionary row in Shark.FB_ClientDictionaryProvider.Instance.ListData) CommonStr[row.ID] = row.Content;
+    }
+
+    public static void StopSceneMusic() { }
+
+    /// <summary>Screens with an unusual aspect: anchors are not limited to the safe area.</summary>
+    public static bool IsExternScreenNotLimit()
+    {
+        return false;
+    }
+}
