@@ -1,0 +1,30 @@
+// Stand-in for the game server: the command line of stubs/GameServer.
+using System;
+using System.Threading;
+
+public static class Program
+{
+    // dotnet run --project stubs/GameServer -- --port N [--players FILE]; then typed commands: quit.
+    public static int Main(string[] args)
+    {
+        Console.WriteLine("GameServer: a stand-in for the game server");
+        int port = 0;
+        string players = null;
+        for (int i = 0; i < args.Length; i += 2)
+        {
+            string value = i + 1 < args.Length ? args[i + 1] : null;
+            if (args[i] == "--port" && value != null) port = int.Parse(value);
+            else if (args[i] == "--players" && value != null) players = value;
+            else { Console.Error.WriteLine("usage: GameServer --port N [--players FILE]"); return 2; }
+        }
+        GameServerHost host = GameServerHost.Start(port, players, Console.Out);
+        Console.WriteLine("listening on 127.0.0.1:" + host.Port);
+        for (string line = Console.ReadLine(); line == null || line.Trim() != "quit"; line = Console.ReadLine())
+        {
+            if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until killed
+            else if (line.Trim() != "") Console.WriteLine("unknown command: " + line.Trim() + " (commands: quit)");
+        }
+        host.Stop();
+        return 0;
+    }
+}
