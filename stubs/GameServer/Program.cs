@@ -2,7 +2,7 @@
 using System;
 using System.Threading;
 
-public static class Program
+static class Program
 {
     // dotnet run --project stubs/GameServer -- --port N [--players FILE]; then typed commands: quit.
     public static int Main(string[] args)
