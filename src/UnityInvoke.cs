@@ -38,6 +38,10 @@ public class UnityInvoke : MonoBehaviour
             LogModule.ErrorLog("### startup stopped: the patch update failed");
             return;
         }
-        Debug.Log("startup finished");
+        HotfixCfgMgr hotfix = HotfixCfgMgr.Instance;
+        SvrTitle[] titles = hotfix.GetSvrTitles();
+        Debug.Log("startup finished; hotfix config: loaded " + hotfix.IsInit() + ", OpenLog " + hotfix.IsOpenLog() + ", OpenGM " + hotfix.IsOpenGM()
+            + ", ClientDataByThread " + hotfix.IsLoadClientDataByThread() + ", PublicDataByThread " + hotfix.IsLoadPublicDataByThread()
+            + ", MaintainSvrTime '" + hotfix.GetMainSvrTime() + "', server titles " + (titles == null ? 0 : titles.Length));
     }
 }
