@@ -24,10 +24,11 @@ public static class ChanConnector
         LogModule.DebugLog("ChanConnector: back to login");
     }
 
-    /// <summary>Leaves the game through the channel: the player (engine) quits.</summary>
+    /// <summary>Leaves the game through the channel; the channel stand-in confirms at once and the game quits.</summary>
     public static void ExitGame()
     {
         LogModule.DebugLog("ChanConnector: exit game");
-        UnityEngine.Application.Quit();
+        if (GameManager.gameManager != null) GameManager.gameManager.QuitApp();
+        else UnityEngine.Application.Quit();
     }
 }

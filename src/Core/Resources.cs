@@ -27,7 +27,11 @@ public class PrefabLoadTask : LoadTask
     {
         IsDone = true;
         GameObject prefab = ResourceManager.LoadPrefab(Path);
-        if (prefab == null) return;
+        if (prefab == null)
+        {
+            LogModule.ErrorLog("PrefabLoadTask: no view " + Path);
+            return;
+        }
         GameObject inst = Object.Instantiate(prefab, m_Parent != null ? m_Parent.transform : null);
         inst.name = prefab.name;
         if (m_Callback != null) m_Callback(inst, m_P1, m_P2, m_P3);
@@ -67,9 +71,7 @@ public static class ResourceManager
 {
     public static GameObject LoadPrefab(string path)
     {
-        GameObject prefab = Resources.Load<GameObject>(path.Replace('\\', '/'));
-        if (prefab == null) LogModule.ErrorLog("ResourceManager: no view " + path);
-        return prefab;
+        return Resources.Load<GameObject>(path.Replace('\\', '/'));
     }
 
     /// <summary>Instantiates the prefab at path, named name, under parent (may be null).</summary>
