@@ -19,10 +19,11 @@ static class Program
         }
         GameServerHost host = GameServerHost.Start(port, players, Console.Out);
         Console.WriteLine("listening on 127.0.0.1:" + host.Port);
-        for (string line = Console.ReadLine(); line == null || line.Trim() != "quit"; line = Console.ReadLine())
+        string line;
+        while ((line = Console.ReadLine()?.Trim()) != "quit")
         {
-            if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until killed
-            else if (line.Trim() != "") Console.WriteLine("unknown command: " + line.Trim() + " (commands: quit)");
+            if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until stopped
+            else if (line != "") Console.WriteLine("unknown command: " + line + " (commands: quit)");
         }
         host.Stop();
         return 0;
