@@ -1,0 +1,32 @@
+using Xunit;
+
+/// <summary>
+/// GameManager as UnityInvoke builds it, run from the player: one short test a job.
+/// </summary>
+public class GameManagerTests
+{
+    private const string Box = "UI Root/MessageUIRoot/MessageBoxUI";
+
+    [Fact]
+    public void StartRunsToTheLoginSceneAndAsksForTheLoginScreen()
+    {
+        foreach (string platform in new[] { "editor", "android" })
+        {
+            string output = PlayerProcess.Run("--platform " + platform + " --data " + PlayerProcess.NewDir(), "wait 5\nlog\ndump UI Root\nquit\n");
+            Assert.Contains("startup finished", output);
+            Assert.Contains("LoadingWindow: scene Login loaded", output);
+            Assert.Contains("UIManager: UI 31 has no view UI/Login/LoginUI", output);
+            Assert.Contains("BaseUIRoot", output);
+        }
+    }
+
+    [Fact]
+    public void BackKeyOpensTheExitBoxCancelClosesItOkQuits()
+    {
+        string output = PlayerProcess.Run("--platform android --data " + PlayerProcess.NewDir(),
+            "wait 5\nkey Escape\nwait 0.1\ndump " + Box + "\nclick " + Box + "/CancelButton\nwait 0.1\nlog\nkey Escape\nwait 0.1\nclick " + Box + "/OKButton\nwait 0.5\nlog\n");
+        Assert.Contains("确定要退出游戏吗？", output);
+        Assert.Contains("UIManager: closed UI 9001", output);
+        Assert.Contains("ChanConnector: exit game", output);
+    }
+}
