@@ -117,3 +117,65 @@ public class StartupTests
         Assert.Equal("Maintenance", Tab_gonggaoProvider.Instance.GetData()[2].Name);
     }
 }
+
+/// <summary>
+/// The URLs and paths URLConfig and PathConfig build for the editor and the release players.
+/// </summary>
+[Collection("Engine")]
+public class UrlConfigTests
+{
+    private const string Cdn = "https://res.cdn.example/shengwang100";
+
+    private static URLConfig Refixed(UnityEngine.RuntimePlatform platform, bool editor)
+    {
+        UnityEngine.StandIn.EngineSettings settings = UnityEngine.StandIn.Engine.Settings;
+        settings.platform = platform;
+        settings.isEditor = editor;
+        settings.isDebugBuild = editor;
+        URLConfig config = new URLConfig();
+        config.RefixURL();
+        return config;
+    }
+
+    [Fact]
+    public void UrlsFollowThePlatformAndTheBuild()
+    {
+        UnityEngine.StandIn.EngineSettings saved = UnityEngine.StandIn.Engine.Settings;
+        UnityEngine.StandIn.Engine.Settings = new UnityEngine.StandIn.EngineSettings();
+        try
+        {
+            URLConfig editor = Refixed(UnityEngine.RuntimePlatform.WindowsEditor, true);
+            Assert.StartsWith(Cdn + "/Test/clientcfg.txt?t=", editor.GetClientCfgURL());
+            Assert.Equal("windows", editor.GetPlatform());
+            Assert.Equal(Cdn + "/Test/android/Res/a.txt", editor.GetURLCDN("/Res/a.txt"));
+            Assert.Equal(Cdn + "/Formal/dev/fwqlist.txt", editor.GetURLCDN("/fwqlist.txt"));
+            Assert.Equal(Cdn + "/Test/BaseRes/android/PatchPath.txt", editor.GetPatchPathURL(PathConfig.PatchPath));
+
+            URLConfig android = Refixed(UnityEngine.RuntimePlatform.Android, false);
+            Assert.StartsWith(Cdn + "/Formal/clientcfg.txt?t=", android.GetClientCfgURL());
+            Assert.Equal("android", android.GetPlatform());
+            Assert.Equal(Cdn + "/Test/android/" + ChanConnector.GetChannelId() + "/Res/a.txt", android.GetURLCDN("/Res/a.txt", true));
+            Assert.Equal(Cdn + "/Formal/multi/" + ChanConnector.GetChannelId() + "/PlacardInfo.txt", android.GetURLCDN("/PlacardInfo.txt", true));
+            PathConfig.PatchRoute = "r1";
+            Assert.Equal(Cdn + "/Formal/BaseRes/android/r1//PatchCfg.txt", android.GetPatchURL(PathConfig.Instance.MultiPatchCfg));
+
+            URLConfig ios = Refixed(UnityEngine.RuntimePlatform.IPhonePlayer, false);
+            Assert.Equal("apple", ios.GetPlatform());
+            Assert.Equal(Cdn + "/Test/apple/Res/a.txt", ios.GetURLCDN("/Res/a.txt"));
+            Assert.Equal(Cdn + "/Formal/BaseRes/apple/PatchPath.txt", ios.GetPatchPathURL(PathConfig.PatchPath));
+
+            UnityEngine.StandIn.Engine.Settings.persistentDataPath = "/data/p";
+            UnityEngine.StandIn.Engine.Settings.temporaryCachePath = "/data/c";
+            UnityEngine.StandIn.Engine.Settings.streamingAssetsPath = "/app/sa";
+            Assert.Equal("/data/p/Res", PathConfig.Instance.PersistenPath);
+            Assert.Equal("/data/c/Res", PathConfig.Instance.DownLoadCachePath);
+            Assert.Equal("/data/p/VersionInfo.txt", PathConfig.Instance.LocalVersionFilePath);
+            Assert.Equal("file:///app/sa/logo.png", PathConfig.Instance.GetAppDataURL("/logo.png"));
+        }
+        finally
+        {
+            PathConfig.PatchRoute = "";
+            UnityEngine.StandIn.Engine.Settings = saved;
+        }
+    }
+}
