@@ -143,7 +143,7 @@ public class TianFuData
 
         if (refCfg.MenPai > 0)
         {
-            if (refCfg.MenPai != refCfg.MenPai)
+            if (refCfg.MenPai != GameManager.gameManager.PlayerDataPool.AttrData.MenPai)
             {
                 return false;
             }

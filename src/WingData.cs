@@ -131,6 +131,7 @@ public class WingData
 
         WingBigLevel = bigLevel;
         WingSmallLevel = smallLevel;
+        Exp = exp;
 
         // Type 4 never shows the level-up tip.
         if (nType != 4)//锤炼

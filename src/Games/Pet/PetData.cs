@@ -100,8 +100,9 @@ namespace Games.Pet
             SelMountIdx = data.SelMountId;
             m_bNotic = true;
             m_bindYNotic = true;
-            // The skill and expiry lists are appended to, not cleared, so entries from an earlier
-            // load stay alongside the new ones. Only the new-skill list is reset.
+            // The skill and expiry lists are replaced by the server's; the new-skill list is reset.
+            m_SkillList.Clear();
+            m_ExpireData.Clear();
             m_SkillList.AddRange(data.MountSkill);
             m_ExpireData.AddRange(data.ExpireData);
             m_UnLockSkillList.Clear();
@@ -110,11 +111,18 @@ namespace Games.Pet
 
         public void UdpateExpireData(int id, long expireTime)
         {
+            // An id already listed gets the new time; another id is added.
+            for (int i = 0; i < m_ExpireData.Count; i++)
+            {
+                if (m_ExpireData[i].Id == id)
+                {
+                    m_ExpireData[i].ExpireTime = expireTime;
+                    return;
+                }
+            }
             SMDPetExpireData data = new SMDPetExpireData();
             data.Id = id;
             data.ExpireTime = expireTime;
-            // Always appends. A repeated id adds a second entry, and GetExpireTime keeps returning
-            // the first one.
             m_ExpireData.Add(data);
         }
 

@@ -1,0 +1,31 @@
+using ProtoBuf;
+
+/// <summary>
+/// The player's state: the server sends it whole right after enter game, and later with only the
+/// parts that changed (the bag after a soul-stone use, ...). A null part is left as it is.
+/// </summary>
+[ProtoContract]
+public class GC_SyncPlayerState
+{
+    [ProtoMember(1)] public SMDPlayerAttr Attr;
+    [ProtoMember(2)] public SMDItemPack BackPack;
+    [ProtoMember(3)] public SMDItemPack EquipPack;
+    [ProtoMember(4)] public SMDWarPetBaseData WarPet;
+    [ProtoMember(5)] public SMDPetData Pet;
+    [ProtoMember(6)] public SMDShengLingData ShengLing;
+    [ProtoMember(7)] public SMDArtifactData Artifact;
+    [ProtoMember(8)] public SMDWingData Wing;
+    [ProtoMember(9)] public SMDTianFuData TianFu;
+    [ProtoMember(10)] public SMDTreasureHuntData TreasureHunt;
+    [ProtoMember(11)] public SMDVIPInvestData VIPInvest;
+    [ProtoMember(12)] public SMDStarCraftUserData StarCraft;
+}
+
+public static class GC_SyncPlayerStateHandler
+{
+    public static void Execute(GC_SyncPlayerState packet)
+    {
+        GameManager.gameManager.PlayerDataPool.ApplyState(packet);
+        if (packet.StarCraft != null) GameManager.gameManager.XingYuRacingManager.InitXingYuData(packet.StarCraft);
+    }
+}
