@@ -1,0 +1,44 @@
+using Shark;
+
+/// <summary>
+/// The login answer: with no role (or when create role was asked) the create-role screen opens,
+/// else the account's first role enters the game.
+/// </summary>
+public static class GC_LoginHandler
+{
+    public static void Execute(GC_Login packet)
+    {
+        if (packet.Result != 0)
+        {
+            MessageTipManager.ShowTips(30644);
+            NetworkSystem.Instance.Reset(true);
+            return;
+        }
+        GameManager.gameManager.SendBossHouTaiMessage();
+        GameManager.gameManager.CheckUpdate(packet.ServerBuild);
+        if (packet.Roles.Count == 0 || LoginUI.IsCreateRoleAsked)
+        {
+            LoginUI.IsCreateRoleAsked = false;
+            UIManager.ShowUI(90);
+            return;
+        }
+        NetworkSystem.Instance.SendMessage(new CG_EnterGame { Guid = packet.Roles[0].Guid });
+    }
+}
+
+/// <summary>
+/// The create-role answer: the new role enters the game; a taken name gets a new random name.
+/// </summary>
+public static class GC_CreateRoleHandler
+{
+    public static void Execute(GC_CreateRole packet)
+    {
+        if (packet.Result == GC_CreateRole.RESULT_NAME_TAKEN)
+        {
+            MessageTipManager.ShowTips(30645);
+            CEventManager.Instance.FireEvent(EEventType.Event_CreateCharError_SameName);
+            return;
+        }
+        NetworkSystem.Instance.SendMessage(new CG_EnterGame { Guid = packet.Role.Guid });
+    }
+}
