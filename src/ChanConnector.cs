@@ -15,4 +15,20 @@ public static class ChanConnector
     {
         return EnvUtils.IsUNITY_WEBGL();
     }
+
+    /// <summary>Whether the channel SDK's login is done; cleared on logout.</summary>
+    public static bool s_IsLogined = false;
+
+    public static void OnBackToLoginEnd()
+    {
+        LogModule.DebugLog("ChanConnector: back to login");
+    }
+
+    /// <summary>Leaves the game through the channel; the channel stand-in confirms at once and the game quits.</summary>
+    public static void ExitGame()
+    {
+        LogModule.DebugLog("ChanConnector: exit game");
+        if (GameManager.gameManager != null) GameManager.gameManager.QuitApp();
+        else UnityEngine.Application.Quit();
+    }
 }
