@@ -11,8 +11,13 @@ public class MessageBoxLogic : ComponentBase
     private static string s_Title, s_Content;
     private static Action<object> s_OnOK, s_OnCancel;
     private static object s_Param;
+    private static string s_OKText, s_CancelText;
 
-    private UILabel m_Title, m_Content;
+    private UILabel m_Title, m_Content, m_OKLabel, m_CancelLabel;
+    private string m_OKDefault, m_CancelDefault;
+
+    public delegate void OnOKClickParam(object param);
+    public delegate void OnCancelClickParam(object param);
 
     public static void OpenOKCancelBox(string title, string content, Action ok, Action cancel)
     {
@@ -24,10 +29,22 @@ public class MessageBoxLogic : ComponentBase
         Open(title, content, ok, cancel, param);
     }
 
-    private static void Open(string title, string content, Action<object> ok, Action<object> cancel, object param)
+    /// <summary>
+    /// The full form: the text, then the title (null: none); OK gets okParam, Cancel gets
+    /// cancelParam; okText/cancelText name the buttons (null: the view's). Alignment and size are
+    /// the view's.
+    /// </summary>
+    public static void OpenOKCancelBox(string text, string title, OnOKClickParam ok, OnCancelClickParam cancel, object okParam, object cancelParam,
+        NGUIText.Alignment align, int width, int height, string okText, string cancelText)
+    {
+        Open(title ?? "", text, ok == null ? (Action<object>)null : o => ok(okParam), cancel == null ? (Action<object>)null : o => cancel(cancelParam), null, okText, cancelText);
+    }
+
+    private static void Open(string title, string content, Action<object> ok, Action<object> cancel, object param, string okText = null, string cancelText = null)
     {
         if (content == null) { content = title; title = ""; }
         s_Title = title; s_Content = content; s_OnOK = ok; s_OnCancel = cancel; s_Param = param;
+        s_OKText = okText; s_CancelText = cancelText;
         if (!UIManager.ShowUI(UIInfo.MessageBox)) return;
         MessageBoxLogic box = ComponentFactory.Inst.GetComponent<MessageBoxLogic>(UIManager.GetUIByUIInfo(UIInfo.MessageBox));
         if (box != null) box.Refresh();
@@ -40,6 +57,10 @@ public class MessageBoxLogic : ComponentBase
         m_Content = attr.m_lstLabel[1];
         attr.m_lstUIButton[0].onClick.Add(new EventDelegate(OnOKClick));
         attr.m_lstUIButton[1].onClick.Add(new EventDelegate(OnCancelClick));
+        m_OKLabel = ButtonLabel(attr.m_lstUIButton[0]);
+        m_CancelLabel = ButtonLabel(attr.m_lstUIButton[1]);
+        if (m_OKLabel != null) m_OKDefault = m_OKLabel.text;
+        if (m_CancelLabel != null) m_CancelDefault = m_CancelLabel.text;
         Refresh();
     }
 
@@ -47,6 +68,14 @@ public class MessageBoxLogic : ComponentBase
     {
         m_Title.text = s_Title ?? "";
         m_Content.text = s_Content ?? "";
+        if (m_OKLabel != null) m_OKLabel.text = s_OKText ?? m_OKDefault;
+        if (m_CancelLabel != null) m_CancelLabel.text = s_CancelText ?? m_CancelDefault;
+    }
+
+    private static UILabel ButtonLabel(UIButton button)
+    {
+        Transform label = button.transform.Find("Label");
+        return label != null ? label.GetComponent<UILabel>() : null;
     }
 
     private static void Close(Action<object> callback)
@@ -73,6 +102,11 @@ public class MessageTipManager
     public static void ShowTips(int dictId)
     {
         ShowTips(StrDictionary.GetClientDictionaryString(dictId));
+    }
+
+    public static void ShowTips(int dictId, params object[] args)
+    {
+        ShowTips(StrDictionary.GetClientDictionaryString(dictId, args));
     }
 
     public static void ShowTips(string text)

@@ -45,12 +45,14 @@ namespace Games.Player
 
         public void SetMoney(MONEYTYPE type, long value) { m_Money[type] = value; }
 
+        public long GetMoneyByType(int type) { return GetMoney((MONEYTYPE)type); }
+
         public bool CanDelMoney(MONEYTYPE type, long cost) { return cost >= 0 && GetMoney(type) >= cost; }
     }
 }
 
 /// <summary>The logged-in player's data.</summary>
-public class PlayerData
+public partial class PlayerData
 {
     public bool IsChatRoomShot;
     public AvatarData AvatarData = new AvatarData();
@@ -69,6 +71,10 @@ public class PlayerData
 public enum EMissionDataId
 {
     MDID_GUAJISETBIT = 60,
+    /// <summary>Today's "KDKD" activity flag (ArtifactData condition IsDut).</summary>
+    OPERATION_KDKD_QI = 2810,
+    /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>
+    ZhaoMuVip = 2811,
 }
 
 /// <summary>The player's missions and mission data slots.</summary>

@@ -11,7 +11,13 @@ public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
 public class NewSkillSceneManager { }
-public class ServerConfig { }
+public class ServerConfig
+{
+    /// <summary>The star-racing (ShenYu) switch and season window, and a fixed camp for special servers (0: none).</summary>
+    public bool IsShenYuOpen;
+    public DateTime StarCraftStartTime, StarCraftEndTime;
+    public int StarCraftGroup;
+}
 public class FriendManager { }
 public class GuildManager { }
 public class QuestionManager { }
@@ -224,9 +230,12 @@ public class QKDot
     public void Update() { }
 }
 
+/// <summary>The try-on preview: the model id of each fitting slot (wing, mount).</summary>
 public class FittingManager
 {
-    public void CleanUp() { }
+    public readonly Dictionary<EFittingType, int> EquipIds = new Dictionary<EFittingType, int>();
+    public void CleanUp() { EquipIds.Clear(); }
+    public void SetEquipId(EFittingType type, int id) { EquipIds[type] = id; }
 }
 
 public class GameObjPool

@@ -10,8 +10,6 @@ namespace Shark
     }
 }
 
-public class XingYuRacingManager { }
-
 public class WeatherManager
 {
     public void Init() { }

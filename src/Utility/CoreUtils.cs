@@ -7,6 +7,13 @@ public static class BitOperator
 {
     public static bool GetBitFlag(int value, int bit) { return (value & (1 << bit)) != 0; }
     public static int SetBitFlag(int value, int bit, bool flag) { return flag ? value | (1 << bit) : value & ~(1 << bit); }
+    /// <summary>Bit index of a byte array bit set (bit i is bit i%8 of byte i/8); out of range reads false.</summary>
+    public static bool GetBitFlag(byte[] bits, int index) { return bits != null && index >= 0 && index / 8 < bits.Length && (bits[index / 8] & (1 << (index % 8))) != 0; }
+    public static void SetBitFlag(byte[] bits, int index, bool flag)
+    {
+        if (flag) bits[index / 8] |= (byte)(1 << (index % 8));
+        else bits[index / 8] &= (byte)~(1 << (index % 8));
+    }
 }
 
 /// <summary>Pooled lists: Get a cleared list, Recycle it when done.</summary>
@@ -109,6 +116,31 @@ public static class Utils
     }
 
     public static void StopSceneMusic() { }
+
+    /// <summary>Big-number formats: 万 (10^4), 亿 (10^8), 万亿 (10^12), 亿亿 (10^16).</summary>
+    public static string Wan = "{0}万", Yi = "{0}亿", WanYi = "{0}万亿", YiYi = "{0}亿亿";
+
+    /// <summary>The colour tag of an item or pet name by quality (1 white .. 6 red).</summary>
+    public static string GetFellowNameColor(int quality)
+    {
+        switch (quality)
+        {
+            case 2: return "[5FFFB9]";
+            case 3: return "[4FC3FF]";
+            case 4: return "[E15BFF]";
+            case 5: return "[FF9A3C]";
+            case 6: return "[FF5D6B]";
+            default: return "[FFFFFF]";
+        }
+    }
+
+    /// <summary>A ShenQiRenZhu condition count: in 亿 from 10^8, in 万 from 10^5, else the number.</summary>
+    public static string GetShenQiRenZhuTagString(long num)
+    {
+        if (num >= 100000000) return string.Format(Yi, num / 100000000);
+        if (num >= 100000) return string.Format(Wan, num / 10000);
+        return num.ToString();
+    }
 
     /// <summary>Screens with an unusual aspect: anchors are not limited to the safe area.</summary>
     public static bool IsExternScreenNotLimit()

@@ -19,11 +19,14 @@ namespace Games.LogicObj
     public class BaseAttr
     {
         public int RoleBaseID;
+        public int WingId;
     }
 
     public class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
+        /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
+        public long ShowWarPetId { get { return GameManager.gameManager.PlayerDataPool.ShowWarPetId; } set { GameManager.gameManager.PlayerDataPool.ShowWarPetId = value; } }
         public void Clear() { }
         public GameDefine_Globe.SCENE_TYPE GetCurrentSceneType()
         {

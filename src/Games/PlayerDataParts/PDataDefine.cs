@@ -103,3 +103,7 @@ public class UIItemCtrl : ComponentBase
 {
     public CItem Item;
 }
+
+// Namespaces WarPetData.cs imports.
+namespace Coding { }
+namespace Coding.UI { }
