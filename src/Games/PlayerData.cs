@@ -78,7 +78,7 @@ public enum EMissionDataId
 }
 
 /// <summary>The player's missions and mission data slots.</summary>
-public class MissionContainer
+public partial class MissionContainer
 {
     private readonly Dictionary<int, int> m_MissionData = new Dictionary<int, int>();
 

@@ -2,14 +2,6 @@
 // brings a file in (Shark/MissionManager.cs, XingYuRacingManager.cs, WeatherManager.cs) deletes
 // its placeholder here. They hold only what GameManager.cs calls.
 
-namespace Shark
-{
-    public class MissionManager
-    {
-        public MissionContainer Missions = new MissionContainer();
-    }
-}
-
 public class WeatherManager
 {
     public void Init() { }
