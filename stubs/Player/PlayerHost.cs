@@ -166,7 +166,7 @@ public class PlayerHost
                     break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); }
+        catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); Engine.RunFrame(); }
         return !Engine.QuitRequested;
     }
 

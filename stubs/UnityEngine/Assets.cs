@@ -204,6 +204,7 @@ namespace UnityEngine
             {
                 if (FindFile(path, ".json") != null) type = typeof(GameObject);
                 else if (FindFile(path, ".txt", ".bytes") != null) type = typeof(TextAsset);
+                else { Debug.LogWarning("Resources.Load: nothing at " + path); return null; }
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
@@ -217,7 +218,7 @@ namespace UnityEngine
                 if (f == null) { Debug.LogWarning("Resources.Load: no text at " + path); return null; }
                 return new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileName(path) };
             }
-            if (type.IsAbstract || type == typeof(Object)) type = typeof(Texture2D);
+            if (type.IsAbstract) type = typeof(Texture2D);
             return Placeholder(type, path);
         }
         internal static Object Placeholder(Type type, string path)

@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
         public SystemLanguage systemLanguage = SystemLanguage.ChineseSimplified;
         public int screenWidth = 1280, screenHeight = 720;
         public bool echoLog = true;
+        /// <summary>Real milliseconds each frame sleeps, so socket threads can deliver before the frame's network tick.</summary>
+        public int frameSleepMs = 1;
     }
 
     /// <summary>The engine's part: settings, frame loop, input feeding, log buffer.</summary>
@@ -96,6 +98,7 @@ namespace UnityEngine.StandIn
             RunDestroys();
             Coroutines.Run(Coroutines.Phase.EndOfFrame);
             RunDestroys();
+            if (Settings.frameSleepMs > 0) System.Threading.Thread.Sleep(Settings.frameSleepMs);
         }
         /// <summary>Runs frames of 1/30 s until the given game time has passed (at least one frame).</summary>
         public static void RunFor(float seconds)
@@ -231,6 +234,7 @@ namespace UnityEngine.StandIn
             QuitRequested = true;
             foreach (var mb in s_behaviours.ToArray()) if (mb.IsAlive) Messages.Send(mb, "OnApplicationQuit");
             Application.RaiseQuitting();
+            PlayerPrefs.Save();
         }
         /// <summary>Sends OnApplicationPause / OnApplicationFocus to every live behaviour.</summary>
         public static void Pause(bool paused) { foreach (var mb in s_behaviours.ToArray()) if (mb.IsAlive) { Messages.Send(mb, "OnApplicationFocus", !paused); Messages.Send(mb, "OnApplicationPause", paused); } }

@@ -71,15 +71,26 @@ namespace UnityEngine
         public static Type ResolveType(string name)
         {
             if (s_types.TryGetValue(name, out var t)) return t;
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            for (int pass = 0; pass < 2 && t == null; pass++)
             {
-                Type[] types;
-                try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                t = types.FirstOrDefault(x => x.FullName == name) ?? types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
-                if (t != null) break;
+                if (pass == 1) LoadReferencedAssemblies();
+                foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
+                    t = types.FirstOrDefault(x => x.FullName == name) ?? types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+                    if (t != null) break;
+                }
             }
             if (t != null) s_types[name] = t;
             return t;
+        }
+        static void LoadReferencedAssemblies()
+        {
+            var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().ToList())
+                foreach (var r in a.GetReferencedAssemblies())
+                    if (loaded.Add(r.Name)) try { Assembly.Load(r); } catch (Exception) { }
         }
 
         static void SetMember(object target, string name, JToken value, GameObject root)
@@ -168,7 +179,7 @@ namespace UnityEngine
             Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
             if (parent != null) { t.m_parent = parent; parent.m_children.Add(t); }
             if (parent == null || worldPositionStays) { t.position = wp; t.rotation = wr; }
-            clone.m_template = false;
+            foreach (var x in t.SelfAndDescendants()) x.gameObject.m_template = false;
             if (t.m_parent == null) Engine.AddRoot(clone);
             Engine.Awaken(clone);
             return original is Component oc ? map[oc] : clone;
