@@ -37,16 +37,16 @@ namespace UnityEngine.StandIn
         static readonly List<Invocation> s_invokes = new List<Invocation>();
         static readonly List<string> s_log = new List<string>();
         static int s_logRead;
-        internal static event Action BeforeUpdate;
         class Invocation { public MonoBehaviour mb; public string method; public float time, rate; }
 
         public static IReadOnlyList<GameObject> Roots => s_roots;
         public static IReadOnlyList<string> LogLines => s_log;
         /// <summary>Log lines since the last call.</summary>
-        public static List<string> TakeLog() { var l = s_log.Skip(s_logRead).ToList(); s_logRead = s_log.Count; return l; }
+        public static List<string> TakeLog() { lock (s_log) { var l = s_log.Skip(s_logRead).ToList(); s_logRead = s_log.Count; return l; } }
+        /// <summary>Thread-safe: socket threads may log too.</summary>
         internal static void AddLog(string line)
         {
-            s_log.Add(line);
+            lock (s_log) s_log.Add(line);
             if (Settings.echoLog) Console.Error.WriteLine(line);
         }
 
@@ -72,10 +72,10 @@ namespace UnityEngine.StandIn
             Coroutines.Clear(); Web.Clear(); Prefabs.Clear(); Input.Clear();
             SceneManagement.SceneManager.Clear();
             Time.Clear(); PlayerPrefs.Load(null); Shader.Clear();
-            s_log.Clear(); s_logRead = 0; QuitRequested = false; Application.Clear();
+            lock (s_log) { s_log.Clear(); s_logRead = 0; } QuitRequested = false; Application.Clear();
         }
 
-        /// <summary>One frame: time, input edges, scene loads, web completions, FixedUpdate, Start, Update,
+        /// <summary>One frame: time, input edges, scene loads, web completions, Start, FixedUpdate, Update,
         /// coroutines and invokes, LateUpdate, deferred destroys, end-of-frame coroutines.</summary>
         public static void RunFrame(float dt = FrameTime)
         {
@@ -83,7 +83,7 @@ namespace UnityEngine.StandIn
             Input.NewFrame();
             SceneManagement.SceneManager.Process();
             Web.Process();
-            BeforeUpdate?.Invoke();
+            Each(null);
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
