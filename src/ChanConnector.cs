@@ -19,6 +19,61 @@ public static class ChanConnector
     /// <summary>Whether the channel SDK's login is done; cleared on logout.</summary>
     public static bool s_IsLogined = false;
 
+    /// <summary>The Tencent YSDK channel: QQ or WeChat sign-in.</summary>
+    public static bool IsYSDKChannel()
+    {
+        return GetChannelId() == "ysdk";
+    }
+
+    /// <summary>The IxviVex channels, which have a user centre.</summary>
+    public static bool IsIxviVexAnyChannel()
+    {
+        return (GetChannelId() ?? "").StartsWith("ixvivex");
+    }
+
+    /// <summary>Signs in with the channel SDK; the stand-in answers at once with the player's account.</summary>
+    public static void StartLogin()
+    {
+        OnLogin("channel");
+    }
+
+    /// <summary>YSDK sign-in: 1 QQ, 2 WeChat.</summary>
+    public static void ysdkStartLogin(int type)
+    {
+        OnLogin(type == 1 ? "QQ" : "WeChat");
+    }
+
+    private static void OnLogin(string way)
+    {
+        LogModule.DebugLog("ChanConnector: " + way + " login as " + ChannelSdk.Account);
+        s_IsLogined = !string.IsNullOrEmpty(ChannelSdk.Account);
+        if (s_IsLogined)
+            AccountInfo.StartGetAccount();
+    }
+
+    /// <summary>The signed-in account.</summary>
+    public static string GetAccount()
+    {
+        return s_IsLogined ? ChannelSdk.Account : "";
+    }
+
+    public static void ShowUserCenter()
+    {
+        LogModule.DebugLog("ChanConnector: user centre of " + GetAccount());
+    }
+
+    /// <summary>Channel analytics: the login screen took ms to load.</summary>
+    public static void onFinishLoaded(int ms)
+    {
+        LogModule.DebugLog("ChanConnector: loaded in " + ms + " ms");
+    }
+
+    /// <summary>Channel analytics: the create-role screen opened.</summary>
+    public static void RoleCreatePageEvent()
+    {
+        LogModule.DebugLog("ChanConnector: create-role page");
+    }
+
     public static void OnBackToLoginEnd()
     {
         LogModule.DebugLog("ChanConnector: back to login");

@@ -58,6 +58,24 @@ public static class EnvUtils
         return false;
     }
 
+    /// <summary>The LYZX channel build; not this build.</summary>
+    public static bool IsLYZX()
+    {
+        return false;
+    }
+
+    /// <summary>A build where testers type any account; not this build (the editor always may).</summary>
+    public static bool IsCustomAccout()
+    {
+        return false;
+    }
+
+    /// <summary>The hotfix build, which takes patches (UnityInvoke's patch update).</summary>
+    public static bool IsHotFix()
+    {
+        return true;
+    }
+
     /// <summary>An iOS device with 1 GB of memory or less.</summary>
     public static bool IsLowiOS()
     {

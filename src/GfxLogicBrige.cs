@@ -22,6 +22,31 @@ public class GfxLogicBrige
     public bool IsAutocombat { get; set; }
     public string m_BatchSubVersion = "";
     public GetSoundVolumeDelegate GetSoundVolume;
+    /// <summary>Time.time when the game started.</summary>
+    public float GameStartTime { get; set; }
+    public bool IsDynamicBone { get; private set; }
+    public string MacAddr { get { return SystemInfo.deviceUniqueIdentifier; } }
+
+    public void SetIsDynamicBone(bool enable)
+    {
+        IsDynamicBone = enable;
+    }
+
+    /// <summary>The iOS review build ("TiShen"): its client config says so.</summary>
+    public bool IsTiShenFu()
+    {
+        return ClientCfg.MyClientCfg != null && ClientCfg.MyClientCfg.IsTiShen();
+    }
+
+    /// <summary>The notice opens by itself on the first login of a day.</summary>
+    public bool IsAutoGongGao()
+    {
+        string today = System.DateTime.Now.ToString("yyyyMMdd");
+        if (PlayerPrefs.GetString("AutoGongGaoDay") == today)
+            return false;
+        PlayerPrefs.SetString("AutoGongGaoDay", today);
+        return true;
+    }
 
     /// <summary>The client version the server is told: the app version.</summary>
     public string GetClientVersion()

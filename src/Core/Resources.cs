@@ -43,6 +43,20 @@ public class PreloadRsTask : LoadTask
 {
     public int LifeTime;
     public Object Asset;
+    public ABLoader m_ABLoader = new ABLoader();
+
+    /// <summary>The bundle behind the task: how long it stays loaded once unused.</summary>
+    public class ABLoader
+    {
+        public BundleInfo bundleInfo = new BundleInfo();
+    }
+
+    public class BundleInfo
+    {
+        public int minLifeTime;
+        public int childLifeTime;
+        public void ResetChildLifeTimeAfterPreload(int lifeTime) { childLifeTime = lifeTime; }
+    }
 
     public PreloadRsTask(string path, int lifeTime) { Path = path; LifeTime = lifeTime; }
 

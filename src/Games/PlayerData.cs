@@ -55,6 +55,9 @@ public class PlayerData
     public bool IsChatRoomShot;
     public AvatarData AvatarData = new AvatarData();
     public PlayerMoney Money = new PlayerMoney();
+    public KneadFaceData KneadFaceData = new KneadFaceData();
+    /// <summary>The class (FB_CreatePlayer id) the create-role screen starts on; 0: a random one.</summary>
+    public int CreatePlayerRandomId;
 
     /// <summary>Per-scene state dropped when the player changes state.</summary>
     public void CleanUp()

@@ -1,4 +1,7 @@
+using Games.GlobeDefine;
+using Games.LogicObj;
 using Shark;
+using UnityEngine;
 
 /// <summary>
 /// The login answer: with no role (or when create role was asked) the create-role screen opens,
@@ -19,6 +22,7 @@ public static class GC_LoginHandler
         if (packet.Roles.Count == 0 || LoginUI.IsCreateRoleAsked)
         {
             LoginUI.IsCreateRoleAsked = false;
+            UIManager.CloseUI(UIInfo.LoginUI);
             UIManager.ShowUI(90);
             return;
         }
@@ -40,5 +44,31 @@ public static class GC_CreateRoleHandler
             return;
         }
         NetworkSystem.Instance.SendMessage(new CG_EnterGame { Guid = packet.Role.Guid });
+    }
+}
+
+/// <summary>
+/// The enter answer: the main player is built (kept across scenes) at its place and the role's
+/// scene loads; the login screens close.
+/// </summary>
+public static class GC_EnterGameHandler
+{
+    public static void Execute(GC_EnterGame packet)
+    {
+        ObjManager objs = ObjManager.GetInstance();
+        if (objs.MainPlayer == null || objs.MainPlayer.gameObject == null)
+        {
+            GameObject go = new GameObject("MainPlayer");
+            Object.DontDestroyOnLoad(go);
+            objs.MainPlayer = ComponentFactory.Inst.CheckAndCreateComponent<Obj_MainPlayer>(go);
+        }
+        objs.MainPlayer.ServerID = (int)packet.Role.Guid;
+        objs.MainPlayer.BaseAttr.RoleBaseID = packet.Role.CreatePlayerId;
+        objs.MainPlayer.gameObject.transform.position = new Vector3(packet.PosX, 0, packet.PosZ);
+        objs.AddObj(objs.MainPlayer);
+        LogModule.DebugLog("enter game: " + packet.Role.Name + " in scene " + packet.SceneId);
+        UIManager.CloseUI(90);
+        UIManager.CloseUI(UIInfo.LoginUI);
+        LoadingWindow.LoadScene((GameDefine_Globe.SCENE_DEFINE)packet.SceneId);
     }
 }

@@ -4,7 +4,19 @@ using UnityEngine;
 
 // Managers GameManager builds. Those it only constructs are empty here; the issues that use
 // them add their members.
-public class LoginData { }
+/// <summary>The login state: the account's chosen server, whether the notice is open.</summary>
+public class LoginData
+{
+    public class AccountData
+    {
+        public bool m_bIsSavedAccount;
+        public int m_nServerId;
+        public string m_strServerName = "";
+    }
+
+    public AccountData AccData = new AccountData();
+    public bool m_isOpenedPlacardUI;
+}
 public class PreLoadManager { }
 public class DestinyManager { }
 public class ShenWangDianManager { }
@@ -30,7 +42,15 @@ public class SceneHelper { }
 public class SevenStarData { }
 public class SceneLogic { }
 public class ProjectorManager { }
-public class MeshControlHelper { }
+/// <summary>The meshes of a role model's face.</summary>
+public class MeshControlHelper : ComponentBase
+{
+    /// <summary>The face of the role being made (the knead-face data's parts).</summary>
+    public SMDKneadFaceFinalData GetKneadFaceData()
+    {
+        return GameManager.gameManager.PlayerDataPool.KneadFaceData.ToFinalData();
+    }
+}
 public class KeyEvent : MonoBehaviour { }
 public class CombineSmrMgr : ComponentBase { }
 
@@ -69,6 +89,12 @@ public class GameSettingManager
 {
     public bool IsInited;
     public void Init() { IsInited = true; }
+    /// <summary>The quality a new role starts with: by the device's memory.</summary>
+    public static EGameQualitySetting GetDefaultGameQualitySetting()
+    {
+        int mb = SystemInfo.systemMemorySize;
+        return mb >= 6000 ? EGameQualitySetting.VeryHigh : mb >= 4000 ? EGameQualitySetting.High : mb >= 3000 ? EGameQualitySetting.Medium : EGameQualitySetting.Low;
+    }
 }
 
 /// <summary>
@@ -110,9 +136,11 @@ public class AreaItemManager
 public class SoundManager
 {
     public void Awake() { }
-    public float GetSoundVolume() { return PlayerPreferenceData.SystemMusic ? 1f : 0f; }
+    public bool EnableBGM = true;
+    public float GetSoundVolume() { return PlayerPreferenceData.SystemMusic == 1 ? 1f : 0f; }
     public void FixedUpdate() { }
-    public void PlaySoundEffect(int id, int count) { }
+    public void PlaySoundEffect(int id, float volume) { }
+    public void StopSoundEffect(int id) { }
 }
 
 /// <summary>Camera effects (shake, blur, ...) by type with the table's parameters.</summary>
@@ -222,6 +250,8 @@ public class QKDot
 {
     public static readonly QKDot Instance = new QKDot();
     public void Update() { }
+    /// <summary>Analytics: a screen the player reached.</summary>
+    public void RecordDot(string dot) { Debug.Log("QKDot: " + dot); }
 }
 
 public class FittingManager
@@ -295,7 +325,7 @@ public static class LogToFile
     public static void DelAll() { }
 }
 
-public class PlacardUI : ComponentBase
+public partial class PlacardUI : ComponentBase
 {
     public static PlacardUI inst;
 }
@@ -303,16 +333,12 @@ public class PlacardUI : ComponentBase
 public class KneadFaceUILogic : ComponentBase
 {
     public static bool IsShowingQualitySetPanel;
+    public bool IsInited;
 }
 
 public class MainChatUILogic : ComponentBase
 {
     public static bool IsShowingChatingSetPanel;
-}
-
-public partial class LoginUI : ComponentBase
-{
-    public static bool IsShowSvrLst;
 }
 
 public partial class UpAndRedPointManager

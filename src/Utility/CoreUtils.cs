@@ -75,11 +75,36 @@ public static class PlayerPreferenceData
         set { PlayerPrefs.SetInt("GameFrameQuality", value); }
     }
 
-    public static bool SystemMusic
+    /// <summary>1: music on.</summary>
+    public static int SystemMusic
     {
-        get { return PlayerPrefs.GetInt("SystemMusic", 1) == 1; }
-        set { PlayerPrefs.SetInt("SystemMusic", value ? 1 : 0); }
+        get { return PlayerPrefs.GetInt("SystemMusic", 1); }
+        set { PlayerPrefs.SetInt("SystemMusic", value); }
     }
+
+    public static float BGMVolume
+    {
+        get { return PlayerPrefs.GetFloat("BGMVolume", 1f); }
+        set { PlayerPrefs.SetFloat("BGMVolume", value); }
+    }
+
+    public static bool SelectGameFrameQualityLow { get { return GetBool("SelectGameFrameQualityLow", false); } set { SetBool("SelectGameFrameQualityLow", value); } }
+    public static bool SelectGameFrameQualityMiddle { get { return GetBool("SelectGameFrameQualityMiddle", false); } set { SetBool("SelectGameFrameQualityMiddle", value); } }
+    public static bool SelectGameFrameQualityHigh { get { return GetBool("SelectGameFrameQualityHigh", false); } set { SetBool("SelectGameFrameQualityHigh", value); } }
+    public static bool SelectGameFrameQualityVeryHigh { get { return GetBool("SelectGameFrameQualityVeryHigh", false); } set { SetBool("SelectGameFrameQualityVeryHigh", value); } }
+
+    /// <summary>The account last typed on the login screen (editor and custom-account builds).</summary>
+    public static string LastAccount
+    {
+        get { return PlayerPrefs.GetString("LastAccount", ""); }
+        set { PlayerPrefs.SetString("LastAccount", value); }
+    }
+
+    public static bool IsFirstLogin { get { return GetBool("IsFirstLogin", true); } set { SetBool("IsFirstLogin", value); } }
+    public static bool IsAgreeGameAgreement { get { return GetBool("IsAgreeGameAgreement", false); } set { SetBool("IsAgreeGameAgreement", value); } }
+
+    private static bool GetBool(string key, bool def) { return PlayerPrefs.GetInt(key, def ? 1 : 0) == 1; }
+    private static void SetBool(string key, bool value) { PlayerPrefs.SetInt(key, value ? 1 : 0); }
 }
 
 /// <summary>Client strings from table FB_ClientDictionary; {0}, {1}... take the arguments.</summary>

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Shark;
 
-public class GameServerHost
+public partial class GameServerHost
 {
     public class Client
     {
@@ -93,6 +93,7 @@ public class GameServerHost
     /// </summary>
     void Answer(Client client, object packet)
     {
+        if (AnswerLogin(client, packet)) return;
         switch (packet)
         {
             default: break;

@@ -54,6 +54,7 @@ public class ObjFactory
 public class ObjManager
 {
     public Obj_MainPlayer MainPlayer;
+    public static ObjManager GetInstance() { return Singleton<ObjManager>.Instance; }
     private readonly Dictionary<int, Obj_Character> m_Objs = new Dictionary<int, Obj_Character>();
 
     public void AddObj(Obj_Character obj) { m_Objs[obj.ServerID] = obj; }
