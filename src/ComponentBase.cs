@@ -68,6 +68,12 @@ public class ComponentBase
         Update();
     }
 
+    public void RemoveTimer(int id)
+    {
+        TimerManager.Inst.RemoveTimer(id);
+        if (m_Timers != null) m_Timers.Remove(id);
+    }
+
     /// <summary>A timer owned by this component: removed when it is destroyed.</summary>
     public int CreateAndAddTimer(float delay, float interval, int count, bool bIgnoreActive, Action<object> callback, object p1 = null, object p2 = null, object p3 = null)
     {

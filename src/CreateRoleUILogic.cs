@@ -382,7 +382,7 @@ public class CreateRoleUILogic : ComponentBase
     private int GetRandomIndex()
     {
         int vIndex = RandomHelper.Instance.Range(0, m_LeftBtnList.Length * 1000000) / 1000000;
-        vIndex = Mathf.Max(0, Mathf.Min(vIndex, m_LeftBtnList.Length));
+        vIndex = Mathf.Max(0, Mathf.Min(vIndex, m_LeftBtnList.Length - 1));
         return vIndex;
     }
 

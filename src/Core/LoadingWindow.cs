@@ -16,6 +16,14 @@ public static class LoadingWindow
         return scene == GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN ? "Login" : "Scene" + (int)scene;
     }
 
+    /// <summary>The loading screen's background, loaded ahead (after create role, before the first scene).</summary>
+    public static Texture BgTex { get; private set; }
+
+    public static void PrelaodBgTex()
+    {
+        if (BgTex == null) BgTex = Resources.Load<Texture>("Texture/LoadingBg");
+    }
+
     public static void LoadScene(GameDefine_Globe.SCENE_DEFINE scene)
     {
         if (!m_Hooked)

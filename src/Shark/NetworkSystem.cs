@@ -201,6 +201,14 @@ namespace Shark
         {
             Reset(true);
         }
+
+        /// <summary>
+        /// Asks the server for a role of the create-role screen's class (KneadFaceData.CurCreatePlayerId).
+        /// </summary>
+        public void CreateRole(string name, SMDKneadFaceFinalData kneadFace)
+        {
+            SendMessage(new CG_CreateRole { Name = name, CreatePlayerId = GameManager.gameManager.PlayerDataPool.KneadFaceData.CurCreatePlayerId, KneadFace = kneadFace });
+        }
     }
 }
 
