@@ -150,7 +150,7 @@ public partial class LoginUI
             CommonServerBtnInfo info = CheckAndAddComp<CommonServerBtnInfo>(go);
             info.Begin = begin;
             info.End = end;
-            go.GetComponentInChildren<UILabel>().text = begin + "-" + end;
+            go.transform.Find("Label").GetComponent<UILabel>().text = begin + "-" + end;
             UIEventListener.Get(go).onClick = tabGo => ShowRangeServers(info);
         }
         m_CommonServerBtn.SetActive(GetCommonServers().Count > 0 || GetRecommendServers().Count > 0);
@@ -231,10 +231,14 @@ public partial class LoginUI
             ShowCommonServers();
             return;
         }
-        foreach (CommonServerBtnInfo range in m_CommonServerBtn.transform.parent.GetComponentsInChildren<CommonServerBtnInfo>())
+        foreach (Transform tab in m_CommonServerBtn.transform.parent)
         {
-            ShowRangeServers(range);
-            return;
+            CommonServerBtnInfo range = ComponentFactory.Inst.GetComponent<CommonServerBtnInfo>(tab.gameObject);
+            if (range != null && tab.gameObject.activeSelf)
+            {
+                ShowRangeServers(range);
+                return;
+            }
         }
     }
 
