@@ -120,7 +120,12 @@ public class PlayerHost
             switch (cmd)
             {
                 case "wait":
-                    Engine.RunFor(float.Parse(rest, CultureInfo.InvariantCulture));
+                    // Frames are paced in real time, as the engine runs them, so that the game server keeps up.
+                    for (int n = Math.Max(1, (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.FrameTime)); n > 0 && !Engine.QuitRequested; n--)
+                    {
+                        Engine.RunFrame();
+                        System.Threading.Thread.Sleep((int)(Engine.FrameTime * 1000));
+                    }
                     break;
                 case "click":
                     if (!NGUIStandIn.Click(GameObject.Find(rest))) Out.WriteLine("click: no active object at " + rest);
