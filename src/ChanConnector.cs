@@ -31,10 +31,16 @@ public static class ChanConnector
         return (GetChannelId() ?? "").StartsWith("ixvivex");
     }
 
-    /// <summary>Signs in with the channel SDK; the stand-in answers at once with the player's account.</summary>
+    /// <summary>
+    /// Signs in with the channel SDK; the stand-in answers at once with the player's account. YSDK waits
+    /// for the player's choice of QQ or WeChat.
+    /// </summary>
     public static void StartLogin()
     {
-        OnLogin("channel");
+        if (IsYSDKChannel())
+            LogModule.DebugLog("ChanConnector: YSDK login waits for QQ or WeChat");
+        else
+            OnLogin("channel");
     }
 
     /// <summary>YSDK sign-in: 1 QQ, 2 WeChat.</summary>
