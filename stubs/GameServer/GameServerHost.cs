@@ -94,6 +94,7 @@ public partial class GameServerHost
     void Answer(Client client, object packet)
     {
         if (AnswerPData(client, packet)) return;
+        if (AnswerLogin(client, packet)) return;
         switch (packet)
         {
             default: break;
