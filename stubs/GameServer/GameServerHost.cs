@@ -93,8 +93,8 @@ public partial class GameServerHost
     /// </summary>
     void Answer(Client client, object packet)
     {
-        if (AnswerPData(client, packet)) return;
-        if (AnswerLogin(client, packet)) return;
+        bool answered = AnswerLogin(client, packet);
+        if (AnswerPData(client, packet) || answered) return;
         switch (packet)
         {
             default: break;

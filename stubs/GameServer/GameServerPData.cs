@@ -54,13 +54,13 @@ public partial class GameServerHost
         lock (m_States) return m_States.TryGetValue(client, out GC_SyncPlayerState s) ? s : null;
     }
 
-    /// <summary>After login's answer: the state follows enter game; the soul-stone asks are answered here.</summary>
+    /// <summary>Runs after login's answer: the state follows enter game; the soul-stone asks are answered here.</summary>
     bool AnswerPData(Client client, object packet)
     {
         switch (packet)
         {
-            case CG_EnterGame _:
-                SendPlayerState(client);
+            case CG_EnterGame enter:
+                if (m_Accounts.ContainsKey(client)) SendPlayerState(client);
                 return false;
             case CG_AddJieSoulStone_Ask jie:
                 FB_JieSoulStone jieRow = FB_JieSoulStoneProvider.Instance.GetDataById(jie.Id);
