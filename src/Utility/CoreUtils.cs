@@ -7,6 +7,13 @@ public static class BitOperator
 {
     public static bool GetBitFlag(int value, int bit) { return (value & (1 << bit)) != 0; }
     public static int SetBitFlag(int value, int bit, bool flag) { return flag ? value | (1 << bit) : value & ~(1 << bit); }
+    /// <summary>Bit index of a byte array bit set (bit i is bit i%8 of byte i/8); out of range reads false.</summary>
+    public static bool GetBitFlag(byte[] bits, int index) { return bits != null && index >= 0 && index / 8 < bits.Length && (bits[index / 8] & (1 << (index % 8))) != 0; }
+    public static void SetBitFlag(byte[] bits, int index, bool flag)
+    {
+        if (flag) bits[index / 8] |= (byte)(1 << (index % 8));
+        else bits[index / 8] &= (byte)~(1 << (index % 8));
+    }
 }
 
 /// <summary>Pooled lists: Get a cleared list, Recycle it when done.</summary>
@@ -75,11 +82,36 @@ public static class PlayerPreferenceData
         set { PlayerPrefs.SetInt("GameFrameQuality", value); }
     }
 
-    public static bool SystemMusic
+    /// <summary>1: music on.</summary>
+    public static int SystemMusic
     {
-        get { return PlayerPrefs.GetInt("SystemMusic", 1) == 1; }
-        set { PlayerPrefs.SetInt("SystemMusic", value ? 1 : 0); }
+        get { return PlayerPrefs.GetInt("SystemMusic", 1); }
+        set { PlayerPrefs.SetInt("SystemMusic", value); }
     }
+
+    public static float BGMVolume
+    {
+        get { return PlayerPrefs.GetFloat("BGMVolume", 1f); }
+        set { PlayerPrefs.SetFloat("BGMVolume", value); }
+    }
+
+    public static bool SelectGameFrameQualityLow { get { return GetBool("SelectGameFrameQualityLow", false); } set { SetBool("SelectGameFrameQualityLow", value); } }
+    public static bool SelectGameFrameQualityMiddle { get { return GetBool("SelectGameFrameQualityMiddle", false); } set { SetBool("SelectGameFrameQualityMiddle", value); } }
+    public static bool SelectGameFrameQualityHigh { get { return GetBool("SelectGameFrameQualityHigh", false); } set { SetBool("SelectGameFrameQualityHigh", value); } }
+    public static bool SelectGameFrameQualityVeryHigh { get { return GetBool("SelectGameFrameQualityVeryHigh", false); } set { SetBool("SelectGameFrameQualityVeryHigh", value); } }
+
+    /// <summary>The account last typed on the login screen (editor and custom-account builds).</summary>
+    public static string LastAccount
+    {
+        get { return PlayerPrefs.GetString("LastAccount", ""); }
+        set { PlayerPrefs.SetString("LastAccount", value); }
+    }
+
+    public static bool IsFirstLogin { get { return GetBool("IsFirstLogin", true); } set { SetBool("IsFirstLogin", value); } }
+    public static bool IsAgreeGameAgreement { get { return GetBool("IsAgreeGameAgreement", false); } set { SetBool("IsAgreeGameAgreement", value); } }
+
+    private static bool GetBool(string key, bool def) { return PlayerPrefs.GetInt(key, def ? 1 : 0) == 1; }
+    private static void SetBool(string key, bool value) { PlayerPrefs.SetInt(key, value ? 1 : 0); }
 }
 
 /// <summary>Client strings from table FB_ClientDictionary; {0}, {1}... take the arguments.</summary>
@@ -109,6 +141,31 @@ public static class Utils
     }
 
     public static void StopSceneMusic() { }
+
+    /// <summary>Big-number formats: 万 (10^4), 亿 (10^8), 万亿 (10^12), 亿亿 (10^16).</summary>
+    public static string Wan = "{0}万", Yi = "{0}亿", WanYi = "{0}万亿", YiYi = "{0}亿亿";
+
+    /// <summary>The colour tag of an item or pet name by quality (1 white .. 6 red).</summary>
+    public static string GetFellowNameColor(int quality)
+    {
+        switch (quality)
+        {
+            case 2: return "[5FFFB9]";
+            case 3: return "[4FC3FF]";
+            case 4: return "[E15BFF]";
+            case 5: return "[FF9A3C]";
+            case 6: return "[FF5D6B]";
+            default: return "[FFFFFF]";
+        }
+    }
+
+    /// <summary>A ShenQiRenZhu condition count: in 亿 from 10^8, in 万 from 10^5, else the number.</summary>
+    public static string GetShenQiRenZhuTagString(long num)
+    {
+        if (num >= 100000000) return string.Format(Yi, num / 100000000);
+        if (num >= 100000) return string.Format(Wan, num / 10000);
+        return num.ToString();
+    }
 
     /// <summary>Screens with an unusual aspect: anchors are not limited to the safe area.</summary>
     public static bool IsExternScreenNotLimit()

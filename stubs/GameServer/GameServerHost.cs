@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Shark;
 
-public class GameServerHost
+public partial class GameServerHost
 {
     public class Client
     {
@@ -93,6 +93,8 @@ public class GameServerHost
     /// </summary>
     void Answer(Client client, object packet)
     {
+        bool answered = AnswerLogin(client, packet);
+        if (AnswerPData(client, packet) || answered) return;
         switch (packet)
         {
             default: break;

@@ -19,11 +19,14 @@ namespace Games.LogicObj
     public class BaseAttr
     {
         public int RoleBaseID;
+        public int WingId;
     }
 
     public class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
+        /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
+        public long ShowWarPetId { get { return GameManager.gameManager.PlayerDataPool.ShowWarPetId; } set { GameManager.gameManager.PlayerDataPool.ShowWarPetId = value; } }
         public void Clear() { }
         public GameDefine_Globe.SCENE_TYPE GetCurrentSceneType()
         {
@@ -54,6 +57,7 @@ public class ObjFactory
 public class ObjManager
 {
     public Obj_MainPlayer MainPlayer;
+    public static ObjManager GetInstance() { return Singleton<ObjManager>.Instance; }
     private readonly Dictionary<int, Obj_Character> m_Objs = new Dictionary<int, Obj_Character>();
 
     public void AddObj(Obj_Character obj) { m_Objs[obj.ServerID] = obj; }
