@@ -129,6 +129,7 @@ public class CEventManager
     public void FireEvent<T>(EEventType e, T arg) { Fire(e, arg); }
     public void FireEvent<T1, T2>(EEventType e, T1 arg1, T2 arg2) { Fire(e, arg1, arg2); }
     public void FireEvent<T1, T2, T3>(EEventType e, T1 arg1, T2 arg2, T3 arg3) { Fire(e, arg1, arg2, arg3); }
+    public void FireEvent<T1, T2, T3, T4>(EEventType e, T1 arg1, T2 arg2, T3 arg3, T4 arg4) { Fire(e, arg1, arg2, arg3, arg4); }
 
     private void Fire(EEventType e, params object[] args)
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// button closes the box, then runs its callback. A box opened with no title shows the first
 /// text as its content.
 /// </summary>
-public class MessageBoxLogic : ComponentBase
+public partial class MessageBoxLogic : ComponentBase
 {
     private static string s_Title, s_Content;
     private static Action<object> s_OnOK, s_OnCancel;

@@ -4,7 +4,7 @@ using Shark;
 using UnityEngine;
 
 /// <summary>Screen ids the code names.</summary>
-public static class UIInfo
+public static partial class UIInfo
 {
     public const int LoginUI = 31;
     public const int MessageBox = 9001;
@@ -16,7 +16,7 @@ public static class UIInfo
 /// and the kind, which picks the root under the "UI Root": 0 BaseUIRoot, 1 PopUIRoot, 2 TipUIRoot,
 /// 3 MessageUIRoot. The current screen (m_CurUIId) is the last open base or pop screen.
 /// </summary>
-public class UIManager
+public partial class UIManager
 {
     public delegate void OnOpenUIDelegate(bool bSuccess, object[] param);
 

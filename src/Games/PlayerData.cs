@@ -33,7 +33,7 @@ namespace Games.Player
     }
 
     /// <summary>The player's money by type.</summary>
-    public class PlayerMoney
+    public partial class PlayerMoney
     {
         private readonly Dictionary<MONEYTYPE, long> m_Money = new Dictionary<MONEYTYPE, long>();
 
@@ -74,6 +74,8 @@ public partial class PlayerData
 public enum EMissionDataId
 {
     MDID_GUAJISETBIT = 60,
+    /// <summary>Guild upgrades done (missions 102 and 155 open their screens while 0).</summary>
+    EMDI_ID_Upgrage_Guild_Count = 3001,
     /// <summary>Today's "KDKD" activity flag (ArtifactData condition IsDut).</summary>
     OPERATION_KDKD_QI = 2810,
     /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>

@@ -18,7 +18,7 @@ public class LoginData
     public bool m_isOpenedPlacardUI;
 }
 public class PreLoadManager { }
-public class DestinyManager { }
+public partial class DestinyManager { }
 public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
@@ -35,7 +35,7 @@ public class GuildManager { }
 public class QuestionManager { }
 public class MailManager { }
 public class TeamManager { }
-public class AuctionManager { }
+public partial class AuctionManager { }
 public class EquipSetStoneManager { }
 public class EquipFusionManager { }
 public class MarryManager { }
@@ -85,7 +85,7 @@ public class ColorManager
     public void InitColor() { IsInited = true; }
 }
 
-public class GuideManager
+public partial class GuideManager
 {
     public bool IsInited;
     public void InitGuide() { IsInited = true; }
@@ -124,14 +124,14 @@ public class FuncEventManager
 }
 
 /// <summary>Group points of the current scene (built at scene load end, dropped before a change).</summary>
-public class GroupPointManager
+public partial class GroupPointManager
 {
     public readonly List<int> SceneGroupPoints = new List<int>();
     public void ClearSceneGroupPoint() { SceneGroupPoints.Clear(); }
-    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); }
+    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); InitMissionScene(); }
 }
 
-public class AreaItemManager
+public partial class AreaItemManager
 {
     public readonly List<int> SceneAreaItems = new List<int>();
     public void ClearAreaItem() { SceneAreaItems.Clear(); }
@@ -163,7 +163,7 @@ public class ProcessInput
     public void ReleaseTouch() { }
 }
 
-public class AutoSearch
+public partial class AutoSearch
 {
     public bool IsAutoSearching { get; set; }
     public void Update() { }
@@ -261,7 +261,7 @@ public class QKDot
 }
 
 /// <summary>The try-on preview: the model id of each fitting slot (wing, mount).</summary>
-public class FittingManager
+public partial class FittingManager
 {
     public readonly Dictionary<EFittingType, int> EquipIds = new Dictionary<EFittingType, int>();
     public void CleanUp() { EquipIds.Clear(); }
@@ -273,7 +273,7 @@ public class GameObjPool
     public void Update() { }
 }
 
-public class CameraLogic
+public partial class CameraLogic
 {
     public static readonly CameraLogic Instance = new CameraLogic();
     public void DoLateUpdate() { }

@@ -7,3 +7,9 @@ public class WeatherManager
     public void Init() { }
     public void FixedUpdate() { }
 }
+
+// UpAndRedPointManager.cs (not in the build yet) holds this enum; whoever brings that file in deletes it here.
+public partial class UpAndRedPointManager
+{
+    public enum ESelectType { RedPoint, LevelMission, ItemMission }
+}

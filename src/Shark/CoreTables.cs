@@ -54,7 +54,8 @@ namespace Shark
         public int ID;
         public int CoolDownTimeMDID;
         public int CoolDownTime;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]); }
+        public int SceneId;
+        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]); SceneId = p.Length > 3 ? TabRow.Int(p[3]) : 0; }
         public int GetId() { return ID; }
     }
     public class FB_CopySceneLimit : CopySceneLimit { }
@@ -64,7 +65,10 @@ namespace Shark
     {
         public int ID;
         public int CharModelID;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CharModelID = TabRow.Int(p[1]); }
+        public string Name;
+        public int Type;
+        public int Id { get { return ID; } }
+        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CharModelID = TabRow.Int(p[1]); Name = p.Length > 2 ? p[2] : ""; Type = p.Length > 3 ? TabRow.Int(p[3]) : 0; }
         public int GetId() { return ID; }
     }
     public class FB_RoleBaseAttrProvider : DataInstance<FB_RoleBaseAttr> { }

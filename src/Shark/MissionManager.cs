@@ -761,13 +761,13 @@ namespace Shark
                     {
                         // The fly-bus target point is read from the BusPos row picked by the
                         // mission's index in BusConst.MissionIds.
-                        Vector3 nPos = BusConst.BusPos[nFlyBusIndex][BusConst.BusPos.Length];
+                        Vector3 nPos = BusConst.BusPos[nFlyBusIndex][BusConst.BusPos[nFlyBusIndex].Length - 1];
 
                         float x = nPos.x;
                         float y = nPos.y;
                         float z = nPos.z;
                         int nCSceneId = GameManager.gameManager.RunningScene;
-                        AutoSearchPoint vPoint = new AutoSearchPoint(nCSceneId, x, y, 0, vUnit.MissionId, z,false);
+                        AutoSearchPoint vPoint = new AutoSearchPoint(nCSceneId, x, z, 0, vUnit.MissionId, y, false);
                         // When the bus run ends, Mission_Submit_Bus gets nMissionId as objs[0] and
                         // submits it.
                         GameManager.gameManager.AutoSearch.BuildFlyBus(nFlyBusIndex, vPoint, Mission_Submit_Bus, nMissionId);
@@ -2411,7 +2411,7 @@ namespace Shark
                     mainplayer.OnSelectTarget(selectChar);
                 }
 
-                if (Convert.ToBoolean(objects[1]))
+                if (objects.Length > 2 && Convert.ToBoolean(objects[2]))
                 {
                     if (mainplayer.IsInTeamShip() && mainplayer.IsTeamLeader())
                     {

@@ -151,8 +151,8 @@ namespace Shark
     {
         public int ID;
         public string Name;
-        public int Quality, UseParam;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); Name = r.Str(); Quality = r.Int(); UseParam = r.Int(); }
+        public int Quality, UseParam, GetPathID;
+        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); Name = r.Str(); Quality = r.Int(); UseParam = r.Int(); GetPathID = r.Int(); }
         public int GetId() { return ID; }
     }
     public class FB_CommonItemProvider : DataInstance<FB_CommonItem> { }

@@ -115,7 +115,7 @@ public static class PlayerPreferenceData
 }
 
 /// <summary>Client strings from table FB_ClientDictionary; {0}, {1}... take the arguments.</summary>
-public static class StrDictionary
+public static partial class StrDictionary
 {
     public static string GetClientDictionaryString(int id, params object[] args)
     {
@@ -129,7 +129,7 @@ public static class StrDictionary
     }
 }
 
-public static class Utils
+public static partial class Utils
 {
     /// <summary>Common strings read once the tables are loaded.</summary>
     public static readonly Dictionary<int, string> CommonStr = new Dictionary<int, string>();

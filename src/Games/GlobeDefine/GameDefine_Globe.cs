@@ -1,6 +1,6 @@
 namespace Games.GlobeDefine
 {
-    public class GameDefine_Globe
+    public partial class GameDefine_Globe
     {
         /// <summary>Scene ids; the login scene is 0.</summary>
         public enum SCENE_DEFINE

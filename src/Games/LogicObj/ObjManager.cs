@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Games.LogicObj
 {
     /// <summary>A character in the scene, bound to its GameObject.</summary>
-    public class Obj_Character : ComponentBase
+    public partial class Obj_Character : ComponentBase
     {
         public int ServerID;
         public readonly BaseAttr BaseAttr = new BaseAttr();
@@ -16,13 +16,13 @@ namespace Games.LogicObj
         public virtual float GetFlyNameBoardHeight() { return 0f; }
     }
 
-    public class BaseAttr
+    public partial class BaseAttr
     {
         public int RoleBaseID;
         public int WingId;
     }
 
-    public class Obj_MainPlayer : Obj_Character
+    public partial class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
         /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
@@ -35,7 +35,7 @@ namespace Games.LogicObj
         }
     }
 
-    public class Obj_NPC : Obj_Character { }
+    public partial class Obj_NPC : Obj_Character { }
     public class Obj_OtherPlayer : Obj_Character { }
 
     public class Obj_GroupPoint : ComponentBase { public float DeltaHeight; public float GetDeltaHeight() { return DeltaHeight; } }
@@ -46,7 +46,7 @@ namespace Games.LogicObj
 }
 
 /// <summary>Scene objects' logic, looked up by GameObject.</summary>
-public class ObjFactory
+public partial class ObjFactory
 {
     public static readonly ObjFactory Inst = new ObjFactory();
     public void ObjUpdate() { }
@@ -54,7 +54,7 @@ public class ObjFactory
 }
 
 /// <summary>The characters of the current scene, by server id, and the main player.</summary>
-public class ObjManager
+public partial class ObjManager
 {
     public Obj_MainPlayer MainPlayer;
     public static ObjManager GetInstance() { return Singleton<ObjManager>.Instance; }

@@ -156,7 +156,7 @@ public partial class ConstantConfig
     public enum EMenpaiMoneyQuan { MoneyQuan_menpai = 5 }
 }
 
-namespace Games.Scene
+namespace Shark
 {
     public class Scene
     {

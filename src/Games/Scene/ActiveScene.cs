@@ -6,7 +6,7 @@ namespace Games.Scene
     /// The loaded scene's shared objects: the main camera and the roots of the model-preview
     /// ("fake object") cameras.
     /// </summary>
-    public class ActiveScene
+    public partial class ActiveScene
     {
         public GameObject FakeObjRoot;
         public GameObject TeamFakeObjRoot;
