@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The bridge between the game logic and the graphics side.
 /// </summary>
-public class GfxLogicBrige
+public partial class GfxLogicBrige
 {
     private static readonly GfxLogicBrige m_sInstance = new GfxLogicBrige();
 

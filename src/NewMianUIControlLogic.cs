@@ -52,17 +52,21 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private void ShowSkillRoot()
 	{
 		CEventManager.Instance.FireEvent(EEventType.Event_ControlMenuEffect_Blood, true);
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Bottom, 190);
-		if (objByAnchor == null)
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
+		if (objByAnchor != null)
 		{
+			objByAnchor.transform.localPosition = Vector3.zero;
+			objByAnchor.SetActive(true);
 		}
 	}
 
 	private void CloseSkillRoot()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Bottom, 190);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
 		if (objByAnchor != null)
 		{
+			objByAnchor.transform.localPosition = m_ClosePos;
+			objByAnchor.SetActive(false);
 		}
 	}
 

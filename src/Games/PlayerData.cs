@@ -53,6 +53,8 @@ namespace Games.Player
 public class PlayerData
 {
     public bool IsChatRoomShot;
+    /// <summary>Opened functions, one bit per function id.</summary>
+    public int FunctionOpen;
     public AvatarData AvatarData = new AvatarData();
     public PlayerMoney Money = new PlayerMoney();
     public KneadFaceData KneadFaceData = new KneadFaceData();

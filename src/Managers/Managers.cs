@@ -18,7 +18,7 @@ public class LoginData
     public bool m_isOpenedPlacardUI;
 }
 public class PreLoadManager { }
-public class DestinyManager { }
+public partial class DestinyManager { }
 public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
@@ -151,10 +151,8 @@ public class CameraEffectManager
     public void Hide(int type) { Showing.Remove(type); }
 }
 
-public class ProcessInput
+public partial class ProcessInput
 {
-    public void Update() { }
-    public void ReleaseTouch() { }
 }
 
 public class AutoSearch
@@ -264,10 +262,9 @@ public class GameObjPool
     public void Update() { }
 }
 
-public class CameraLogic
+public partial class CameraLogic
 {
     public static readonly CameraLogic Instance = new CameraLogic();
-    public void DoLateUpdate() { }
 }
 
 public class GlobalVariables
@@ -277,9 +274,8 @@ public class GlobalVariables
 }
 
 /// <summary>Wires graphics events to the logic.</summary>
-public static class GfxEventHandler
+public static partial class GfxEventHandler
 {
-    public static void RegistEvent() { }
 }
 
 public static class DamageBoardManager

@@ -17,3 +17,6 @@ public class WeatherManager
     public void Init() { }
     public void FixedUpdate() { }
 }
+
+/// <summary>XianShiMiaoSha2Enter.cs: the main screen's left region binds it (NewMianUIControlLogic.2.cs).</summary>
+public class XianShiMiaoSha2Enter : ComponentBase { }

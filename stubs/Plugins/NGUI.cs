@@ -273,6 +273,8 @@ public class UICamera : MonoBehaviour
     public static Vector2 lastEventPosition;
     public static GameObject hoveredObject, selectedObject;
     public static int currentTouchID = -100;
+    /// <summary>The camera of the first UICamera in the scene (the UI camera).</summary>
+    public static Camera mainCamera { get { var u = UnityEngine.Object.FindObjectOfType<UICamera>(); return u != null ? u.GetComponent<Camera>() : null; } }
 }
 
 /// <summary>Anchoring is not laid out here; the game sets its screen-limit check hook.</summary>
@@ -301,6 +303,14 @@ public static class NGUITools
         go.transform.localScale = Vector3.one;
         if (parent != null) go.layer = parent.layer;
         return go;
+    }
+    /// <summary>The depth a raycast sees: panel depth * 1000 + widget depth of the object's widget (or its first child widget); 0 without one.</summary>
+    public static int CalculateRaycastDepth(GameObject go)
+    {
+        var w = go.GetComponent<UIWidget>() ?? go.GetComponentInChildren<UIWidget>();
+        if (w == null) return 0;
+        var p = FindInParents<UIPanel>(w.gameObject);
+        return (p != null ? p.depth * 1000 : 0) + w.depth;
     }
     public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
     public static bool GetActive(GameObject go) => go != null && go.activeInHierarchy;

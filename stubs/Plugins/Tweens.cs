@@ -6,6 +6,8 @@ public abstract class UITweener : MonoBehaviour
 {
     public enum Style { Once, Loop, PingPong }
     public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+    public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+    public Method method = Method.Linear;
     public static UITweener current;
     public Style style = Style.Once;
     public bool ignoreTimeScale = true;
@@ -62,7 +64,11 @@ public abstract class UITweener : MonoBehaviour
 
     public void Sample(float factor, bool isFinished)
     {
-        OnUpdate(Mathf.Clamp01(factor), isFinished);
+        float f = Mathf.Clamp01(factor);
+        if (method == Method.EaseIn) f = f * f;
+        else if (method == Method.EaseOut) f = 1f - (1f - f) * (1f - f);
+        else if (method == Method.EaseInOut) f = f * f * (3f - 2f * f);
+        OnUpdate(f, isFinished);
     }
     public void PlayForward() => Play(true);
     public void PlayReverse() => Play(false);

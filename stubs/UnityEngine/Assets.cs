@@ -167,6 +167,9 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; }
+        public Ray ScreenPointToRay(Vector3 position) => CameraProjection.ScreenRay(this, position);
+        public Vector3 WorldToScreenPoint(Vector3 position) => CameraProjection.WorldToScreen(this, position);
+        public Vector3 ScreenToWorldPoint(Vector3 position) => CameraProjection.ScreenToWorld(this, position);
         /// <summary>The first enabled camera tagged MainCamera in the scene.</summary>
         public static Camera main
         {

@@ -24,6 +24,8 @@ namespace Games.LogicObj
     public class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
+        public bool IsFlying;
+        public bool IsSkillProgressing;
         public void Clear() { }
         public GameDefine_Globe.SCENE_TYPE GetCurrentSceneType()
         {
