@@ -13,3 +13,6 @@ public partial class UpAndRedPointManager
 {
     public enum ESelectType { RedPoint, LevelMission, ItemMission }
 }
+
+/// <summary>XianShiMiaoSha2Enter.cs: the main screen's left region binds it (NewMianUIControlLogic.2.cs).</summary>
+public class XianShiMiaoSha2Enter : ComponentBase { }
