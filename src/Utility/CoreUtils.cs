@@ -6,7 +6,6 @@ using UnityEngine;
 public static class BitOperator
 {
     public static bool GetBitFlag(int value, int bit) { return (value & (1 << bit)) != 0; }
-    public static int SetBitFlag(int value, int bit, bool flag) { return flag ? value | (1 << bit) : value & ~(1 << bit); }
 }
 
 /// <summary>Pooled lists: Get a cleared list, Recycle it when done.</summary>
