@@ -8,7 +8,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public class Object
@@ -19,7 +18,6 @@ namespace UnityEngine
         internal bool m_destroyed;
         string m_name;
         public virtual string name { get => m_name ?? ""; set => m_name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => m_id;
         internal virtual bool IsAlive => !m_destroyed;
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -36,7 +34,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_dontDestroy = true;
+            if (go == null) return;
+            if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else go.m_dontDestroy = true;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
@@ -50,10 +50,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Prefabs.Instantiate(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
         {
-            var o = Prefabs.Instantiate(original, parent, false);
-            var tr = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (tr != null) { tr.position = position; tr.rotation = rotation; }
-            return (T)o;
+            return (T)Prefabs.Instantiate(original, parent, false, (position, rotation));
         }
         public static Object Instantiate(Object original) => Prefabs.Instantiate(original, null, false);
         public static Object Instantiate(Object original, Transform parent) => Prefabs.Instantiate(original, parent, false);
@@ -67,7 +64,6 @@ namespace UnityEngine
         internal Transform m_transform;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }

@@ -160,7 +160,7 @@ namespace UnityEngine
 
         // ---------- Instantiate ----------
 
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays, (Vector3 pos, Quaternion rot)? place = null)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -178,6 +178,7 @@ namespace UnityEngine
             var t = clone.transform;
             Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
             if (parent != null) { t.m_parent = parent; parent.m_children.Add(t); }
+            if (place != null) (wp, wr, worldPositionStays) = (place.Value.pos, place.Value.rot, true);
             if (parent == null || worldPositionStays) { t.position = wp; t.rotation = wr; }
             foreach (var x in t.SelfAndDescendants()) x.gameObject.m_template = false;
             if (t.m_parent == null) Engine.AddRoot(clone);
