@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 /// <summary>
@@ -19,6 +20,7 @@ public class GC_SyncPlayerState
     [ProtoMember(10)] public SMDTreasureHuntData TreasureHunt;
     [ProtoMember(11)] public SMDVIPInvestData VIPInvest;
     [ProtoMember(12)] public SMDStarCraftUserData StarCraft;
+    [ProtoMember(13)] public List<SMDMissionDataSlot> MissionData = new List<SMDMissionDataSlot>();
 }
 
 public static class GC_SyncPlayerStateHandler
@@ -27,5 +29,6 @@ public static class GC_SyncPlayerStateHandler
     {
         GameManager.gameManager.PlayerDataPool.ApplyState(packet);
         if (packet.StarCraft != null) GameManager.gameManager.XingYuRacingManager.InitXingYuData(packet.StarCraft);
+        foreach (SMDMissionDataSlot slot in packet.MissionData) GameManager.gameManager.MissionManager.Missions.SetMissionDataById(slot.Id, slot.Value);
     }
 }

@@ -320,7 +320,11 @@ public class PlayerDataTests : IDisposable
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_UsedEquipStarHoie, 7, 3001));
         Assert.False(ok(EArtifactConditionType.DeityCornerstone_UsedEquipStarHoie, 8, 3001));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsChallenge, 0, 11100001));
-        Assert.False(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));
+        Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsDut, 0, -1));      // mission data 2810 from the server
+        Assert.False(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));     // recruited 2020-01-01
+        DateTime recruited = DateTime.Now.AddDays(-20);
+        GameManager.gameManager.MissionManager.Missions.SetMissionDataById((int)EMissionDataId.ZhaoMuVip, recruited.Year % 100 * 10000 + recruited.Month * 100 + recruited.Day);
+        Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_VipLv, 5, -1));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsBuyOrUpLvInvest, 0, -1));
         // Labels: red short of the target, green when met; big numbers in 万.

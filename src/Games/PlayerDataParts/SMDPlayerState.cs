@@ -40,6 +40,13 @@ using ProtoBuf;
     [ProtoMember(3)] public int Level;
 }
 
+/// <summary>A mission data slot (EMissionDataId) and its value.</summary>
+[ProtoContract] public class SMDMissionDataSlot
+{
+    [ProtoMember(1)] public int Id;
+    [ProtoMember(2)] public int Value;
+}
+
 [ProtoContract] public class SMDItem
 {
     [ProtoMember(1)] public int ItemId;
