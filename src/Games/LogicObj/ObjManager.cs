@@ -27,8 +27,6 @@ namespace Games.LogicObj
         public bool m_IsChangeScene;
         /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
         public long ShowWarPetId { get { return GameManager.gameManager.PlayerDataPool.ShowWarPetId; } set { GameManager.gameManager.PlayerDataPool.ShowWarPetId = value; } }
-        public bool IsFlying;
-        public bool IsSkillProgressing;
         public void Clear() { }
         public GameDefine_Globe.SCENE_TYPE GetCurrentSceneType()
         {

@@ -390,12 +390,10 @@ public partial class FittingManager { public bool IsFitting; }
 /// <summary>The camera distance missions 77/78 set and restore.</summary>
 public partial class CameraLogic
 {
-    public float Distance = 10f, MarkedDistance = 10f;
-    public bool IsAutoPathingCamera;
+    public float MarkedDistance = 10f;
     public void MarkDistance() { MarkedDistance = Distance; }
     public void SetCameraDistance(float distance) { Distance = distance; }
     public void ResetBloodDistance() { Distance = MarkedDistance; }
-    public void StartAutoPathingCamera() { IsAutoPathingCamera = true; }
 }
 
 /// <summary>Destiny copy scenes: FB_SceneClass type 3.</summary>
