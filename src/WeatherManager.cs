@@ -362,7 +362,7 @@ public class WeatherManager
         Shader.SetGlobalFloat("_FirstShadowFactor", nShaderData.FirstShadowFactor);
         Shader.SetGlobalFloat("_FirstFinalPower", nShaderData.FirstFinalPower);
         Shader.SetGlobalFloat("_SecondShadowFactor", nShaderData.SecondShadowFactor);
-        Shader.SetGlobalFloat("_SecondFinalPower", nShaderData.SecondShadowFactor);
+        Shader.SetGlobalFloat("_SecondFinalPower", nShaderData.SecondFinalPower);
 
         Shader.SetGlobalFloat("_FogStart", nShaderData.FogStart);
         Shader.SetGlobalFloat("_FogEnd", nShaderData.FogEnd);
@@ -374,9 +374,9 @@ public class WeatherManager
         Shader.SetGlobalColor("_LightColDay", FittingTool.ConvetIntToColor(nShaderData.PBRLightColorDay));
         Shader.SetGlobalColor("_LightCol2Day", FittingTool.ConvetIntToColor(nShaderData.PBRBackLightColorDay));
 
-        Shader.SetGlobalColor("_AmbientPBRNight", FittingTool.ConvetIntToColor(nShaderData.PBRAmbientColorDay));
-        Shader.SetGlobalColor("_LightColNight", FittingTool.ConvetIntToColor(nShaderData.PBRLightColorDay));
-        Shader.SetGlobalColor("_LightCol2Night", FittingTool.ConvetIntToColor(nShaderData.PBRBackLightColorDay));
+        Shader.SetGlobalColor("_AmbientPBRNight", FittingTool.ConvetIntToColor(nShaderData.PBRAmbientColorNight));
+        Shader.SetGlobalColor("_LightColNight", FittingTool.ConvetIntToColor(nShaderData.PBRLightColorNight));
+        Shader.SetGlobalColor("_LightCol2Night", FittingTool.ConvetIntToColor(nShaderData.PBRBackLightColorNight));
     }
     #endregion
 

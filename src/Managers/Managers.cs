@@ -23,7 +23,7 @@ public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
 public class NewSkillSceneManager { }
-public class ServerConfig
+public partial class ServerConfig
 {
     /// <summary>The star-racing (ShenYu) switch and season window, and a fixed camp for special servers (0: none).</summary>
     public bool IsShenYuOpen;
@@ -344,11 +344,6 @@ public class KneadFaceUILogic : ComponentBase
 public class MainChatUILogic : ComponentBase
 {
     public static bool IsShowingChatingSetPanel;
-}
-
-public partial class UpAndRedPointManager
-{
-    public void Update() { }
 }
 
 /// <summary>The switches that gate GameManager's ticks; all on.</summary>

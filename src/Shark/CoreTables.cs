@@ -43,7 +43,13 @@ namespace Shark
         public int SceneID;
         public int Type;
         public float WaitMoment;
-        public void Load(string row) { string[] p = TabRow.Split(row); SceneID = TabRow.Int(p[0]); Type = TabRow.Int(p[1]); WaitMoment = TabRow.Float(p[2]); }
+        /// <summary>Weather: fog colours (packed 0xRRGGBB) and the FB_SceneShaderParam row (0 or less: none).</summary>
+        public int FogColorNoon, FogColorMoringOrDusk, FogColorNight, ShaderParamID;
+        public void Load(string row)
+        {
+            string[] p = TabRow.Split(row); SceneID = TabRow.Int(p[0]); Type = TabRow.Int(p[1]); WaitMoment = TabRow.Float(p[2]);
+            if (p.Length > 6) { FogColorNoon = System.Convert.ToInt32(p[3], 16); FogColorMoringOrDusk = System.Convert.ToInt32(p[4], 16); FogColorNight = System.Convert.ToInt32(p[5], 16); ShaderParamID = TabRow.Int(p[6]); }
+        }
         public int GetId() { return SceneID; }
     }
     public class FB_SceneClassProvider : DataInstance<FB_SceneClass> { }

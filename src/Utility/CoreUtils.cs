@@ -62,6 +62,9 @@ public static class PlayerPreferenceData
         if (!PlayerPrefs.HasKey("GameFrameQuality")) GameFrameQuality = (int)EGameQualitySetting.VeryHigh;
     }
 
+    /// <summary>The settings' "weather off" switch (WeatherManager).</summary>
+    public static bool ShutWeatherMgr { get { return GetBool("ShutWeatherMgr", false); } set { SetBool("ShutWeatherMgr", value); } }
+
     public static bool AutoCombatWhenAFK
     {
         get { return PlayerPrefs.GetInt("AutoCombatWhenAFK", 1) == 1; }

@@ -1,0 +1,7 @@
+using System;
+
+public partial class ServerConfig
+{
+    /// <summary>The keepsake exchange shop's window (UpAndRedPointManager.CheckXinWuDuiHuanShop).</summary>
+    public DateTime XinWuExchangeStartTime, XinWuExchangeEndTime;
+}
