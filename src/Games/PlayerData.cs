@@ -80,6 +80,12 @@ public enum EMissionDataId
     OPERATION_KDKD_QI = 2810,
     /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>
     ZhaoMuVip = 2811,
+    // Recharge and flash sale (issues 10, 11): the recharge total, the first-recharge tiers claimed (bit tier+1),
+    // the ChongJi gifts claimed (bit MDIndex), the ChongJi begin time (seconds since 1970).
+    EMD_MONTH_CARD_COST_FOR_RMB = 470,
+    EMD_NEW_FIRST_RECHARGE = 2802,
+    MDI_ChongJiGetGiftMask = 2803,
+    MDI_StartChongJiTime = 2804,
 }
 
 /// <summary>The player's missions and mission data slots.</summary>

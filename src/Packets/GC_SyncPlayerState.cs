@@ -30,5 +30,6 @@ public static class GC_SyncPlayerStateHandler
         GameManager.gameManager.PlayerDataPool.ApplyState(packet);
         if (packet.StarCraft != null) GameManager.gameManager.XingYuRacingManager.InitXingYuData(packet.StarCraft);
         foreach (SMDMissionDataSlot slot in packet.MissionData) GameManager.gameManager.MissionManager.Missions.SetMissionDataById(slot.Id, slot.Value);
+        if (packet.MissionData.Count > 0) CEventManager.Instance.FireEvent(EEventType.Event_MissionChange);
     }
 }

@@ -94,7 +94,7 @@ public partial class GameServerHost
     void Answer(Client client, object packet)
     {
         bool answered = AnswerLogin(client, packet);
-        if (AnswerPData(client, packet) || answered) return;
+        if (AnswerPData(client, packet) | AnswerRedPay(client, packet) | answered) return;
         switch (packet)
         {
             default: break;

@@ -211,7 +211,11 @@ public class PlayerHost
     public string Dump(string path = null)
     {
         var sb = new StringBuilder();
-        if (path == null) foreach (var r in Engine.Roots.ToList()) Dump(r.transform, 0, sb);
+        if (path == null)
+        {
+            foreach (var r in Engine.Roots.ToList()) Dump(r.transform, 0, sb);
+            DumpLighting(sb);
+        }
         else
         {
             var go = FindAny(path);
@@ -219,6 +223,26 @@ public class PlayerHost
         }
         return sb.ToString();
     }
+    /// <summary>The lighting the game set: shader keywords, then each global shader value.</summary>
+    static void DumpLighting(StringBuilder sb)
+    {
+        var globals = Engine.ShaderGlobals;
+        var keywords = Engine.ShaderKeywords;
+        if (globals.Count == 0 && keywords.Count == 0) return;
+        sb.Append("lighting: keywords ").AppendLine(string.Join(" ", keywords));
+        foreach (var g in globals)
+        {
+            string v = g.Value switch
+            {
+                float f => FormattableString.Invariant($"{f:0.###}"),
+                Color c => FormattableString.Invariant($"rgba({c.r:0.###},{c.g:0.###},{c.b:0.###},{c.a:0.###})"),
+                Vector4 w => FormattableString.Invariant($"({w.x:0.###},{w.y:0.###},{w.z:0.###},{w.w:0.###})"),
+                _ => g.Value?.ToString() ?? "null",
+            };
+            sb.Append("  ").Append(g.Key).Append(" = ").AppendLine(v);
+        }
+    }
+
     static void Dump(Transform t, int depth, StringBuilder sb)
     {
         var go = t.gameObject;

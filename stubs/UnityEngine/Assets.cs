@@ -83,6 +83,8 @@ namespace UnityEngine
         public static void DisableKeyword(string keyword) => s_keywords.Remove(keyword);
         public static bool IsKeywordEnabled(string keyword) => s_keywords.Contains(keyword);
         internal static void Clear() { s_globals.Clear(); s_keywords.Clear(); s_shaders.Clear(); }
+        internal static IEnumerable<KeyValuePair<string, object>> Globals => s_globals;
+        internal static IEnumerable<string> Keywords => s_keywords;
     }
 
     public class Material : Object

@@ -41,6 +41,9 @@ namespace UnityEngine.StandIn
 
         public static IReadOnlyList<GameObject> Roots => s_roots;
         public static IReadOnlyList<string> LogLines => s_log;
+        /// <summary>The global shader values and keywords the game set (the screen's lighting), sorted by name.</summary>
+        public static List<KeyValuePair<string, object>> ShaderGlobals => Shader.Globals.OrderBy(g => g.Key, StringComparer.Ordinal).ToList();
+        public static List<string> ShaderKeywords => Shader.Keywords.OrderBy(k => k, StringComparer.Ordinal).ToList();
         /// <summary>Log lines since the last call.</summary>
         public static List<string> TakeLog() { lock (s_log) { var l = s_log.Skip(s_logRead).ToList(); s_logRead = s_log.Count; return l; } }
         /// <summary>Thread-safe: socket threads may log too.</summary>
