@@ -73,6 +73,10 @@ public partial class PlayerData
 /// <summary>Ids of the mission data slots (ints kept by the server per player).</summary>
 public enum EMissionDataId
 {
+    // The menus' slots (issue 9)
+    EMDI_CrossServerLastTime = 1900, EMDI_LevelCompensateId = 1901, EMDI_SYH_Jianbaoge_Id = 1902, EMDI_SYH_Niudanji_Id = 1903,
+    EMDId_Range_Need_Start = 1965, EMDId_Range_Need_End = 1982, EMDId_Hidden_Range_Start = 2000, EId_LvlGift_Gift = 1910,
+    EId_GongYongHuoDong_ShouChongHuoDong_FuJian = 1911,
     MDID_GUAJISETBIT = 60,
     /// <summary>Today's "KDKD" activity flag (ArtifactData condition IsDut).</summary>
     OPERATION_KDKD_QI = 2810,

@@ -23,7 +23,7 @@ public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
 public class NewSkillSceneManager { }
-public class ServerConfig
+public partial class ServerConfig
 {
     /// <summary>The star-racing (ShenYu) switch and season window, and a fixed camp for special servers (0: none).</summary>
     public bool IsShenYuOpen;

@@ -23,7 +23,15 @@ namespace Shark
         public string Path;
         public string Logic;
         public int Type;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); Path = p[1]; Logic = p[2]; Type = TabRow.Int(p[3]); }
+        /// <summary>The FB_FunctionBase ids of the screen's tabs (-1 unused); their "new" flags badge the menu button.</summary>
+        private List<int> m_DimondTabFunctionIdList = new List<int>();
+        public int DimondTabFunctionIdListLength { get { return m_DimondTabFunctionIdList.Count; } }
+        public int GetDimondTabFunctionIdList(int i) { return m_DimondTabFunctionIdList[i]; }
+        public void Load(string row)
+        {
+            string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); Path = p[1]; Logic = p[2]; Type = TabRow.Int(p[3]);
+            if (p.Length > 4 && p[4].Length > 0) foreach (string t in p[4].Split('|')) m_DimondTabFunctionIdList.Add(TabRow.Int(t));
+        }
         public int GetId() { return ID; }
     }
     public class FB_UIInfoProvider : DataInstance<FB_UIInfo> { }
@@ -43,7 +51,8 @@ namespace Shark
         public int SceneID;
         public int Type;
         public float WaitMoment;
-        public void Load(string row) { string[] p = TabRow.Split(row); SceneID = TabRow.Int(p[0]); Type = TabRow.Int(p[1]); WaitMoment = TabRow.Float(p[2]); }
+        public bool CanTransmit;
+        public void Load(string row) { string[] p = TabRow.Split(row); SceneID = TabRow.Int(p[0]); Type = TabRow.Int(p[1]); WaitMoment = TabRow.Float(p[2]); CanTransmit = p.Length > 3 && p[3] == "1"; }
         public int GetId() { return SceneID; }
     }
     public class FB_SceneClassProvider : DataInstance<FB_SceneClass> { }
@@ -54,7 +63,13 @@ namespace Shark
         public int ID;
         public int CoolDownTimeMDID;
         public int CoolDownTime;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]); }
+        /// <summary>The mission data slot of today's entries (day*100+count), the entries a day, the copy-scene type.</summary>
+        public int MDId, AttendTimes, CopySceneType;
+        public void Load(string row)
+        {
+            string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]);
+            if (p.Length > 5) { MDId = TabRow.Int(p[3]); AttendTimes = TabRow.Int(p[4]); CopySceneType = TabRow.Int(p[5]); }
+        }
         public int GetId() { return ID; }
     }
     public class FB_CopySceneLimit : CopySceneLimit { }

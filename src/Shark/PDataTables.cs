@@ -273,7 +273,12 @@ namespace Shark
     public class FB_ShenQiRenZhuClass : IDataUnit
     {
         public int ID, OpenConditionType, OpenConditionParam;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); OpenConditionType = r.Int(); OpenConditionParam = r.Int(); }
+        /// <summary>The artifact the tab rewards and its goal types (FB_ShenQiRenZhuType ids, -1 ends).</summary>
+        public int RewardId;
+        private List<int> m_TypeIdList;
+        public int TypeIdListLength { get { return m_TypeIdList.Count; } }
+        public int GetTypeIdList(int i) { return m_TypeIdList[i]; }
+        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); OpenConditionType = r.Int(); OpenConditionParam = r.Int(); RewardId = r.Int(); m_TypeIdList = r.Ints(); }
         public int GetId() { return ID; }
     }
     public class FB_ShenQiRenZhuClassProvider : DataInstance<FB_ShenQiRenZhuClass> { }

@@ -80,6 +80,8 @@ public class SystemFunctionManager
 public class PlayerAttrData
 {
     public int Level;
+    /// <summary>Level under its other name.</summary>
+    public int m_nLevel { get { return Level; } }
     public long CombatValue;
     public int MenPai;
 }
