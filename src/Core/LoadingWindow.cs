@@ -48,5 +48,6 @@ public static class LoadingWindow
         gm.OnSceneLoadEnd();
         LogModule.DebugLog("LoadingWindow: scene " + scene.name + " loaded");
         if (id == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN) UIManager.ShowUI(UIInfo.LoginUI);
+        else SceneWorld.Enter();
     }
 }

@@ -18,7 +18,8 @@ public enum EMainUIAchorType
 
 /// <summary>
 /// Keys of the main screen's widgets in their region dictionaries. The fixed values are the raw ids
-/// NewMianUIControlLogic uses; the region tweens are recorded under the anchor ids.
+/// NewMianUIControlLogic uses: the top-left sliding root (206) and the
+/// region widgets the novice layout parks (198, 184, 207, 200, 201).
 /// </summary>
 public enum MainPanelEnum
 {
@@ -41,17 +42,17 @@ public enum MainPanelEnum
     NoticeUI,
     TargetInfoBoard,
     AutoEquipUI = 91,
-    BottomLeftAnchor = 184,
+    BottomLeftMenu = 184,
     FlyRoot = 189,
     SkillRoot = 190,
     CollectItemUI = 191,
     EventQueueUI = 193,
     ProgressBarUI = 196,
-    LeftAnchor = 198,
-    TopAnchor = 200,
-    TopActivityAnchor = 201,
+    LeftMenu = 198,
+    TopActivity = 200,
+    TopNotice = 201,
     TopLeftAnchor = 206,
-    TopRightAnchor = 207,
+    TopRightMenu = 207,
     BossAttentionUI = 240,
     BottomMissionDesc = 307,
     NpcPaoPao = 339,

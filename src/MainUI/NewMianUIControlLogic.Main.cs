@@ -44,14 +44,19 @@ public partial class NewMianUIControlLogic : ComponentBase
 	public override void Awake()
 	{
 		m_Panel = gameObject.GetComponent<UIPanel>();
-		m_TopLeftRoot = BindRegion("TopLeft", m_TopLeftDict, (int)MainPanelEnum.TopLeftAnchor, out m_TopLeftTweenPosition);
-		m_TopRoot = BindRegion("Top", m_TopDict, (int)MainPanelEnum.TopAnchor, out m_TopTweenPosition);
-		m_TopRightRoot = BindRegion("TopRight", m_TopRightDict, (int)MainPanelEnum.TopRightAnchor, out m_TopRightTweenPosition);
-		m_LeftRoot = BindRegion("Left", m_LeftDict, (int)MainPanelEnum.LeftAnchor, out m_LeftTweenPostion);
-		m_BottomLeftRoot = BindRegion("BottomLeft", m_BottomLeftDict, (int)MainPanelEnum.BottomLeftAnchor, out m_BottomLeftTweenPosition);
-		m_BottomRoot = BindRegion("Bottom", m_BottomDict, -1, out m_BottomTweenPosition);
-		m_BottomRightRoot = BindRegion("BottomRight", m_BottomRightDict, -1, out m_BottomRightTweenPosition);
-		m_TopDict.Add((int)MainPanelEnum.TopActivityAnchor, m_TopRoot.transform.Find("Activity").gameObject);
+		m_TopLeftRoot = BindRegion("TopLeft", out m_TopLeftTweenPosition);
+		m_TopRoot = BindRegion("Top", out m_TopTweenPosition);
+		m_TopRightRoot = BindRegion("TopRight", out m_TopRightTweenPosition);
+		m_LeftRoot = BindRegion("Left", out m_LeftTweenPostion);
+		m_BottomLeftRoot = BindRegion("BottomLeft", out m_BottomLeftTweenPosition);
+		m_BottomRoot = BindRegion("Bottom", out m_BottomTweenPosition);
+		m_BottomRightRoot = BindRegion("BottomRight", out m_BottomRightTweenPosition);
+		m_TopLeftDict.Add((int)MainPanelEnum.TopLeftAnchor, m_TopLeftRoot);
+		m_TopDict.Add((int)MainPanelEnum.TopActivity, m_TopRoot.transform.Find("Activity").gameObject);
+		m_TopDict.Add((int)MainPanelEnum.TopNotice, m_TopRoot.transform.Find("Notice").gameObject);
+		m_TopRightDict.Add((int)MainPanelEnum.TopRightMenu, m_TopRightRoot.transform.Find("Menu").gameObject);
+		m_LeftDict.Add((int)MainPanelEnum.LeftMenu, m_LeftRoot.transform.Find("Menu").gameObject);
+		m_BottomLeftDict.Add((int)MainPanelEnum.BottomLeftMenu, m_BottomLeftRoot.transform.Find("Menu").gameObject);
 		m_CenterRoot = gameObject.transform.Find("Center").gameObject;
 		Transform templates = gameObject.transform.Find("Templates");
 		m_Center_CollectItemUI = templates.Find("CollectItemUI").gameObject;
@@ -76,13 +81,13 @@ public partial class NewMianUIControlLogic : ComponentBase
 		RegisterEvents(false);
 	}
 
-	private GameObject BindRegion(string name, Dictionary<int, GameObject> dict, int anchorId, out TweenPosition tween)
+	/// <summary>A region: its anchor (placed by the layout) and the sliding root under it, parent of its widgets.</summary>
+	private GameObject BindRegion(string name, out TweenPosition tween)
 	{
 		Transform anchor = gameObject.transform.Find(name);
 		m_AnchorPos[anchor] = anchor.localPosition;
 		Transform root = anchor.Find("Tween");
 		tween = root.GetComponent<TweenPosition>();
-		if (anchorId >= 0) dict.Add(anchorId, root.gameObject);
 		return root.gameObject;
 	}
 

@@ -158,15 +158,15 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture { get; set; }
-        public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; }
+        [field: SerializeField] public float fieldOfView { get; set; } = 60f;
+        [field: SerializeField] public bool orthographic { get; set; }
+        [field: SerializeField] public float orthographicSize { get; set; } = 5f;
+        [field: SerializeField] public float depth { get; set; }
+        [field: SerializeField] public int cullingMask { get; set; } = -1;
+        [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
+        [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
+        [field: SerializeField] public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        [field: SerializeField] public Color backgroundColor { get; set; }
         public Ray ScreenPointToRay(Vector3 position) => CameraProjection.ScreenRay(this, position);
         public Vector3 WorldToScreenPoint(Vector3 position) => CameraProjection.WorldToScreen(this, position);
         public Vector3 ScreenToWorldPoint(Vector3 position) => CameraProjection.ScreenToWorld(this, position);

@@ -23,8 +23,8 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public bool isTrigger { get; set; }
         /// <summary>Distance along the ray to the collider, or -1.</summary>
         internal virtual float Hit(Ray ray) => -1f;
     }
@@ -32,8 +32,8 @@ namespace UnityEngine
     /// <summary>An oriented box: center and size in the object's local space.</summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
         internal override float Hit(Ray ray)
         {
             var t = transform;

@@ -47,7 +47,8 @@ namespace UnityEngine
             if (j["components"] is JObject comps)
                 foreach (var prop in comps.Properties())
                 {
-                    var type = ResolveType(prop.Name);
+                    // A second component of one type is keyed "Type#2".
+                    var type = ResolveType(prop.Name.Split('#')[0]);
                     if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("View: unknown component type " + prop.Name); continue; }
                     var c = type == typeof(Transform) ? go.transform : go.AddComponentSilently(type);
                     if (prop.Value is JObject fields)
