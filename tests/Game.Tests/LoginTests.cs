@@ -1,0 +1,126 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>
+/// The login screen, the server list, the notice, create role and enter game, played from the player
+/// against the server stand-in on a port the test picks (written into a copy of the CDN's server lists).
+/// </summary>
+public class LoginTests
+{
+    private const string Login = "UI Root/BaseUIRoot/LoginUI/";
+    private const string Panel = Login + "LoginMount/AfterLoginPanel/";
+    private const string Create = "UI Root/BaseUIRoot/CreateRoleUI/";
+
+    private static string Play(GameServerHost server, string args, string commands)
+    {
+        string cdn = PlayerProcess.CopyCdn();
+        foreach (string tree in new[] { "dev", "multi" })
+        {
+            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
+            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
+        }
+        return PlayerProcess.Run(args + " --cdn " + cdn + " --data " + PlayerProcess.NewDir(), "wait 2\n" + commands + "quit\n");
+    }
+
+    private static string EnterAs(string account)
+    {
+        return "input \"" + Panel + "AccountInput\" " + account + "\nclick " + Panel + "EnterGameBtn\nwait 2\n";
+    }
+
+    [Fact]
+    public void LoginScreenShowsVersionsAgreementAndACountdownThatStopsWhileAPanelIsOpen()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform editor", "dump " + Login + "BottomRight\ndump " + Panel + "CountDownLabel\n"
+            + "click " + Login + "LoginMount/AgreementLabel/PrivacyBtn\nwait 1\ndump " + Login + "AgreementPanel\ndump " + Panel + "CountDownLabel\n"
+            + "click " + Login + "AgreementPanel/CloseBtn\nclick " + Login + "LoginMount/AgreementLabel/AgreeBtn\nclick " + Panel + "EnterGameBtn\n"
+            + "dump " + Login + "FirstPanel\nclick " + Login + "FirstPanel/OkBtn\ndump " + Login + "LoginMount/AgreementLabel/AgreeBtn\n");
+        server.Stop();
+        Assert.Contains("ProductVersion label=\"Version 1001_v1.0.0\"", output);
+        Assert.Matches("CountDownLabel label=\"\\d+秒后自动进入游戏\"", output);
+        Assert.Contains("Title label=\"隐私政策\"", output);
+        Assert.Contains("label=\"3. 您可以在游戏设置中申请注销账号并删除个人信息。\"", output);
+        Assert.Contains("CountDownLabel label=\"\"", output);
+        Assert.Contains("FirstPanel\n  Content", output);
+        Assert.Contains("AgreeBtn\n  Check sprite=check_mark", output);
+    }
+
+    [Fact]
+    public void ServerListSwitchesRangesAndThePickedServerShowsWithItsTitle()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform editor", "click " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n"
+            + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_2\n"
+            + "dump " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n");
+        server.Stop();
+        Assert.Contains("Range_11 (0,-60,0)\n        Label label=\"11-20\"", output);
+        Assert.Contains("Range_1 (0,-120,0)\n        Label label=\"1-10\"", output);
+        Assert.Contains("SelectedServer\n    Name label=\"白虎\"\n    State sprite=svr_state_new\n    Title (120,0,0) sprite=title_hot", output);
+        Assert.Contains("ServerMount [inactive]", output);
+    }
+
+    [Fact]
+    public void NoticeShowsBothNoticesAndCloses()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform editor", "click " + Login + "LoginMount/NoticeBtn\ndump UI Root/PopUIRoot\n"
+            + "click UI Root/PopUIRoot/PlacardRes/CloseBtn\ndump UI Root/PopUIRoot\n");
+        server.Stop();
+        Assert.Contains("Name label=\"Server opening\"", output);
+        Assert.Contains("Content label=\"The servers are down for maintenance on Tuesday from 06:00 to 08:00.\"", output);
+        Assert.Contains("SignatureName [inactive] label=\"The operations team\"", output);
+        Assert.Contains("PopUIRoot\n  PlacardRes [inactive]", output);
+    }
+
+    [Fact]
+    public void ChannelLoginAnswersWithThePlayersAccountForQQAndTheUserCentre()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string ysdk = Play(server, "--platform android --channel ysdk --account qq1", "dump " + Login + "LoginMount/BeforeLoginPanel\n"
+            + "click " + Login + "LoginMount/BeforeLoginPanel/QQBtn\nlog\n");
+        string ixvivex = Play(server, "--platform android --channel ixvivex --account iv1", "click " + Login + "LoginMount/UserCenterBtn\nlog\n");
+        server.Stop();
+        Assert.Contains("BeforeLoginPanel\n  QQBtn", ysdk);
+        Assert.Contains("ChanConnector: QQ login as qq1", ysdk);
+        Assert.Contains("ChanConnector: user centre of iv1", ixvivex);
+    }
+
+    [Fact]
+    public void CreateRoleRefusesBadAndTakenNamesThenEntersTheGame()
+    {
+        StringWriter log = new StringWriter();
+        GameServerHost server = GameServerHost.Start(0, null, log);
+        server.Players["other"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1001, Name = "王无忌", CreatePlayerId = 3, Level = 1 } } });
+        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/5\nwait 1\nclick " + Create + "Left2/FemaleBtn\nwait 1\n"
+            + "dump " + Create + "RoleModel\ninput \"" + Create + "Bottom/NameInput\" 12345\nclick " + Create + "Bottom/EnterBtn\n"
+            + "input \"" + Create + "Bottom/NameInput\" 李[逍遥\nclick " + Create + "Bottom/EnterBtn\n"
+            + "input \"" + Create + "Bottom/NameInput\" 王无忌\nclick " + Create + "Bottom/EnterBtn\nwait 1\ndump " + Create + "Bottom/NameInput\n"
+            + "input \"" + Create + "Bottom/NameInput\" 新角色\nclick " + Create + "Bottom/EnterBtn\nwait 2\ndump\n");
+        server.Stop();
+        Assert.Contains("RoleModel\n  Role_6", output);
+        Assert.Contains("tip: 名字不能全为数字", output);
+        Assert.Contains("tip: 名字含有不能使用的字符", output);
+        Assert.Contains("tip: 名字已被使用，请换一个", output);
+        Assert.DoesNotContain("NameInput sprite=input_bg input=\"王无忌\"", output);
+        Assert.Contains("enter game: 新角色 in scene 1", output);
+        Assert.Contains("\nMainPlayer (20,0,30)", output);
+        Assert.Contains("send GC_CreateRole {\"Result\":1", log.ToString());
+    }
+
+    [Fact]
+    public void AnAccountWithARoleEntersStraightAwayAndTheServerPrintsThePackets()
+    {
+        StringWriter log = new StringWriter();
+        GameServerHost server = GameServerHost.Start(0, null, log);
+        server.Players["veteran"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1005, Name = "老玩家", CreatePlayerId = 1, Level = 30 } } });
+        string output = Play(server, "--platform android --account veteran", "click " + Panel + "EnterGameBtn\nwait 2\ndump\n");
+        server.Stop();
+        Assert.DoesNotContain("opened UI 90", output);
+        Assert.Contains("LoadingWindow: scene Scene1 loaded", output);
+        Assert.Contains("\nMainPlayer (20,0,30)", output);
+        Assert.Contains("recv CG_Login {\"Account\":\"veteran\"", log.ToString());
+        Assert.Contains("recv CG_SynchronizeInformation", log.ToString());
+        Assert.Contains("recv CG_EnterGame {\"Guid\":1005}", log.ToString());
+    }
+}
