@@ -47,7 +47,8 @@ namespace UnityEngine
             if (j["components"] is JObject comps)
                 foreach (var prop in comps.Properties())
                 {
-                    var type = ResolveType(prop.Name);
+                    // A second component of one type is keyed "Type#2".
+                    var type = ResolveType(prop.Name.Split('#')[0]);
                     if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("View: unknown component type " + prop.Name); continue; }
                     var c = type == typeof(Transform) ? go.transform : go.AddComponentSilently(type);
                     if (prop.Value is JObject fields)
@@ -160,7 +161,7 @@ namespace UnityEngine
 
         // ---------- Instantiate ----------
 
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays, (Vector3 pos, Quaternion rot)? place = null)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -178,6 +179,7 @@ namespace UnityEngine
             var t = clone.transform;
             Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
             if (parent != null) { t.m_parent = parent; parent.m_children.Add(t); }
+            if (place != null) (wp, wr, worldPositionStays) = (place.Value.pos, place.Value.rot, true);
             if (parent == null || worldPositionStays) { t.position = wp; t.rotation = wr; }
             foreach (var x in t.SelfAndDescendants()) x.gameObject.m_template = false;
             if (t.m_parent == null) Engine.AddRoot(clone);
