@@ -92,4 +92,15 @@ public static class ChanConnector
         if (GameManager.gameManager != null) GameManager.gameManager.QuitApp();
         else UnityEngine.Application.Quit();
     }
+
+    /// <summary>A YSDK feature page (the forum, "bbs"); the stand-in SDK only logs it.</summary>
+    public static void YSDKPerformFeature(string feature)
+    {
+        LogModule.DebugLog("ChanConnector: YSDK feature " + feature);
+    }
+
+    public static void LaunchOppoForum()
+    {
+        LogModule.DebugLog("ChanConnector: Oppo forum");
+    }
 }

@@ -155,6 +155,8 @@ public class CEventManager
     public void FireEvent(EEventType e) { Fire(e); }
     public void FireEvent(EEventType e, object arg) { Fire(e, arg); }
     public void FireEvent<T>(EEventType e, T arg) { Fire(e, arg); }
+    /// <summary>The one-argument form with an extra value the listeners do not take.</summary>
+    public void FireEvent<T>(EEventType e, T arg, object extra) { Fire(e, arg); }
     public void FireEvent<T1, T2>(EEventType e, T1 arg1, T2 arg2) { Fire(e, arg1, arg2); }
     public void FireEvent<T1, T2, T3>(EEventType e, T1 arg1, T2 arg2, T3 arg3) { Fire(e, arg1, arg2, arg3); }
 

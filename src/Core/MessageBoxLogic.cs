@@ -19,7 +19,7 @@ public class MessageBoxLogic : ComponentBase
     public delegate void OnOKClickParam(object param);
     public delegate void OnCancelClickParam(object param);
 
-    public static void OpenOKCancelBox(string title, string content, Action ok, Action cancel)
+    public static void OpenOKCancelBox(string title, string content, Action ok, Action cancel = null)
     {
         Open(title, content, ok == null ? (Action<object>)null : o => ok(), cancel == null ? (Action<object>)null : o => cancel(), null);
     }

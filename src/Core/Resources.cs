@@ -75,6 +75,9 @@ public class AssetBundleManager
 {
     public bool IsABMod = true;
 
+    /// <summary>Gives back an object loaded through the manager (an effect): it is destroyed.</summary>
+    public void Recycle(GameObject go) { if (go != null) Object.Destroy(go); }
+
     public void AddLoadTask(LoadTask task)
     {
         if (task != null) task.Run();

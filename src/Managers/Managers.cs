@@ -42,7 +42,10 @@ public class MarryManager { }
 public class RankManager { }
 public class ChatManager { }
 public class OfflinePlayerData { }
-public class PhysicHelper { }
+public class PhysicHelper
+{
+    public bool GetMouseButtonDown(int button) { return Input.GetMouseButtonDown(button); }
+}
 public class NavHelper { }
 public class SceneHelper { }
 public class SevenStarData { }
@@ -164,6 +167,14 @@ public partial class ProcessInput
 public class AutoSearch
 {
     public bool IsAutoSearching { get; set; }
+    /// <summary>The point being walked to (a menu's "go to the NPC").</summary>
+    public AutoSearchPoint Target { get; private set; }
+    public void BuildPath(AutoSearchPoint point, bool bAuto)
+    {
+        Target = point;
+        IsAutoSearching = point != null;
+        LogModule.DebugLog("AutoSearch: path to scene " + point.SceneId + " (" + point.PosX + ", " + point.PosZ + ")");
+    }
     public void Update() { }
 }
 
@@ -248,6 +259,17 @@ public class EffectManager
 {
     public static readonly EffectManager Instance = new EffectManager();
     public void Update() { }
+
+    /// <summary>An effect under parent, named name (the prefab Effect/path, or a placeholder when the art is missing); lifeMs -1 loops.</summary>
+    public GameObject CreateEffect(string path, GameObject parent, int layer, string name, int lifeMs = -1)
+    {
+        GameObject prefab = ResourceManager.LoadPrefab("Effect/" + path);
+        GameObject go = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject();
+        go.name = name;
+        if (parent != null) { go.transform.SetParent(parent.transform, false); go.layer = parent.layer; }
+        if (lifeMs > 0) UnityEngine.Object.Destroy(go, lifeMs / 1000f);
+        return go;
+    }
 }
 
 public class QKDot

@@ -10,3 +10,20 @@ public class WeatherManager
 
 /// <summary>XianShiMiaoSha2Enter.cs: the main screen's left region binds it (NewMianUIControlLogic.2.cs).</summary>
 public class XianShiMiaoSha2Enter : ComponentBase { }
+
+// Issue 9 (menus) reads these of issue 10-11's files (XianShiMiaoShaData.cs, UpAndRedPointManager's
+// other half); the issue that brings them in deletes this block.
+public class XianShiMiaoShaData
+{
+    public bool IsBought() { return false; }
+}
+public partial class PlayerData
+{
+    public XianShiMiaoShaData XianShiMiaoShaData = new XianShiMiaoShaData();
+}
+public partial class UpAndRedPointManager
+{
+    /// <summary>The open-server rank has something to claim.</summary>
+    public bool CheckKaiFuPaiHang() { return false; }
+    public readonly System.Collections.Generic.List<int> UpAndRedPointList = new System.Collections.Generic.List<int>();
+}

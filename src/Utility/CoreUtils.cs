@@ -131,6 +131,28 @@ public static class StrDictionary
 
 public static class Utils
 {
+    /// <summary>Scene types of the other world (FB_SceneClass.Type) and of ShenYu (issue 9's menus block some buttons there).</summary>
+    public const int SCENETYPE_OTHERWORLD = 9, SCENETYPE_SHENYU = 10;
+    /// <summary>Dictionary id of the "not in the other world" tip.</summary>
+    public const int TIP_IN_OTHER_WORLD = 40513;
+
+    /// <summary>The activity is not switched off by the server.</summary>
+    public static bool IsActCanOpen(int actId) { return !GameManager.gameManager.ServerCfg.ClosedActivityIds.Contains(actId); }
+
+    public static bool IsInOtherWorld(bool showTip = false)
+    {
+        Shark.FB_SceneClass scene = Shark.FB_SceneClassProvider.Instance.GetDataById(GameManager.gameManager.RunningScene);
+        bool inside = scene != null && scene.Type == SCENETYPE_OTHERWORLD;
+        if (inside && showTip) MessageTipManager.ShowTips(TIP_IN_OTHER_WORLD);
+        return inside;
+    }
+
+    public static bool IsInShenYu(int sceneClassId)
+    {
+        Shark.FB_SceneClass scene = Shark.FB_SceneClassProvider.Instance.GetDataById(sceneClassId);
+        return scene != null && scene.Type == SCENETYPE_SHENYU;
+    }
+
     /// <summary>Common strings read once the tables are loaded.</summary>
     public static readonly Dictionary<int, string> CommonStr = new Dictionary<int, string>();
 

@@ -12,6 +12,8 @@ public class EventDelegate
     public bool oneShot;
     public EventDelegate() { }
     public EventDelegate(Callback call) { m_callback = call; }
+    /// <summary>The game's form: the callback gets the given object.</summary>
+    public EventDelegate(Action<GameObject> call, GameObject go) { m_callback = () => call(go); }
     public bool isValid => m_callback != null;
     public bool Execute() { if (m_callback == null) return false; m_callback(); return true; }
     public static void Execute(List<EventDelegate> list)
@@ -66,6 +68,8 @@ public class UIWidget : UIRect
     public Pivot pivot { get => mPivot; set => mPivot = value; }
     public Vector2 localSize => new Vector2(mWidth, mHeight);
     public void SetDimensions(int w, int h) { width = w; height = h; }
+    /// <summary>Places the widget's bottom-left corner at (x, y) in its parent and sizes it.</summary>
+    public void SetRect(float x, float y, float w, float h) { width = (int)w; height = (int)h; transform.localPosition = new Vector3(x + w * 0.5f, y + h * 0.5f, transform.localPosition.z); }
     public virtual void MakePixelPerfect() { }
 }
 
@@ -129,9 +133,14 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
     [SerializeField] bool mIsEnabled = true;
     public bool isEnabled { get => enabled && mIsEnabled; set => mIsEnabled = value; }
+    /// <summary>The game's click interval: a click sooner than this after the last one is ignored.</summary>
+    public float ClickTime;
+    float mLastClick = float.MinValue;
     void OnClick()
     {
         if (current != null || !isEnabled) return;
+        if (ClickTime > 0f && Time.realtimeSinceStartup - mLastClick < ClickTime) return;
+        mLastClick = Time.realtimeSinceStartup;
         current = this;
         try { EventDelegate.Execute(onClick); } finally { current = null; }
     }

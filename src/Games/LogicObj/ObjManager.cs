@@ -25,6 +25,7 @@ namespace Games.LogicObj
     public class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
+        public Vector3 Position { get { return transform != null ? transform.position : Vector3.zero; } }
         /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
         public long ShowWarPetId { get { return GameManager.gameManager.PlayerDataPool.ShowWarPetId; } set { GameManager.gameManager.PlayerDataPool.ShowWarPetId = value; } }
         public bool IsFlying;
