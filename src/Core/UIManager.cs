@@ -171,10 +171,6 @@ public class UIManager
         new PrefabLoadTask(path, callback, m_Instance != null ? m_Instance.GetUIRoot() : null, p1, p2, p3).Run();
     }
 
-    /// <summary>Screens to open again when the one opened from a menu is closed (issue 9).</summary>
-    public static readonly List<int> CacheUIInfo = new List<int>();
-    public static void AddCacheUIInfo(int id) { if (!CacheUIInfo.Contains(id)) CacheUIInfo.Add(id); }
-
     /// <summary>Names of the main screen's icon atlases by kind (0 main, 1 the second main atlas).</summary>
     private static readonly string[] s_MainUIAtlas = { "UI/Atlas/MainUI", "UI/Atlas/MainUI2" };
 

@@ -55,8 +55,6 @@ namespace Games.Player
 public partial class PlayerData
 {
     public bool IsChatRoomShot;
-    /// <summary>Opened functions, one bit per function id.</summary>
-    public int FunctionOpen;
     public AvatarData AvatarData = new AvatarData();
     public PlayerMoney Money = new PlayerMoney();
     public KneadFaceData KneadFaceData = new KneadFaceData();

@@ -167,14 +167,6 @@ public partial class ProcessInput
 public class AutoSearch
 {
     public bool IsAutoSearching { get; set; }
-    /// <summary>The point being walked to (a menu's "go to the NPC").</summary>
-    public AutoSearchPoint Target { get; private set; }
-    public void BuildPath(AutoSearchPoint point, bool bAuto)
-    {
-        Target = point;
-        IsAutoSearching = point != null;
-        LogModule.DebugLog("AutoSearch: path to scene " + point.SceneId + " (" + point.PosX + ", " + point.PosZ + ")");
-    }
     public void Update() { }
 }
 

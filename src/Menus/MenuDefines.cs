@@ -86,11 +86,3 @@ public static class UIOfflineReward
 {
     public static bool showInfo;
 }
-
-/// <summary>A point auto-pathing walks to (scene, x, z).</summary>
-public class AutoSearchPoint
-{
-    public int SceneId, ChangeSenceType;
-    public float PosX, PosZ;
-    public AutoSearchPoint(int sceneId, float x, float z) { SceneId = sceneId; PosX = x; PosZ = z; }
-}

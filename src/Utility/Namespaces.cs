@@ -10,3 +10,4 @@ namespace DBDataStruct { internal static class Marker { } }
 namespace CLIENT { internal static class Marker { } }
 namespace Games.Boss { internal static class Marker { } }
 namespace Games.EliteBoss { internal static class Marker { } }
+namespace RedDot { internal static class Marker { } }
