@@ -94,7 +94,8 @@ public partial class GameServerHost
     void Answer(Client client, object packet)
     {
         bool answered = AnswerLogin(client, packet);
-        if (AnswerPData(client, packet) || answered) return;
+        answered = AnswerPData(client, packet) || answered;
+        if (AnswerMission(client, packet) || answered) return;
         switch (packet)
         {
             default: break;
