@@ -157,10 +157,8 @@ public class CameraEffectManager
     public void Hide(int type) { Showing.Remove(type); }
 }
 
-public class ProcessInput
+public partial class ProcessInput
 {
-    public void Update() { }
-    public void ReleaseTouch() { }
 }
 
 public partial class AutoSearch
@@ -276,7 +274,6 @@ public class GameObjPool
 public partial class CameraLogic
 {
     public static readonly CameraLogic Instance = new CameraLogic();
-    public void DoLateUpdate() { }
 }
 
 public class GlobalVariables
@@ -286,9 +283,8 @@ public class GlobalVariables
 }
 
 /// <summary>Wires graphics events to the logic.</summary>
-public static class GfxEventHandler
+public static partial class GfxEventHandler
 {
-    public static void RegistEvent() { }
 }
 
 public static class DamageBoardManager

@@ -46,7 +46,7 @@ namespace Games.LogicObj
     public partial class Obj_MainPlayer
     {
         public const float MoveSpeed = 6f;
-        public bool IsFlying, IsSkillProgressing, IsAutoCombat;
+        public bool IsAutoCombat;
         public int BloodAwakenId;
         public Obj_Character SelectTarget;
         private bool m_Moving;
@@ -390,19 +390,10 @@ public partial class FittingManager { public bool IsFitting; }
 /// <summary>The camera distance missions 77/78 set and restore.</summary>
 public partial class CameraLogic
 {
-    public float Distance = 10f, MarkedDistance = 10f;
-    public bool IsAutoPathingCamera;
+    public float MarkedDistance = 10f;
     public void MarkDistance() { MarkedDistance = Distance; }
     public void SetCameraDistance(float distance) { Distance = distance; }
     public void ResetBloodDistance() { Distance = MarkedDistance; }
-    public void StartAutoPathingCamera() { IsAutoPathingCamera = true; }
-}
-
-/// <summary>Destiny copy scenes: FB_SceneClass type 3.</summary>
-public partial class DestinyManager
-{
-    public const int DESTINY_SCENE_TYPE = 3;
-    public bool IsDestinyCopyScene(int sceneId) { FB_SceneClass row = FB_SceneClassProvider.Instance.GetDataById(sceneId); return row != null && row.Type == DESTINY_SCENE_TYPE; }
 }
 
 public partial class AuctionManager { public int GotoItemId; }
