@@ -24,7 +24,7 @@ public class StroyPaoPaoLogic : ComponentBase { }
 public class PassiveSkillPanelLogic : ComponentBase { }
 public class KuaFuActivityUILogic : ComponentBase { }
 public class ChatWindow : ComponentBase { }
-public class MissionCSStage : ComponentBase { }
+public partial class MissionCSStage : ComponentBase { }
 public class FreeVipTipUI : ComponentBase { }
 public class FindExpBallBtn : ComponentBase { }
 public class PlayerExpLogic : ComponentBase { }
