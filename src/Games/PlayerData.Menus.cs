@@ -16,8 +16,6 @@ public partial class PlayerData
     public bool IsOpenFuLi { get; set; }
     public bool IsOfflineRewardRedPoint { get; set; }
     public bool IsOnTowerGuide { get; set; }
-    /// <summary>Where the "Up" tip opens (the menu item's position).</summary>
-    public Vector3 ChatUrlPosition { get; set; }
     public int CurSceneClassId { get; set; }
     public int CopySceneId { get; set; }
 

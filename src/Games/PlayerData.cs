@@ -33,7 +33,7 @@ namespace Games.Player
     }
 
     /// <summary>The player's money by type.</summary>
-    public class PlayerMoney
+    public partial class PlayerMoney
     {
         private readonly Dictionary<MONEYTYPE, long> m_Money = new Dictionary<MONEYTYPE, long>();
 
@@ -78,6 +78,8 @@ public enum EMissionDataId
     EMDId_Range_Need_Start = 1965, EMDId_Range_Need_End = 1982, EMDId_Hidden_Range_Start = 2000, EId_LvlGift_Gift = 1910,
     EId_GongYongHuoDong_ShouChongHuoDong_FuJian = 1911,
     MDID_GUAJISETBIT = 60,
+    /// <summary>Guild upgrades done (missions 102 and 155 open their screens while 0).</summary>
+    EMDI_ID_Upgrage_Guild_Count = 3001,
     /// <summary>Today's "KDKD" activity flag (ArtifactData condition IsDut).</summary>
     OPERATION_KDKD_QI = 2810,
     /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>

@@ -63,12 +63,13 @@ namespace Shark
         public int ID;
         public int CoolDownTimeMDID;
         public int CoolDownTime;
+        public int SceneId;
         /// <summary>The mission data slot of today's entries (day*100+count), the entries a day, the copy-scene type.</summary>
         public int MDId, AttendTimes, CopySceneType;
         public void Load(string row)
         {
-            string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]);
-            if (p.Length > 5) { MDId = TabRow.Int(p[3]); AttendTimes = TabRow.Int(p[4]); CopySceneType = TabRow.Int(p[5]); }
+            string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CoolDownTimeMDID = TabRow.Int(p[1]); CoolDownTime = TabRow.Int(p[2]); SceneId = p.Length > 3 ? TabRow.Int(p[3]) : 0;
+            if (p.Length > 6) { MDId = TabRow.Int(p[4]); AttendTimes = TabRow.Int(p[5]); CopySceneType = TabRow.Int(p[6]); }
         }
         public int GetId() { return ID; }
     }
@@ -79,7 +80,10 @@ namespace Shark
     {
         public int ID;
         public int CharModelID;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CharModelID = TabRow.Int(p[1]); }
+        public string Name;
+        public int Type;
+        public int Id { get { return ID; } }
+        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); CharModelID = TabRow.Int(p[1]); Name = p.Length > 2 ? p[2] : ""; Type = p.Length > 3 ? TabRow.Int(p[3]) : 0; }
         public int GetId() { return ID; }
     }
     public class FB_RoleBaseAttrProvider : DataInstance<FB_RoleBaseAttr> { }

@@ -51,16 +51,6 @@ namespace Shark
     public class FB_TopRightMenu : MenuRow { }
     public class FB_TopRightMenuProvider : DataInstance<FB_TopRightMenu> { }
 
-    /// <summary>A function: the mission flag of its "new" badge, whether it shows one, and its unlock parameter (a level or a function bit).</summary>
-    public class FB_FunctionBase : IDataUnit
-    {
-        public int ID, MFId, UnlockParam;
-        public bool IsShowNewIcon;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); MFId = r.Int(); IsShowNewIcon = r.Bool(); UnlockParam = r.Int(); }
-        public int GetId() { return ID; }
-    }
-    public class FB_FunctionBaseProvider : DataInstance<FB_FunctionBase> { }
-
     public class FB_LimitActivityBroadcast : IDataUnit
     {
         public int ID, ActivityID;

@@ -115,7 +115,7 @@ public static class PlayerPreferenceData
 }
 
 /// <summary>Client strings from table FB_ClientDictionary; {0}, {1}... take the arguments.</summary>
-public static class StrDictionary
+public static partial class StrDictionary
 {
     public static string GetClientDictionaryString(int id, params object[] args)
     {
@@ -129,7 +129,7 @@ public static class StrDictionary
     }
 }
 
-public static class Utils
+public static partial class Utils
 {
     /// <summary>Scene types of the other world (FB_SceneClass.Type) and of ShenYu (issue 9's menus block some buttons there).</summary>
     public const int SCENETYPE_OTHERWORLD = 9, SCENETYPE_SHENYU = 10;
