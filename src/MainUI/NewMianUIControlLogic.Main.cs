@@ -72,6 +72,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		_OpenLimitActivityRoot(); _OpenCenterMarryUI(); _OpenBottomLeftRide(); _OpenFlyTakeOff(); _OpenPhoneInfo();
 		_OpenJoyStickRoot(); _OpenFlyRoot(); _OpenSkillRoot(); _OpenNoticeUI(); _OpenTargetInfoBoard();
 		InitCenter();
+		_OpenGameMenus();
 		InitGreenHandUI();
 		RegisterEvents(true);
 	}

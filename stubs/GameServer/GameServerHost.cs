@@ -95,6 +95,7 @@ public partial class GameServerHost
     {
         bool answered = AnswerLogin(client, packet);
         answered = AnswerPData(client, packet) || answered;
+        answered = AnswerMenus(client, packet) || answered;
         if (AnswerMission(client, packet) || answered) return;
         switch (packet)
         {

@@ -23,7 +23,7 @@ static class Program
         while ((line = Console.ReadLine()?.Trim()) != "quit")
         {
             if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until stopped
-            else if (line != "" && !host.CommandPData(line) && !host.CommandMission(line)) Console.WriteLine("unknown command: " + line + " (commands: quit)");
+            else if (line != "" && !host.CommandPData(line) && !host.CommandMission(line) && !host.CommandMenus(line)) Console.WriteLine("unknown command: " + line + " (commands: quit)");
         }
         host.Stop();
         return 0;
