@@ -171,19 +171,10 @@ public partial class UIManager
         new PrefabLoadTask(path, callback, m_Instance != null ? m_Instance.GetUIRoot() : null, p1, p2, p3).Run();
     }
 
-    /// <summary>Names of the main screen's icon atlases by kind (0 main, 1 the second main atlas).</summary>
-    private static readonly string[] s_MainUIAtlas = { "UI/Atlas/MainUI", "UI/Atlas/MainUI2" };
-
-    /// <summary>A main-screen menu icon: the sprite name in the main screen's atlas of that kind.</summary>
+    /// <summary>A main-screen menu icon: the sprite of that name in the main screen's atlas of that kind (0 main, 1 the second; the views carry their atlas).</summary>
     public static void SetMainUIIcon(UISprite sprite, string spriteName, int atlasKind = 0)
     {
-        if (sprite == null) return;
-        if (atlasKind >= 0 && atlasKind < s_MainUIAtlas.Length && (sprite.atlas == null || sprite.atlas.name != s_MainUIAtlas[atlasKind]))
-        {
-            GameObject atlas = ResourceManager.LoadPrefab(s_MainUIAtlas[atlasKind]);
-            if (atlas != null) sprite.atlas = atlas.GetComponent<UIAtlas>();
-        }
-        sprite.spriteName = spriteName;
+        if (sprite != null) sprite.spriteName = spriteName;
     }
 
     /// <summary>An empty child node under parent, at its origin.</summary>

@@ -40,6 +40,14 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
         }
     }
 
+    /// <summary>The server's flags and windows came (again): the items show them.</summary>
+    protected void Refresh()
+    {
+        foreach (TItem item in m_Items) InitItem(item, RowOf(item), IndexOf(item));
+    }
+
+    protected abstract int IndexOf(TItem item);
+
     protected void OnMenuOpen()
     {
         if (m_IsOpen) return;
@@ -74,17 +82,20 @@ public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopR
     protected override FB_TopRightMenu RowOf(GameMenuItem item) { return item.MenuData; }
     protected override void Open(GameMenuItem item) { item.OnOpen(); }
     protected override void Close(GameMenuItem item) { item.OnClose(); }
+    protected override int IndexOf(GameMenuItem item) { return item.Index; }
 
     public override void OnEnable()
     {
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnMenuOpen, OnMenuOpen);
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnMenuClose, OnMenuClose);
+        CEventManager.Instance.RegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
     }
 
     public override void OnDestroy()
     {
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnMenuOpen, OnMenuOpen);
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnMenuClose, OnMenuClose);
+        CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
     }
 }
 
@@ -96,16 +107,19 @@ public class TopLeftGameMenuUILogic : GameMenuUILogicBase<TopLeftGameMenuItem, F
     protected override FB_TopLeftMenu RowOf(TopLeftGameMenuItem item) { return item.MenuData; }
     protected override void Open(TopLeftGameMenuItem item) { item.OnOpen(); }
     protected override void Close(TopLeftGameMenuItem item) { item.OnClose(); }
+    protected override int IndexOf(TopLeftGameMenuItem item) { return item.Index; }
 
     public override void OnEnable()
     {
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnLeftMenuOpen, OnMenuOpen);
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnLeftMenuClose, OnMenuClose);
+        CEventManager.Instance.RegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
     }
 
     public override void OnDestroy()
     {
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnLeftMenuOpen, OnMenuOpen);
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnLeftMenuClose, OnMenuClose);
+        CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
     }
 }
