@@ -86,7 +86,6 @@ public class ComponentBase
         return id;
     }
 
-
     public AttributeList GetAttrList()
     {
         return gameObject != null ? gameObject.GetComponent<AttributeList>() : null;

@@ -1150,7 +1150,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         }
         //加成活动
 
-        if (curTime >= serverConfig.MergeExpAddStartTime && curTime < serverConfig.MergeExpAddStartTime)
+        if (curTime >= serverConfig.MergeExpAddStartTime && curTime < serverConfig.MergeExpAddEndTime)
         {
             return true;
         }

@@ -6,6 +6,7 @@ using UnityEngine;
 /// <summary>Screen ids the code names.</summary>
 public static partial class UIInfo
 {
+    public const int MainUI = 1;
     public const int LoginUI = 31;
     public const int MessageBox = 9001;
     public const int MessageTip = 9002;
@@ -168,6 +169,12 @@ public partial class UIManager
     public static void LoadUIPrefab(string path, PrefabLoadDelegate callback, object p1 = null, object p2 = null, object p3 = null)
     {
         new PrefabLoadTask(path, callback, m_Instance != null ? m_Instance.GetUIRoot() : null, p1, p2, p3).Run();
+    }
+
+    /// <summary>A main-screen menu icon: the sprite of that name in the main screen's atlas of that kind (0 main, 1 the second; the views carry their atlas).</summary>
+    public static void SetMainUIIcon(UISprite sprite, string spriteName, int atlasKind = 0)
+    {
+        if (sprite != null) sprite.spriteName = spriteName;
     }
 
     /// <summary>An empty child node under parent, at its origin.</summary>

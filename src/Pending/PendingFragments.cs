@@ -2,5 +2,3 @@
 // brings a file in (Shark/MissionManager.cs, XingYuRacingManager.cs, WeatherManager.cs) deletes
 // its placeholder here. They hold only what GameManager.cs calls.
 
-/// <summary>XianShiMiaoSha2Enter.cs: the main screen's left region binds it (NewMianUIControlLogic.2.cs).</summary>
-public class XianShiMiaoSha2Enter : ComponentBase { }

@@ -4,7 +4,10 @@ namespace Shark
     public class FB_FunctionBase : IDataUnit
     {
         public int ID, UnlockParam;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); UnlockParam = r.Int(); }
+        /// <summary>The mission flag of the function's "new" badge and whether it shows one (the menus).</summary>
+        public int MFId;
+        public bool IsShowNewIcon;
+        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); UnlockParam = r.Int(); MFId = r.Int(); IsShowNewIcon = r.Bool(); }
         public int GetId() { return ID; }
     }
     public class FB_FunctionBaseProvider : DataInstance<FB_FunctionBase> { }

@@ -273,7 +273,7 @@ namespace Shark
     public class FB_ShenQiRenZhuClass : IDataUnit
     {
         public int ID, OpenConditionType, OpenConditionParam;
-        /// <summary>The tab's reward id and its goals (FB_ShenQiRenZhuType ids; -1 ends the list).</summary>
+        /// <summary>The artifact the tab rewards and its goal types (FB_ShenQiRenZhuType ids, -1 ends).</summary>
         public int RewardId;
         private List<int> m_TypeIdList;
         public int TypeIdListLength { get { return m_TypeIdList.Count; } }

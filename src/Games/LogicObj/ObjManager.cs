@@ -25,8 +25,11 @@ namespace Games.LogicObj
     public partial class Obj_MainPlayer : Obj_Character
     {
         public bool m_IsChangeScene;
+        public Vector3 Position { get { return transform != null ? transform.position : Vector3.zero; } }
         /// <summary>The war pet on show (kept in PlayerData, which the server fills); 0: none.</summary>
         public long ShowWarPetId { get { return GameManager.gameManager.PlayerDataPool.ShowWarPetId; } set { GameManager.gameManager.PlayerDataPool.ShowWarPetId = value; } }
+        public bool IsFlying;
+        public bool IsSkillProgressing;
         public void Clear() { }
         public GameDefine_Globe.SCENE_TYPE GetCurrentSceneType()
         {

@@ -46,7 +46,7 @@ namespace Games.LogicObj
     public partial class Obj_MainPlayer
     {
         public const float MoveSpeed = 6f;
-        public bool IsFlying, IsSkillProgressing, IsAutoCombat;
+        public bool IsAutoCombat;
         public int BloodAwakenId;
         public Obj_Character SelectTarget;
         private bool m_Moving;
@@ -204,6 +204,8 @@ public class AutoSearchPoint
     public int SceneId, MissionId;
     public float PosX, PosY, PosZ;
     public bool UseShoe;
+    /// <summary>How the path changes scene (EMissionChangeScene), set by the menus' "go to the NPC".</summary>
+    public int ChangeSenceType;
     public List<int> MonsterIds = new List<int>();
 
     public AutoSearchPoint(int sceneId, float x, float z, int unknown = 0, int missionId = -1, float y = 0f, bool useShoe = false)
@@ -227,7 +229,7 @@ public partial class AutoSearch
     public int SceneDelegateParam;
     public Action<int> OnArriveScene;
 
-    public void BuildPath(AutoSearchPoint point, bool useMount, bool useFly, float stopRange = 2.0f, AutoSearchCallBack callback = null, params object[] args)
+    public void BuildPath(AutoSearchPoint point, bool useMount, bool useFly = false, float stopRange = 2.0f, AutoSearchCallBack callback = null, params object[] args)
     {
         Obj_MainPlayer player = Singleton<ObjManager>.Instance.MainPlayer;
         if (player == null || player.gameObject == null) return;
@@ -394,13 +396,6 @@ public partial class CameraLogic
     public void MarkDistance() { MarkedDistance = Distance; }
     public void SetCameraDistance(float distance) { Distance = distance; }
     public void ResetBloodDistance() { Distance = MarkedDistance; }
-}
-
-/// <summary>Destiny copy scenes: FB_SceneClass type 3.</summary>
-public partial class DestinyManager
-{
-    public const int DESTINY_SCENE_TYPE = 3;
-    public bool IsDestinyCopyScene(int sceneId) { FB_SceneClass row = FB_SceneClassProvider.Instance.GetDataById(sceneId); return row != null && row.Type == DESTINY_SCENE_TYPE; }
 }
 
 public partial class AuctionManager { public int GotoItemId; }
