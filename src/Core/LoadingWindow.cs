@@ -45,6 +45,7 @@ public static class LoadingWindow
         GameManager gm = GameManager.gameManager;
         if (gm == null) return;
         gm.RunningScene = id;
+        if (gm.PlayerDataPool != null) gm.PlayerDataPool.CurSceneClassId = id;
         gm.OnSceneLoadEnd();
         LogModule.DebugLog("LoadingWindow: scene " + scene.name + " loaded");
         if (id == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN) UIManager.ShowUI(UIInfo.LoginUI);

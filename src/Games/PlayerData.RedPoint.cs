@@ -146,8 +146,6 @@ public partial class PlayerData
     public ActivityZaDanData ActivityZaDanData = new ActivityZaDanData();
     public JubaoData JubaoData = new JubaoData();
     public AvatarData m_AvatarData { get { return AvatarData; } }
-    /// <summary>The FB_SceneClass id of the scene the player is in.</summary>
-    public int CurSceneClassId { get { return GameManager.gameManager.RunningScene; } }
 }
 
 public partial class ObjManager

@@ -6,6 +6,10 @@ public enum MONEYTYPE
     MONEY_COIN = 0,
     MONEY_YUANBAO = 1,
     MONEY_BANDGOLD = 2,
+    /// <summary>The recharge windows' money bar: yuanbao, bound coin, bound yuanbao.</summary>
+    CurMoney = MONEY_YUANBAO,
+    CoinBind = 3,
+    CurMoneyBind = MONEY_BANDGOLD,
 }
 
 /// <summary>Graphics quality levels of the settings.</summary>

@@ -64,6 +64,7 @@ public static class GC_EnterGameHandler
         }
         objs.MainPlayer.ServerID = (int)packet.Role.Guid;
         objs.MainPlayer.BaseAttr.RoleBaseID = packet.Role.CreatePlayerId;
+        GameManager.gameManager.PlayerDataPool.m_MainPlayerBaseAttr.RoleName = packet.Role.Name;
         objs.MainPlayer.gameObject.transform.position = new Vector3(packet.PosX, 0, packet.PosZ);
         objs.AddObj(objs.MainPlayer);
         LogModule.DebugLog("enter game: " + packet.Role.Name + " in scene " + packet.SceneId);

@@ -84,6 +84,8 @@ public class AnalyzeManager
 
 public class ColorManager
 {
+    /// <summary>Text colour tags of the screens (0: highlight).</summary>
+    public static readonly string[] UITextColor = { "ffe27a", "ffffff", "5fffb9", "ff5d6b" };
     public bool IsInited;
     public void InitColor() { IsInited = true; }
 }
@@ -148,7 +150,7 @@ public class SoundManager
     public bool EnableBGM = true;
     public float GetSoundVolume() { return PlayerPreferenceData.SystemMusic == 1 ? 1f : 0f; }
     public void FixedUpdate() { }
-    public void PlaySoundEffect(int id, float volume) { }
+    public void PlaySoundEffect(int id, float volume = 1f) { }
     public void StopSoundEffect(int id) { }
 }
 
@@ -260,7 +262,23 @@ public class EffectManager
         go.name = name;
         if (parent != null) { go.transform.SetParent(parent.transform, false); go.layer = parent.layer; }
         if (lifeMs > 0) UnityEngine.Object.Destroy(go, lifeMs / 1000f);
+        if (!m_Groups.ContainsKey(name)) m_Groups[name] = new List<GameObject>();
+        m_Groups[name].Add(go);
         return go;
+    }
+
+    private readonly Dictionary<string, List<GameObject>> m_Groups = new Dictionary<string, List<GameObject>>();
+
+    /// <summary>An effect by its FB_Effect id (its art is missing here: a placeholder named Effect_id).</summary>
+    public GameObject CreateEffect(int effectId, GameObject parent) { return CreateEffect("Effect_" + effectId, parent, 0, "Effect_" + effectId); }
+
+    /// <summary>Removes the effects created with this name (group).</summary>
+    public void RemoveByGroupName(string name)
+    {
+        List<GameObject> list;
+        if (!m_Groups.TryGetValue(name, out list)) return;
+        foreach (GameObject go in list) if (go != null) UnityEngine.Object.Destroy(go);
+        m_Groups.Remove(name);
     }
 }
 

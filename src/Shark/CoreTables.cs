@@ -98,7 +98,10 @@ namespace Shark
     {
         public int ID;
         public float ModelHeight;
-        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); ModelHeight = TabRow.Float(p[1]); }
+        /// <summary>The model's prefab path.</summary>
+        public string ResPath = "";
+        public int Id { get { return ID; } }
+        public void Load(string row) { string[] p = TabRow.Split(row); ID = TabRow.Int(p[0]); ModelHeight = TabRow.Float(p[1]); if (p.Length > 2) ResPath = p[2]; }
         public int GetId() { return ID; }
     }
     public class FB_CharModelProvider : DataInstance<FB_CharModel> { }

@@ -131,19 +131,5 @@ namespace Shark
     }
     public class FB_ShenQiRenZhuTypeProvider : DataInstance<FB_ShenQiRenZhuType> { }
 
-    public class FB_OperationActivityList : IDataUnit
-    {
-        public int ID, OpenLevel, GiftType;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); OpenLevel = r.Int(); GiftType = r.Int(); }
-        public int GetId() { return ID; }
-    }
-    public class FB_OperationActivityListProvider : DataInstance<FB_OperationActivityList> { }
-
-    public class FB_OperationActivityGift : IDataUnit
-    {
-        public int ID, Type, Param, NumLimit;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); Type = r.Int(); Param = r.Int(); NumLimit = r.Int(); }
-        public int GetId() { return ID; }
-    }
-    public class FB_OperationActivityGiftProvider : DataInstance<FB_OperationActivityGift> { }
+    // FB_OperationActivityList/Gift: in RedPayTables.cs (issue 10).
 }

@@ -91,15 +91,6 @@ namespace Shark
     }
     public class FB_SYHYuanBaoInvestProvider : DataInstance<FB_SYHYuanBaoInvest> { }
 
-    /// <summary>A ShenQiRenZhu goal: GoalType (EArtifactConditionType), GoalNum, Param.</summary>
-    public class FB_ShenQiRenZhuType : IDataUnit
-    {
-        public int ID, GoalType, GoalNum, Param;
-        public void Load(string row) { FBRow r = new FBRow(row); ID = r.Int(); GoalType = r.Int(); GoalNum = r.Int(); Param = r.Int(); }
-        public int GetId() { return ID; }
-    }
-    public class FB_ShenQiRenZhuTypeProvider : DataInstance<FB_ShenQiRenZhuType> { }
-
     /// <summary>A scene's shader values (WeatherManager); colours packed 0xRRGGBB.</summary>
     public class FB_SceneShaderParam : IDataUnit
     {

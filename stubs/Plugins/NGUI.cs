@@ -294,6 +294,27 @@ public class UIAnchor : MonoBehaviour
 
 public static class NGUITools
 {
+    /// <summary>The game's pooled children: a child of parent, taken from poolRoot's hidden ones or made from prefab; active.</summary>
+    public static GameObject GetChild(GameObject parent, GameObject poolRoot, GameObject prefab)
+    {
+        Transform pooled = null;
+        if (poolRoot != null) foreach (Transform t in poolRoot.transform) { pooled = t; break; }
+        GameObject go = pooled != null ? pooled.gameObject : UnityEngine.Object.Instantiate(prefab);
+        if (pooled == null) go.name = prefab.name;
+        go.transform.SetParent(parent != null ? parent.transform : null, false);
+        go.SetActive(true);
+        return go;
+    }
+    /// <summary>Moves the grid's children, hidden, to poolRoot for GetChild to reuse.</summary>
+    public static void HideChildren(UIGrid grid, GameObject poolRoot) { if (grid != null) HideChild(poolRoot, grid.gameObject); }
+    /// <summary>Moves parent's children, hidden, to poolRoot (the pool comes first).</summary>
+    public static void HideChild(GameObject poolRoot, GameObject parent)
+    {
+        if (parent == null || poolRoot == null) return;
+        var children = new List<Transform>();
+        foreach (Transform t in parent.transform) if (t.gameObject != poolRoot) children.Add(t);
+        foreach (Transform t in children) { t.gameObject.SetActive(false); t.SetParent(poolRoot.transform, false); }
+    }
     public static GameObject AddChild(GameObject parent) => AddChild(parent, true);
     public static GameObject AddChild(GameObject parent, bool undo)
     {

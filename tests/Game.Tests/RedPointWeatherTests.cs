@@ -29,6 +29,7 @@ public class RedPointWeatherTests : IDisposable
         new GameManager().Awake();
         Singleton<ObjManager>.Instance.MainPlayer = new Obj_MainPlayer();
         GameManager.gameManager.RunningScene = 1;
+        GameManager.gameManager.PlayerDataPool.CurSceneClassId = 1;
         PlayerPreferenceData.ShutWeatherMgr = false;
         ServerTimeHelper.SetServerTime(DateTime.Now.Ticks / 10000);
         CEventManager.Instance.RegisterEvent(EEventType.Event_UpdateBottomMenuRedPoint, OnBottomMenu);

@@ -414,13 +414,16 @@ public partial class PlayerData
     public Vector3 ChatUrlPosition;
     public int ChangeJobLevel;
     public ItemPack TmpBackPack = new ItemPack();
-    public MainPlayerBaseAttr m_MainPlayerBaseAttr = new MainPlayerBaseAttr();
+    public PlayerBaseAttr m_MainPlayerBaseAttr = new PlayerBaseAttr();
+    public PlayerBaseAttr MainPlayerBaseAttr { get { return m_MainPlayerBaseAttr; } }
     public InlayInfo InlayData = new InlayInfo();
     public MissionSection MissionSectionData = new MissionSection();
     public YuanShenInfo YuanShenData = new YuanShenInfo();
 
-    public class MainPlayerBaseAttr
+    public class PlayerBaseAttr
     {
+        /// <summary>The role's name (GC_EnterGame).</summary>
+        public string RoleName = "";
         public int Level { get { return GameManager.gameManager.PlayerDataPool.AttrData.Level; } }
         public int ChangeJobLevel { get { return GameManager.gameManager.PlayerDataPool.ChangeJobLevel; } }
     }
