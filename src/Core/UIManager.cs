@@ -110,6 +110,7 @@ public partial class UIManager
             go = UnityEngine.Object.Instantiate(prefab, GetKindRoot(info.Type));
             go.name = prefab.name;
             m_OpenUIs[id] = go;
+            s_OpeningUI = id;
             Type logic = string.IsNullOrEmpty(info.Logic) ? null : typeof(UIManager).Assembly.GetType(info.Logic);
             if (logic != null && typeof(ComponentBase).IsAssignableFrom(logic)) ComponentFactory.Inst.CreateComponent(go, logic);
             else if (!string.IsNullOrEmpty(info.Logic)) LogModule.ErrorLog("UIManager: UI " + id + " has no logic class " + info.Logic);

@@ -14,6 +14,7 @@ public static class SceneWorld
         GameObject player = GfxLogicBrige.Instance.GoMainPlayer;
         if (player != null && player.GetComponent<NavMeshAgent>() == null) player.AddComponent<NavMeshAgent>();
         UIManager.ShowUI(UIInfo.MainUI);
+        if (world != null) GameManager.gameManager.ActiveScene.FakeObjRoot = world.transform.Find("FakeObjRoot").gameObject;
         if (world != null && GuestureHandler.instance != null) GuestureHandler.instance.clickEffect_last = world.transform.Find("ClickEffect").gameObject;
     }
 }
