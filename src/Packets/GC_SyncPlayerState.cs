@@ -31,5 +31,6 @@ public static class GC_SyncPlayerStateHandler
         if (packet.StarCraft != null) GameManager.gameManager.XingYuRacingManager.InitXingYuData(packet.StarCraft);
         foreach (SMDMissionDataSlot slot in packet.MissionData) GameManager.gameManager.MissionManager.Missions.SetMissionDataById(slot.Id, slot.Value);
         if (packet.MissionData.Count > 0) CEventManager.Instance.FireEvent(EEventType.Event_MissionChange);
+        if (packet.Attr != null) CEventManager.Instance.FireEvent(EEventType.Event_UpdateYuanBao);
     }
 }

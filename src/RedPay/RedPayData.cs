@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Games.LogicObj;
 using UnityEngine;
 
@@ -57,5 +58,16 @@ public static partial class Utils
     {
         LogModule.DebugLog("Pay: order " + order.RmbId + (paid ? " paid; the server grants it" : " not paid"));
         if (!paid) MessageTipManager.ShowTips(StrDictionary.GetClientDictionaryString(139020));
+    }
+}
+
+public partial class MissionContainer
+{
+    /// <summary>A mission sync replaces the container (MissionManager.SyncMissionDict); the data slots and flags the server sent are the player's, not the missions', so they carry over.</summary>
+    private void KeepSlotsOf(MissionContainer old)
+    {
+        if (old == null || old == this) return;
+        foreach (KeyValuePair<int, int> kv in old.m_MissionData) m_MissionData[kv.Key] = kv.Value;
+        m_MissionFlags.UnionWith(old.m_MissionFlags);
     }
 }

@@ -62,6 +62,7 @@ public partial class MissionContainer
 
     public MissionContainer(SMDMission s)
     {
+        KeepSlotsOf(GameManager.gameManager != null && GameManager.gameManager.MissionManager != null ? GameManager.gameManager.MissionManager.Missions : null);
         if (s == null) return;
         foreach (SMDMissionUnit u in s.Missions) AddMissionUnit(u);
         m_Committed.UnionWith(s.Committed);
