@@ -31,6 +31,8 @@ public static class GC_MissionSyncHandler
     {
         MissionRoundManager.Instance.Sync(p.Missions != null ? p.Missions.Rounds : null);
         GameManager.gameManager.MissionManager.SyncMissionDict(p.Missions ?? new SMDMission());
+        // The weather's story gate reads the held main mission; the list arrives after the scene loaded.
+        CEventManager.Instance.FireEvent<bool>(EEventType.Event_SetWeatherSystemState, true);
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateMissionShortcut);
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateMissionList);
     }

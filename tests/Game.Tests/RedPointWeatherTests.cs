@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Games.LogicObj;
+using Newtonsoft.Json.Linq;
 using Shark;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -272,5 +273,34 @@ public class RedPointWeatherTests : IDisposable
         Assert.InRange(Shader.GetGlobalFloat("_Factor"), 0.45f, 0.55f);
         for (int i = 0; i < 240; i++) { Engine.RunFrame(); Weather.FixedUpdate(); }    // past 16 s: ended
         Assert.Equal(0f, Shader.GetGlobalFloat("_Factor"));
+    }
+
+    [Fact]
+    public void InTheGameAHeldMission66MakesTheSceneNightInTheDump()
+    {
+        JObject defs = JObject.Parse(File.ReadAllText(GameServerHost.MissionsFile));
+        defs["Start"]["Missions"] = JArray.Parse("[{\"MissionId\": 66, \"State\": 1, \"Param\": [0,0,0,0,0,0]}]");
+        string file = Path.Combine(PlayerProcess.NewDir(), "Missions.json");
+        File.WriteAllText(file, defs.ToString());
+        string old = GameServerHost.MissionsFile;
+        GameServerHost.MissionsFile = file;
+        try
+        {
+            m_Server = GameServerHost.Start(0, null, m_ServerLog);
+            m_Server.Players["weather"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1011, Name = "天气", CreatePlayerId = 1, Level = 30 } } });
+            string cdn = PlayerProcess.CopyCdn();
+            foreach (string tree in new[] { "dev", "multi" })
+            {
+                string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
+                File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + m_Server.Port));
+            }
+            string output = PlayerProcess.Run("--platform android --account weather --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
+                "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\ndump\nquit\n");
+            Assert.Contains("lighting: keywords WEATHER_ON", output);
+            Assert.Contains("  _Factor = 1\n", output);
+            Assert.Contains("  _SecondFinalPower = 0.9\n", output);
+            Assert.Contains("  _FogColor2 = rgba(0.157,0.235,0.392,1)\n", output);
+        }
+        finally { GameServerHost.MissionsFile = old; }
     }
 }
