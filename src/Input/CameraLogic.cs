@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The main camera follows the main player from behind and above: a swipe turns it (yaw and pitch
-/// in degrees), a pinch moves it nearer or farther; while the auto-path camera is on it swings
-/// behind the moving player.
+/// The main camera follows the main player from behind and above. A swipe turns it, half a degree
+/// a unit in yaw and pitch (the keys' 120 and 100 a second give 60 and 50 degrees), a pinch moves it
+/// nearer or farther; while the auto-path camera is on it swings behind the moving player.
 /// </summary>
 public partial class CameraLogic
 {
@@ -13,15 +13,15 @@ public partial class CameraLogic
     public bool IsOnDragCamera { get; set; }
     public bool IsCanCheckAutoSkipCollission { get; set; } = true;
 
-    private const float FOCUS_HEIGHT = 1.5f, MIN_PITCH = 10f, MAX_PITCH = 80f, AUTO_TURN_SPEED = 90f;
+    private const float SWIPE_DEGREES = 0.5f, FOCUS_HEIGHT = 1.5f, MIN_PITCH = 10f, MAX_PITCH = 80f, AUTO_TURN_SPEED = 90f;
     public float Distance = 10f;
     public bool IsAutoPathingCamera;
     private float m_Yaw, m_Pitch = 35f;
 
     public void NewSwipe(Vector2 delta)
     {
-        m_Yaw = Mathf.Repeat(m_Yaw + delta.x, 360f);
-        m_Pitch = Mathf.Clamp(m_Pitch - delta.y, MIN_PITCH, MAX_PITCH);
+        m_Yaw = Mathf.Repeat(m_Yaw + delta.x * SWIPE_DEGREES, 360f);
+        m_Pitch = Mathf.Clamp(m_Pitch - delta.y * SWIPE_DEGREES, MIN_PITCH, MAX_PITCH);
     }
 
     public void updateDistanceByPinch(float offset)

@@ -140,9 +140,16 @@ public class PlayerHost
                         break;
                     }
                 case "key":
-                    if (!Enum.TryParse<KeyCode>(rest, true, out var key)) { Out.WriteLine("key: unknown key " + rest); Engine.RunFrame(); break; }
-                    Engine.KeyDown(key); Engine.RunFrame();
-                    Engine.KeyUp(key); Engine.RunFrame();
+                    {
+                        // key KEYCODE [SECONDS]: down for one frame, or held for the seconds given.
+                        var a = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                        if (a.Length == 0 || !Enum.TryParse<KeyCode>(a[0], true, out var key)) { Out.WriteLine("key: unknown key " + rest); Engine.RunFrame(); break; }
+                        Engine.KeyDown(key); Frames(a.Length > 1 ? Num(a[1]) : 0);
+                        Engine.KeyUp(key); Engine.RunFrame();
+                        break;
+                    }
+                case "gesture":
+                    Gesture(rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
                     break;
                 case "touch":
                     {
@@ -166,13 +173,44 @@ public class PlayerHost
                     Application.Quit();
                     return false;
                 default:
-                    Out.WriteLine("unknown command: " + cmd + " (wait, click, input, key, touch, dump, log, quit)");
+                    Out.WriteLine("unknown command: " + cmd + " (wait, click, input, key, touch, gesture, dump, log, quit)");
                     Engine.RunFrame();
                     break;
             }
         }
         catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); Engine.RunFrame(); }
         return !Engine.QuitRequested;
+    }
+
+    static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    /// <summary>Runs the frames of the seconds given (at least one).</summary>
+    static void Frames(float seconds) { for (int n = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime)); n > 0; n--) Engine.RunFrame(); }
+
+    /// <summary>FingerGestures input: drag X0 Y0 X1 Y1 [SECONDS] (one finger, as touches), pinch DELTA [SECONDS]
+    /// (two fingers, the gap grows by DELTA pixels; negative closes), tap X Y.</summary>
+    void Gesture(string[] a)
+    {
+        if (a.Length >= 5 && a[0] == "drag")
+        {
+            Vector2 from = new Vector2(Num(a[1]), Num(a[2])), to = new Vector2(Num(a[3]), Num(a[4]));
+            int n = Math.Max(1, (int)Math.Round((a.Length > 5 ? Num(a[5]) : 0.5f) / Engine.FrameTime));
+            Engine.Touch(TouchPhase.Began, from); Engine.RunFrame();
+            for (int i = 1; i <= n; i++) { Engine.Touch(TouchPhase.Moved, Vector2.Lerp(from, to, (float)i / n)); Engine.RunFrame(); }
+            Engine.Touch(TouchPhase.Ended, to); Engine.RunFrame();
+        }
+        else if (a.Length >= 2 && a[0] == "pinch")
+        {
+            int n = Math.Max(1, (int)Math.Round((a.Length > 2 ? Num(a[2]) : 0.5f) / Engine.FrameTime));
+            Common.Gesture.FingerGestures.FeedPinch(Num(a[1]), n);
+            for (int i = 0; i < n + 2; i++) Engine.RunFrame();
+        }
+        else if (a.Length >= 3 && a[0] == "tap")
+        {
+            var p = new Vector2(Num(a[1]), Num(a[2]));
+            Engine.Touch(TouchPhase.Began, p); Engine.RunFrame();
+            Engine.Touch(TouchPhase.Ended, p); Engine.RunFrame();
+        }
+        else { Out.WriteLine("gesture: use gesture drag X0 Y0 X1 Y1 [SECONDS] | pinch DELTA [SECONDS] | tap X Y"); Engine.RunFrame(); }
     }
 
     void PrintLog()
