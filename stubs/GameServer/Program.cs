@@ -4,7 +4,8 @@ using System.Threading;
 
 static class Program
 {
-    // dotnet run --project stubs/GameServer -- --port N [--players FILE]; then typed commands: quit.
+    // dotnet run --project stubs/GameServer -- --port N [--players FILE]; then typed commands: quit; state (the player state again);
+    // wing practise [type] | break | change ID | activate ID (the wing answers, see GameServerPData.cs).
     public static int Main(string[] args)
     {
         Console.WriteLine("GameServer: a stand-in for the game server");
@@ -23,7 +24,7 @@ static class Program
         while ((line = Console.ReadLine()?.Trim()) != "quit")
         {
             if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until stopped
-            else if (line != "" && !host.CommandPData(line)) Console.WriteLine("unknown command: " + line + " (commands: quit)");
+            else if (line != "" && !host.CommandPData(line)) Console.WriteLine("unknown command: " + line + " (commands: quit, state, wing practise|break|change ID|activate ID)");
         }
         host.Stop();
         return 0;

@@ -5,7 +5,7 @@ namespace Games.Item
 {
     /// <summary>An item stack: table id, count, star count, the equip component it goes on and its
     /// active (expiry) time in server milliseconds.</summary>
-    public class CItem
+    public partial class CItem
     {
         public int ItemId = -1;
         public int ItemCount;
@@ -23,7 +23,7 @@ namespace Games.Item
     }
 
     /// <summary>An item container: the backpack or the worn equipment.</summary>
-    public class ItemPack
+    public partial class ItemPack
     {
         private readonly List<CItem> m_Items = new List<CItem>();
 
