@@ -17,6 +17,7 @@ using Xunit;
 /// The player's data (issue 8): the server stand-in's player state arrives as the server sends it
 /// and the data files compute from it. One short test a job; rules with branches grouped.
 /// </summary>
+[Collection("Engine")]
 public class PlayerDataTests : IDisposable
 {
     private GameServerHost m_Server;
