@@ -105,7 +105,6 @@ public class PlayerHost
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
             if (!Execute(line)) break;
         if (!Engine.QuitRequested) Application.Quit();
-        Print(Engine.TakeLog(), false);
     }
 
     /// <summary>Runs one command (at least one frame). Returns false after quit.</summary>
@@ -120,7 +119,7 @@ public class PlayerHost
             switch (cmd)
             {
                 case "wait":
-                    // Frames are paced in real time, as the engine runs them, so that the game server keeps up.
+                    // Frames are paced in real time, as the engine runs them, so that the game server's answers arrive.
                     for (int n = Math.Max(1, (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.FrameTime)); n > 0 && !Engine.QuitRequested; n--)
                     {
                         Engine.RunFrame();
@@ -160,7 +159,7 @@ public class PlayerHost
                     break;
                 case "log":
                     Engine.RunFrame();
-                    Print(Engine.TakeLog(), true);
+                    PrintLog();
                     break;
                 case "quit":
                     Engine.RunFrame();
@@ -172,14 +171,15 @@ public class PlayerHost
                     break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); }
+        catch (Exception e) when (e is FormatException || e is ArgumentException) { Out.WriteLine(cmd + ": " + e.Message); Engine.RunFrame(); }
         return !Engine.QuitRequested;
     }
 
-    void Print(System.Collections.Generic.List<string> lines, bool always)
+    void PrintLog()
     {
+        var lines = Engine.TakeLog();
         foreach (var l in lines) Out.WriteLine(l);
-        if (always && lines.Count == 0) Out.WriteLine("(no new log lines)");
+        if (lines.Count == 0) Out.WriteLine("(no new log lines)");
     }
 
     /// <summary>"PATH TEXT" where PATH may be quoted when it holds spaces; otherwise the longest prefix naming an object.</summary>

@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
         public SystemLanguage systemLanguage = SystemLanguage.ChineseSimplified;
         public int screenWidth = 1280, screenHeight = 720;
         public bool echoLog = true;
+        /// <summary>Real milliseconds each frame sleeps, so socket threads can deliver before the frame's network tick.</summary>
+        public int frameSleepMs = 1;
     }
 
     /// <summary>The engine's part: settings, frame loop, input feeding, log buffer.</summary>
@@ -35,16 +37,16 @@ namespace UnityEngine.StandIn
         static readonly List<Invocation> s_invokes = new List<Invocation>();
         static readonly List<string> s_log = new List<string>();
         static int s_logRead;
-        internal static event Action BeforeUpdate;
         class Invocation { public MonoBehaviour mb; public string method; public float time, rate; }
 
         public static IReadOnlyList<GameObject> Roots => s_roots;
         public static IReadOnlyList<string> LogLines => s_log;
         /// <summary>Log lines since the last call.</summary>
-        public static List<string> TakeLog() { var l = s_log.Skip(s_logRead).ToList(); s_logRead = s_log.Count; return l; }
+        public static List<string> TakeLog() { lock (s_log) { var l = s_log.Skip(s_logRead).ToList(); s_logRead = s_log.Count; return l; } }
+        /// <summary>Thread-safe: socket threads may log too.</summary>
         internal static void AddLog(string line)
         {
-            s_log.Add(line);
+            lock (s_log) s_log.Add(line);
             if (Settings.echoLog) Console.Error.WriteLine(line);
         }
 
@@ -70,10 +72,10 @@ namespace UnityEngine.StandIn
             Coroutines.Clear(); Web.Clear(); Prefabs.Clear(); Input.Clear();
             SceneManagement.SceneManager.Clear();
             Time.Clear(); PlayerPrefs.Load(null); Shader.Clear();
-            s_log.Clear(); s_logRead = 0; QuitRequested = false; Application.Clear();
+            lock (s_log) { s_log.Clear(); s_logRead = 0; } QuitRequested = false; Application.Clear();
         }
 
-        /// <summary>One frame: time, input edges, scene loads, web completions, FixedUpdate, Start, Update,
+        /// <summary>One frame: time, input edges, scene loads, web completions, Start, FixedUpdate, Update,
         /// coroutines and invokes, LateUpdate, deferred destroys, end-of-frame coroutines.</summary>
         public static void RunFrame(float dt = FrameTime)
         {
@@ -81,7 +83,7 @@ namespace UnityEngine.StandIn
             Input.NewFrame();
             SceneManagement.SceneManager.Process();
             Web.Process();
-            BeforeUpdate?.Invoke();
+            Each(null);
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
@@ -96,6 +98,7 @@ namespace UnityEngine.StandIn
             RunDestroys();
             Coroutines.Run(Coroutines.Phase.EndOfFrame);
             RunDestroys();
+            if (Settings.frameSleepMs > 0) System.Threading.Thread.Sleep(Settings.frameSleepMs);
         }
         /// <summary>Runs frames of 1/30 s until the given game time has passed (at least one frame).</summary>
         public static void RunFor(float seconds)
@@ -231,6 +234,7 @@ namespace UnityEngine.StandIn
             QuitRequested = true;
             foreach (var mb in s_behaviours.ToArray()) if (mb.IsAlive) Messages.Send(mb, "OnApplicationQuit");
             Application.RaiseQuitting();
+            PlayerPrefs.Save();
         }
         /// <summary>Sends OnApplicationPause / OnApplicationFocus to every live behaviour.</summary>
         public static void Pause(bool paused) { foreach (var mb in s_behaviours.ToArray()) if (mb.IsAlive) { Messages.Send(mb, "OnApplicationFocus", !paused); Messages.Send(mb, "OnApplicationPause", paused); } }
