@@ -57,8 +57,8 @@ public class ServerItemProperty : ComponentBase
         bool atlas = title.IsAtlas() || title.IsAtlasAni();
         UISprite sprite = t.GetComponent<UISprite>();
         UITexture uiTex = t.GetComponent<UITexture>();
-        if (sprite != null) sprite.spriteName = atlas ? title.sprite : "";
-        if (uiTex != null) uiTex.mainTexture = atlas ? null : tex;
+        if (sprite != null) { sprite.spriteName = atlas ? title.sprite : ""; sprite.SetDimensions(title.Width, title.Height); }
+        if (uiTex != null) { uiTex.mainTexture = atlas ? null : tex; uiTex.SetDimensions(title.Width, title.Height); }
         t.localPosition = new Vector3(title.X, title.Y, title.Z);
         t.gameObject.SetActive(atlas ? task != null : tex != null);
     }

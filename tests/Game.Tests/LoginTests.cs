@@ -51,6 +51,8 @@ public class LoginTests
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
         string output = Play(server, "--platform editor", "click " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n"
+            + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_11\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_12\n"
+            + "click " + Panel + "EnterGameBtn\nclick " + Panel + "SelectedServerBtn\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_2\n"
             + "dump " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n");
         server.Stop();
@@ -58,6 +60,7 @@ public class LoginTests
         Assert.Contains("Range_1 (0,-120,0)\n        Label label=\"1-10\"", output);
         Assert.Contains("SelectedServer\n    Name label=\"白虎\"\n    State sprite=svr_state_new\n    Title (120,0,0) sprite=title_hot", output);
         Assert.Contains("ServerMount [inactive]", output);
+        Assert.Contains("tip: 服务器维护中，请稍后再试", output);
     }
 
     [Fact]
