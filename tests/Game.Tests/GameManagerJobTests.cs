@@ -59,6 +59,7 @@ public class GameManagerJobTests
     [Fact]
     public void BackToLoginResetsAndLoadsTheLoginSceneAgain()
     {
+        UIManager.CloseUI(UIInfo.LoginUI); // in the game: with the login screen open, BackToLogin only restarts the SDK login
         MessageBoxLogic.OpenOKCancelBox("t", "c", () => { }, () => { });
         PlayerData before = GM.PlayerDataPool;
         GM.BackToLogin();
