@@ -65,7 +65,7 @@ public partial class MissionCSStage
             return d != 0 ? d : a.MissionId - b.MissionId;
         });
 
-        if (m_Grid != null) Object.Destroy(m_Grid);
+        if (m_Grid != null) { m_Grid.SetActive(false); m_Grid.transform.SetParent(null, false); Object.Destroy(m_Grid); }
         m_Grid = new GameObject("Grid");
         m_Grid.transform.SetParent(gameObject.transform, false);
         for (int i = 0; i < Tracked.Count; i++)

@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Games.Item;
+using Games.LogicObj;
+using Shark;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// Missions (issues 6 and 7): the server's mission list mirrored, queries, tracker text, rewards,
+/// and the flows after accept and submit, against the server stand-in. One short test a job; text
+/// rules, can-accept branches and click branches grouped.
+/// </summary>
+[Collection("Engine")]
+public class MissionTests : IDisposable
+{
+    private GameServerHost m_Server;
+    private readonly StringWriter m_ServerLog = new StringWriter();
+    private readonly List<string> m_Events = new List<string>();
+    private readonly Obj_MainPlayer m_Player;
+
+    public MissionTests()
+    {
+        Engine.Reset();
+        Engine.Boot();
+        new GameManager().Awake();
+        Game.AutoSearch = new AutoSearch();
+        GameObject go = new GameObject("MainPlayer");
+        UnityEngine.Object.DontDestroyOnLoad(go);
+        go.transform.position = new Vector3(20, 0, 30);
+        m_Player = ComponentFactory.Inst.CheckAndCreateComponent<Obj_MainPlayer>(go);
+        Singleton<ObjManager>.Instance.MainPlayer = m_Player;
+        Data.AttrData.Level = 120;
+        Game.RunningScene = 1;
+        Game.GroupPointsManager.InitSceneGroupPoints();
+        foreach (EEventType e in new[] { EEventType.Event_UpdateMissionShortcut, EEventType.Event_UpdateMissionList })
+            CEventManager.Instance.RegisterEvent(e, () => m_Events.Add(e.ToString()));
+        foreach (EEventType e in new[] { EEventType.Event_UpdateMissionParam, EEventType.Event_MissionComplete })
+            CEventManager.Instance.RegisterEvent<int>(e, id => m_Events.Add(e + " " + id));
+    }
+
+    public void Dispose()
+    {
+        NetworkSystem.Instance.Reset(true);
+        if (m_Server != null) m_Server.Stop();
+    }
+
+    private static GameManager Game { get { return GameManager.gameManager; } }
+    private static PlayerData Data { get { return Game.PlayerDataPool; } }
+    private static MissionManager Missions { get { return Game.MissionManager; } }
+
+    private static void Deliver(object packet)
+    {
+        object received = NetworkSystem.Decode(new BinaryReader(new MemoryStream(NetworkSystem.Encode(packet))));
+        packet.GetType().Assembly.GetType(packet.GetType().FullName + "Handler").GetMethod("Execute").Invoke(null, new[] { received });
+    }
+
+    private static SMDMissionUnit Unit(int id, EMission_State state, params int[] param)
+    {
+        SMDMissionUnit u = new SMDMissionUnit { MissionId = id, State = (int)state };
+        u.Param.AddRange(param);
+        return u;
+    }
+
+    /// <summary>The server's missions at enter game: daily 101 under way (0 of 5 wolves), main 1 done.</summary>
+    private static void Sync(params SMDMissionUnit[] units)
+    {
+        SMDMission m = new SMDMission();
+        m.Missions.AddRange(units);
+        m.Committed.Add(1);
+        m.Rounds.Add(new SMDMissionRound { SubId = 1, RoundInSection = 1 });
+        Deliver(new GC_MissionSync { Missions = m });
+    }
+
+    private static void Frames(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) Engine.RunFrame(1f / 30); }
+
+    private static void Until(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done()) { Assert.True(watch.ElapsedMilliseconds < 8000, "timed out"); Engine.RunFrame(1f / 30); Thread.Sleep(2); }
+    }
+
+    private static MissionCSStage Tracker()
+    {
+        GameObject go = new GameObject("MissionShortCut");
+        MissionCSStage stage = ComponentFactory.Inst.CheckAndCreateComponent<MissionCSStage>(go);
+        Frames(0.1f);
+        return stage;
+    }
+
+    private static string Label(MissionCSStage stage, int id, string name)
+    {
+        Transform t = stage.gameObject.transform.Find("Grid/Mission_" + id + "/" + name);
+        return t != null ? t.GetComponent<UILabel>().text : null;
+    }
+
+    private static Obj_NPC Npc(int roleId) { return (Obj_NPC)Singleton<ObjManager>.Instance.FindObjCharacterInSceneByRoleBaseId(roleId); }
+
+    /// <summary>Connected to the server stand-in, logged in and entered: the server's missions have come.</summary>
+    private void Enter()
+    {
+        string players = Path.Combine(Path.GetTempPath(), "missions-players-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(players, "{ \"acc\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120 } ] } }");
+        m_Server = GameServerHost.Start(0, players, m_ServerLog);
+        NetworkSystem net = NetworkSystem.Instance;
+        net.Init();
+        bool? connected = null;
+        net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
+        Until(() => { net.Tick(); return connected != null; });
+        net.SendMessage(new CG_Login { Account = "acc" });       // the role enters at once
+        Until(() => { net.Tick(); return Missions.MissionCache != null; });
+        Data.AttrData.Level = 120;
+    }
+
+    private void Tick(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) { NetworkSystem.Instance.Tick(); Engine.RunFrame(1f / 30); Thread.Sleep(1); } }
+
+    private string ServerLog() { lock (m_ServerLog) return m_ServerLog.ToString(); }
+
+    // ---- issue 6
+
+    [Fact]
+    public void J1_SyncMirrorsTheServersMissionsAndSeedsTheMainMission()
+    {
+        Sync(Unit(101, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 5), Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 1, 0, 3));
+        Assert.Equal(new[] { 2, 101 }, Missions.Missions.MissionDict.Keys.OrderBy(k => k));
+        Assert.Equal(3, Missions.GetMissionUnit(2).Param[5]);
+        Assert.True(Missions.IsMissionHaveDone(1));
+        Assert.Equal(2, Missions.CurMainMissionId);
+        Assert.Equal(2, GfxLogicBrige.Instance.CurMainMissionId);
+        Assert.Equal(1, MissionRoundManager.Instance.GetRoundInSection(1));
+        Assert.Equal("...", Npc(1002).MissionBoard);                  // the smith waits for the wolves
+        Assert.Contains("Event_UpdateMissionShortcut", m_Events);
+
+        Game.MissionManager = new MissionManager();                   // nothing held: the main mission before the next acceptable one
+        Sync();
+        Assert.Equal(1, Missions.CurMainMissionId);
+    }
+
+    [Fact]
+    public void J1_AddParamStateCommitAndDelFollowTheServer()
+    {
+        Sync();
+        Deliver(new GC_MissionAdd { Mission = Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3) });
+        Assert.Equal(2, Missions.CurMainMissionId);
+        Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 2 });
+        Assert.Equal(2, Missions.Missions.GetMissionParam(2, 3));
+        Assert.Contains("Event_UpdateMissionParam 2", m_Events);
+        Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
+        Assert.Equal(EMission_State.E_STATE_FINISH, Missions.GetMissionState(2));
+        Assert.Contains("Event_MissionComplete 2", m_Events);
+        Assert.Equal("?", Npc(1002).MissionBoard);
+        Deliver(new GC_MissionDel { MissionId = 2 });
+        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
+        Assert.False(Missions.IsHaveMission(2));
+        Assert.True(Missions.IsMissionHaveDone(2));
+        Assert.Equal("!", Npc(1002).MissionBoard);                    // the smith now offers mission 3
+        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
+        Assert.NotNull(GameObject.Find("GroupPoint_3001_1"));         // the herbs show while collecting
+        Deliver(new GC_MissionDel { MissionId = 3 });
+        Deliver(new GC_MissionAbandon { MissionId = 3 });
+        Assert.Null(GameObject.Find("GroupPoint_3001_1"));
+    }
+
+    [Fact]
+    public void J10_NpcMissionListsMarksAndTheCanAcceptBranches()
+    {
+        Sync(Unit(101, EMission_State.E_STATE_FINISH, 0, 0, 0, 5, 0, 5));
+        List<MissionUnit> chief = Missions.GetNpcMissionList(Npc(1001));
+        Assert.Empty(chief);                                          // 1 done, 4 waits on 3, 101 held, 102-104 unmet
+        MyListPool<MissionUnit>.Recycle(chief);
+        List<MissionUnit> smith = Missions.GetNpcMissionList(Npc(1002));
+        Assert.Equal(new[] { 2 }, smith.Select(u => u.MissionId));
+        Assert.Equal(EMission_State.E_STATE_CAN_ACCEPT, smith[0].State);
+        Assert.True(Missions.IsHaveMissionAccepted(Npc(1002)));
+        Assert.True(Missions.IsNpcMissionCanAccepted(Npc(1002), 2));
+        Assert.False(Missions.IsNpcMissionCanAccepted(Npc(1001), 2));
+        Assert.Equal(1002, Missions.GetMissionCompletedNpcId(new MissionUnit(2), FB_MissionBaseProvider.Instance.GetDataById(2)));
+        Assert.Equal(2001, Missions.GetMissionTargetNpcId(new MissionUnit(2), FB_MissionBaseProvider.Instance.GetDataById(2)));
+
+        Assert.False(Missions.CanAcceptMission(1));                   // done, not repeatable
+        Assert.False(Missions.CanAcceptMission(3));                   // pre-mission 2 not done
+        Assert.False(Missions.CanAcceptMission(101));                 // held
+        Assert.False(Missions.CanAcceptMission(999));                 // no such mission
+        Data.AttrData.Level = 5;
+        Assert.True(Missions.CanAcceptMission(2));                    // main missions ignore the level
+        Deliver(new GC_MissionDel { MissionId = 101 });
+        Assert.False(Missions.CanAcceptMission(101));                 // level 10 needed
+        Data.AttrData.Level = 120;
+        Assert.True(Missions.CanAcceptMission(101));
+        Assert.False(Missions.CanAcceptMission(103));                 // 5 of item 109100001 needed
+        Data.BackPack.SetItems(new List<SMDItem> { new SMDItem { ItemId = 109100001, Count = 5 } });
+        Assert.True(Missions.CanAcceptMission(103));
+        Assert.False(Missions.CanAcceptMission(102));                 // limit 3058: job level 6
+        Assert.False(Missions.CanAcceptMission(104));                 // limit 3062: job level 7
+        Data.ChangeJobLevel = 6;
+        Assert.True(Missions.CanAcceptMission(102));
+        Assert.False(Missions.CanAcceptMission(104));
+        Data.ChangeJobLevel = 7;
+        Assert.True(Missions.CanAcceptMission(104));
+    }
+
+    [Fact]
+    public void J11_GeneralQueries()
+    {
+        Sync(Unit(101, EMission_State.E_STATE_ACCEPTED, 0, (int)EMission_Round_Type.EMRT_RoundEnd), Unit(2, EMission_State.E_STATE_ACCEPTED));
+        Assert.True(Missions.IsHaveMission(2));
+        Assert.False(Missions.IsHaveMission(-1));
+        Assert.Equal(2, Missions.GetCurrentMissionCount());
+        Assert.Equal(0, Missions.GetMissionType(2));
+        Assert.Equal(-1, Missions.GetMissionType(999));
+        Assert.Equal(new[] { 2 }, Missions.GetMissionsByType(EMission_Type.EMT_Mission).Select(u => u.MissionId));
+        Assert.Same(Missions.GetMissionUnit(101), Missions.GetRoundMission(1));
+        Assert.True(Missions.IsLastRoundMission(101));
+        Assert.False(Missions.IsMainMissionLimitAutoSearch());         // level 120 is past the limit
+        Assert.True(Missions.IsMissionCanClick(2, true));
+        Assert.False(Missions.IsInDimesionMission());
+        Assert.False(MissionManager.IsMissionNeedFilter(2));
+        Assert.True(MissionManager.IsMissionNeedFilter(2, Games.GlobeDefine.GameDefine_Globe.SCENE_TYPE.SCENETYPE_COPYSCENE));
+        Assert.True(Missions.IsMissionAutoComplete(Missions.GetMissionUnit(101)));
+        Assert.False(Missions.IsMissionAutoComplete(Missions.GetMissionUnit(2)));
+        Assert.True(Missions.IsCanAutoMissionGJ());
+        Assert.True(MissionManager.GetMissionBranchSort(102, 101) > 0); // the higher minimum level first
+        Assert.Equal(3, MissionManager.GetMissionTypeSort(0));
+        Assert.Equal(-1, Missions.GetMissionByArea(1, 1));
+        Assert.Empty(Missions.GetMissionsEnterArea());
+    }
+
+    [Fact]
+    public void J12_TrackerTextRules()
+    {
+        Sync(Unit(101, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 2, 0, 5), Unit(1, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 0, 0, 2));
+        Assert.Equal("找铁匠谈谈", MissionManager.RegexMissionString(1));                       // #FROLEP07: scene NPC 2's name
+        Assert.Equal("击杀野狼([53c7ff]2/5[-])", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(101)));
+        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
+        Data.AttrData.CombatValue = 999999;
+        Assert.Equal("采集草药(0/2)[FF5D6B]战力达到100万[-]", MissionManager.RegexMissionString(3));   // #C100#CEND: red below 1000000
+        Data.AttrData.CombatValue = 1000000;
+        Assert.Equal("采集草药(0/2)[5FFFB9]战力达到100万[-]", MissionManager.RegexMissionString(3));
+        Deliver(new GC_MissionState { MissionId = 3, State = (int)EMission_State.E_STATE_FINISH });
+        Assert.StartsWith("[5FFFB9]采集草药([53c7ff]1/2[-])", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(3)));  // finished: param 0 reads 1
+        Assert.Equal("采集草药([-])", MissionManager.RegexStringWithoutColor(MissionManager.RegexStringClearParam("采集草药([53c7ff]1/2[-])")));
+        Assert.Equal("击杀野狼(2/5)", Missions.GetChatMissionFollowFormatTxt(101).Replace("[53c7ff]", "").Replace("[-]", ""));
+
+        MissionCSStage stage = Tracker();
+        Assert.Equal("[f5de98][主线]初入村庄[-]", Label(stage, 1, "Title"));
+        Assert.Equal("[ffffff][日常]日常任务[-]", Label(stage, 101, "Title"));
+        Assert.Equal("击杀野狼([53c7ff]2/5[-])", Label(stage, 101, "Text"));
+        Deliver(new GC_MissionParam { MissionId = 101, Index = 3, Value = 4 });
+        Frames(0.1f);
+        Assert.Equal("击杀野狼([53c7ff]4/5[-])", Label(stage, 101, "Text"));
+
+        Deliver(new GC_MissionState { MissionId = 101, State = (int)EMission_State.E_STATE_ACCEPTED });
+        Missions.Missions.SetMissionParam(101, (int)EMission_Param_Index.EMPI_MissionType, (int)EMission_Round_Type.EMRT_RoundEnd);
+        Missions.Missions.SetMissionState(101, (int)EMission_State.E_STATE_FINISH);
+        Assert.Equal("[5FFFB9]探索完成，领取本轮奖励", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(101)));
+
+        Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 130) });
+        Missions.SetRichangDirty();                                   // the main line waits on a level: the daily hint
+        Assert.Equal((int)EStringTable.EST_RICHANG_MISSSION_HINT, Missions.GetMissionUnit(101).CommonTipStrId);
+        Deliver(new GC_MissionDel { MissionId = 4 });
+        Missions.SetMainMissionDirty();                               // a main mission not waiting: the unlocked hint
+        Assert.Equal((int)EStringTable.EST_UNLOCK_MAIN_MISSION_HINT, Missions.GetMissionUnit(1).CommonTipStrId);
+        Frames(0.1f);
+        Assert.Equal("主线任务已解锁，快去继续主线吧", Label(stage, 1, "Hint"));
+    }
+
+    [Fact]
+    public void J13_RewardsAndDailyFormulas()
+    {
+        Sync();
+        Data.AttrData.MenPai = 10;
+        List<IdAndCount> plain = Missions.GetMissionBonus(FB_MissionBaseProvider.Instance.GetDataById(1));
+        Assert.Equal(new[] { "1:1000", "2:500", "109100001:1", "109100002:2" }, plain.Select(i => i.Id + ":" + i.Count));   // sect 10: the first sect item
+        List<IdAndCount> daily = Missions.GetMissionBonus(FB_MissionBaseProvider.Instance.GetDataById(101));   // round 3 of the section, level 120
+        Assert.Equal(new[] { "1:22000", "2:6500", "3:1", "109100002:1" }, daily.Select(i => i.Id + ":" + i.Count));
+        Data.ArtifactData.ArtifactList.Add(new SMDArtifactUnit { Id = (int)EArtifactId.BTZJ_212 });
+        Assert.Equal(8450, Missions.GetMissionBonus(FB_MissionBaseProvider.Instance.GetDataById(101)).First(i => i.Id == 2).Count);   // +30%
+        Assert.Equal(193, Missions.GetRiChangMoney(10, 1));     // float sums: 192.00001 rounds up
+        Assert.Equal(2304, Missions.GetRiChangExp(10, 1));
+    }
+
+    [Fact]
+    public void J14_MissionSceneEffects()
+    {
+        Missions.MissionSceneEffectOpt(7, 1);
+        GameObject effect = GameObject.Find("MissionSceneEffect/MissionSceneEffect_7");
+        Assert.NotNull(effect);
+        Missions.AddEffect(7);                                        // replayed, not created twice
+        Assert.Equal(1, Game.ActiveScene.MissionSceneEffect.transform.childCount);
+        Missions.MissionSceneEffectOpt(7, (int)EMission_Main_102_Cpt.M102_Cpt_Close);
+        Frames(0.1f);
+        Assert.Null(GameObject.Find("MissionSceneEffect/MissionSceneEffect_7"));
+    }
+
+    [Fact]
+    public void J15_LevelItemAndSceneHooks()
+    {
+        Sync();
+        Npc(1002).MissionBoard = "";
+        Missions.OnLevelUp();
+        Assert.Equal("!", Npc(1002).MissionBoard);
+        m_Events.Clear();
+        Missions.OnChangeScene();
+        Assert.Equal(new[] { "Event_UpdateMissionShortcut", "Event_UpdateMissionList" }, m_Events);
+        Npc(1002).MissionBoard = "";
+        Missions.OnItemChange();
+        Assert.Equal("!", Npc(1002).MissionBoard);
+    }
+
+    [Fact]
+    public void Server_SendsTheMissionsAtEnterGameAndItsCommandsMoveTheTracker()
+    {
+        Enter();
+        Assert.Contains("send GC_MissionSync", ServerLog());
+        MissionCSStage stage = Tracker();
+        Assert.Equal("击杀野狼([53c7ff]0/5[-])", Label(stage, 101, "Text"));
+        Assert.Equal("[ffffff]找村长接取[-]", Label(stage, 1, "Text"));
+        Assert.True(m_Server.CommandMission("mission param 101 3 3"));
+        Until(() => { NetworkSystem.Instance.Tick(); return Missions.Missions.GetMissionParam(101, 3) == 3; });
+        Assert.Equal("击杀野狼([53c7ff]3/5[-])", Label(stage, 101, "Text"));
+        Assert.True(m_Server.CommandMission("mission state 101 2"));   // finished: the daily mission submits itself
+        Until(() => { NetworkSystem.Instance.Tick(); return Missions.IsMissionHaveDone(101); });
+        Frames(0.1f);
+        Assert.Contains("recv CG_MissionComplete {\"missionId\":101", ServerLog());
+        Assert.Null(Label(stage, 101, "Text"));
+    }
+}
