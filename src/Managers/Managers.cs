@@ -35,7 +35,7 @@ public class GuildManager { }
 public class QuestionManager { }
 public class MailManager { }
 public class TeamManager { }
-public class AuctionManager { }
+public partial class AuctionManager { }
 public class EquipSetStoneManager { }
 public class EquipFusionManager { }
 public class MarryManager { }
@@ -85,7 +85,7 @@ public class ColorManager
     public void InitColor() { IsInited = true; }
 }
 
-public class GuideManager
+public partial class GuideManager
 {
     public bool IsInited;
     public void InitGuide() { IsInited = true; }
@@ -124,14 +124,14 @@ public class FuncEventManager
 }
 
 /// <summary>Group points of the current scene (built at scene load end, dropped before a change).</summary>
-public class GroupPointManager
+public partial class GroupPointManager
 {
     public readonly List<int> SceneGroupPoints = new List<int>();
     public void ClearSceneGroupPoint() { SceneGroupPoints.Clear(); }
-    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); }
+    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); InitMissionScene(); }
 }
 
-public class AreaItemManager
+public partial class AreaItemManager
 {
     public readonly List<int> SceneAreaItems = new List<int>();
     public void ClearAreaItem() { SceneAreaItems.Clear(); }
@@ -161,7 +161,7 @@ public partial class ProcessInput
 {
 }
 
-public class AutoSearch
+public partial class AutoSearch
 {
     public bool IsAutoSearching { get; set; }
     public void Update() { }
@@ -259,7 +259,7 @@ public class QKDot
 }
 
 /// <summary>The try-on preview: the model id of each fitting slot (wing, mount).</summary>
-public class FittingManager
+public partial class FittingManager
 {
     public readonly Dictionary<EFittingType, int> EquipIds = new Dictionary<EFittingType, int>();
     public void CleanUp() { EquipIds.Clear(); }

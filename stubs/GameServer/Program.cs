@@ -24,7 +24,7 @@ static class Program
         while ((line = Console.ReadLine()?.Trim()) != "quit")
         {
             if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until stopped
-            else if (line != "" && !host.CommandPData(line)) Console.WriteLine("unknown command: " + line + " (commands: quit, state, wing practise|break|change ID|activate ID)");
+            else if (line != "" && !host.CommandPData(line) && !host.CommandMission(line)) Console.WriteLine("unknown command: " + line + " (commands: quit, state, wing practise|break|change ID|activate ID, mission add|param|state|del ID ..., money yb|bind N)");
         }
         host.Stop();
         return 0;
