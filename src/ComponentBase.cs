@@ -80,6 +80,12 @@ public class ComponentBase
         return id;
     }
 
+    public void RemoveTimer(int id)
+    {
+        TimerManager.Inst.RemoveTimer(id);
+        if (m_Timers != null) m_Timers.Remove(id);
+    }
+
     public AttributeList GetAttrList()
     {
         return gameObject != null ? gameObject.GetComponent<AttributeList>() : null;
