@@ -33,7 +33,7 @@ namespace Games.Player
     }
 
     /// <summary>The player's money by type.</summary>
-    public class PlayerMoney
+    public partial class PlayerMoney
     {
         private readonly Dictionary<MONEYTYPE, long> m_Money = new Dictionary<MONEYTYPE, long>();
 
@@ -45,16 +45,16 @@ namespace Games.Player
 
         public void SetMoney(MONEYTYPE type, long value) { m_Money[type] = value; }
 
+        public long GetMoneyByType(int type) { return GetMoney((MONEYTYPE)type); }
+
         public bool CanDelMoney(MONEYTYPE type, long cost) { return cost >= 0 && GetMoney(type) >= cost; }
     }
 }
 
 /// <summary>The logged-in player's data.</summary>
-public class PlayerData
+public partial class PlayerData
 {
     public bool IsChatRoomShot;
-    /// <summary>Opened functions, one bit per function id.</summary>
-    public int FunctionOpen;
     public AvatarData AvatarData = new AvatarData();
     public PlayerMoney Money = new PlayerMoney();
     public KneadFaceData KneadFaceData = new KneadFaceData();
@@ -74,10 +74,16 @@ public class PlayerData
 public enum EMissionDataId
 {
     MDID_GUAJISETBIT = 60,
+    /// <summary>Guild upgrades done (missions 102 and 155 open their screens while 0).</summary>
+    EMDI_ID_Upgrage_Guild_Count = 3001,
+    /// <summary>Today's "KDKD" activity flag (ArtifactData condition IsDut).</summary>
+    OPERATION_KDKD_QI = 2810,
+    /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>
+    ZhaoMuVip = 2811,
 }
 
 /// <summary>The player's missions and mission data slots.</summary>
-public class MissionContainer
+public partial class MissionContainer
 {
     private readonly Dictionary<int, int> m_MissionData = new Dictionary<int, int>();
 

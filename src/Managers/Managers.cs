@@ -23,13 +23,19 @@ public class ShenWangDianManager { }
 public class ZhanJiaManager { }
 public class SoulPowerManager { }
 public class NewSkillSceneManager { }
-public class ServerConfig { }
+public class ServerConfig
+{
+    /// <summary>The star-racing (ShenYu) switch and season window, and a fixed camp for special servers (0: none).</summary>
+    public bool IsShenYuOpen;
+    public DateTime StarCraftStartTime, StarCraftEndTime;
+    public int StarCraftGroup;
+}
 public class FriendManager { }
 public class GuildManager { }
 public class QuestionManager { }
 public class MailManager { }
 public class TeamManager { }
-public class AuctionManager { }
+public partial class AuctionManager { }
 public class EquipSetStoneManager { }
 public class EquipFusionManager { }
 public class MarryManager { }
@@ -79,7 +85,7 @@ public class ColorManager
     public void InitColor() { IsInited = true; }
 }
 
-public class GuideManager
+public partial class GuideManager
 {
     public bool IsInited;
     public void InitGuide() { IsInited = true; }
@@ -118,14 +124,14 @@ public class FuncEventManager
 }
 
 /// <summary>Group points of the current scene (built at scene load end, dropped before a change).</summary>
-public class GroupPointManager
+public partial class GroupPointManager
 {
     public readonly List<int> SceneGroupPoints = new List<int>();
     public void ClearSceneGroupPoint() { SceneGroupPoints.Clear(); }
-    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); }
+    public void InitSceneGroupPoints() { SceneGroupPoints.Clear(); InitMissionScene(); }
 }
 
-public class AreaItemManager
+public partial class AreaItemManager
 {
     public readonly List<int> SceneAreaItems = new List<int>();
     public void ClearAreaItem() { SceneAreaItems.Clear(); }
@@ -155,7 +161,7 @@ public partial class ProcessInput
 {
 }
 
-public class AutoSearch
+public partial class AutoSearch
 {
     public bool IsAutoSearching { get; set; }
     public void Update() { }
@@ -252,9 +258,12 @@ public class QKDot
     public void RecordDot(string dot) { Debug.Log("QKDot: " + dot); }
 }
 
-public class FittingManager
+/// <summary>The try-on preview: the model id of each fitting slot (wing, mount).</summary>
+public partial class FittingManager
 {
-    public void CleanUp() { }
+    public readonly Dictionary<EFittingType, int> EquipIds = new Dictionary<EFittingType, int>();
+    public void CleanUp() { EquipIds.Clear(); }
+    public void SetEquipId(EFittingType type, int id) { EquipIds[type] = id; }
 }
 
 public class GameObjPool

@@ -93,7 +93,9 @@ public partial class GameServerHost
     /// </summary>
     void Answer(Client client, object packet)
     {
-        if (AnswerLogin(client, packet)) return;
+        bool answered = AnswerLogin(client, packet);
+        answered = AnswerPData(client, packet) || answered;
+        if (AnswerMission(client, packet) || answered) return;
         switch (packet)
         {
             default: break;

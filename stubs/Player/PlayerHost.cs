@@ -119,7 +119,7 @@ public class PlayerHost
             switch (cmd)
             {
                 case "wait":
-                    // Frames are paced in real time, as the engine runs them, so that the game server keeps up.
+                    // Frames are paced in real time, as the engine runs them, so that the game server's answers arrive.
                     for (int n = Math.Max(1, (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.FrameTime)); n > 0 && !Engine.QuitRequested; n--)
                     {
                         Engine.RunFrame();

@@ -87,7 +87,7 @@ public class MainScreenTests
         Assert.Contains("ProgressBarUI sprite=progress_bar", Dump(Main + "/Center"));
 
         Assert.Equal(new Vector3(0, -10000, 0), Pos(Main + "/Left/Tween/Menu"));
-        GameManager.gameManager.PlayerDataPool.FunctionOpen = 1 << 57;
+        GameManager.gameManager.PlayerDataPool.m_FunctionOpen[57 / 8] |= 1 << (57 % 8);
         CEventManager.Instance.FireEvent(EEventType.Event_OpenFuncInit, null);
         Assert.Equal(Vector3.zero, Pos(Main + "/Left/Tween/Menu"));
         Assert.Equal(Vector3.zero, Pos(Main + "/Center"));
