@@ -245,7 +245,7 @@ public class PlayerHost
         return null;
     }
 
-    /// <summary>The hierarchy under the path (or all roots): names, local positions, label texts, sprite names; inactive objects are marked and not expanded.</summary>
+    /// <summary>The hierarchy under the path (or all roots): names, local positions, label texts, sprite names, a faded panel's alpha; inactive objects are marked and not expanded.</summary>
     public string Dump(string path = null)
     {
         var sb = new StringBuilder();
@@ -268,6 +268,8 @@ public class PlayerHost
         if (label != null) sb.Append(" label=\"").Append(label.text.Replace("\n", "\\n")).Append('"');
         var sprite = go.GetComponent<UISprite>();
         if (sprite != null) sb.Append(" sprite=").Append(sprite.spriteName);
+        var panel = go.GetComponent<UIPanel>();
+        if (panel != null && panel.alpha < 1f) sb.Append(FormattableString.Invariant($" alpha={panel.alpha:0.##}"));
         var input = go.GetComponent<UIInput>();
         if (input != null) sb.Append(" input=\"").Append(input.value).Append('"');
         sb.AppendLine();
