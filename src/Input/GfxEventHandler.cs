@@ -4,8 +4,8 @@ using UnityEngine.AI;
 
 /// <summary>
 /// Joins the graphics input to the main player: the joystick's drag on land moves it through its
-/// NavMeshAgent, a drag in the sky turns its flight heading, the stick's release stops it, and a
-/// click on the ground moves it there and shows the click marker.
+/// NavMeshAgent, a drag in the sky turns its flight heading, the stick's release stops it, a click
+/// on the ground moves it there and shows the click marker, and its death stops input until relive.
 /// </summary>
 public static partial class GfxEventHandler
 {
@@ -17,6 +17,9 @@ public static partial class GfxEventHandler
         JoyStickLogic._DragStopNextSkill = () => { };
         GfxLogicBrige.GfxEventManager.RegisterEvent(GfxEventType.Gfx_JoyStickMouseUp, StopMainPlayer);
         GfxLogicBrige.GfxEventManager.RegisterEvent<Vector3>(GfxEventType.Gfx_GestureMouseUp, OnGestureMouseUp);
+        // While the main player is dead the stick and world clicks do nothing.
+        CEventManager.Instance.RegisterEvent(EEventType.Event_MainPlayerDie, () => { GfxLogicBrige.Instance.MainPlayerDie = true; StopMainPlayer(); });
+        CEventManager.Instance.RegisterEvent(EEventType.Event_MainPlayerRelive, () => GfxLogicBrige.Instance.MainPlayerDie = false);
     }
 
     private static void MoveMainPlayerTo(Vector3 target)

@@ -58,9 +58,11 @@ public class MainScreenTests
         Assert.Contains("SkillRoot sprite=skill_attack", Dump(Main + "/BottomRight"));
 
         Fire(EEventType.Event_MainPlayerDie);
+        Assert.True(GfxLogicBrige.Instance.MainPlayerDie);
         Assert.Equal(new Vector3(-400, 300, 0), Pos(Main + "/TopLeft/Tween"));
         Assert.Equal(0f, GameObject.Find(Main).GetComponent<UIPanel>().alpha);
         Fire(EEventType.Event_MainPlayerRelive);
+        Assert.False(GfxLogicBrige.Instance.MainPlayerDie);
         Assert.Equal(Vector3.zero, Pos(Main + "/TopLeft/Tween"));
         Assert.Equal(1f, GameObject.Find(Main).GetComponent<UIPanel>().alpha);
         Assert.Contains("AutoEquipUI\nPanel", Dump(Main + "/BottomRight"));
