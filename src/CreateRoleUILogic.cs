@@ -937,14 +937,14 @@ public class CreateRoleUILogic : ComponentBase
         }
 
         //这边设置显示血脉
-        vHeighLightTrans = go.transform.Find("Blood");
+        vHeighLightTrans = go.transform.Find("UnBlood");
         if (vHeighLightTrans != null)
         {
             vHeighLightTrans.gameObject.SetActive(true);
             vHeighLightTrans.localPosition = Vector3.zero;
         }
 
-        vHeighLightTrans = go.transform.Find("UnBlood");
+        vHeighLightTrans = go.transform.Find("Blood");
         if (vHeighLightTrans != null)
         {
             vHeighLightTrans.gameObject.SetActive(false);

@@ -95,13 +95,17 @@ public class LoginTests
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, null, log);
         server.Players["other"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1001, Name = "王无忌", CreatePlayerId = 3, Level = 1 } } });
-        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/7\nwait 1\ndump " + Create + "TopRight\nclick " + Create + "Left/5\nwait 1\nclick " + Create + "Left2/FemaleBtn\nwait 1\n"
+        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/7\nwait 1\ndump " + Create + "TopRight\nclick " + Create + "Left/5\nwait 1\n"
+            + "click " + Create + "Left/5/UnBlood\nwait 1\ndump " + Create + "Left/5\nclick " + Create + "Left/5/Blood/BloodIcon\nwait 1\ndump " + Create + "Left/5\n"
+            + "click " + Create + "Left2/FemaleBtn\nwait 1\n"
             + "dump " + Create + "RoleModel\ninput \"" + Create + "Bottom/NameInput\" 12345\nclick " + Create + "Bottom/EnterBtn\n"
             + "input \"" + Create + "Bottom/NameInput\" 李[逍遥\nclick " + Create + "Bottom/EnterBtn\n"
             + "input \"" + Create + "Bottom/NameInput\" 王无忌\nclick " + Create + "Bottom/EnterBtn\nwait 1\ndump " + Create + "Bottom/NameInput\n"
             + "input \"" + Create + "Bottom/NameInput\" 新角色\nclick " + Create + "Bottom/EnterBtn\nwait 2\ndump\n");
         server.Stop();
         Assert.Contains("TopRight\n  Logo [inactive]", output);
+        Assert.Contains("  Blood\n    BloodIcon sprite=blood_awaken\n  UnBlood [inactive]", output);
+        Assert.Contains("  Blood [inactive]\n  UnBlood sprite=blood_normal\n", output.Substring(output.IndexOf("BloodIcon sprite=blood_awaken")));
         Assert.Contains("RoleModel\n  Role_6", output);
         Assert.Contains("tip: 名字不能全为数字", output);
         Assert.Contains("tip: 名字含有不能使用的字符", output);
