@@ -14,7 +14,8 @@ public static class UIInfo
 /// <summary>
 /// Screens by id. A row of FB_UIInfo gives the view (a prefab under Resources), the logic class
 /// and the kind, which picks the root under the "UI Root": 0 BaseUIRoot, 1 PopUIRoot, 2 TipUIRoot,
-/// 3 MessageUIRoot. The current screen (m_CurUIId) is the last open base or pop screen.
+/// 3 MessageUIRoot. A base screen replaces the open base screen. The current screen (m_CurUIId) is
+/// the last open base or pop screen.
 /// </summary>
 public class UIManager
 {
@@ -114,6 +115,8 @@ public class UIManager
             else if (!string.IsNullOrEmpty(info.Logic)) LogModule.ErrorLog("UIManager: UI " + id + " has no logic class " + info.Logic);
         }
         else if (!go.activeSelf) go.SetActive(true);
+        if (info.Type == KIND_BASE)
+            foreach (int other in OpenOfKind(KIND_BASE)) if (other != id) CloseUI(other);
         if (info.Type == KIND_BASE || info.Type == KIND_POP)
         {
             m_UIStack.Remove(id);

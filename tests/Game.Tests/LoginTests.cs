@@ -117,6 +117,17 @@ public class LoginTests
     }
 
     [Fact]
+    public void BackKeyOnCreateRoleReturnsToTheLoginScreen()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform editor", EnterAs("backer") + "dump UI Root/BaseUIRoot\nkey Escape\nwait 1\ndump UI Root/BaseUIRoot\n");
+        server.Stop();
+        Assert.Contains("BaseUIRoot\n  CreateRoleUI\n", output);
+        Assert.Contains("BaseUIRoot\n  LoginUI\n", output);
+        Assert.Contains("UIManager: closed UI 90", output);
+    }
+
+    [Fact]
     public void AnAccountWithARoleEntersStraightAwayAndTheServerPrintsThePackets()
     {
         StringWriter log = new StringWriter();
