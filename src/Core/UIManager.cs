@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>Screen ids the code names.</summary>
 public static partial class UIInfo
 {
-    public const int MainUI = 1;
+    public const int MainUI = 75;
     public const int LoginUI = 31;
     public const int MessageBox = 9001;
     public const int MessageTip = 9002;

@@ -43,6 +43,8 @@ public class MainScreenTests
             "SkillRoot sprite=skill_attack", "NoticeUI\nAutoEquipUI", "Templates [inactive]" })
             Assert.Contains(part, dump);
         Assert.Contains("GameWorld\nMain Camera", Dump("GameWorld"));
+        m_Game.Host.Execute("key Escape");
+        Assert.NotNull(UIManager.GetUIByUIInfo(UIInfo.MainUI));
     }
 
     [Fact]
