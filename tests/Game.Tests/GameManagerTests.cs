@@ -15,7 +15,7 @@ public class GameManagerTests
             string output = PlayerProcess.Run("--platform " + platform + " --data " + PlayerProcess.NewDir(), "wait 5\nlog\ndump UI Root\nquit\n");
             Assert.Contains("startup finished", output);
             Assert.Contains("LoadingWindow: scene Login loaded", output);
-            Assert.Contains("UIManager: UI 31 has no view UI/Login/LoginUI", output);
+            Assert.Contains("UIManager: opened UI 31 (LoginUI)", output);
             Assert.Contains("BaseUIRoot", output);
         }
     }
