@@ -99,7 +99,7 @@ public class EquipSetStone
 }
 
 /// <summary>An item cell of a screen; the data files read the item it shows.</summary>
-public class UIItemCtrl : ComponentBase
+public partial class UIItemCtrl : ComponentBase
 {
     public CItem Item;
 }
