@@ -36,6 +36,8 @@ public class PlayerDataTests : IDisposable
     {
         NetworkSystem.Instance.Reset(true);
         if (m_Server != null) m_Server.Stop();
+        foreach (Action undo in m_Undo) undo();
+        Singleton<ObjManager>.Instance.MainPlayer = null;
     }
 
     private static PlayerData Data { get { return GameManager.gameManager.PlayerDataPool; } }
@@ -79,7 +81,14 @@ public class PlayerDataTests : IDisposable
 
     private string ServerLog() { lock (m_ServerLog) return m_ServerLog.ToString(); }
 
-    private void Listen<T>(EEventType e) { CEventManager.Instance.RegisterEvent<T>(e, a => m_Events.Add(new object[] { e, a })); }
+    private readonly List<Action> m_Undo = new List<Action>();
+
+    private void Listen<T>(EEventType e)
+    {
+        Action<T> handler = a => m_Events.Add(new object[] { e, a });
+        CEventManager.Instance.RegisterEvent<T>(e, handler);
+        m_Undo.Add(() => CEventManager.Instance.UnRegisterEvent<T>(e, handler));
+    }
 
     [Fact]
     public void EnterGameSendsThePlayersStateRightAfterTheEnterGameAnswer()
