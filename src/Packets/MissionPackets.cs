@@ -58,7 +58,11 @@ public static class GC_MissionParamHandler
 
 public static class GC_MissionCommitHandler
 {
-    public static void Execute(GC_MissionCommit p) { GameManager.gameManager.MissionManager.SetMissionCommitFlag(p.MissionId, p.Committed, p.ShowDialogue); }
+    public static void Execute(GC_MissionCommit p)
+    {
+        GameManager.gameManager.MissionManager.SetMissionCommitFlag(p.MissionId, p.Committed, p.ShowDialogue);
+        CEventManager.Instance.FireEvent(EEventType.Event_UpdateMissionShortcut);   // the next mission may now be acceptable
+    }
 }
 
 public static class GC_MissionAbandonHandler

@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The mission tracker (main screen, left): one item per tracked mission - the held ones, and the
-/// next main mission while none is held - with its title, its follow text and a hint; it refreshes
-/// on Event_UpdateMissionShortcut and a param change, and a click walks the mission's path.
+/// next main mission while none is held - with its title, its follow text, a hint and, for a round
+/// mission that can be skipped, its paid-skip button; it refreshes on Event_UpdateMissionShortcut and
+/// a param change, and a click walks the mission's path.
 /// </summary>
 public partial class MissionCSStage
 {
@@ -79,6 +80,14 @@ public partial class MissionCSStage
             if (unit.CommonTipStrId > 0) AddLabel(item, "Hint", StrDictionary.GetClientDictionaryString_WithNameSex(unit.CommonTipStrId));
             unit.IsDirty = false;
             UIEventListener.Get(item).onClick = go => OnItemClick(unit, go);
+            FB_MissionBase row = FB_MissionBaseProvider.Instance.GetDataById(unit.MissionId);
+            if (row != null && row.SubId > 0 && row.GetPassMissionCostList((int)EMissionCost.E_YuanBao) > 0 && missions.IsHaveMission(unit.MissionId))
+            {
+                GameObject skip = new GameObject("SkipBtn");
+                skip.transform.SetParent(item.transform, false);
+                skip.AddComponent<UILabel>().text = "快速完成(" + row.GetPassMissionCostList((int)EMissionCost.E_YuanBao) + ")";
+                UIEventListener.Get(skip).onClick = go => missions.MissionSkip(unit.MissionId);
+            }
         }
     }
 

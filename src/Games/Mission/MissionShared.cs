@@ -64,6 +64,7 @@ namespace Games.LogicObj
             m_StopRange = stopRange;
             m_OnArrive = onArrive;
             m_Moving = true;
+            if (!HasUpdateTimer) CreateUpdateTimer(UpdateTimerType.FRAME);
         }
 
         public void StopMove() { m_Moving = false; m_OnArrive = null; }

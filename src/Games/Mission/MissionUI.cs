@@ -165,7 +165,10 @@ public class NpcDialogLogic : ComponentBase
         DialogCore core = Singleton<DialogCore>.Instance;
         FB_RoleBaseAttr role = core.CurNpc != null ? FB_RoleBaseAttrProvider.Instance.GetDataById(core.CurNpc.BaseAttr.RoleBaseID) : null;
         m_Attr.m_lstLabel[0].text = role != null ? role.Name : "";
-        m_Attr.m_lstLabel[1].text = core.Options.Count > 0 ? MissionManager.RegexStringWithoutColor(MissionManager.RegexMissionString(core.Options[0].MissionId)) : "";
+        MissionUnit first = core.Options.Count > 0 ? core.Options[0] : null;
+        FB_MissionDictionary dict = first != null ? FB_MissionDictionaryProvider.Instance.GetDataById(first.MissionId) : null;
+        bool held = first != null && GameManager.gameManager.MissionManager.IsHaveMission(first.MissionId);
+        m_Attr.m_lstLabel[1].text = dict == null ? "" : held ? MissionManager.RegexStringWithoutColor(MissionManager.RegexMissionString(first.MissionId)) : dict.MissionName;
         for (int i = 0; i < 4; i++)
         {
             bool show = i < core.Options.Count;
