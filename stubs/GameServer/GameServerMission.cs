@@ -58,7 +58,6 @@ public partial class GameServerHost
                 FB_MissionBase skipRow = FB_MissionBaseProvider.Instance.GetDataById(skip.MissionId);
                 int cost = skipRow != null ? skipRow.GetPassMissionCostList((int)EMissionCost.E_YuanBao) : -1;
                 if (skipped == null || cost <= 0 || !PayYuanBao(client, cost)) { Print(client, "mission " + skip.MissionId + ": skip refused"); return true; }
-                SetState(client, missions, skip.MissionId, (int)EMission_State.E_STATE_FINISH);
                 Commit(client, missions, skipped);
                 return true;
         }

@@ -117,7 +117,7 @@ public class MissionTests : IDisposable
         Data.AttrData.Level = 120;
     }
 
-    private void Tick(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) { NetworkSystem.Instance.Tick(); Engine.RunFrame(1f / 30); Thread.Sleep(1); } }
+    private void Tick(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) { NetworkSystem.Instance.Tick(); Engine.RunFrame(1f / 30); Thread.Sleep(10); } }
 
     private string ServerLog() { lock (m_ServerLog) return m_ServerLog.ToString(); }
 
@@ -328,5 +328,192 @@ public class MissionTests : IDisposable
         Frames(0.1f);
         Assert.Contains("recv CG_MissionComplete {\"missionId\":101", ServerLog());
         Assert.Null(Label(stage, 101, "Text"));
+    }
+
+    // ---- issue 7
+
+    private static bool Logged(string text) { return Engine.LogLines.Any(l => l.Contains(text)); }
+
+    private static void Walk(float seconds = 4f) { Frames(seconds); }
+
+    private static List<string> DialogOptions()
+    {
+        GameObject ui = UIManager.GetUIByUIInfo(UIInfo.NpcDialogUI);
+        if (ui == null) return new List<string>();
+        return Enumerable.Range(0, 4).Select(i => ui.transform.Find("Options/Option" + i)).Where(t => t.gameObject.activeSelf)
+            .Select(t => t.Find("Label").GetComponent<UILabel>().text).ToList();
+    }
+
+    private void Served(string text) { Until(() => { NetworkSystem.Instance.Tick(); return ServerLog().Contains(text); }); Tick(0.3f); }
+
+    [Fact]
+    public void J2_RequestsGoOutAndTheirCallbacksFireOnceOnTheAnswer()
+    {
+        Enter();
+        List<string> fired = new List<string>();
+        Missions.Mission_Accept(1, id => fired.Add("accept " + id));
+        Served("send GC_MissionState {\"MissionId\":1,\"State\":2");
+        Missions.Mission_Accept((int)ConstantConfig.EMission_Round.EN_Invalid_Mission_Value, id => fired.Add("round " + id), (int)EMission_Round_Id.EMRI_Daily);
+        Missions.Mission_Submit(1, id => fired.Add("submit " + id));
+        Served("send GC_MissionCommit {\"MissionId\":1");
+        Assert.Equal(new[] { "accept 1", "submit 1" }, fired);
+        Missions.Mission_Abandon(101, id => fired.Add("abandon " + id));
+        Served("send GC_MissionAbandon {\"MissionId\":101");
+        Missions.Mission_Accept(-1, id => fired.Add("round " + id), (int)EMission_Round_Id.EMRI_Daily);
+        Served("send GC_MissionAdd {\"Mission\":{\"MissionId\":101");
+        Assert.Equal(new[] { "accept 1", "submit 1", "abandon 101", "round 101" }, fired);   // the round's first ask is answered as held, then the key fires once
+        Missions.Mission_Submit(82);
+        Served("recv CG_PlayJump_Ask");
+        Assert.Contains("recv CG_MissionAccept {\"missionId\":-1,\"roundId\":1,\"selectNum\":1}", ServerLog());
+    }
+
+    [Fact]
+    public void J3_PaidSkipOfTheDailyRound()
+    {
+        Enter();
+        Missions.MissionSkip(2);                                      // no cost: nothing
+        Missions.MissionSkip(101);                                    // too little yuanbao: the tip
+        Assert.True(Logged("tip: 元宝不足，无法快速完成"));
+        Assert.True(m_Server.CommandMission("money yb 30"));
+        Until(() => { NetworkSystem.Instance.Tick(); return Data.Money.GetMoney_YuanBao() == 30; });
+        Missions.MissionSkip(101);
+        GameObject box = UIManager.GetUIByUIInfo(UIInfo.MissionOptionBox);
+        Assert.Equal("是否花费10元宝快速完成本环任务？", box.transform.Find("Content").GetComponent<UILabel>().text);
+        box.transform.Find("Check").GetComponent<UIToggle>().value = true;
+        NGUIStandIn.Click(box.transform.Find("OKButton").gameObject);
+        Served("send GC_MissionCommit {\"MissionId\":101");
+        Assert.True(Missions.DailyMissionSkipOption);                 // "don't ask again"
+        Assert.True(Missions.IsMissionHaveDone(101));
+        Missions.Mission_Accept(101, null, (int)EMission_Round_Id.EMRI_Daily);
+        Served("send GC_MissionAdd {\"Mission\":{\"MissionId\":101");
+        Missions.MissionSkip(101);                                    // no box this time
+        Assert.Null(UIManager.GetUIByUIInfo(UIInfo.MissionOptionBox));
+        Served("recv CG_MissionSkip");
+        Assert.Contains("send GC_SyncPlayerState {\"Attr\"", ServerLog());
+        Until(() => { NetworkSystem.Instance.Tick(); return Data.Money.GetMoney_YuanBao() == 10; });
+    }
+
+    [Fact]
+    public void J4_AfterAcceptTheTrackerRefreshesGroupPointsShowAndThePlayerWalksOn()
+    {
+        Sync(Unit(2, EMission_State.E_STATE_FINISH));
+        Deliver(new GC_MissionDel { MissionId = 2 });
+        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
+        m_Events.Clear();
+        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
+        Assert.Contains("Event_UpdateMissionShortcut", m_Events);
+        Assert.NotNull(GameObject.Find("GroupPoint_3001_1"));
+        Assert.Contains(new KeyValuePair<Games.GlobeDefine.GameDefine_Globe.EGuideActiveType, int>(Games.GlobeDefine.GameDefine_Globe.EGuideActiveType.GuideActive_AcceptMission, 3), Game.GuideManager.LimitChanges);
+        Assert.True(m_Player.IsMoving);                               // on to the herbs
+        Walk();
+        Assert.True(Vector3.Distance(m_Player.transform.position, new Vector3(30, 0, 45)) < 1f);   // the collect arrival walked on to a herb
+        Deliver(new GC_MissionAdd { Mission = Unit(77, EMission_State.E_STATE_ACCEPTED) });
+        Assert.Equal(14f, CameraLogic.Instance.Distance);
+        Deliver(new GC_MissionAdd { Mission = Unit(78, EMission_State.E_STATE_ACCEPTED) });
+        Assert.Equal(CameraLogic.Instance.MarkedDistance, CameraLogic.Instance.Distance);
+    }
+
+    [Fact]
+    public void J5_AfterSubmitTheNextMissionsDialogOpensAndFunctionTipsForMissions74And104()
+    {
+        Sync(Unit(2, EMission_State.E_STATE_FINISH));
+        Deliver(new GC_MissionDel { MissionId = 2 });
+        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true, ShowDialogue = true });
+        Assert.Equal(new[] { "[接受] 采集草药" }, DialogOptions());  // the smith hands out mission 3
+        Assert.Equal(new[] { 2 }, Game.GuideManager.LimitChanges.Where(l => l.Key == Games.GlobeDefine.GameDefine_Globe.EGuideActiveType.GuideActive_CompleteMission).Select(l => l.Value));
+        List<int> funcs = new List<int>();
+        CEventManager.Instance.RegisterEvent<FB_FunctionBase>(EEventType.Event_OpenFuncInit, f => funcs.Add(f.ID));
+        Missions.FunctionOpen(74);
+        Missions.FunctionOpen(104);
+        Assert.Equal(new[] { 10, 17 }, funcs);
+    }
+
+    [Fact]
+    public void J6_CanCompleteWalksToTheSubmitNpcOrSubmitsByItself()
+    {
+        Enter();
+        Missions.Mission_Accept(2);
+        Served("send GC_MissionAdd {\"Mission\":{\"MissionId\":2");
+        Assert.True(m_Server.CommandMission("mission state 2 2"));
+        Served("send GC_MissionState {\"MissionId\":2,\"State\":2");
+        Walk(5f);
+        Assert.True(Vector3.Distance(m_Player.transform.position, new Vector3(36, 0, 30)) <= 2.01f);
+        Assert.Equal(new[] { "[完成] 清剿野狼" }, DialogOptions());
+        NGUIStandIn.Click(UIManager.GetUIByUIInfo(UIInfo.NpcDialogUI).transform.Find("Options/Option0").gameObject);
+        Served("send GC_MissionCommit {\"MissionId\":2");
+        Assert.True(m_Server.CommandMission("mission state 101 2"));     // the daily round completes by itself
+        Served("recv CG_MissionComplete {\"missionId\":101");
+    }
+
+    [Fact]
+    public void J7_ProgressFloatsATipAndAFinishedCollectFights()
+    {
+        Sync(Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3), Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2));
+        List<string> tips = new List<string>();
+        CEventManager.Instance.RegisterEvent<ESpecialMessageTipType, string>(EEventType.Event_ShowSpecialTipItem, (t, text) => tips.Add(text));
+        Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 1 });
+        Assert.Equal(new[] { "击杀野狼(1/3)" }, tips);
+        Game.GroupPointsManager.ActiveMissionGroupPoint(3);
+        Deliver(new GC_MissionParam { MissionId = 3, Index = (int)EMission_Param_Index.EMPI_CompleteFlag, Value = (int)EMission_Complete_State.EMCS_COMPLETE });
+        Assert.True(m_Player.IsAutoCombat);
+        Assert.Null(GameObject.Find("GroupPoint_3001_1"));
+    }
+
+    [Fact]
+    public void J8_TrackerClickBranchesByMissionKind()
+    {
+        Sync(Unit(101, EMission_State.E_STATE_ACCEPTED));
+        MissionCSStage stage = Tracker();
+        NGUIStandIn.Click(stage.gameObject.transform.Find("Grid/Mission_2").gameObject);   // to accept: the smith
+        Assert.Equal(36f, Game.AutoSearch.CurPoint.PosX);
+        Assert.Equal(-1, Missions.OnMissionPathSearch(Missions.GetMissionUnit(101)));      // a kill: the wolves, to fight
+        Assert.Equal(new[] { 2001 }, Game.AutoSearch.CurPoint.MonsterIds);
+        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
+        Missions.OnMissionPathSearch(Missions.GetMissionUnit(3));                            // a collect: the herbs
+        Assert.Equal(45f, Game.AutoSearch.CurPoint.PosZ);
+        Missions.Missions.SetMissionState(3, (int)EMission_State.E_STATE_FINISH);
+        Missions.OnMissionPathSearch(Missions.GetMissionUnit(3));                            // finished: the submit NPC
+        Assert.Equal(24f, Game.AutoSearch.CurPoint.PosX);
+        Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED) });
+        Missions.LastMissionItemPos = Vector3.one;
+        Missions.OnMissionAcceptedClick(Missions.GetMissionUnit(4));                          // a level: the chat links of the missions that give exp
+        Assert.True(Logged("UIManager: no UI " + UIInfo.ChatViewUI));
+        Missions.Missions.SetMissionState(101, (int)EMission_State.E_STATE_FAIL);
+        Missions.OnMissionPathSearch(Missions.GetMissionUnit(101));                          // a failed round: accepted again
+        Assert.True(Logged("not connected, CG_MissionAccept not sent"));
+        FB_MissionBaseProvider.Instance.GetDataById(101).SubId = (int)EMission_Round_Id.EMRI_Guild;
+        try
+        {
+            Assert.Equal(-1, Missions.OnMissionPathSearch(Missions.GetMissionUnit(101), false, true));   // a guild round without a guild
+            Assert.True(Logged("tip: " + StrDictionary.GetClientDictionaryString(2003095)) || Logged("no string 2003095"));
+        }
+        finally { FB_MissionBaseProvider.Instance.GetDataById(101).SubId = (int)EMission_Round_Id.EMRI_Daily; }
+        FB_MissionBaseProvider.Instance.GetDataById(3).OpenUIID = UIInfo.ShopUI;
+        try { Assert.Equal(UIInfo.ShopUI, Missions.OnMissionAcceptedClick(new MissionUnit(3))); }   // a mission with a screen asks for it
+        finally { FB_MissionBaseProvider.Instance.GetDataById(3).OpenUIID = -1; }
+    }
+
+    [Fact]
+    public void J9_ArrivalSelectsTheNpcAndOpensItsDialogOrSelectsTheMonsterAndFights()
+    {
+        Sync(Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3));
+        Missions.OnMissionPathSearch(Missions.GetMissionUnit(2));
+        Walk(6f);
+        Assert.True(m_Player.IsAutoCombat);                           // at the wolves: fight
+        Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
+        Walk(6f);
+        Assert.Equal(1002, m_Player.SelectTarget.BaseAttr.RoleBaseID);
+        Assert.Equal(new[] { "[完成] 清剿野狼" }, DialogOptions());
+    }
+
+    [Fact]
+    public void J16_GuildRoundRewardAndShopHelpers()
+    {
+        Sync();
+        Missions.ShowGuildRoundReward();
+        Assert.True(Logged("UIManager: no UI " + UIInfo.MissionTracUI));
+        Game.RunningScene = 2;                                        // a copy scene
+        Missions.ShowGuildRoundReward();
+        Assert.True(Logged("tip: 副本中无法进行此操作"));
     }
 }
