@@ -245,6 +245,21 @@ public class MissionTests : IDisposable
         Assert.StartsWith("[5FFFB9]采集草药([53c7ff]1/2[-])", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(3)));  // finished: param 0 reads 1
         Assert.Equal("采集草药([-])", MissionManager.RegexStringWithoutColor(MissionManager.RegexStringClearParam("采集草药([53c7ff]1/2[-])")));
         Assert.Equal("击杀野狼(2/5)", Missions.GetChatMissionFollowFormatTxt(101).Replace("[53c7ff]", "").Replace("[-]", ""));
+        FB_MissionDictionary dict = FB_MissionDictionaryProvider.Instance.GetDataById(1);
+        string follow = dict.FollowText;
+        try
+        {
+            Missions.Missions.SetMissionParam(1, 8, 109100001);
+            dict.FollowText = "交给#FROLEP07#FITEMP08";                                       // #FITEM: an item's name
+            Assert.Equal("交给铁匠烈焰之魂", MissionManager.RegexMissionString(1));
+            Missions.Missions.SetMissionParam(1, 8, 5002);
+            dict.FollowText = "#FDICTP08";                                                      // #FDICT: a client string
+            Assert.Equal("战力达到{0}万", MissionManager.RegexMissionString(1));
+            Missions.Missions.SetMissionParam(1, 8, 1234567);
+            dict.FollowText = "#FKM01P08/#FKM00P08";                                            // #FKMnn: a base-1000 group
+            Assert.Equal("234/567", MissionManager.RegexMissionString(1));
+        }
+        finally { dict.FollowText = follow; }
 
         MissionCSStage stage = Tracker();
         Assert.Equal("[f5de98][主线]初入村庄[-]", Label(stage, 1, "Title"));
@@ -280,6 +295,10 @@ public class MissionTests : IDisposable
         Assert.Equal(new[] { "1:22000", "2:6500", "3:1", "109100002:1" }, daily.Select(i => i.Id + ":" + i.Count));
         Data.ArtifactData.ArtifactList.Add(new SMDArtifactUnit { Id = (int)EArtifactId.BTZJ_212 });
         Assert.Equal(8450, Missions.GetMissionBonus(FB_MissionBaseProvider.Instance.GetDataById(101)).First(i => i.Id == 2).Count);   // +30%
+        FB_MissionBase daily = FB_MissionBaseProvider.Instance.GetDataById(101);
+        daily.SubId = (int)EMission_Round_Id.EMRI_Passion;
+        try { Assert.Equal(new[] { "2:1000000", "102111001:2" }, Missions.GetMissionBonus(daily).Select(i => i.Id + ":" + i.Count)); }   // passion: fixed
+        finally { daily.SubId = (int)EMission_Round_Id.EMRI_Daily; }
         Assert.Equal(193, Missions.GetRiChangMoney(10, 1));     // float sums: 192.00001 rounds up
         Assert.Equal(2304, Missions.GetRiChangExp(10, 1));
     }
