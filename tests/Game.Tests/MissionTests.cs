@@ -295,10 +295,10 @@ public class MissionTests : IDisposable
         Assert.Equal(new[] { "1:22000", "2:6500", "3:1", "109100002:1" }, daily.Select(i => i.Id + ":" + i.Count));
         Data.ArtifactData.ArtifactList.Add(new SMDArtifactUnit { Id = (int)EArtifactId.BTZJ_212 });
         Assert.Equal(8450, Missions.GetMissionBonus(FB_MissionBaseProvider.Instance.GetDataById(101)).First(i => i.Id == 2).Count);   // +30%
-        FB_MissionBase daily = FB_MissionBaseProvider.Instance.GetDataById(101);
-        daily.SubId = (int)EMission_Round_Id.EMRI_Passion;
-        try { Assert.Equal(new[] { "2:1000000", "102111001:2" }, Missions.GetMissionBonus(daily).Select(i => i.Id + ":" + i.Count)); }   // passion: fixed
-        finally { daily.SubId = (int)EMission_Round_Id.EMRI_Daily; }
+        FB_MissionBase row = FB_MissionBaseProvider.Instance.GetDataById(101);
+        row.SubId = (int)EMission_Round_Id.EMRI_Passion;
+        try { Assert.Equal(new[] { "2:1000000", "102111001:2" }, Missions.GetMissionBonus(row).Select(i => i.Id + ":" + i.Count)); }   // passion: fixed
+        finally { row.SubId = (int)EMission_Round_Id.EMRI_Daily; }
         Assert.Equal(193, Missions.GetRiChangMoney(10, 1));     // float sums: 192.00001 rounds up
         Assert.Equal(2304, Missions.GetRiChangExp(10, 1));
     }

@@ -58,6 +58,12 @@ namespace Games.LogicObj
         public int MenPai { get { return GameManager.gameManager.PlayerDataPool.AttrData.MenPai; } }
         public bool IsMoving { get { return m_Moving; } }
 
+        private UnityEngine.AI.NavMeshAgent Agent
+        {
+            get { UnityEngine.AI.NavMeshAgent a = gameObject != null ? gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>() : null; return a != null && a.enabled ? a : null; }
+        }
+
+        /// <summary>Walks to the point (by the NavMeshAgent when the player has one) and calls onArrive within stopRange of it.</summary>
         public void MoveTo(Vector3 target, float stopRange, Action onArrive)
         {
             m_MoveTarget = new Vector3(target.x, transform.position.y, target.z);
@@ -65,20 +71,33 @@ namespace Games.LogicObj
             m_OnArrive = onArrive;
             m_Moving = true;
             if (!HasUpdateTimer) CreateUpdateTimer(UpdateTimerType.FRAME);
+            UnityEngine.AI.NavMeshAgent agent = Agent;
+            if (agent != null) { agent.speed = MoveSpeed; agent.stoppingDistance = stopRange; agent.SetDestination(m_MoveTarget); }
         }
 
-        public void StopMove() { m_Moving = false; m_OnArrive = null; }
+        public void StopMove()
+        {
+            m_Moving = false;
+            m_OnArrive = null;
+            UnityEngine.AI.NavMeshAgent agent = Agent;
+            if (agent != null) agent.ResetPath();
+        }
 
         public override void Update()
         {
             if (!m_Moving) return;
-            Vector3 pos = transform.position;
-            Vector3 to = m_MoveTarget - pos;
+            Vector3 to = m_MoveTarget - transform.position;
             to.y = 0;
-            if (to.magnitude > m_StopRange)
+            UnityEngine.AI.NavMeshAgent agent = Agent;
+            if (agent != null)
+            {
+                if (agent.hasPath) return;
+                if (to.magnitude > m_StopRange + 0.1f) { StopMove(); return; }   // the path was taken over (joystick, tap)
+            }
+            else if (to.magnitude > m_StopRange)
             {
                 float step = Mathf.Min(MoveSpeed * Time.deltaTime, to.magnitude - m_StopRange);
-                transform.position = pos + to.normalized * step;
+                transform.position = transform.position + to.normalized * step;
                 if ((m_MoveTarget - transform.position).magnitude > m_StopRange + 0.001f) return;
             }
             m_Moving = false;
