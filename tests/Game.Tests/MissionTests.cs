@@ -29,6 +29,7 @@ public class MissionTests : IDisposable
         Engine.Reset();
         Engine.Boot();
         new GameManager().Awake();
+        FB_RoleBaseAttrProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_RoleBaseAttr").text);   // other tests load rows of their own
         Game.AutoSearch = new AutoSearch();
         GameObject go = new GameObject("MainPlayer");
         UnityEngine.Object.DontDestroyOnLoad(go);
