@@ -537,3 +537,40 @@ public class MissionTests : IDisposable
         Assert.True(Logged("tip: 副本中无法进行此操作"));
     }
 }
+
+/// <summary>The mission flow played from the player against the server stand-in (issue 7's check).</summary>
+public class MissionPlayerTests
+{
+    private const string Tracker = "UI Root/BaseUIRoot/NewMainUIControl/Left/Tween/MissionShortCut/Grid/";
+    private const string Dialog = "UI Root/PopUIRoot/NpcDialogUI/";
+
+    [Fact]
+    public void ClickTheFirstMainMissionWalksToTheNpcAcceptsSubmitsAndTheNextFollows()
+    {
+        string players = Path.Combine(PlayerProcess.NewDir(), "players.json");
+        File.WriteAllText(players, "{ \"tester\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120, \"CreatePlayerId\": 1 } ] } }");
+        StringWriter log = new StringWriter();
+        GameServerHost server = GameServerHost.Start(0, players, log);
+        string cdn = PlayerProcess.CopyCdn();
+        foreach (string tree in new[] { "dev", "multi" })
+        {
+            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
+            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
+        }
+        string output = PlayerProcess.Run("--platform editor --cdn " + cdn + " --data " + PlayerProcess.NewDir(), "wait 2\n"
+            + "input \"UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/AccountInput\" tester\n"
+            + "click UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\ndump " + Tracker.TrimEnd('/') + "\n"
+            + "click " + Tracker + "Mission_1\nwait 3\ndump " + Dialog.TrimEnd('/') + "\nclick " + Dialog + "Options/Option0\nwait 4\n"
+            + "dump " + Dialog.TrimEnd('/') + "\nclick " + Dialog + "Options/Option0\nwait 2\ndump " + Dialog.TrimEnd('/') + "\nquit\n");
+        server.Stop();
+        string served;
+        lock (log) served = log.ToString();
+        Assert.Contains("Mission_1\n    Title label=\"[f5de98][主线]初入村庄[-]\"\n    Text label=\"[ffffff]找村长接取[-]\"", output);
+        Assert.Contains("Text label=\"击杀野狼([53c7ff]0/5[-])\"", output);
+        Assert.Contains("Name label=\"村长\"", output);
+        Assert.Contains("recv CG_MissionAccept {\"missionId\":1,", served);
+        Assert.Contains("Name label=\"铁匠\"\n  Text label=\"找铁匠谈谈\"\n  Options\n    Option0\n      Label label=\"[完成] 初入村庄\"", output);
+        Assert.Contains("recv CG_MissionComplete {\"missionId\":1,", served);
+        Assert.Contains("Option0\n      Label label=\"[接受] 清剿野狼\"", output);
+    }
+}
