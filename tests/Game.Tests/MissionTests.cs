@@ -441,6 +441,13 @@ public class MissionTests : IDisposable
         Deliver(new GC_MissionCommit { MissionId = 2, Committed = true, ShowDialogue = true });
         Assert.Equal(new[] { "[接受] 采集草药" }, DialogOptions());  // the smith hands out mission 3
         Assert.Equal(new[] { 2 }, Game.GuideManager.LimitChanges.Where(l => l.Key == Games.GlobeDefine.GameDefine_Globe.EGuideActiveType.GuideActive_CompleteMission).Select(l => l.Value));
+        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_FINISH) });
+        Deliver(new GC_MissionDel { MissionId = 3 });
+        Deliver(new GC_MissionCommit { MissionId = 3, Committed = true, ShowDialogue = true });
+        GameObject done = UIManager.GetUIByUIInfo(UIInfo.MissionComplete);              // mission 3 has the complete screen
+        Assert.Equal("采集草药", done.transform.Find("Name").GetComponent<UILabel>().text);
+        Assert.Equal("经验x3000 绑定银两x1000 烈焰之魂x1", done.transform.Find("Reward").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { "[接受] 勤加修炼", "[接受] 日常任务" }, DialogOptions());   // and the chief hands out mission 4 (and the daily round)
         List<int> funcs = new List<int>();
         CEventManager.Instance.RegisterEvent<FB_FunctionBase>(EEventType.Event_OpenFuncInit, f => funcs.Add(f.ID));
         Missions.FunctionOpen(74);

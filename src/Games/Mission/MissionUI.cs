@@ -220,11 +220,32 @@ public static class TargetItemData
     }
 }
 
-/// <summary>The mission-complete screen's logic (the screen is not in this build).</summary>
+/// <summary>The mission-complete screen (UI MissionComplete): labels 0 the mission's name, 1 its rewards; button 0 closes.</summary>
 public class MissionCompleteLogic : ComponentBase
 {
     public FB_MissionBase Mission;
-    public void InitMissionComplete(FB_MissionBase mission, bool showDialogue, Obj_NPC npc) { Mission = mission; }
+
+    public override void Awake()
+    {
+        GetAttrList().m_lstUIButton[0].onClick.Add(new EventDelegate(() => UIManager.CloseUI(UIInfo.MissionComplete)));
+    }
+
+    public void InitMissionComplete(FB_MissionBase mission, bool showDialogue, Obj_NPC npc)
+    {
+        Mission = mission;
+        AttributeList attr = GetAttrList();
+        FB_MissionDictionary dict = FB_MissionDictionaryProvider.Instance.GetDataById(mission.Id);
+        attr.m_lstLabel[0].text = dict != null ? dict.MissionName : mission.Id.ToString();
+        List<IdAndCount> rewards = GameManager.gameManager.MissionManager.GetMissionBonus(mission);
+        List<string> parts = rewards.ConvertAll(r =>
+        {
+            FB_CommonItem item = FB_CommonItemProvider.Instance.GetDataById(r.Id);
+            string name = r.Id == (int)ESpecialItemId.ITEM_EXP ? "经验" : r.Id == (int)ESpecialItemId.ITEM_MONEY_BAIDAN ? "绑定银两" : item != null ? item.Name : r.Id.ToString();
+            return name + "x" + r.Count;
+        });
+        MyListPool<IdAndCount>.Recycle(rewards);
+        attr.m_lstLabel[1].text = string.Join(" ", parts);
+    }
 }
 
 public static class ShopHelper
