@@ -165,7 +165,10 @@ public class NpcDialogLogic : ComponentBase
         DialogCore core = Singleton<DialogCore>.Instance;
         FB_RoleBaseAttr role = core.CurNpc != null ? FB_RoleBaseAttrProvider.Instance.GetDataById(core.CurNpc.BaseAttr.RoleBaseID) : null;
         m_Attr.m_lstLabel[0].text = role != null ? role.Name : "";
-        m_Attr.m_lstLabel[1].text = core.Options.Count > 0 ? MissionManager.RegexStringWithoutColor(MissionManager.RegexMissionString(core.Options[0].MissionId)) : "";
+        MissionUnit first = core.Options.Count > 0 ? core.Options[0] : null;
+        FB_MissionDictionary dict = first != null ? FB_MissionDictionaryProvider.Instance.GetDataById(first.MissionId) : null;
+        bool held = first != null && GameManager.gameManager.MissionManager.IsHaveMission(first.MissionId);
+        m_Attr.m_lstLabel[1].text = dict == null ? "" : held ? MissionManager.RegexStringWithoutColor(MissionManager.RegexMissionString(first.MissionId)) : dict.MissionName;
         for (int i = 0; i < 4; i++)
         {
             bool show = i < core.Options.Count;
@@ -217,11 +220,32 @@ public static class TargetItemData
     }
 }
 
-/// <summary>The mission-complete screen's logic (the screen is not in this build).</summary>
+/// <summary>The mission-complete screen (UI MissionComplete): labels 0 the mission's name, 1 its rewards; button 0 closes.</summary>
 public class MissionCompleteLogic : ComponentBase
 {
     public FB_MissionBase Mission;
-    public void InitMissionComplete(FB_MissionBase mission, bool showDialogue, Obj_NPC npc) { Mission = mission; }
+
+    public override void Awake()
+    {
+        GetAttrList().m_lstUIButton[0].onClick.Add(new EventDelegate(() => UIManager.CloseUI(UIInfo.MissionComplete)));
+    }
+
+    public void InitMissionComplete(FB_MissionBase mission, bool showDialogue, Obj_NPC npc)
+    {
+        Mission = mission;
+        AttributeList attr = GetAttrList();
+        FB_MissionDictionary dict = FB_MissionDictionaryProvider.Instance.GetDataById(mission.Id);
+        attr.m_lstLabel[0].text = dict != null ? dict.MissionName : mission.Id.ToString();
+        List<IdAndCount> rewards = GameManager.gameManager.MissionManager.GetMissionBonus(mission);
+        List<string> parts = rewards.ConvertAll(r =>
+        {
+            FB_CommonItem item = FB_CommonItemProvider.Instance.GetDataById(r.Id);
+            string name = r.Id == (int)ESpecialItemId.ITEM_EXP ? "经验" : r.Id == (int)ESpecialItemId.ITEM_MONEY_BAIDAN ? "绑定银两" : item != null ? item.Name : r.Id.ToString();
+            return name + "x" + r.Count;
+        });
+        MyListPool<IdAndCount>.Recycle(rewards);
+        attr.m_lstLabel[1].text = string.Join(" ", parts);
+    }
 }
 
 public static class ShopHelper
