@@ -12,7 +12,19 @@ public class ActivityMenuItem : ComponentBase
     public const float SLOT_WIDTH = -80f, SLOT_HEIGHT = -80f;
     public const int SLOTS_PER_ROW = 6;
 
-    public FB_ActivityBase ActivityData { get; set; }
+    private FB_ActivityBase m_Data;
+    /// <summary>The bound activity; null when the bar parks the button in its pool (it then hides).</summary>
+    public FB_ActivityBase ActivityData
+    {
+        get { return m_Data; }
+        set
+        {
+            m_Data = value;
+            if (value != null) return;
+            gameObject.name = "Pooled";
+            gameObject.SetActive(false);
+        }
+    }
     /// <summary>The menu is unfolded (set by the bar before InitItem).</summary>
     public bool m_IsOpen = true;
 
@@ -22,6 +34,7 @@ public class ActivityMenuItem : ComponentBase
     private TweenAlpha m_TwAlpha;
     private TweenPosition m_TwPos;
     private int m_Index;
+    private Vector3 m_SlotPos;
     private int m_LeftSeconds;
     private bool m_bRedPoint;
 
@@ -52,6 +65,7 @@ public class ActivityMenuItem : ComponentBase
         gameObject.name = "Activity" + data.ID;
         if (transform.parent == null || transform.parent.name != "DropGrid")
             transform.localPosition = new Vector3((index % SLOTS_PER_ROW) * SLOT_WIDTH, (index / SLOTS_PER_ROW) * SLOT_HEIGHT, 0);
+        m_SlotPos = transform.localPosition;
         m_Icon.spriteName = data.Icon;
         m_Name.text = data.Name;
         m_Highlight.SetActive(highlight);
@@ -71,13 +85,13 @@ public class ActivityMenuItem : ComponentBase
         m_TwAlpha.PlayForward();
     }
 
-    /// <summary>The menu unfolds: the button comes back and fades in.</summary>
+    /// <summary>The menu unfolds: the button slides back to its slot and fades in.</summary>
     public void OnOpen()
     {
         m_IsOpen = true;
         gameObject.SetActive(true);
-        m_TwPos.from = new Vector3(60, 0, 0);
-        m_TwPos.to = Vector3.zero;
+        m_TwPos.from = m_SlotPos + new Vector3(60, 0, 0);
+        m_TwPos.to = m_SlotPos;
         m_TwAlpha.from = 0f;
         m_TwAlpha.to = 1f;
         m_TwAlpha.SetOnFinished((EventDelegate.Callback)null);
@@ -88,8 +102,8 @@ public class ActivityMenuItem : ComponentBase
     public void OnClose()
     {
         m_IsOpen = false;
-        m_TwPos.from = Vector3.zero;
-        m_TwPos.to = new Vector3(60, 0, 0);
+        m_TwPos.from = m_SlotPos;
+        m_TwPos.to = m_SlotPos + new Vector3(60, 0, 0);
         m_TwAlpha.from = 1f;
         m_TwAlpha.to = 0f;
         m_TwAlpha.SetOnFinished(() => { if (!m_IsOpen) gameObject.SetActive(false); });

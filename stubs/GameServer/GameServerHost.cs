@@ -95,8 +95,8 @@ public partial class GameServerHost
     {
         bool answered = AnswerLogin(client, packet);
         answered = AnswerPData(client, packet) || answered;
-        answered = AnswerMenus(client, packet) || answered;
-        if (AnswerMission(client, packet) || answered) return;
+        answered = AnswerMission(client, packet) || answered;
+        if (AnswerMenus(client, packet) || answered) return;
         switch (packet)
         {
             default: break;

@@ -96,7 +96,7 @@ public partial class GameServerHost
     /// <summary>
     /// Typed commands: "cfg NAME VALUE" (a ServerConfig window end or id: +2h, -1d, now, a date or
     /// a number), "funcbit N 0|1", "mflag N 0|1", "mdata N VALUE"; each sends the change to the
-    /// clients. False for other lines.
+    /// clients (a function bit with the configuration after it, so the bar checks at once). False for other lines.
     /// </summary>
     public bool CommandMenus(string line)
     {
@@ -122,7 +122,7 @@ public partial class GameServerHost
         {
             if (!m_Accounts.ContainsKey(client)) continue;
             if (w[0] == "funcbit") SendFunctionBits(client);
-            else Send(client, BuildServerConfig());
+            Send(client, BuildServerConfig());
         }
         return true;
     }

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -12,12 +15,33 @@ public class MenuTests
     private const string Left = Main + "TopLeft/Tween/TopLeftMenu/GameMenu/";
     private const string Right = Main + "TopRight/Tween/TopRightMenu/GameMenu/";
     private const string Bar = Main + "TopRight/Tween/TopRightMenu/ActivityMenu/";
+    private const string Change = "click " + Left + "Role\nwait 3\n";
 
-    /// <summary>Enters with a level-30 role, then runs the commands; the server's output is in log.</summary>
-    public static string Play(string commands, out string log, System.Action<GameServerHost> during = null)
+    /// <summary>The server's lines; the changes run on the server when the script clicks the top-left Role item (its "new" badge is cleared).</summary>
+    private class ServerLog : StringWriter
     {
-        StringWriter serverLog = new StringWriter();
+        public string[] Changes = new string[0];
+        public GameServerHost Server;
+        private int m_Started;
+        public override void WriteLine(string value)
+        {
+            lock (this) base.WriteLine(value);
+            if (value.Contains("recv CG_CancelNewIcon_Ask") && Interlocked.Exchange(ref m_Started, 1) == 0)
+                Task.Run(() => { foreach (string c in Changes) Server.CommandMenus(c); });
+        }
+    }
+
+    /// <summary>
+    /// Enters with a role, runs the commands (after "before" changed the server's configuration, and
+    /// "during" changes it when the script clicks Change); the server's lines are in log.
+    /// </summary>
+    private static string Play(string commands, out string log, string[] before = null, string[] during = null)
+    {
+        ServerLog serverLog = new ServerLog();
         GameServerHost server = GameServerHost.Start(0, null, serverLog);
+        serverLog.Server = server;
+        serverLog.Changes = during ?? new string[0];
+        foreach (string c in before ?? new string[0]) server.CommandMenus(c);
         server.Players["menus"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1009, Name = "菜单", CreatePlayerId = 1, Level = 30 } } });
         string cdn = PlayerProcess.CopyCdn();
         foreach (string tree in new[] { "dev", "multi" })
@@ -26,18 +50,121 @@ public class MenuTests
             File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
         }
         string output = PlayerProcess.Run("--platform android --account menus --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\n" + commands + "quit\n");
+            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 2\n" + commands + "quit\n");
         server.Stop();
-        log = serverLog.ToString();
+        lock (serverLog) log = serverLog.ToString();
         return output;
     }
 
     [Fact]
-    public void TheThreeMenusAreBuiltOnTheMainScreen()
+    public void TheThreeMenusShowTheirItemsWithIconsNamesEffectsAndNewBadges()
     {
         string log;
-        string output = Play("dump " + Main + "TopLeft/Tween/TopLeftMenu\ndump " + Main + "TopRight/Tween/TopRightMenu\nlog\n", out log);
-        File.WriteAllText("/tmp/mt/out.txt", output + "\n=====\n" + log);
-        Assert.Contains("Role", output);
+        string output = Play("dump " + Left + "Role\ndump " + Left + "KaiFuRank\ndump " + Right + "FuLi\ndump " + Right + "Fold\ndump " + Bar + "MenuRoot\n", out log);
+        Assert.Contains("Role (-58,0,0)\n  OpenTween\n    Icon sprite=icon_role\n    Name (0,-30,0) sprite=IconName_L1", output);
+        Assert.Contains("  New (-20,22,0) sprite=new_tag", output);          // function 701's flag 402 from the server
+        Assert.Contains("KaiFuRank (-174,0,0)\n  OpenTween\n    Icon sprite=\n", output); // id 18: the animated icon replaces the sprite
+        Assert.Contains("      WS_UI_tbani_KFHD_01", output);
+        Assert.Contains("FuLi (-58,0,0)\n  OpenTween\n    Icon sprite=icon_fuli", output);
+        Assert.Contains("Fold\n  OpenTween\n    Icon sprite=\n    Name (0,-30,0) sprite=\n    EffectIcon [inactive]\n  Shrink sprite=menu_arrow", output);
+        Assert.Contains("  Activity1000\n    Icon sprite=ac_activity\n    Name (0,-30,0) label=\"Activity\"", output);
+        Assert.Matches("Activity30 \\(-80,0,0\\)\n    Icon sprite=ac_worldboss\n    Name \\(0,-30,0\\) label=\"WorldBoss\"\n    Time \\(0,-44,0\\) label=\"\\d\\d:\\d\\d:\\d\\d\"", output);
+    }
+
+    [Fact]
+    public void ActivityGatesByWindow()
+    {
+        string log;
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
+            null, new[] { "cfg YunGouStartTime -1h", "cfg JuBaoPenEndTime -1m" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        // Open windows: pet-exp critical, merged-server exp (the slip at :1153), treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
+        Assert.Contains("Activity1001", dumps[1]);
+        Assert.Contains("Activity1013", dumps[1]);
+        Assert.Contains("Activity2400", dumps[1]);
+        Assert.Contains("Activity3310", dumps[1]);
+        Assert.DoesNotContain("Activity1002", dumps[1]);
+        Assert.DoesNotContain("Activity1301", dumps[1]);
+        // The server opened YunGou and closed the treasure bowl's window: the bar follows at once.
+        Assert.Contains("Activity1002", dumps[2]);
+        Assert.DoesNotContain("Activity2400", dumps[2]);
+    }
+
+    [Fact]
+    public void ActivityGatesByFunctionBit()
+    {
+        string log;
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
+            new[] { "funcbit 512 0", "cfg CardRankActivityContinueTime +1d" }, new[] { "funcbit 512 1", "funcbit 524 1" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        // Level reward (bit 512) and card rank (bit 524) have open windows but their functions are not open yet.
+        Assert.DoesNotContain("Activity1062", dumps[1]);
+        Assert.DoesNotContain("Activity1301", dumps[1]);
+        // The server opens both functions: the buttons come.
+        Assert.Contains("Activity1062", dumps[2]);
+        Assert.Contains("Activity1301", dumps[2]);
+    }
+
+    [Fact]
+    public void ActivityGatesByMissionData()
+    {
+        string log;
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
+            new[] { "mdata 1901 0" }, new[] { "mdata 1901 1" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        Assert.DoesNotContain("Activity1062", dumps[1]);   // no level-compensate row for data 0
+        Assert.Contains("Activity1062", dumps[2]);
+    }
+
+    [Fact]
+    public void TheTopRightFoldButtonFoldsTheMenuAndTheActivityBarAndUnfoldsThem()
+    {
+        string log;
+        string output = Play("click " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\ndump " + Bar + "MenuRoot/Activity1000\n"
+            + "click " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\n", out log);
+        Assert.Contains("FuLi [inactive] (2,0,0)", output);
+        Assert.Contains("Activity1001 [inactive]", output);
+        Assert.Contains("Activity1000\n  Icon sprite=ac_activity", output);   // IsStillShow stays
+        Assert.Contains("FuLi (-58,0,0)\n  OpenTween", output);
+        Assert.Contains("Activity1001 (-160,0,0)\n  Icon", output);
+    }
+
+    [Fact]
+    public void TheTopLeftFoldButtonFoldsItsItemsAndAClickedItemOpensItsScreenAndClearsNew()
+    {
+        string log;
+        string output = Play("click " + Left + "Role\nwait 1\ndump " + Left + "Role/New\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n"
+            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n", out log);
+        Assert.Contains("UIManager: no UI 630 in FB_UIInfo", output);
+        Assert.Contains("recv CG_CancelNewIcon_Ask {\"MFId\":402}", log);
+        Assert.Contains("New [inactive]", output);
+        Assert.Contains("Skill [inactive]", output);
+        Assert.Contains("Skill (-116,0,0)\n  OpenTween", output);
+    }
+
+    [Fact]
+    public void TopRightItemsOpenTheirScreensByType()
+    {
+        string log;
+        string output = Play("click " + Right + "FuLi\nclick " + Right + "Shop\nclick " + Right + "MonthCard\nclick " + Bar + "MenuRoot/Activity1001\nlog\n", out log);
+        Assert.Contains("UIManager: no UI 604 in FB_UIInfo", output);     // Type 0: its ParamList[0]
+        Assert.Contains("UIManager: UI 607 has no view UI/Popular/PopularMainUI", output);
+        Assert.Contains("UIManager: no UI 614 in FB_UIInfo", output);     // Type 3: the month card
+        Assert.Contains("UIManager: no UI 642 in FB_UIInfo", output);     // an activity button: its screen
+    }
+
+    [Fact]
+    public void ADropDownRootShowsItsMembersAndClosesOnASecondClickOrAClickOutside()
+    {
+        string log;
+        string output = Play("click " + Bar + "MenuRoot/Activity8000\nwait 1\ndump " + Bar + "DropPanel\nclick " + Bar + "MenuRoot/Activity8000\nwait 1\ndump " + Bar + "DropPanel\n"
+            + "click " + Bar + "MenuRoot/Activity8000\nwait 1\ntouch down 5 5\ntouch up 5 5\nwait 1\ndump " + Bar + "DropPanel\n", out log);
+        Assert.Contains("DropList", output);
+        Assert.Contains("CardTreasureHunt", output);
+        string[] dumps = output.Split(new[] { "DropPanel (" }, StringSplitOptions.None);
+        Assert.Contains("DropGrid\n      CardTreasureHunt\n", dumps[1]);   // the group's live member, not on the bar
+        Assert.DoesNotContain("DropList [inactive]", dumps[1]);
+        Assert.Contains("DropList [inactive]", dumps[2]);
+        Assert.Contains("DropList [inactive]", dumps[3]);
     }
 }
