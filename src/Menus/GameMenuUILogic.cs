@@ -78,7 +78,12 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
 public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopRightMenu>
 {
     protected override List<FB_TopRightMenu> Rows { get { return FB_TopRightMenuProvider.Instance.ListData; } }
-    protected override void InitItem(GameMenuItem item, FB_TopRightMenu row, int index) { item.Index = index; item.InitItem(row, m_IsOpen); }
+    protected override void InitItem(GameMenuItem item, FB_TopRightMenu row, int index)
+    {
+        item.Index = index;
+        item.InitItem(row, m_IsOpen);
+        if (row.ID != 2 && row.GetParamList(2) > 0) item.SetQiPao(true);
+    }
     protected override FB_TopRightMenu RowOf(GameMenuItem item) { return item.MenuData; }
     protected override void Open(GameMenuItem item) { item.OnOpen(); }
     protected override void Close(GameMenuItem item) { item.OnClose(); }
@@ -89,6 +94,7 @@ public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopR
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnMenuOpen, OnMenuOpen);
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnMenuClose, OnMenuClose);
         CEventManager.Instance.RegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
+        CEventManager.Instance.RegisterEvent<bool>(EEventType.Event_SetActivityRedPointFlag, OnActivityRedPoint);
     }
 
     public override void OnDestroy()
@@ -96,6 +102,16 @@ public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopR
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnMenuOpen, OnMenuOpen);
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnMenuClose, OnMenuClose);
         CEventManager.Instance.UnRegisterEvent(EEventType.Event_OnGCServerConfigBack, Refresh);
+        CEventManager.Instance.UnRegisterEvent<bool>(EEventType.Event_SetActivityRedPointFlag, OnActivityRedPoint);
+    }
+
+    /// <summary>The activity bar folded: the fold button carries the red dot of the hidden activity buttons.</summary>
+    private void OnActivityRedPoint(bool bHasRedPoint)
+    {
+        GameMenuItem fold = m_Items.Find(i => i.MenuData.Type == -1);
+        if (fold == null) return;
+        if (bHasRedPoint) fold.SetRedPointTrue();
+        else fold.SetRedPointFalse();
     }
 }
 
@@ -103,7 +119,12 @@ public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopR
 public class TopLeftGameMenuUILogic : GameMenuUILogicBase<TopLeftGameMenuItem, FB_TopLeftMenu>
 {
     protected override List<FB_TopLeftMenu> Rows { get { return FB_TopLeftMenuProvider.Instance.ListData; } }
-    protected override void InitItem(TopLeftGameMenuItem item, FB_TopLeftMenu row, int index) { item.Index = index; item.InitItem(row, m_IsOpen); }
+    protected override void InitItem(TopLeftGameMenuItem item, FB_TopLeftMenu row, int index)
+    {
+        item.Index = index;
+        item.InitItem(row, m_IsOpen);
+        if (row.GetParamList(2) > 0) item.SetQiPao(true);
+    }
     protected override FB_TopLeftMenu RowOf(TopLeftGameMenuItem item) { return item.MenuData; }
     protected override void Open(TopLeftGameMenuItem item) { item.OnOpen(); }
     protected override void Close(TopLeftGameMenuItem item) { item.OnClose(); }

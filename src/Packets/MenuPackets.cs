@@ -87,3 +87,17 @@ public static class CG_OpenSearchAncientSealUI_RetHandler
         NetworkSystem.Instance.SendMessage(new CG_OpenSearchAncientSealUI_Ask { ActivityId = GameManager.gameManager.ServerCfg.ActivityTreasureHuntId });
     }
 }
+
+/// <summary>A limited activity is announced (FB_LimitActivityBroadcast id): the bar shows and highlights it.</summary>
+[ProtoContract] public class GC_LimitActivityBroadcast
+{
+    [ProtoMember(1)] public int Id;
+}
+
+public static class GC_LimitActivityBroadcastHandler
+{
+    public static void Execute(GC_LimitActivityBroadcast packet)
+    {
+        CEventManager.Instance.FireEvent<int>(EEventType.Event_UpdatePreActivityMenu, packet.Id);
+    }
+}

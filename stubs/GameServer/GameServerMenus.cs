@@ -95,12 +95,18 @@ public partial class GameServerHost
 
     /// <summary>
     /// Typed commands: "cfg NAME VALUE" (a ServerConfig window end or id: +2h, -1d, now, a date or
-    /// a number), "funcbit N 0|1", "mflag N 0|1", "mdata N VALUE"; each sends the change to the
+    /// a number), "funcbit N 0|1", "mflag N 0|1", "mdata N VALUE", "preview N" (a broadcast of a limited
+    /// activity, FB_LimitActivityBroadcast id); each sends the change to the
     /// clients (a function bit with the configuration after it, so the bar checks at once). False for other lines.
     /// </summary>
     public bool CommandMenus(string line)
     {
         string[] w = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 2 && w[0] == "preview")
+        {
+            foreach (Client client in ClientList()) if (m_Accounts.ContainsKey(client)) Send(client, new GC_LimitActivityBroadcast { Id = int.Parse(w[1]) });
+            return true;
+        }
         if (w.Length < 3 || !new[] { "cfg", "funcbit", "mflag", "mdata" }.Contains(w[0])) return false;
         lock (m_MenusLock)
         {

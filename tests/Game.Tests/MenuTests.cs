@@ -61,13 +61,17 @@ public class MenuTests
     {
         string log;
         string output = Play("dump " + Left + "Role\ndump " + Left + "KaiFuRank\ndump " + Right + "FuLi\ndump " + Right + "Fold\ndump " + Bar + "MenuRoot\n", out log);
-        Assert.Contains("Role (-58,0,0)\n  OpenTween\n    Icon sprite=icon_role\n    Name (0,-30,0) sprite=IconName_L1", output);
+        Assert.Contains("  QiPao (0,-60,0) sprite=qipao\n    Label label=\"新功能开启了\"", output);   // the hint bubble (ParamList[2])
+        Assert.Contains("Role (-58,0,0)\n  ShrinkRoot\n    Shrink [inactive] sprite=menu_arrow\n  OpenTween\n    Icon sprite=icon_role\n    Name (0,-30,0) sprite=IconName_L1", output);
         Assert.Contains("  New (-20,22,0) sprite=new_tag", output);          // function 701's flag 402 from the server
-        Assert.Contains("KaiFuRank (-174,0,0)\n  OpenTween\n    Icon sprite=\n", output); // id 18: the animated icon replaces the sprite
+        Assert.Contains("KaiFuRank (-174,0,0)\n  ShrinkRoot\n    Shrink [inactive] sprite=menu_arrow\n  OpenTween\n    Icon sprite=\n", output); // id 18: the animated icon replaces the sprite
         Assert.Contains("      WS_UI_tbani_KFHD_01", output);
-        Assert.Contains("FuLi (-58,0,0)\n  OpenTween\n    Icon sprite=icon_fuli", output);
-        Assert.Contains("Fold\n  OpenTween\n    Icon sprite=\n    Name (0,-30,0) sprite=\n    EffectIcon [inactive]\n  Shrink sprite=menu_arrow", output);
+        Assert.Contains("FuLi (-58,0,0)\n  ShrinkRoot\n    Shrink [inactive] sprite=menu_arrow\n  OpenTween\n    Icon sprite=icon_fuli", output);
+        Assert.Contains("Fold\n  ShrinkRoot\n    Shrink sprite=menu_arrow\n  OpenTween\n    Icon sprite=\n    Name (0,-30,0) sprite=\n    EffectIcon [inactive]", output);
         Assert.Contains("  Activity1000\n    Icon sprite=ac_activity\n    Name (0,-30,0) label=\"Activity\"", output);
+        // Switched by the server's config: the treasure hunt asks for its data when it first shows.
+        Assert.Contains("Activity1600", output);
+        Assert.Contains("recv CG_OpenSearchAncientSealUI_Ask {\"ActivityId\":1600}", log);
         Assert.Matches("Activity30 \\(-80,0,0\\)\n    Icon sprite=ac_worldboss\n    Name \\(0,-30,0\\) label=\"WorldBoss\"\n    Time \\(0,-44,0\\) label=\"\\d\\d:\\d\\d:\\d\\d\"", output);
     }
 
@@ -117,15 +121,28 @@ public class MenuTests
     }
 
     [Fact]
+    public void ABroadcastPutsItsActivityOnTheBarHighlighted()
+    {
+        string log;
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log, null, new[] { "preview 1" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        Assert.DoesNotContain("Activity1700", dumps[1]);
+        Assert.Matches("Activity1700 \\(-?\\d+,-?\\d+,0\\)\n    Icon sprite=ac_previewboss\n    Name \\(0,-30,0\\) label=\"PreviewBoss\"\n    Time \\(0,-44,0\\) label=\"\"\n    RedPoint \\[inactive\\] \\(24,24,0\\) sprite=red_point\n    Highlight sprite=activity_highlight", dumps[2]);
+    }
+
+    [Fact]
     public void TheTopRightFoldButtonFoldsTheMenuAndTheActivityBarAndUnfoldsThem()
     {
         string log;
-        string output = Play("click " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\ndump " + Bar + "MenuRoot/Activity1000\n"
-            + "click " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\n", out log);
+        string output = Play("dump " + Bar + "MenuRoot/Activity1013/RedPoint\nclick " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\ndump " + Bar + "MenuRoot/Activity1000\n"
+            + "dump " + Right + "Fold/RedPoint\nclick " + Right + "Fold\nwait 1\ndump " + Right + "FuLi\ndump " + Bar + "MenuRoot/Activity1001\ndump " + Right + "Fold/RedPoint\n", out log);
+        Assert.StartsWith("RedPoint (24,24,0) sprite=red_point\n", output);     // the merge activity's function is new
+        Assert.Contains("\nRedPoint (22,22,0) sprite=red_point\n", output);     // folded: the fold button carries it
+        Assert.Contains("\nRedPoint [inactive] (22,22,0) sprite=red_point\n", output);   // unfolded: hidden again
         Assert.Contains("FuLi [inactive] (2,0,0)", output);
         Assert.Contains("Activity1001 [inactive]", output);
         Assert.Contains("Activity1000\n  Icon sprite=ac_activity", output);   // IsStillShow stays
-        Assert.Contains("FuLi (-58,0,0)\n  OpenTween", output);
+        Assert.Contains("FuLi (-58,0,0)\n  ShrinkRoot", output);
         Assert.Contains("Activity1001 (-160,0,0)\n  Icon", output);
     }
 
@@ -139,7 +156,7 @@ public class MenuTests
         Assert.Contains("recv CG_CancelNewIcon_Ask {\"MFId\":402}", log);
         Assert.Contains("New [inactive]", output);
         Assert.Contains("Skill [inactive]", output);
-        Assert.Contains("Skill (-116,0,0)\n  OpenTween", output);
+        Assert.Contains("Skill (-116,0,0)\n  ShrinkRoot", output);
     }
 
     [Fact]
