@@ -6,7 +6,6 @@ using UnityEngine;
 public static class BitOperator
 {
     public static bool GetBitFlag(int value, int bit) { return (value & (1 << bit)) != 0; }
-    public static int SetBitFlag(int value, int bit, bool flag) { return flag ? value | (1 << bit) : value & ~(1 << bit); }
     /// <summary>Bit index of a byte array bit set (bit i is bit i%8 of byte i/8); out of range reads false.</summary>
     public static bool GetBitFlag(byte[] bits, int index) { return bits != null && index >= 0 && index / 8 < bits.Length && (bits[index / 8] & (1 << (index % 8))) != 0; }
     public static void SetBitFlag(byte[] bits, int index, bool flag)

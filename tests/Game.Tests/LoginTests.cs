@@ -51,6 +51,8 @@ public class LoginTests
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
         string output = Play(server, "--platform editor", "click " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n"
+            + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_11\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_12\n"
+            + "click " + Panel + "EnterGameBtn\nclick " + Panel + "SelectedServerBtn\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_2\n"
             + "dump " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n");
         server.Stop();
@@ -58,6 +60,7 @@ public class LoginTests
         Assert.Contains("Range_1 (0,-120,0)\n        Label label=\"1-10\"", output);
         Assert.Contains("SelectedServer\n    Name label=\"白虎\"\n    State sprite=svr_state_new\n    Title (120,0,0) sprite=title_hot", output);
         Assert.Contains("ServerMount [inactive]", output);
+        Assert.Contains("tip: 服务器维护中，请稍后再试", output);
     }
 
     [Fact]
@@ -92,12 +95,17 @@ public class LoginTests
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, null, log);
         server.Players["other"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1001, Name = "王无忌", CreatePlayerId = 3, Level = 1 } } });
-        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/5\nwait 1\nclick " + Create + "Left2/FemaleBtn\nwait 1\n"
+        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/7\nwait 1\ndump " + Create + "TopRight\nclick " + Create + "Left/5\nwait 1\n"
+            + "click " + Create + "Left/5/UnBlood\nwait 1\ndump " + Create + "Left/5\nclick " + Create + "Left/5/Blood/BloodIcon\nwait 1\ndump " + Create + "Left/5\n"
+            + "click " + Create + "Left2/FemaleBtn\nwait 1\n"
             + "dump " + Create + "RoleModel\ninput \"" + Create + "Bottom/NameInput\" 12345\nclick " + Create + "Bottom/EnterBtn\n"
             + "input \"" + Create + "Bottom/NameInput\" 李[逍遥\nclick " + Create + "Bottom/EnterBtn\n"
             + "input \"" + Create + "Bottom/NameInput\" 王无忌\nclick " + Create + "Bottom/EnterBtn\nwait 1\ndump " + Create + "Bottom/NameInput\n"
             + "input \"" + Create + "Bottom/NameInput\" 新角色\nclick " + Create + "Bottom/EnterBtn\nwait 2\ndump\n");
         server.Stop();
+        Assert.Contains("TopRight\n  Logo [inactive]", output);
+        Assert.Contains("  Blood\n    BloodIcon sprite=blood_awaken\n  UnBlood [inactive]", output);
+        Assert.Contains("  Blood [inactive]\n  UnBlood sprite=blood_normal\n", output.Substring(output.IndexOf("BloodIcon sprite=blood_awaken")));
         Assert.Contains("RoleModel\n  Role_6", output);
         Assert.Contains("tip: 名字不能全为数字", output);
         Assert.Contains("tip: 名字含有不能使用的字符", output);
@@ -106,6 +114,17 @@ public class LoginTests
         Assert.Contains("enter game: 新角色 in scene 1", output);
         Assert.Contains("\nMainPlayer (20,0,30)", output);
         Assert.Contains("send GC_CreateRole {\"Result\":1", log.ToString());
+    }
+
+    [Fact]
+    public void BackKeyOnCreateRoleReturnsToTheLoginScreen()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform editor", EnterAs("backer") + "dump UI Root/BaseUIRoot\nkey Escape\nwait 1\ndump UI Root/BaseUIRoot\n");
+        server.Stop();
+        Assert.Contains("BaseUIRoot\n  CreateRoleUI\n", output);
+        Assert.Contains("BaseUIRoot\n  LoginUI\n", output);
+        Assert.Contains("UIManager: closed UI 90", output);
     }
 
     [Fact]

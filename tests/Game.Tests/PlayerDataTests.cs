@@ -17,6 +17,7 @@ using Xunit;
 /// The player's data (issue 8): the server stand-in's player state arrives as the server sends it
 /// and the data files compute from it. One short test a job; rules with branches grouped.
 /// </summary>
+[Collection("Engine")]
 public class PlayerDataTests : IDisposable
 {
     private GameServerHost m_Server;
@@ -320,7 +321,11 @@ public class PlayerDataTests : IDisposable
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_UsedEquipStarHoie, 7, 3001));
         Assert.False(ok(EArtifactConditionType.DeityCornerstone_UsedEquipStarHoie, 8, 3001));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsChallenge, 0, 11100001));
-        Assert.False(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));
+        Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsDut, 0, -1));      // mission data 2810 from the server
+        Assert.False(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));     // recruited 2020-01-01
+        DateTime recruited = DateTime.Now.AddDays(-20);
+        GameManager.gameManager.MissionManager.Missions.SetMissionDataById((int)EMissionDataId.ZhaoMuVip, recruited.Year % 100 * 10000 + recruited.Month * 100 + recruited.Day);
+        Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_VipLv, 5, -1));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsBuyOrUpLvInvest, 0, -1));
         // Labels: red short of the target, green when met; big numbers in 万.
