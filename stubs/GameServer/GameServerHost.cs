@@ -95,9 +95,9 @@ public partial class GameServerHost
     {
         bool answered = AnswerLogin(client, packet);
         answered = AnswerPData(client, packet) || answered;
+        answered = AnswerMission(client, packet) || answered;
         answered = AnswerMenus(client, packet) || answered;
-        answered = AnswerRedPay(client, packet) || answered;
-        if (AnswerMission(client, packet) || answered) return;
+        if (AnswerRedPay(client, packet) || answered) return;
         switch (packet)
         {
             default: break;
