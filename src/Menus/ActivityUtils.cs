@@ -150,7 +150,7 @@ public static class ActivityUtils
 }
 
 /// <summary>Server-timed activities by group: the open one's base id and window (GC_ServerConfig.ActivityTimes).</summary>
-public class ActivityTimeManager
+public partial class ActivityTimeManager
 {
     private readonly List<SMDActivityTime> m_Times = new List<SMDActivityTime>();
 

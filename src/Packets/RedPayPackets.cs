@@ -53,6 +53,8 @@ public static class GC_RedPayConfigHandler
         cfg.DirectPurchaseActivities = p.DirectPurchaseActivities;
         cfg.XinWuExchangeStartTime = new System.DateTime(p.XinWuExchangeStartTime);
         cfg.XinWuExchangeEndTime = new System.DateTime(p.XinWuExchangeEndTime);
+        // A direct purchase is the activity of its kind (group) with the gift's activity id: the activity bar shows its button.
+        GameManager.gameManager.PlayerDataPool.ActivityTimeManager.AddActivityTimes(p.DirectPurchaseActivities.ConvertAll(d => new SMDActivityTime { Group = d.Kind, ABId = d.ActivityId, StartTime = d.StartTime, EndTime = d.EndTime }));
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateActivityMenu);
     }
 }

@@ -71,3 +71,16 @@ public partial class MissionContainer
         m_MissionFlags.UnionWith(old.m_MissionFlags);
     }
 }
+
+public partial class ActivityTimeManager
+{
+    /// <summary>Adds (or replaces by group and id) server-timed activities: the running direct purchases (GC_RedPayConfig).</summary>
+    public void AddActivityTimes(List<SMDActivityTime> times)
+    {
+        foreach (SMDActivityTime t in times)
+        {
+            m_Times.RemoveAll(x => x.Group == t.Group && x.ABId == t.ABId);
+            m_Times.Add(t);
+        }
+    }
+}

@@ -221,7 +221,9 @@ public class RechargeTests : IDisposable
             + "click " + Menu + "ActivityMenu/MenuRoot/Activity3310\nwait 1\ndump UI Root/PopUIRoot\n"
             + "click UI Root/PopUIRoot/XianShiMiaoSha2Panel/BuyBtn\nwait 1\ndump UI Root/PopUIRoot\n"
             + "click " + Menu + "GameMenu/ShouChong\nwait 1\nclick " + First + "RightTabs/Tab1\nwait 1\ndump " + First + "MainPanel\n"
-            + "click " + First + "MainPanel/NewFirstRechargeRoot1/GetBtn\nwait 1\ndump " + First + "MainPanel/NewFirstRechargeRoot1\nlog\n", out log);
+            + "click " + First + "MainPanel/NewFirstRechargeRoot1/GetBtn\nwait 1\ndump " + First + "MainPanel/NewFirstRechargeRoot1\n"
+            + "click " + First + "Title/CloseBtn\nclick " + Menu + "ActivityMenu/MenuRoot/Activity2801\nwait 1\ndump UI Root/PopUIRoot/XianShiMiaoShaUI\n"
+            + "click UI Root/PopUIRoot/XianShiMiaoShaUI/BuyBtn\nwait 1\nlog\n", out log);
         string[] dumps = output.Split(new[] { "\nPopUIRoot\n" }, StringSplitOptions.None);
         Assert.Matches(@"Root\n(.*\n)*    Time label=""\[ff5d6b\]29:\d\d\.\d\d""\n(.*\n)*    RedPoint sprite=redpoint", output);   // the left entry before ChongJi begins
         Assert.Contains("  XianShiMiaoSha2Panel\n", dumps[1]);
@@ -233,6 +235,8 @@ public class RechargeTests : IDisposable
         Assert.Contains("recv CG_RewardType {\"Type\":16,\"nParam1\":2}", log);
         Assert.Contains("send GC_RewardType_Ret {\"Type\":16,\"nParam1\":2,\"Result\":0}", log);
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?  GetBtn \[inactive\]\n  HasGot sprite=yilingqu", output);
+        Assert.Matches(@"XianShiMiaoShaUI\n(.*\n)*  LeftTime label=""4时59分\d+秒""\n  Price label=""¥6""", output);   // UI 816 from the flash-sale button
+        Assert.Contains("Pay: order 42101 not paid", output);
         Assert.DoesNotContain("recv CG_Pay", log);
     }
 }
