@@ -6,7 +6,8 @@ using UnityEngine;
 /// The main screen's game menus: one item per table row, cloned from the view's template (slot 0)
 /// and laid out from the fold button (Type -1, at the corner) leftwards, eight a row:
 /// Index = row*10 + column, x = -column*58, rows 70 apart. The fold button's events fold the
-/// other items (their close tweens, then hidden) and unfold them.
+/// other items (their close tweens, then hidden) and unfold them. When the server's config comes
+/// the items show it again; an item whose function just became new plays its first-show tween.
 /// </summary>
 public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TItem : ComponentBase, new() where TRow : MenuRow
 {
@@ -14,6 +15,10 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
     public const float CELL_X = -58f, CELL_Y = -70f, CLOSE_HIDE_DELAY = 0.15f;
 
     protected readonly List<TItem> m_Items = new List<TItem>();
+    /// <summary>Rows whose function carries its "new" flag: a row that gains it plays the first-show tween.</summary>
+    private readonly HashSet<int> m_NewRows = new HashSet<int>();
+    /// <summary>The first config after login only records the flags.</summary>
+    private bool m_FlagsKnown;
     protected bool m_IsOpen = true;
     private int m_HideTimer = -1;
 
@@ -22,10 +27,19 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
     protected abstract TRow RowOf(TItem item);
     protected abstract void Open(TItem item);
     protected abstract void Close(TItem item);
+    protected abstract void PlayFirstShow(TItem item);
+
+    /// <summary>The row's function has its "new" flag (FB_FunctionBase.MFId) set.</summary>
+    private static bool IsNew(TRow row)
+    {
+        FB_FunctionBase func = row.FunctionBaseID != -1 ? FB_FunctionBaseProvider.Instance.GetDataById(row.FunctionBaseID) : null;
+        return func != null && func.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)func.MFId);
+    }
 
     public override void Awake()
     {
         GameObject template = GetAttrList().m_lstGameObj[0];
+        m_FlagsKnown = GameManager.gameManager.ServerCfg.Received;
         int n = 0;
         foreach (TRow row in Rows)
         {
@@ -37,13 +51,21 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
             go.transform.localPosition = new Vector3(index % 10 * CELL_X, (index / 10 == 0 ? 0 : index / 10 - 1) * CELL_Y, 0);
             InitItem(item, row, index);
             m_Items.Add(item);
+            if (IsNew(row)) m_NewRows.Add(row.ID);
         }
     }
 
     /// <summary>The server's flags and windows came (again): the items show them.</summary>
     protected void Refresh()
     {
-        foreach (TItem item in m_Items) InitItem(item, RowOf(item), IndexOf(item));
+        foreach (TItem item in m_Items)
+        {
+            TRow row = RowOf(item);
+            InitItem(item, row, IndexOf(item));
+            if (!IsNew(row)) m_NewRows.Remove(row.ID);
+            else if (m_NewRows.Add(row.ID) && m_FlagsKnown && item.gameObject.activeSelf) PlayFirstShow(item);
+        }
+        m_FlagsKnown = true;
     }
 
     protected abstract int IndexOf(TItem item);
@@ -88,6 +110,7 @@ public class TopRightGameMenuUILogic : GameMenuUILogicBase<GameMenuItem, FB_TopR
     protected override void Open(GameMenuItem item) { item.OnOpen(); }
     protected override void Close(GameMenuItem item) { item.OnClose(); }
     protected override int IndexOf(GameMenuItem item) { return item.Index; }
+    protected override void PlayFirstShow(GameMenuItem item) { item.PlayFirstShowTween(); }
 
     public override void OnEnable()
     {
@@ -129,6 +152,7 @@ public class TopLeftGameMenuUILogic : GameMenuUILogicBase<TopLeftGameMenuItem, F
     protected override void Open(TopLeftGameMenuItem item) { item.OnOpen(); }
     protected override void Close(TopLeftGameMenuItem item) { item.OnClose(); }
     protected override int IndexOf(TopLeftGameMenuItem item) { return item.Index; }
+    protected override void PlayFirstShow(TopLeftGameMenuItem item) { item.PlayFirstShowTween(); }
 
     public override void OnEnable()
     {

@@ -44,6 +44,8 @@ public partial class ServerConfig
     public SMDNewRechargeActivity JuBaoPen;
     /// <summary>Activity ids switched off by the server (Utils.IsActCanOpen).</summary>
     public List<int> ClosedActivityIds = new List<int>();
+    /// <summary>The server has sent its configuration.</summary>
+    public bool Received;
 
     /// <summary>Takes the packet's values: times (ticks) and numbers by field name.</summary>
     public void Apply(GC_ServerConfig packet)
@@ -59,5 +61,6 @@ public partial class ServerConfig
         NewRechargeActivities = packet.NewRechargeActivities;
         JuBaoPen = packet.JuBaoPen;
         ClosedActivityIds = packet.ClosedActivityIds;
+        Received = true;
     }
 }

@@ -27,7 +27,7 @@ public class MenuTests
         {
             lock (this) base.WriteLine(value);
             if (value.Contains("recv CG_CancelNewIcon_Ask") && Interlocked.Exchange(ref m_Started, 1) == 0)
-                Task.Run(() => { foreach (string c in Changes) Server.CommandMenus(c); });
+                Task.Run(() => { Thread.Sleep(300); foreach (string c in Changes) Server.CommandMenus(c); });
         }
     }
 
@@ -150,11 +150,14 @@ public class MenuTests
     public void TheTopLeftFoldButtonFoldsItsItemsAndAClickedItemOpensItsScreenAndClearsNew()
     {
         string log;
-        string output = Play("click " + Left + "Role\nwait 1\ndump " + Left + "Role/New\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n"
-            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n", out log);
+        string output = Play("click " + Left + "Role\nwait 0.5\ndump " + Left + "Role/New\ndump " + Left + "Skill\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n"
+            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n", out log, null, new[] { "mflag 404 1" });
         Assert.Contains("UIManager: no UI 630 in FB_UIInfo", output);
         Assert.Contains("recv CG_CancelNewIcon_Ask {\"MFId\":402}", log);
         Assert.Contains("New [inactive]", output);
+        // Skill's function became new (the server set flag 404): its first-show tween and effect play.
+        Assert.Contains("  FirstOpenIcon\n    EffectIcon [inactive]\n    Icon sprite=icon_skill\n", output);
+        Assert.Contains("  WS_UI_GNKQ_01\n", output);
         Assert.Contains("Skill [inactive]", output);
         Assert.Contains("Skill (-116,0,0)\n  ShrinkRoot", output);
     }
