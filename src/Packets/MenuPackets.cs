@@ -50,6 +50,7 @@ public static class GC_ServerConfigHandler
         foreach (SMDConfigValue v in packet.MissionData) missions.SetMissionDataById(int.Parse(v.Name), (int)v.Value);
         CEventManager.Instance.FireEvent(EEventType.Event_OnGCServerConfigBack);
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateActivityMenu);
+        CEventManager.Instance.FireEvent(EEventType.Event_UpdateActivityMenuRedPoint);
     }
 }
 
@@ -70,6 +71,7 @@ public static class GC_CancelNewIcon_RetHandler
     public static void Execute(GC_CancelNewIcon_Ret packet)
     {
         GameManager.gameManager.MissionManager.Missions.SetMissionFlagById(packet.MFId, false);
+        CEventManager.Instance.FireEvent(EEventType.Event_UpdateActivityMenuRedPoint);
     }
 }
 

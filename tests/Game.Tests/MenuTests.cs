@@ -174,6 +174,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void ThePvpItemOffersToWalkToTheArenaNpcWhenItIsFar()
+    {
+        string log;
+        string output = Play("click " + Right + "Pvp\nwait 0.5\ndump UI Root/MessageUIRoot/MessageBoxUI\nclick UI Root/MessageUIRoot/MessageBoxUI/OKButton\nwait 0.5\nlog\n", out log);
+        Assert.Contains("Title label=\"竞技场\"\n  Content label=\"是否前往竞技场NPC？\"", output);
+        Assert.Contains("AutoSearch: to (80, 90) of scene 1", output);   // OK walks to the NPC
+    }
+
+    [Fact]
     public void ADropDownRootShowsItsMembersAndClosesOnASecondClickOrAClickOutside()
     {
         string log;
