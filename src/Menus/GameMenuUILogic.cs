@@ -28,9 +28,10 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
     protected abstract void Open(TItem item);
     protected abstract void Close(TItem item);
     protected abstract void PlayFirstShow(TItem item);
+    protected virtual void AfterClose() { }
 
     /// <summary>The row's function has its "new" flag (FB_FunctionBase.MFId) set.</summary>
-    private static bool IsNew(TRow row)
+    protected static bool IsNew(TRow row)
     {
         FB_FunctionBase func = row.FunctionBaseID != -1 ? FB_FunctionBaseProvider.Instance.GetDataById(row.FunctionBaseID) : null;
         return func != null && func.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)func.MFId);
@@ -88,6 +89,7 @@ public abstract class GameMenuUILogicBase<TItem, TRow> : ComponentBase where TIt
         if (!m_IsOpen) return;
         m_IsOpen = false;
         foreach (TItem item in m_Items) if (RowOf(item).Type != -1) Close(item);
+        AfterClose();
         m_HideTimer = CreateAndAddTimer(CLOSE_HIDE_DELAY, 0, 1, true, o =>
         {
             m_HideTimer = -1;
@@ -153,6 +155,15 @@ public class TopLeftGameMenuUILogic : GameMenuUILogicBase<TopLeftGameMenuItem, F
     protected override void Close(TopLeftGameMenuItem item) { item.OnClose(); }
     protected override int IndexOf(TopLeftGameMenuItem item) { return item.Index; }
     protected override void PlayFirstShow(TopLeftGameMenuItem item) { item.PlayFirstShowTween(); }
+
+    /// <summary>Folded: the fold button shows a red dot while a hidden item's function is new.</summary>
+    protected override void AfterClose()
+    {
+        TopLeftGameMenuItem fold = m_Items.Find(i => i.MenuData.Type == -1);
+        if (fold == null) return;
+        if (m_Items.Exists(i => i.MenuData.Type != -1 && IsNew(i.MenuData))) fold.SetRedPointTrue();
+        else fold.SetRedPointFalse();
+    }
 
     public override void OnEnable()
     {

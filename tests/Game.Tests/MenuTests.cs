@@ -150,8 +150,8 @@ public class MenuTests
     public void TheTopLeftFoldButtonFoldsItsItemsAndAClickedItemOpensItsScreenAndClearsNew()
     {
         string log;
-        string output = Play("click " + Left + "Role\nwait 0.5\ndump " + Left + "Role/New\ndump " + Left + "Skill\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n"
-            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n", out log, null, new[] { "mflag 404 1" });
+        string output = Play("click " + Left + "Role\nwait 0.5\ndump " + Left + "Role/New\ndump " + Left + "Skill\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\ndump " + Left + "LeftFold/RedPoint\n"
+            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\ndump " + Left + "LeftFold/RedPoint\n", out log, null, new[] { "mflag 404 1" });
         Assert.Contains("UIManager: no UI 630 in FB_UIInfo", output);
         Assert.Contains("recv CG_CancelNewIcon_Ask {\"MFId\":402}", log);
         Assert.Contains("New [inactive]", output);
@@ -159,7 +159,9 @@ public class MenuTests
         Assert.Contains("  FirstOpenIcon\n    EffectIcon [inactive]\n    Icon sprite=icon_skill\n", output);
         Assert.Contains("  WS_UI_GNKQ_01\n", output);
         Assert.Contains("Skill [inactive]", output);
+        Assert.Contains("\nRedPoint (22,22,0) sprite=red_point\n", output);           // folded over a new function: the fold button's dot
         Assert.Contains("Skill (-116,0,0)\n  ShrinkRoot", output);
+        Assert.Contains("\nRedPoint [inactive] (22,22,0) sprite=red_point\n", output);
     }
 
     [Fact]
