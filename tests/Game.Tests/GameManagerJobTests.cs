@@ -221,8 +221,5 @@ public class GameManagerJobTests
         GM.BillSetAttr(bill);
         Assert.Equal(3f, bill.fDeltaHeight);
         objs.OnBackToLogin();
-        // The shipped rows again, for the tests that run after this one.
-        FB_RoleBaseAttrProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_RoleBaseAttr").text);
-        FB_CharModelProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_CharModel")?.text ?? "ID\n");
     }
 }
