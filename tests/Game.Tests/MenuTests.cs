@@ -27,7 +27,7 @@ public class MenuTests
         {
             lock (this) base.WriteLine(value);
             if (value.Contains("recv CG_CancelNewIcon_Ask") && Interlocked.Exchange(ref m_Started, 1) == 0)
-                Task.Run(() => { foreach (string c in Changes) Server.CommandMenus(c); });
+                Task.Run(() => { Thread.Sleep(300); foreach (string c in Changes) Server.CommandMenus(c); });
         }
     }
 
@@ -150,13 +150,18 @@ public class MenuTests
     public void TheTopLeftFoldButtonFoldsItsItemsAndAClickedItemOpensItsScreenAndClearsNew()
     {
         string log;
-        string output = Play("click " + Left + "Role\nwait 1\ndump " + Left + "Role/New\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n"
-            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\n", out log);
+        string output = Play("click " + Left + "Role\nwait 0.5\ndump " + Left + "Role/New\ndump " + Left + "Skill\nlog\nclick " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\ndump " + Left + "LeftFold/RedPoint\n"
+            + "click " + Left + "LeftFold\nwait 1\ndump " + Left + "Skill\ndump " + Left + "LeftFold/RedPoint\n", out log, null, new[] { "mflag 404 1" });
         Assert.Contains("UIManager: no UI 630 in FB_UIInfo", output);
         Assert.Contains("recv CG_CancelNewIcon_Ask {\"MFId\":402}", log);
         Assert.Contains("New [inactive]", output);
+        // Skill's function became new (the server set flag 404): its first-show tween and effect play.
+        Assert.Contains("  FirstOpenIcon\n    EffectIcon [inactive]\n    Icon sprite=icon_skill\n", output);
+        Assert.Contains("  WS_UI_GNKQ_01\n", output);
         Assert.Contains("Skill [inactive]", output);
+        Assert.Contains("\nRedPoint (22,22,0) sprite=red_point\n", output);           // folded over a new function: the fold button's dot
         Assert.Contains("Skill (-116,0,0)\n  ShrinkRoot", output);
+        Assert.Contains("\nRedPoint [inactive] (22,22,0) sprite=red_point\n", output);
     }
 
     [Fact]
@@ -168,6 +173,15 @@ public class MenuTests
         Assert.Contains("UIManager: UI 607 has no view UI/Popular/PopularMainUI", output);
         Assert.Contains("UIManager: no UI 614 in FB_UIInfo", output);     // Type 3: the month card
         Assert.Contains("UIManager: no UI 642 in FB_UIInfo", output);     // an activity button: its screen
+    }
+
+    [Fact]
+    public void ThePvpItemOffersToWalkToTheArenaNpcWhenItIsFar()
+    {
+        string log;
+        string output = Play("click " + Right + "Pvp\nwait 0.5\ndump UI Root/MessageUIRoot/MessageBoxUI\nclick UI Root/MessageUIRoot/MessageBoxUI/OKButton\nwait 0.5\nlog\n", out log);
+        Assert.Contains("Title label=\"竞技场\"\n  Content label=\"是否前往竞技场NPC？\"", output);
+        Assert.Contains("AutoSearch: to (80, 90) of scene 1", output);   // OK walks to the NPC
     }
 
     [Fact]
