@@ -52,6 +52,8 @@ public partial class GameServerHost
             foreach (JProperty p in ((JObject)cfg["Values"]).Properties()) packet.Values.Add(new SMDConfigValue { Name = p.Name, Value = ConfigValue(p.Value) });
             foreach (JProperty p in ((JObject)cfg["MissionFlags"]).Properties()) packet.MissionFlags.Add(new SMDConfigValue { Name = p.Name, Value = (long)p.Value });
             foreach (JProperty p in ((JObject)cfg["MissionData"]).Properties()) packet.MissionData.Add(new SMDConfigValue { Name = p.Name, Value = (long)p.Value });
+            foreach (JToken t in (JArray)cfg["ActivityTimes"] ?? new JArray())
+                packet.ActivityTimes.Add(new SMDActivityTime { Group = (int)t["Group"], ABId = (int)t["ABId"], StartTime = ConfigValue(t["Start"]), EndTime = ConfigValue(t["End"]) });
             return packet;
         }
     }

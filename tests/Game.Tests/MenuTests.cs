@@ -87,6 +87,7 @@ public class MenuTests
         Assert.Contains("Activity1013", dumps[1]);
         Assert.Contains("Activity2400", dumps[1]);
         Assert.Contains("Activity3310", dumps[1]);
+        Assert.Contains("Activity2803", dumps[1]);   // group 23's open activity (ActivityTimeManager)
         Assert.DoesNotContain("Activity1002", dumps[1]);
         Assert.DoesNotContain("Activity1301", dumps[1]);
         // The server opened YunGou and closed the treasure bowl's window: the bar follows at once.
