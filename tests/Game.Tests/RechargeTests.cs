@@ -23,6 +23,7 @@ public class RechargeTests : IDisposable
         Engine.Reset();
         Engine.Boot();
         new GameManager().Awake();
+        FB_CharModelProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_CharModel").text);   // other tests load rows of their own
         GameManager.gameManager.SoundManager = new SoundManager();       // made when the game starts (UnityInvoke)
         Singleton<ObjManager>.Instance.MainPlayer = new Obj_MainPlayer { ServerID = 1010 };
         GameManager.gameManager.PlayerDataPool.AttrData.MenPai = 10;
