@@ -77,7 +77,7 @@ public class XianShiMiaoShaData
                 {
                     limitValue = vIapGiftReward.LimitValue;
                     missionValue = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)vRMB.MDId);
-                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 100, ERefreshType.DAY);
+                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 1000, ERefreshType.DAY);
                     // If the stored stamp is from an earlier day, month or week, the count is
                     // treated as reset and the pack stays buyable.
                     if (missionValue / 100 == refreshValue)
@@ -101,7 +101,7 @@ public class XianShiMiaoShaData
                 {
                     limitValue = vIapGiftReward.LimitValue;
                     missionValue = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)vRMB.MDId);
-                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 100, ERefreshType.MONTH);
+                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 1000, ERefreshType.MONTH);
                     if (missionValue / 100 == refreshValue)
                     {
                         count = missionValue % 100;
@@ -121,7 +121,7 @@ public class XianShiMiaoShaData
                 {
                     limitValue = vIapGiftReward.LimitValue;
                     missionValue = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)vRMB.MDId);
-                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 100, ERefreshType.WEEK);
+                    refreshValue = TimeCheckHelp.CheckRefreshTime(missionValue / 1000, ERefreshType.WEEK);
                     if (missionValue / 100 == refreshValue)
                     {
                         count = missionValue % 100;
