@@ -105,8 +105,7 @@ public class MissionTests : IDisposable
     /// <summary>Connected to the server stand-in, logged in and entered: the server's missions have come.</summary>
     private void Enter()
     {
-        string players = Path.Combine(Path.GetTempPath(), "missions-players-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(players, "{ \"acc\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120 } ] } }");
+        string players = TestServer.PlayersWithOneRole();
         m_Server = GameServerHost.Start(0, players, m_ServerLog);
         NetworkSystem net = NetworkSystem.Instance;
         net.Init();

@@ -20,12 +20,6 @@ public static class GC_NetworkTestHandler
 
 public class NetworkTests
 {
-    static void Until(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done()) { Assert.True(watch.ElapsedMilliseconds < 5000, "timed out"); Thread.Sleep(10); }
-    }
-
     [Fact]
     public void FramesRoundTripThroughTheServerStandIn()
     {
@@ -36,11 +30,11 @@ public class NetworkTests
         net.Init();
         bool? connected = null;
         net.Connect("127.0.0.1", server.Port, ok => connected = ok);
-        Until(() => { net.Tick(); return connected != null; });
+        TestServer.Until(() => { net.Tick(); return connected != null; });
         Assert.True(connected);
 
         net.SendMessage(new CG_SynchronizeInformation { ClientVersion = "1.0.2.7", ModelInformation = "Pixel", DeviceInformation = "Phone" });
-        Until(() => { lock (log) return log.ToString().Contains("recv CG_SynchronizeInformation"); });
+        TestServer.Until(() => { lock (log) return log.ToString().Contains("recv CG_SynchronizeInformation"); });
         Assert.Contains("[1] recv CG_SynchronizeInformation {\"ClientVersion\":\"1.0.2.7\",\"ModelInformation\":\"Pixel\",\"DeviceInformation\":\"Phone\"}", log.ToString());
 
         server.SendToAll(new GC_NetworkTest { Text = "hello" });
@@ -49,7 +43,7 @@ public class NetworkTests
         net.Tick();
         Assert.Null(GC_NetworkTestHandler.Received);
         net.CanProcessMsg = true;
-        Until(() => { net.Tick(); return GC_NetworkTestHandler.Received != null; });
+        TestServer.Until(() => { net.Tick(); return GC_NetworkTestHandler.Received != null; });
         Assert.Equal("hello", GC_NetworkTestHandler.Received.Text);
 
         net.Reset(true);

@@ -42,12 +42,6 @@ public class PlayerDataTests : IDisposable
 
     private static PlayerData Data { get { return GameManager.gameManager.PlayerDataPool; } }
 
-    private static void Until(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done()) { Assert.True(watch.ElapsedMilliseconds < 5000, "timed out"); Thread.Sleep(5); }
-    }
-
     /// <summary>The server's player state through the wire format (encode, decode) to its handler.</summary>
     private static PlayerData Arrive()
     {
@@ -72,10 +66,10 @@ public class PlayerDataTests : IDisposable
         net.Init();
         bool? connected = null;
         net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
-        Until(() => { net.Tick(); return connected != null; });
-        Until(() => { lock (m_ServerLog) return m_ServerLog.ToString().Contains("connected"); });
+        TestServer.Until(() => { net.Tick(); return connected != null; });
+        TestServer.Until(() => { lock (m_ServerLog) return m_ServerLog.ToString().Contains("connected"); });
         m_Server.SendPlayerStateToAll();
-        Until(() => { net.Tick(); return GameManager.gameManager.XingYuRacingManager.GroupId == 1; });
+        TestServer.Until(() => { net.Tick(); return GameManager.gameManager.XingYuRacingManager.GroupId == 1; });
         return Data;
     }
 
@@ -93,8 +87,7 @@ public class PlayerDataTests : IDisposable
     [Fact]
     public void EnterGameSendsThePlayersStateRightAfterTheEnterGameAnswer()
     {
-        string players = Path.Combine(Path.GetTempPath(), "pdata-players-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(players, "{ \"acc\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120 } ] } }");
+        string players = TestServer.PlayersWithOneRole();
         m_Server = GameServerHost.Start(0, players, m_ServerLog);
         using (TcpClient tcp = new TcpClient("127.0.0.1", m_Server.Port))
         {
@@ -113,7 +106,7 @@ public class PlayerDataTests : IDisposable
             Assert.Equal(2, state.WarPet.WarPetData.Count);
             Assert.Equal(int.Parse(DateTime.Now.AddDays(-10).ToString("yyyyMMdd")), state.VIPInvest.StartTime);
         }
-        Until(() => ServerLog().Contains("send GC_XingYuData_Ret"));
+        TestServer.Until(() => ServerLog().Contains("send GC_XingYuData_Ret"));
         Assert.Contains("send GC_SyncPlayerState {\"Attr\":{\"Level\":120", ServerLog());
     }
 
@@ -292,17 +285,17 @@ public class PlayerDataTests : IDisposable
         PetData.SendBatchUseItemMsg(1, QuickUseSoulStoneType.ShenWen);
         Engine.RunFrame();
         NGUIStandIn.Click(GameObject.Find(Box + "/OKButton"));
-        Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600001) == 0; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600001) == 0; });
         Assert.Contains("recv CG_AddJieSoulStone_Ask {\"Id\":1,\"IsAll\":true}", ServerLog());
         Assert.Contains("soul stone 10600001: used 8, 0 left", ServerLog());
         // 3 pet stones (< 6): one batch without a box.
         PetData.SendBatchUseItemMsg(1, QuickUseSoulStoneType.PetSoul);
-        Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600002) == 2; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600002) == 2; });
         Assert.Contains("recv CG_AddPetSoulStone_Ask {\"Id\":1,\"IsAll\":false}", ServerLog());
         // Below the level: three quick single batches, then the box.
         pd.AttrData.Level = 50;
         for (int i = 0; i < 3; i++) PetData.SendBatchUseItemMsg(1, QuickUseSoulStoneType.PetSoul);
-        Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600002) == 0; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return pd.BackPack.GetItemCountByDataId(10600002) == 0; });
         Assert.Null(UIManager.GetUIByUIInfo(UIInfo.MessageBox));
         PetData.SendBatchUseItemMsg(1, QuickUseSoulStoneType.PetSoul);
         Assert.NotNull(UIManager.GetUIByUIInfo(UIInfo.MessageBox));
@@ -368,9 +361,9 @@ public class PlayerDataTests : IDisposable
         Assert.Equal(2, wing.GetMaxLevel());
         // Practise: 30 + 50 exp, then a level (small 5) with the rest; the exp is stored.
         m_Server.CommandPData("wing practise 1");
-        Until(() => { NetworkSystem.Instance.Tick(); return wing.Exp == 80; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.Exp == 80; });
         m_Server.CommandPData("wing practise 1");
-        Until(() => { NetworkSystem.Instance.Tick(); return wing.WingSmallLevel == eWingSmallLevel.Level5; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.WingSmallLevel == eWingSmallLevel.Level5; });
         Assert.Equal(30, wing.Exp);
         Assert.Equal(300, wing.WingPowerMax);
         Assert.True(wing.IsCanBreak());
@@ -378,15 +371,15 @@ public class PlayerDataTests : IDisposable
         Assert.Contains(new object[] { EEventType.Event_ShowRedPointOnWingBtn, false }, m_Events);   // no break stone
         // Break without the stone: refused with tip 1304.
         m_Server.CommandPData("wing break");
-        Until(() => { NetworkSystem.Instance.Tick(); return Engine.LogLines.Contains("tip: 突破条件不足"); });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return Engine.LogLines.Contains("tip: 突破条件不足"); });
         Assert.Equal(eWingBigLevel.Level1, wing.WingBigLevel);
         // Activate the red wing with its charm: the new-look popup opens; then wear it.
         m_Server.CommandPData("wing activate 2");
-        Until(() => { NetworkSystem.Instance.Tick(); return wing.GetWingUnit(2) != null; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.GetWingUnit(2) != null; });
         Assert.NotNull(UIManager.GetUIByUIInfo(335));
         Assert.False(wing.CheckUnLockWingBtnHint());
         m_Server.CommandPData("wing change 2");
-        Until(() => { NetworkSystem.Instance.Tick(); return wing.WingId == 2; });
+        TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.WingId == 2; });
         Assert.Equal(2, Singleton<ObjManager>.Instance.MainPlayer.BaseAttr.WingId);
         Assert.Contains("tip: 已幻化为赤羽", Engine.LogLines);
         Assert.False(GameManager.gameManager.UpAndRedPointManager.WingRedPoint);

@@ -78,12 +78,6 @@ public class RedPointWeatherTests : IDisposable
         ServerTimeHelper.SetServerTime(ticks / 10000);
     }
 
-    private static void Until(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done()) { Assert.True(watch.ElapsedMilliseconds < 5000, "timed out"); Thread.Sleep(5); }
-    }
-
     // ---- red points: the bottom menu's dots read a function bit and the feature's data
 
     [Fact]
@@ -172,29 +166,28 @@ public class RedPointWeatherTests : IDisposable
     [Fact]
     public void ServerChangesAnItemCountOrASlotAndTheDotsFollow()
     {
-        string players = Path.Combine(Path.GetTempPath(), "redpay-players-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(players, "{ \"acc\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120 } ] } }");
+        string players = TestServer.PlayersWithOneRole();
         m_Server = GameServerHost.Start(0, players, m_ServerLog);
         NetworkSystem net = NetworkSystem.Instance;
         net.Init();
         bool? connected = null;
         net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
-        Until(() => { net.Tick(); return connected != null; });
+        TestServer.Until(() => { net.Tick(); return connected != null; });
         net.SendMessage(new CG_Login { Account = "acc" });
         net.SendMessage(new CG_EnterGame { Guid = 1001 });
-        Until(() => { net.Tick(); return Data.FestivalShopInfo6.Count > 0 && GameManager.gameManager.ServerCfg.DirectPurchaseActivities.Count > 0; });
+        TestServer.Until(() => { net.Tick(); return Data.FestivalShopInfo6.Count > 0 && GameManager.gameManager.ServerCfg.DirectPurchaseActivities.Count > 0; });
         Tick();
         Assert.True(Red.HasOtherRedPoint(ETopLeftRedPointType.Type_MaiDianGZLY));     // bit 601 and the flag from the server
         Assert.DoesNotContain(EUpRedPointType.XinWuDuiHuan, Red.UpAndRedPointList);   // no exchange items yet
         Assert.Contains(EUpRedPointType.NewFirstRecharge, Red.UpAndRedPointList);     // 600 reaches tier 701
 
         m_Server.CommandRedPay("item 20001 5");
-        Until(() => { net.Tick(); return Data.BackPack.GetItemCountByDataId(20001) == 5; });
+        TestServer.Until(() => { net.Tick(); return Data.BackPack.GetItemCountByDataId(20001) == 5; });
         Tick();
         Assert.Contains(EUpRedPointType.XinWuDuiHuan, Red.UpAndRedPointList);
         m_Server.CommandRedPay("md 2460 2");                                           // both purchases used
         m_Server.CommandRedPay("flag GuiZeLingYu 0");
-        Until(() => { net.Tick(); return Missions.GetMissionDataById(2460) == 2 && !Data.RedPointFlags.GuiZeLingYu; });
+        TestServer.Until(() => { net.Tick(); return Missions.GetMissionDataById(2460) == 2 && !Data.RedPointFlags.GuiZeLingYu; });
         Tick();
         Assert.DoesNotContain(EUpRedPointType.XinWuDuiHuan, Red.UpAndRedPointList);
         Assert.False(Red.HasOtherRedPoint(ETopLeftRedPointType.Type_MaiDianGZLY));
