@@ -32,5 +32,7 @@ public static class GC_SyncPlayerStateHandler
         foreach (SMDMissionDataSlot slot in packet.MissionData) GameManager.gameManager.MissionManager.Missions.SetMissionDataById(slot.Id, slot.Value);
         if (packet.MissionData.Count > 0) CEventManager.Instance.FireEvent(EEventType.Event_MissionChange);
         if (packet.Attr != null) CEventManager.Instance.FireEvent(EEventType.Event_UpdateYuanBao);
+        // The function bits came: the main screen lays itself out by them (bit 57: the full layout).
+        if (packet.Attr != null && packet.Attr.FunctionOpen != null) CEventManager.Instance.FireEvent(EEventType.Event_OpenFuncInit);
     }
 }

@@ -111,6 +111,15 @@ public class MenuTests
     }
 
     [Fact]
+    public void FunctionBit57FromTheServerBringsTheFullMainScreenLayout()
+    {
+        string log;
+        string output = Play("dump " + Main + "Center\n" + Change + "dump " + Main + "Center\n", out log, null, new[] { "funcbit 57 1" });
+        Assert.StartsWith("Center (0,-10000,0)\n", output);   // the novice layout parks the centre
+        Assert.Contains("\nCenter\n  CollectItemUI", output);
+    }
+
+    [Fact]
     public void ActivityGatesByMissionData()
     {
         string log;
