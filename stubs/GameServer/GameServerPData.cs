@@ -109,12 +109,18 @@ public partial class GameServerHost
 
     /// <summary>
     /// Typed commands for what the wing screen would ask: "wing practise [type]", "wing break",
-    /// "wing change ID", "wing activate ID"; and "state" to send the state again. False for others.
+    /// "wing change ID", "wing activate ID"; "state" to send the state again; "die" and "relive" for
+    /// the main player's death and relive. False for others.
     /// </summary>
     public bool CommandPData(string line)
     {
         string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 1 && words[0] == "state") { SendPlayerStateToAll(); return true; }
+        if (words.Length == 1 && (words[0] == "die" || words[0] == "relive"))
+        {
+            foreach (Client client in ClientList()) if (StateOf(client) != null) Send(client, words[0] == "die" ? (object)new GC_MainPlayerDie() : new GC_MainPlayerRelive());
+            return true;
+        }
         if (words.Length < 2 || words[0] != "wing") return false;
         int arg = words.Length > 2 ? int.Parse(words[2]) : 1;
         foreach (Client client in ClientList())

@@ -98,6 +98,24 @@ public class MainScreenTests
     }
 
     [Fact]
+    public void TheServersDeathSlidesTheHudOutAndLocksTheKeysUntilItsRelive()
+    {
+        Vector3 start = Player;
+        m_Game.Server.SendToAll(new GC_MainPlayerDie());
+        TestServer.Until(() => { Engine.RunFrame(); return GfxLogicBrige.Instance.MainPlayerDie; });
+        Engine.RunFor(0.6f);
+        Assert.Equal(new Vector3(-400, 300, 0), Pos(Main + "/TopLeft/Tween"));
+        m_Game.Host.Execute("key W 1");
+        Assert.Equal(start, Player);
+        m_Game.Server.SendToAll(new GC_MainPlayerRelive());
+        TestServer.Until(() => { Engine.RunFrame(); return !GfxLogicBrige.Instance.MainPlayerDie; });
+        Engine.RunFor(0.6f);
+        Assert.Equal(Vector3.zero, Pos(Main + "/TopLeft/Tween"));
+        m_Game.Host.Execute("key W 1");
+        Assert.True((Player - start).magnitude > 2f);
+    }
+
+    [Fact]
     public void SubPanelLoadersQueueCallbacksUntilThePanelIsThereThenAnswerAtOnce()
     {
         NewMianUIControlLogic main = ComponentFactory.Inst.GetComponent<NewMianUIControlLogic>(UIManager.GetUIByUIInfo(UIInfo.MainUI));
