@@ -2411,7 +2411,7 @@ namespace Shark
                     mainplayer.OnSelectTarget(selectChar);
                 }
 
-                if (objects.Length > 2 && Convert.ToBoolean(objects[2]))
+                if (Convert.ToBoolean(objects[1]))
                 {
                     if (mainplayer.IsInTeamShip() && mainplayer.IsTeamLeader())
                     {
