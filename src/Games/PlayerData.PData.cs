@@ -53,6 +53,7 @@ public partial class PlayerData
             m_AttrData.CombatValue = s.Attr.CombatValue;
             m_AttrData.MenPai = s.Attr.MenPai;
             ChangeJobId = s.Attr.ChangeJobId;
+            ChangeJobLevel = s.Attr.ChangeJobLevel;
             VipLvl = s.Attr.VipLvl;
             if (s.Attr.FunctionOpen != null) System.Array.Copy(s.Attr.FunctionOpen, m_FunctionOpen, System.Math.Min(s.Attr.FunctionOpen.Length, m_FunctionOpen.Length));
             foreach (SMDMoney m in s.Attr.Money) Money.SetMoney((MONEYTYPE)m.Type, m.Value);

@@ -32,12 +32,14 @@ public partial class GameServerHost
                 int id = accept.missionId;
                 if (id <= 0 && accept.roundId > 0) id = (int?)MissionDefs["RoundMissions"][accept.roundId.ToString()] ?? -1;
                 FB_MissionBase row = FB_MissionBaseProvider.Instance.GetDataById(id);
-                if (row == null || Held(missions, id) != null) { Print(client, "mission " + id + ": cannot accept"); return true; }
+                SMDMissionUnit held = Held(missions, id);
+                if (row == null || held != null && held.State != (int)EMission_State.E_STATE_FAIL) { Print(client, "mission " + id + ": cannot accept"); return true; }
                 JToken def = MissionDefs["OnAccept"][id.ToString()];
                 SMDMissionUnit unit = new SMDMissionUnit { MissionId = id, State = (int)EMission_State.E_STATE_ACCEPTED };
                 for (int i = 0; i < (int)EMission_Param_Index.EMPI_Count; i++) unit.Param.Add(0);
                 if (def != null && def["Param"] != null) foreach (JProperty p in def["Param"]) unit.Param[int.Parse(p.Name)] = (int)p.Value;
                 int state = def != null && def["State"] != null ? (int)def["State"] : unit.State;
+                missions.Missions.Remove(held);   // a failed mission is taken up anew
                 missions.Missions.Add(unit);
                 Send(client, new GC_MissionAdd { Mission = unit });
                 if (state != unit.State) SetState(client, missions, id, state);

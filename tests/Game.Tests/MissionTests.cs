@@ -533,6 +533,33 @@ public class MissionTests : IDisposable
     }
 
     [Fact]
+    public void AFinished103IsSubmittedAtTheChief()
+    {
+        Sync(Unit(103, EMission_State.E_STATE_FINISH, 0, 0, 0, 5));
+        Missions.OnMissionPathSearch(Missions.GetMissionUnit(103));
+        Walk(6f);
+        Assert.Equal("[完成] 上交灵石", DialogOptions().FirstOrDefault());
+    }
+
+    [Fact]
+    public void TheStatesJobLevelOpensMission102AtTheChief()
+    {
+        Enter();
+        Assert.True(Missions.IsNpcMissionCanAccepted(Npc(1001), 102));
+    }
+
+    [Fact]
+    public void AFailedDailyClickedInTheTrackerIsAcceptedAgain()
+    {
+        Enter();
+        Assert.True(m_Server.CommandMission("mission state 101 3"));
+        Until(() => { NetworkSystem.Instance.Tick(); return Missions.GetMissionState(101) == EMission_State.E_STATE_FAIL; });
+        NGUIStandIn.Click(Tracker().gameObject.transform.Find("Grid/Mission_101").gameObject);
+        Served("send GC_MissionAdd {\"Mission\":{\"MissionId\":101");
+        Assert.Equal(EMission_State.E_STATE_ACCEPTED, Missions.GetMissionState(101));
+    }
+
+    [Fact]
     public void J16_GuildRoundRewardAndShopHelpers()
     {
         Sync();

@@ -18,6 +18,7 @@ using ProtoBuf;
     [ProtoMember(10)] public List<SMDOwnSkill> Skills = new List<SMDOwnSkill>();
     [ProtoMember(11)] public List<SMDEquipSuitStone> SuitStones = new List<SMDEquipSuitStone>();
     [ProtoMember(12)] public long ShowWarPetId;
+    [ProtoMember(13)] public int ChangeJobLevel;
 }
 
 [ProtoContract] public class SMDMoney
