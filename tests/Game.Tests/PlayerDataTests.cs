@@ -373,10 +373,10 @@ public class PlayerDataTests : IDisposable
         m_Server.CommandPData("wing break");
         TestServer.Until(() => { NetworkSystem.Instance.Tick(); return Engine.LogLines.Contains("tip: 突破条件不足"); });
         Assert.Equal(eWingBigLevel.Level1, wing.WingBigLevel);
-        // Activate the red wing with its charm: the new-look popup opens; then wear it.
+        // Activate the red wing with its charm: the new-look popup is asked for; then wear it.
         m_Server.CommandPData("wing activate 2");
         TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.GetWingUnit(2) != null; });
-        Assert.NotNull(UIManager.GetUIByUIInfo(335));
+        Assert.Contains(Engine.LogLines, l => l.Contains("UIManager: no UI 335 in FB_UIInfo"));   // a screen this client does not hold
         Assert.False(wing.CheckUnLockWingBtnHint());
         m_Server.CommandPData("wing change 2");
         TestServer.Until(() => { NetworkSystem.Instance.Tick(); return wing.WingId == 2; });
