@@ -196,6 +196,16 @@ public class ComponentFactory
         return null;
     }
 
+    public T GetComponentInParent<T>(GameObject go) where T : ComponentBase
+    {
+        for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+        {
+            T c = GetComponent<T>(t.gameObject);
+            if (c != null) return c;
+        }
+        return null;
+    }
+
     /// <summary>Unbinds the logic (its OnDestroy runs); the GameObject is left alone.</summary>
     public void RemoveComponent(ComponentBase comp)
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Shark;
 
 /// <summary>An activity button switched by the server config: its window, and the function bit (-100 none) and mission flag (-1 none) it needs.</summary>
@@ -28,5 +29,28 @@ public partial class TopRightActivityMenuUILogic
             if (!IsContains(data.ID)) m_RunTimeDataList.Add(data);
         }
         else RecycleItem(GetMenuItem(data.ID));
+    }
+
+    /// <summary>The gates that leave a closed activity's entry (its button asks them whether it is still open).</summary>
+    private Dictionary<int, Action> m_AddOnlyGates;
+
+    /// <summary>
+    /// The activity is still open: a gate that only adds its entry adds it again to the list without
+    /// it (a closed one stays dropped). The other gates recycle their own buttons.
+    /// </summary>
+    public bool IsGateOpen(int nActivityID)
+    {
+        if (m_AddOnlyGates == null)
+            m_AddOnlyGates = new Dictionary<int, Action> { { 1001, AddZuoJiBaoJiActivity }, { 1002, AddYunGouActivity }, { 1013, AddMergeActivity }, { 1014, AddSealMenu }, { 1015, CheckRechargeGiftMenu }, { 1100, AddTaiGuYiBaoActivity }, { 2901, AddJuBaoActivity } };
+        Action gate;
+        if (!m_AddOnlyGates.TryGetValue(nActivityID, out gate))
+            return true;
+        List<FB_ActivityBase> list = m_RunTimeDataList;
+        m_RunTimeDataList = list.FindAll(d => d.ID != nActivityID);
+        gate();
+        bool open = IsContains(nActivityID);
+        if (open)
+            m_RunTimeDataList = list;
+        return open;
     }
 }

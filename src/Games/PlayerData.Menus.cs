@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ProtoBuf;
 using UnityEngine;
 
 /// <summary>
@@ -36,26 +37,51 @@ public partial class PlayerData
     /// <summary>Times each level gift was bought.</summary>
     public readonly Dictionary<int, int> LvlGiftLimit = new Dictionary<int, int>();
     public int GetLvlGiftLimit(int giftIndex) { int n; return LvlGiftLimit.TryGetValue(giftIndex, out n) ? n : 0; }
+
+    /// <summary>The server's activity data (GC_SyncPlayerState.Activities): the activity bar checks its gates again.</summary>
+    public void ApplyActivities(SMDActivityPart p)
+    {
+        Seal = p.Seal;
+        RechargeGiftTime = p.RechargeGiftTime;
+        TaiGuRelicEndTime = p.TaiGuRelicEndTime;
+        TaiGuRelicData = p.TaiGuRelicData;
+        LingYuanGouData = p.LingYuanGouData;
+        QianKunDuoBaoData = p.QianKunDuoBaoData;
+        CEventManager.Instance.FireEvent(EEventType.Event_UpdateActivityMenu);
+    }
 }
 
-public class TaiGuRelicItem
+/// <summary>The player's activity data that the activity bar's gates read, as the server sends it.</summary>
+[ProtoContract] public class SMDActivityPart
 {
-    public int TabId, BuyCount;
-    public long ItemValidTime;
+    [ProtoMember(1)] public bool Seal;
+    [ProtoMember(2)] public long RechargeGiftTime;
+    [ProtoMember(3)] public long TaiGuRelicEndTime;
+    [ProtoMember(4)] public List<TaiGuRelicItem> TaiGuRelicData = new List<TaiGuRelicItem>();
+    [ProtoMember(5)] public List<SMDLingYuanGou> LingYuanGouData = new List<SMDLingYuanGou>();
+    [ProtoMember(6)] public GC_QianKunDuoBao QianKunDuoBaoData;
+}
+
+/// <summary>A TaiGu relic shop item: times bought, on sale until ItemValidTime (ms).</summary>
+[ProtoContract] public class TaiGuRelicItem
+{
+    [ProtoMember(1)] public int TabId;
+    [ProtoMember(2)] public int BuyCount;
+    [ProtoMember(3)] public long ItemValidTime;
 }
 
 /// <summary>A zero-yuan purchase; state 0: its rebate is not claimed yet.</summary>
-public class SMDLingYuanGou
+[ProtoContract] public class SMDLingYuanGou
 {
-    public int state;
+    [ProtoMember(1)] public int state;
 }
 
-public class GC_QianKunDuoBao
+[ProtoContract] public class GC_QianKunDuoBao
 {
-    public class Data { public List<int> RewList = new List<int>(); }
+    [ProtoContract] public class Data { [ProtoMember(1)] public List<int> RewList = new List<int>(); }
     /// <summary>The activity's end, ticks (/10000 gives ms).</summary>
-    public long ActContinueTime;
-    public Data DuoBaoData = new Data();
+    [ProtoMember(1)] public long ActContinueTime;
+    [ProtoMember(2)] public Data DuoBaoData = new Data();
 }
 
 /// <summary>The phoenix armour's painting dots.</summary>

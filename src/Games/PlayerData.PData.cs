@@ -86,6 +86,7 @@ public partial class PlayerData
             VIPInvestData.RefreshType = s.VIPInvest.RefreshType;
             VIPInvestData.ResidueInvestDays = s.VIPInvest.ResidueInvestDays;
         }
+        if (s.Activities != null) ApplyActivities(s.Activities);
         // The bag and the wing feed the wing dots (WingData.OnItemChange is the bag-change hook).
         if (s.BackPack != null || s.Wing != null) WingData.OnItemChange();
     }

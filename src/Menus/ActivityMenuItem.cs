@@ -38,10 +38,10 @@ public class ActivityMenuItem : ComponentBase
     private int m_LeftSeconds;
     private bool m_bRedPoint;
 
-    /// <summary>Bound to a live activity: it has data and is not parked.</summary>
+    /// <summary>Bound to a live activity: it has data, is not parked, and the bar's gate still shows it.</summary>
     public bool IsActiveTime
     {
-        get { return ActivityData != null && transform.localPosition.y != 5000; }
+        get { return ActivityData != null && transform.localPosition.y != 5000 && ComponentFactory.Inst.GetComponentInParent<TopRightActivityMenuUILogic>(gameObject).IsGateOpen(ActivityData.ID); }
     }
 
     public override void Awake()
@@ -60,6 +60,8 @@ public class ActivityMenuItem : ComponentBase
     /// <summary>Shows the activity at slot index (right to left, rows downward; a drop-grid child is placed by its grid).</summary>
     public void InitItem(FB_ActivityBase data, int index, bool highlight)
     {
+        // A relayout keeps the highlight of the activity a broadcast announced.
+        highlight = highlight || (data == m_Data && m_Highlight.activeSelf);
         ActivityData = data;
         m_Index = index;
         gameObject.name = "Activity" + data.ID;
@@ -71,7 +73,7 @@ public class ActivityMenuItem : ComponentBase
         m_Highlight.SetActive(highlight);
         if (!gameObject.activeSelf) gameObject.SetActive(true);
         Tikc_Minute(false);
-        Update();
+        ShowTime();
     }
 
     /// <summary>The first appearance: fades in.</summary>
@@ -130,10 +132,18 @@ public class ActivityMenuItem : ComponentBase
         m_RedPoint.SetActive(m_bRedPoint);
     }
 
-    /// <summary>Once a second: the countdown of a daily window; at its end the button goes back to the pool.</summary>
+    /// <summary>Once a second: the countdown; a button whose activity is no longer open goes back to the pool.</summary>
     public override void Update()
     {
         if (ActivityData == null) return;
+        ShowTime();
+        if (ActivityData != null && ActivityData.ActivityType != 2 && ActivityData.ActivityType != 9 && !IsActiveTime)
+            CEventManager.Instance.FireEvent<ActivityMenuItem>(EEventType.Event_RecyleActivityMenu, this);
+    }
+
+    /// <summary>The countdown of a daily window (empty for the others); at its end the button goes back to the pool.</summary>
+    private void ShowTime()
+    {
         if (ActivityData.ActivityType != 2 && ActivityData.ActivityType != 9)
         {
             m_Time.text = "";

@@ -154,10 +154,10 @@ public partial class ActivityTimeManager
 {
     private readonly List<SMDActivityTime> m_Times = new List<SMDActivityTime>();
 
+    /// <summary>The server config's windows replace only the entries it carries (a running flash sale from GC_RedPayConfig stays).</summary>
     public void SetActivityTimes(List<SMDActivityTime> times)
     {
-        m_Times.Clear();
-        if (times != null) m_Times.AddRange(times);
+        if (times != null) AddActivityTimes(times);
     }
 
     private SMDActivityTime GetOpen(Predicate<SMDActivityTime> match)

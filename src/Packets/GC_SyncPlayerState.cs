@@ -21,6 +21,7 @@ public class GC_SyncPlayerState
     [ProtoMember(11)] public SMDVIPInvestData VIPInvest;
     [ProtoMember(12)] public SMDStarCraftUserData StarCraft;
     [ProtoMember(13)] public List<SMDMissionDataSlot> MissionData = new List<SMDMissionDataSlot>();
+    [ProtoMember(20)] public SMDActivityPart Activities;
 }
 
 public static class GC_SyncPlayerStateHandler

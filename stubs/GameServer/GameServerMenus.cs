@@ -54,8 +54,39 @@ public partial class GameServerHost
             foreach (JProperty p in ((JObject)cfg["MissionData"]).Properties()) packet.MissionData.Add(new SMDConfigValue { Name = p.Name, Value = (long)p.Value });
             foreach (JToken t in (JArray)cfg["ActivityTimes"] ?? new JArray())
                 packet.ActivityTimes.Add(new SMDActivityTime { Group = (int)t["Group"], ABId = (int)t["ABId"], StartTime = ConfigValue(t["Start"]), EndTime = ConfigValue(t["End"]) });
+            foreach (JToken t in (JArray)cfg["NewRechargeActivities"] ?? new JArray())
+                packet.NewRechargeActivities.Add(Window(t));
+            if (cfg["JuBaoPen"] != null && cfg["JuBaoPen"].HasValues)
+                packet.JuBaoPen = Window(cfg["JuBaoPen"]);
+            packet.ClosedActivityIds.AddRange(cfg["ClosedActivityIds"]?.ToObject<List<int>>() ?? new List<int>());
             return packet;
         }
+    }
+
+    /// <summary>An activity window { "BaseId", "Start", "End" }, times in ticks.</summary>
+    static SMDNewRechargeActivity Window(JToken t)
+    {
+        return new SMDNewRechargeActivity { BaseId = (int?)t["BaseId"] ?? 0, StartTime = ConfigValue(t["Start"]), EndTime = ConfigValue(t["End"]) };
+    }
+
+    /// <summary>A typed value: JSON (1, true, [..], {..}) or else a time text (+1d, now, a date).</summary>
+    static JToken Typed(string s)
+    {
+        try { return JToken.Parse(s); }
+        catch (Newtonsoft.Json.JsonReaderException) { return s; }
+    }
+
+    /// <summary>The value with each time text as the client keeps it: ms, or ticks for ActContinueTime.</summary>
+    static JToken ClientTimes(JToken v, string name)
+    {
+        if (v.Type == JTokenType.String) return name == "ActContinueTime" ? ConfigValue(v) : ConfigValue(v) / TimeSpan.TicksPerMillisecond;
+        foreach (JToken c in v.Children().ToList())
+        {
+            JToken inner = c is JProperty p ? p.Value : c;
+            JToken t = ClientTimes(inner, c is JProperty q ? q.Name : name);
+            if (t != inner) inner.Replace(t);
+        }
+        return v;
     }
 
     /// <summary>Sets the config's function bits in the client's state and sends its attributes again.</summary>
@@ -97,8 +128,9 @@ public partial class GameServerHost
 
     /// <summary>
     /// Typed commands: "cfg NAME VALUE" (a ServerConfig window end or id: +2h, -1d, now, a date or
-    /// a number), "funcbit N 0|1", "mflag N 0|1", "mdata N VALUE", "preview N" (a broadcast of a limited
-    /// activity, FB_LimitActivityBroadcast id); each sends the change to the
+    /// a number; or a list as JSON: NewRechargeActivities, JuBaoPen, ClosedActivityIds), "funcbit N 0|1",
+    /// "mflag N 0|1", "mdata N VALUE", "preview N" (a broadcast of a limited activity, FB_LimitActivityBroadcast
+    /// id), "part NAME VALUE" (a field of the player's activity data, times as +1d ...); each sends the change to the
     /// clients (a function bit with the configuration after it, so the bar checks at once). False for other lines.
     /// </summary>
     public bool CommandMenus(string line)
@@ -109,13 +141,29 @@ public partial class GameServerHost
             foreach (Client client in ClientList()) if (m_Accounts.ContainsKey(client)) Send(client, new GC_LimitActivityBroadcast { Id = int.Parse(w[1]) });
             return true;
         }
+        if (w.Length == 3 && w[0] == "part")
+        {
+            foreach (Client client in ClientList())
+            {
+                GC_SyncPlayerState state = StateOf(client);
+                if (state == null) continue;
+                JObject part = JObject.FromObject(state.Activities ?? new SMDActivityPart());
+                part[w[1]] = ClientTimes(Typed(w[2]), w[1]);
+                state.Activities = part.ToObject<SMDActivityPart>();
+                Send(client, new GC_SyncPlayerState { Activities = state.Activities });
+            }
+            return true;
+        }
         if (w.Length < 3 || !new[] { "cfg", "funcbit", "mflag", "mdata" }.Contains(w[0])) return false;
         lock (m_MenusLock)
         {
             JObject cfg = MenusConfig;
             switch (w[0])
             {
-                case "cfg": cfg["Values"][w[1]] = long.TryParse(w[2], out long n) ? (JToken)n : w[2]; break;
+                case "cfg":
+                    if (new[] { "NewRechargeActivities", "JuBaoPen", "ClosedActivityIds" }.Contains(w[1])) cfg[w[1]] = JToken.Parse(w[2]);
+                    else cfg["Values"][w[1]] = long.TryParse(w[2], out long n) ? (JToken)n : w[2];
+                    break;
                 case "mflag": cfg["MissionFlags"][w[1]] = int.Parse(w[2]); break;
                 case "mdata": cfg["MissionData"][w[1]] = int.Parse(w[2]); break;
                 case "funcbit":

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -17,30 +15,18 @@ public class MenuTests
     private const string Bar = Main + "TopRight/Tween/TopRightMenu/ActivityMenu/";
     private const string Change = "click " + Left + "Role\nwait 3\n";
 
-    /// <summary>The server's lines; the changes run on the server when the script clicks the top-left Role item (its "new" badge is cleared).</summary>
-    private class ServerLog : StringWriter
-    {
-        public string[] Changes = new string[0];
-        public GameServerHost Server;
-        private int m_Started;
-        public override void WriteLine(string value)
-        {
-            lock (this) base.WriteLine(value);
-            if (value.Contains("recv CG_CancelNewIcon_Ask") && Interlocked.Exchange(ref m_Started, 1) == 0)
-                Task.Run(() => { Thread.Sleep(300); foreach (string c in Changes) Server.CommandMenus(c); });
-        }
-    }
-
     /// <summary>
-    /// Enters with a role, runs the commands (after "before" changed the server's configuration, and
-    /// "during" changes it when the script clicks Change); the server's lines are in log.
+    /// Enters with a role, runs the commands (after "before" changed the server's configuration,
+    /// "entered" ran on the server once the player entered, and "during" changes it when the script
+    /// clicks Change: the top-left Role item, whose "new" badge is cleared); the server's lines are in log.
     /// </summary>
-    private static string Play(string commands, out string log, string[] before = null, string[] during = null)
+    private static string Play(string commands, out string log, string[] before = null, string[] during = null, string[] entered = null)
     {
-        ServerLog serverLog = new ServerLog();
+        ScriptedServerLog serverLog = new ScriptedServerLog();
         GameServerHost server = GameServerHost.Start(0, null, serverLog);
         serverLog.Server = server;
-        serverLog.Changes = during ?? new string[0];
+        serverLog.Triggers["recv CG_CancelNewIcon_Ask"] = during ?? new string[0];
+        if (entered != null) serverLog.Triggers["send GC_ServerConfig"] = entered;
         foreach (string c in before ?? new string[0]) server.CommandMenus(c);
         server.Players["menus"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1009, Name = "菜单", CreatePlayerId = 1, Level = 30 } } });
         string cdn = PlayerProcess.CopyCdn();
@@ -125,10 +111,41 @@ public class MenuTests
     public void ABroadcastPutsItsActivityOnTheBarHighlighted()
     {
         string log;
-        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log, null, new[] { "preview 1" });
+        // A later check of the bar (a config change, as the minute's check) keeps the announced activity and its highlight.
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log, null, new[] { "preview 1", "cfg YunGouEndTime +3d" });
         string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
-        Assert.DoesNotContain("Activity1700", dumps[1]);
-        Assert.Matches("Activity1700 \\(-?\\d+,-?\\d+,0\\)\n    Icon sprite=ac_previewboss\n    Name \\(0,-30,0\\) label=\"PreviewBoss\"\n    Time \\(0,-44,0\\) label=\"\"\n    RedPoint \\[inactive\\] \\(24,24,0\\) sprite=red_point\n    Highlight sprite=activity_highlight", dumps[2]);
+        Assert.DoesNotContain("Activity1701", dumps[1]);
+        Assert.Contains("send GC_ServerConfig", log.Substring(log.IndexOf("send GC_LimitActivityBroadcast")));
+        Assert.Matches("Activity1701 \\(-?\\d+,-?\\d+,0\\)\n    Icon sprite=ac_previewboss\n    Name \\(0,-30,0\\) label=\"PreviewBoss\"\n    Time \\(0,-44,0\\) label=\"\"\n    RedPoint \\[inactive\\] \\(24,24,0\\) sprite=red_point\n    Highlight sprite=activity_highlight", dumps[2]);
+    }
+
+    [Fact]
+    public void AButtonWhoseWindowClosedRecyclesItself()
+    {
+        string log;
+        string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
+            new[] { "cfg YunGouStartTime -1h" }, new[] { "cfg YunGouEndTime -1m" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        Assert.Contains("Activity1002 (-240,0,0)", dumps[1]);
+        Assert.DoesNotContain("Activity1002", dumps[2]);      // its gate only adds it: the button recycles itself
+        Assert.Contains("Activity1013 (-240,0,0)", dumps[2]);
+    }
+
+    [Fact]
+    public void TheServerOpensAndClosesTheGatesThatReadItsActivityData()
+    {
+        string[] ids = { "1100", "1061", "1200", "1014", "1015", "3304", "3305", "2901", "3309" };
+        string log;
+        string output = Play("wait 1\ndump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log, null,
+            new[] { "part TaiGuRelicEndTime -1m", "part LingYuanGouData [{\"state\":1}]", "part QianKunDuoBaoData {\"ActContinueTime\":\"+1d\",\"DuoBaoData\":{\"RewList\":[1,2,3]}}",
+                "part Seal false", "part RechargeGiftTime -8d", "cfg NewRechargeActivities [{\"BaseId\":3304,\"Start\":\"-1h\",\"End\":\"-1m\"}]", "cfg ClosedActivityIds [2901]", "cfg StarCraftEndTime -1m" },
+            new[] { "part TaiGuRelicEndTime +1d", "part TaiGuRelicData [{\"TabId\":1,\"ItemValidTime\":\"+1d\"}]", "part LingYuanGouData [{\"state\":0}]",
+                "part QianKunDuoBaoData {\"ActContinueTime\":\"+1d\"}", "part Seal true", "part RechargeGiftTime now",
+                "cfg NewRechargeActivities [{\"BaseId\":3304,\"Start\":\"-1h\",\"End\":\"+1d\"},{\"BaseId\":3305,\"Start\":\"-1h\",\"End\":\"+1d\"}]",
+                "cfg JuBaoPen {\"Start\":\"-1h\",\"End\":\"+1d\"}", "cfg IsShenYuOpen 1", "cfg StarCraftStartTime -1h", "cfg StarCraftEndTime +1d" });
+        string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
+        foreach (string id in ids) Assert.Contains("Activity" + id + " (", dumps[1]);
+        foreach (string id in ids) Assert.DoesNotContain("Activity" + id, dumps[2]);
     }
 
     [Fact]
