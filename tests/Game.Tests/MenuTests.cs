@@ -149,6 +149,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheTopRightMenuHasTheUpItemAndFuLiCarriesTheLevelGiftBubble()
+    {
+        string log;
+        string output = Play("dump " + Right + "FuLi/QiPao\ndump " + Right + "Up\nclick " + Right + "Up\nwait 0.5\n", out log);
+        Assert.Contains("QiPao (0,-60,0) sprite=qipao\n  Label label=\"等级礼包可领取\"", output);   // gifts of levels 30-100 not taken at 120
+        Assert.Contains("Up (-464,0,0)\n  ShrinkRoot", output);
+        Assert.Contains("UIManager: no UI 615 in FB_UIInfo", output);     // badges are due: the tip of their list
+    }
+
+    [Fact]
     public void TheTopRightFoldButtonFoldsTheMenuAndTheActivityBarAndUnfoldsThem()
     {
         string log;

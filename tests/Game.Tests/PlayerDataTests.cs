@@ -437,6 +437,17 @@ public class PlayerDataTests : IDisposable
     }
 
     [Fact]
+    public void TheArtifactOwnerGoalForTheFuLiBubbleFollowsThePlayersLevel()
+    {
+        PlayerData pd = Arrive();
+        BitOperator.SetBitFlag(pd.FunctionOpen, (int)EFunctionOpenIndex.EBit_EFunctionOpen_EquipWash_ZiLinHuPo, true);   // as the server's menus config sets it
+        GameMenuItem fuLi = new GameMenuItem();
+        Assert.True(fuLi.IsShenQiRenZhuRed());          // type 101: role level 100, the state's 120
+        pd.AttrData.Level = 99;
+        Assert.False(fuLi.IsShenQiRenZhuRed());
+    }
+
+    [Fact]
     public void StarRacingStarsMissionDotAndOpenCheck()
     {
         Arrive();
