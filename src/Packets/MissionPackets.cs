@@ -33,6 +33,8 @@ public static class GC_MissionSyncHandler
         GameManager.gameManager.MissionManager.SyncMissionDict(p.Missions ?? new SMDMission());
         // The weather's story gate reads the held main mission; the list arrives after the scene loaded.
         CEventManager.Instance.FireEvent<bool>(EEventType.Event_SetWeatherSystemState, true);
+        // Then the player's "weather off" preference, as WeatherManager.Init applies it.
+        CEventManager.Instance.FireEvent(EEventType.Event_SelectShutWeatherMgr);
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateMissionShortcut);
         CEventManager.Instance.FireEvent(EEventType.Event_UpdateMissionList);
     }

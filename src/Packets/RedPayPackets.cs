@@ -18,10 +18,11 @@ using ProtoBuf;
 
 public static class GC_RewardType_RetHandler
 {
-    public const int TYPE_NEW_FIRST_RECHARGE = 16;
+    /// <summary>The tip of a refused claim: the reward cannot be claimed (not reached, or claimed already).</summary>
+    public const int TYPE_NEW_FIRST_RECHARGE = 16, TIP_CANNOT_CLAIM = 139021;
     public static void Execute(GC_RewardType_Ret p)
     {
-        if (p.Result != 0) { MessageTipManager.ShowTips(p.Result); return; }
+        if (p.Result != 0) { MessageTipManager.ShowTips(TIP_CANNOT_CLAIM); return; }
         if (p.Type == TYPE_NEW_FIRST_RECHARGE) CEventManager.Instance.FireEvent(EEventType.Event_NewFirstSwitchTab);
         CEventManager.Instance.FireEvent(EEventType.Event_MissionChange);
         CEventManager.Instance.FireEvent(EEventType.Event_CheckAllRedPoint);

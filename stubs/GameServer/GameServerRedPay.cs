@@ -68,7 +68,7 @@ public partial class GameServerHost
         lock (m_RedPay) return m_RedPay.TryGetValue(client, out RedPayState s) ? s : null;
     }
 
-    /// <summary>A first-recharge tier (Type 16, nParam1 = tier-699): granted once when the recharge total reaches it; its gifts go to the bag.</summary>
+    /// <summary>A first-recharge tier (Type 16, nParam1 = tier-699): granted once when the recharge total reaches it; its class gift (as the page picks it) and its gifts go to the bag.</summary>
     void ClaimReward(Client client, CG_RewardType claim)
     {
         RedPayState st = RedPayOf(client);
@@ -91,6 +91,7 @@ public partial class GameServerHost
         GC_SyncPlayerState sync = new GC_SyncPlayerState { MissionData = Slots(st, (int)EMissionDataId.EMD_NEW_FIRST_RECHARGE) };
         if (state != null)
         {
+            GiveItem(state, tier.GetGiftJobIDList(state.Attr.MenPai / 10 - 1), tier.GiftJobNum);
             for (int i = 0; i < tier.GiftIDListLength; i++) if (tier.GetGiftIDList(i) > 0) GiveItem(state, tier.GetGiftIDList(i), tier.GetGiftNumList(i));
             sync.BackPack = state.BackPack;
         }

@@ -53,6 +53,15 @@ public class RechargeTests : IDisposable
     private static int Today { get { return TimeCheckHelp.CheckRefreshTime(0, ERefreshType.DAY); } }
 
     [Fact]
+    public void AServerConfigKeepsTheRunningFlashSale()
+    {
+        RunFlashSale(5);
+        GC_ServerConfigHandler.Execute(new GC_ServerConfig { ActivityTimes = { new SMDActivityTime { Group = 23, ABId = 2803, StartTime = DateTime.Now.AddHours(-1).Ticks, EndTime = DateTime.Now.AddDays(1).Ticks } } });
+        Assert.True(ActivityUtils.IsXianshiActOopen(2801, 21));
+        Assert.True(ActivityUtils.IsXianshiActOopen(2803, 23));
+    }
+
+    [Fact]
     public void FlashSaleBoughtCheckAndPurchaseLimit()
     {
         XianShiMiaoShaData data = GameManager.gameManager.PlayerDataPool.XianShiMiaoShaData;
@@ -192,6 +201,13 @@ public class RechargeTests : IDisposable
         Assert.True(Active(ui + "MainPanel/NewFirstRechargeRoot0/HasGot"));
     }
 
+    [Fact]
+    public void ARefusedClaimTipsThatTheRewardCannotBeClaimed()
+    {
+        GC_RewardType_RetHandler.Execute(new GC_RewardType_Ret { Type = 16, nParam1 = 2, Result = 1 });
+        Assert.Contains("tip: 未达到领取条件", Engine.LogLines);
+    }
+
     // ---- the game with the server stand-in
 
     private static string Play(string commands, out string log)
@@ -235,6 +251,7 @@ public class RechargeTests : IDisposable
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?    GetBtn\n      Label label=""领取""\n      RedPoint", output);
         Assert.Contains("recv CG_RewardType {\"Type\":16,\"nParam1\":2}", log);
         Assert.Contains("send GC_RewardType_Ret {\"Type\":16,\"nParam1\":2,\"Result\":0}", log);
+        Assert.Contains("{\"ItemId\":109300001,\"Count\":2,", log);     // the class gift the page shows first (class 1's), one more
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?  GetBtn \[inactive\]\n  HasGot sprite=yilingqu", output);
         Assert.Matches(@"XianShiMiaoShaUI\n(.*\n)*  LeftTime label=""4时59分\d+秒""\n  Price label=""¥6""", output);   // UI 816 from the flash-sale button
         Assert.Contains("Pay: order 42101 not paid", output);

@@ -255,6 +255,17 @@ public class RedPointWeatherTests : IDisposable
     }
 
     [Fact]
+    public void TheMissionSyncKeepsTheWeatherOffPreference()
+    {
+        PlayerPreferenceData.ShutWeatherMgr = true;
+        Weather.Init();
+        GC_MissionSyncHandler.Execute(new GC_MissionSync { Missions = new SMDMission { Missions = { new SMDMissionUnit { MissionId = 66, State = 1 } } } });
+        Assert.True(Shader.IsKeywordEnabled("WEATHER_OFF"));
+        Assert.Equal(0f, Shader.GetGlobalFloat("_Factor"));                          // no night
+        Assert.Equal(FittingTool.ConvetIntToColor(0xF0B478), Shader.GetGlobalColor("_FogColor"));   // morning fog
+    }
+
+    [Fact]
     public void CutsceneHoldsNightThenBlendsToDay()
     {
         AcceptMainMission(78);
