@@ -104,7 +104,8 @@ public class PlayerDataTests : IDisposable
             GC_SyncPlayerState state = (GC_SyncPlayerState)got[2];
             Assert.Equal(120, state.Attr.Level);
             Assert.Equal(2, state.WarPet.WarPetData.Count);
-            Assert.Equal(int.Parse(DateTime.Now.AddDays(-10).ToString("yyyyMMdd")), state.VIPInvest.StartTime);
+            Assert.Equal(0, state.VIPInvest.StartTime);                  // unpaid: no investment, VIP 0
+            Assert.Equal(0, state.Attr.VipLvl);
         }
         TestServer.Until(() => ServerLog().Contains("send GC_XingYuData_Ret"));
         Assert.Contains("send GC_SyncPlayerState {\"Attr\":{\"Level\":120", ServerLog());
@@ -328,6 +329,11 @@ public class PlayerDataTests : IDisposable
         DateTime recruited = DateTime.Now.AddDays(-20);
         GameManager.gameManager.MissionManager.Missions.SetMissionDataById((int)EMissionDataId.ZhaoMuVip, recruited.Year % 100 * 10000 + recruited.Month * 100 + recruited.Day);
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsVip, 0, -1));
+        Assert.False(ok(EArtifactConditionType.DeityCornerstone_VipLv, 1, -1));     // unpaid: VIP 0, no investment
+        Assert.False(ok(EArtifactConditionType.DeityCornerstone_IsBuyOrUpLvInvest, 0, -1));
+        pd.VipLvl = 5;
+        pd.VIPInvestData.VIPInvestType = (int)VIPInvestType.VipType_Month;
+        pd.VIPInvestData.VIPInvestStartTime = int.Parse(DateTime.Now.AddDays(-10).ToString("yyyyMMdd"));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_VipLv, 5, -1));
         Assert.True(ok(EArtifactConditionType.DeityCornerstone_IsBuyOrUpLvInvest, 0, -1));
         // Labels: red short of the target, green when met; big numbers in 万.
@@ -418,8 +424,11 @@ public class PlayerDataTests : IDisposable
         Assert.False(tr.CanShowTreasureHunterRedPoint());
         Assert.Equal(0, tr.GetMissionUnit(9).Id);
         Assert.Equal(1, tr.GetShopList().Count);
-        // Started 10 days ago: the 28-day plan runs, the 7-day one has ended.
+        // None at first (unpaid); bought 10 days ago: the 28-day plan runs, the 7-day one has ended.
         VIPInvestData v = pd.VIPInvestData;
+        Assert.False(v.IsHaveVIPInvest());
+        v.VIPInvestType = (int)VIPInvestType.VipType_Month;
+        v.VIPInvestStartTime = int.Parse(DateTime.Now.AddDays(-10).ToString("yyyyMMdd"));
         Assert.True(v.IsHaveVIPInvest());
         Assert.Equal(3, v.GetDayTags());
         Assert.Equal(2, v.GetZhouQi());

@@ -210,10 +210,13 @@ public class RechargeTests : IDisposable
 
     // ---- the game with the server stand-in
 
-    private static string Play(string commands, out string log)
+    /// <summary>Plays the commands; the server starts unpaid, and "paid" (its md commands) runs once the player entered.</summary>
+    private static string Play(string commands, out string log, params string[] paid)
     {
-        StringWriter serverLog = new StringWriter();
+        ScriptedServerLog serverLog = new ScriptedServerLog();
+        serverLog.Triggers["send GC_SyncRedPointData"] = paid;
         GameServerHost server = GameServerHost.Start(0, null, serverLog);
+        serverLog.Server = server;
         server.Players["redpay"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1010, Name = "充值", CreatePlayerId = 1, Level = 30 } } });
         string cdn = PlayerProcess.CopyCdn();
         foreach (string tree in new[] { "dev", "multi" })
@@ -240,7 +243,7 @@ public class RechargeTests : IDisposable
             + "click " + Menu + "GameMenu/ShouChong\nwait 1\nclick " + First + "RightTabs/Tab1\nwait 1\ndump " + First + "MainPanel\n"
             + "click " + First + "MainPanel/NewFirstRechargeRoot1/GetBtn\nwait 1\ndump " + First + "MainPanel/NewFirstRechargeRoot1\n"
             + "click " + First + "Title/CloseBtn\nclick " + Menu + "ActivityMenu/MenuRoot/Activity2801\nwait 1\ndump UI Root/PopUIRoot/XianShiMiaoShaUI\n"
-            + "click UI Root/PopUIRoot/XianShiMiaoShaUI/BuyBtn\nwait 1\nlog\n", out log);
+            + "click UI Root/PopUIRoot/XianShiMiaoShaUI/BuyBtn\nwait 1\nlog\n", out log, "md 470 600");
         string[] dumps = output.Split(new[] { "\nPopUIRoot\n" }, StringSplitOptions.None);
         Assert.Matches(@"Root\n(.*\n)*    Time label=""\[ff5d6b\]29:\d\d\.\d\d""\n(.*\n)*    RedPoint sprite=redpoint", output);   // the left entry before ChongJi begins
         Assert.Contains("  XianShiMiaoSha2Panel\n", dumps[1]);

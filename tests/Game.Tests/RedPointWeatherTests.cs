@@ -179,7 +179,11 @@ public class RedPointWeatherTests : IDisposable
         Tick();
         Assert.True(Red.HasOtherRedPoint(ETopLeftRedPointType.Type_MaiDianGZLY));     // bit 601 and the flag from the server
         Assert.DoesNotContain(EUpRedPointType.XinWuDuiHuan, Red.UpAndRedPointList);   // no exchange items yet
-        Assert.Contains(EUpRedPointType.NewFirstRecharge, Red.UpAndRedPointList);     // 600 reaches tier 701
+        Assert.DoesNotContain(EUpRedPointType.NewFirstRecharge, Red.UpAndRedPointList);  // a new account: nothing recharged
+        m_Server.CommandRedPay("md 470 600");
+        TestServer.Until(() => { net.Tick(); return Missions.GetMissionDataById(470) == 600; });
+        Tick();
+        Assert.Contains(EUpRedPointType.NewFirstRecharge, Red.UpAndRedPointList);     // 600 reaches tier 700
 
         m_Server.CommandRedPay("item 20001 5");
         TestServer.Until(() => { net.Tick(); return Data.BackPack.GetItemCountByDataId(20001) == 5; });
