@@ -53,6 +53,15 @@ public class RechargeTests : IDisposable
     private static int Today { get { return TimeCheckHelp.CheckRefreshTime(0, ERefreshType.DAY); } }
 
     [Fact]
+    public void AServerConfigKeepsTheRunningFlashSale()
+    {
+        RunFlashSale(5);
+        GC_ServerConfigHandler.Execute(new GC_ServerConfig { ActivityTimes = { new SMDActivityTime { Group = 23, ABId = 2803, StartTime = DateTime.Now.AddHours(-1).Ticks, EndTime = DateTime.Now.AddDays(1).Ticks } } });
+        Assert.True(ActivityUtils.IsXianshiActOopen(2801, 21));
+        Assert.True(ActivityUtils.IsXianshiActOopen(2803, 23));
+    }
+
+    [Fact]
     public void FlashSaleBoughtCheckAndPurchaseLimit()
     {
         XianShiMiaoShaData data = GameManager.gameManager.PlayerDataPool.XianShiMiaoShaData;
@@ -192,12 +201,22 @@ public class RechargeTests : IDisposable
         Assert.True(Active(ui + "MainPanel/NewFirstRechargeRoot0/HasGot"));
     }
 
+    [Fact]
+    public void ARefusedClaimTipsThatTheRewardCannotBeClaimed()
+    {
+        GC_RewardType_RetHandler.Execute(new GC_RewardType_Ret { Type = 16, nParam1 = 2, Result = 1 });
+        Assert.Contains("tip: 未达到领取条件", Engine.LogLines);
+    }
+
     // ---- the game with the server stand-in
 
-    private static string Play(string commands, out string log)
+    /// <summary>Plays the commands; the server starts unpaid, and "paid" (its md commands) runs once the player entered.</summary>
+    private static string Play(string commands, out string log, params string[] paid)
     {
-        StringWriter serverLog = new StringWriter();
+        ScriptedServerLog serverLog = new ScriptedServerLog();
+        serverLog.Triggers["send GC_SyncRedPointData"] = paid;
         GameServerHost server = GameServerHost.Start(0, null, serverLog);
+        serverLog.Server = server;
         server.Players["redpay"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1010, Name = "充值", CreatePlayerId = 1, Level = 30 } } });
         string cdn = PlayerProcess.CopyCdn();
         foreach (string tree in new[] { "dev", "multi" })
@@ -224,7 +243,7 @@ public class RechargeTests : IDisposable
             + "click " + Menu + "GameMenu/ShouChong\nwait 1\nclick " + First + "RightTabs/Tab1\nwait 1\ndump " + First + "MainPanel\n"
             + "click " + First + "MainPanel/NewFirstRechargeRoot1/GetBtn\nwait 1\ndump " + First + "MainPanel/NewFirstRechargeRoot1\n"
             + "click " + First + "Title/CloseBtn\nclick " + Menu + "ActivityMenu/MenuRoot/Activity2801\nwait 1\ndump UI Root/PopUIRoot/XianShiMiaoShaUI\n"
-            + "click UI Root/PopUIRoot/XianShiMiaoShaUI/BuyBtn\nwait 1\nlog\n", out log);
+            + "click UI Root/PopUIRoot/XianShiMiaoShaUI/BuyBtn\nwait 1\nlog\n", out log, "md 470 600");
         string[] dumps = output.Split(new[] { "\nPopUIRoot\n" }, StringSplitOptions.None);
         Assert.Matches(@"Root\n(.*\n)*    Time label=""\[ff5d6b\]29:\d\d\.\d\d""\n(.*\n)*    RedPoint sprite=redpoint", output);   // the left entry before ChongJi begins
         Assert.Contains("  XianShiMiaoSha2Panel\n", dumps[1]);
@@ -235,6 +254,7 @@ public class RechargeTests : IDisposable
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?    GetBtn\n      Label label=""领取""\n      RedPoint", output);
         Assert.Contains("recv CG_RewardType {\"Type\":16,\"nParam1\":2}", log);
         Assert.Contains("send GC_RewardType_Ret {\"Type\":16,\"nParam1\":2,\"Result\":0}", log);
+        Assert.Contains("{\"ItemId\":109300001,\"Count\":2,", log);     // the class gift the page shows first (class 1's), one more
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?  GetBtn \[inactive\]\n  HasGot sprite=yilingqu", output);
         Assert.Matches(@"XianShiMiaoShaUI\n(.*\n)*  LeftTime label=""4时59分\d+秒""\n  Price label=""¥6""", output);   // UI 816 from the flash-sale button
         Assert.Contains("Pay: order 42101 not paid", output);
