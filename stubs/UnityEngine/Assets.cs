@@ -9,15 +9,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, RGB565 = 4 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
     public class Texture2D : Texture
     {
@@ -47,18 +43,14 @@ namespace UnityEngine
             return false;
         }
         public void Apply() { }
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
     }
     public class RenderTexture : Texture
     {
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        bool m_created;
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
-        public bool Create() => m_created = true;
-        public bool IsCreated() => m_created;
-        public void Release() => m_created = false;
+        public void Release() { }
         public static RenderTexture active { get; set; }
     }
 
@@ -69,16 +61,12 @@ namespace UnityEngine
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         /// <summary>Every shader name resolves, to one placeholder per name.</summary>
         public static Shader Find(string name) => string.IsNullOrEmpty(name) ? null : s_shaders.TryGetValue(name, out var s) && s ? s : s_shaders[name] = new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
         public static void SetGlobalFloat(string name, float v) => s_globals[name] = v;
-        public static void SetGlobalInt(string name, int v) => s_globals[name] = (float)v;
         public static void SetGlobalColor(string name, Color v) => s_globals[name] = v;
         public static void SetGlobalVector(string name, Vector4 v) => s_globals[name] = v;
-        public static void SetGlobalTexture(string name, Texture v) => s_globals[name] = v;
         public static float GetGlobalFloat(string name) => s_globals.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public static Color GetGlobalColor(string name) => s_globals.TryGetValue(name, out var v) && v is Color c ? c : default;
         public static Vector4 GetGlobalVector(string name) => s_globals.TryGetValue(name, out var v) && v is Vector4 c ? c : default;
-        public static Texture GetGlobalTexture(string name) => s_globals.TryGetValue(name, out var v) ? v as Texture : null;
         public static void EnableKeyword(string keyword) => s_keywords.Add(keyword);
         public static void DisableKeyword(string keyword) => s_keywords.Remove(keyword);
         public static bool IsKeywordEnabled(string keyword) => s_keywords.Contains(keyword);
@@ -95,15 +83,12 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; m_props = new Dictionary<string, object>(source.m_props); }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; } = 2000;
         public void SetFloat(string n, float v) => m_props[n] = v;
         public float GetFloat(string n) => m_props.TryGetValue(n, out var v) && v is float f ? f : 0f;
         public void SetColor(string n, Color v) => m_props[n] = v;
         public Color GetColor(string n) => m_props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
         public void SetTexture(string n, Texture v) => m_props[n] = v;
         public Texture GetTexture(string n) => m_props.TryGetValue(n, out var v) ? v as Texture : null;
-        public void SetVector(string n, Vector4 v) => m_props[n] = v;
-        public bool HasProperty(string n) => m_props.ContainsKey(n);
     }
 
     public class Sprite : Object { public Texture2D texture { get; set; } public Rect rect { get; set; } }
@@ -140,7 +125,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public int fontSize { get; set; } = 24;
-        public Material material { get; set; }
         public Font() { }
         public Font(string name) { this.name = name; }
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
@@ -155,8 +139,6 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture { get; set; }
@@ -164,11 +146,8 @@ namespace UnityEngine
         [field: SerializeField] public bool orthographic { get; set; }
         [field: SerializeField] public float orthographicSize { get; set; } = 5f;
         [field: SerializeField] public float depth { get; set; }
-        [field: SerializeField] public int cullingMask { get; set; } = -1;
         [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
         [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
-        [field: SerializeField] public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        [field: SerializeField] public Color backgroundColor { get; set; }
         public Ray ScreenPointToRay(Vector3 position) => CameraProjection.ScreenRay(this, position);
         public Vector3 WorldToScreenPoint(Vector3 position) => CameraProjection.WorldToScreen(this, position);
         public Vector3 ScreenToWorldPoint(Vector3 position) => CameraProjection.ScreenToWorld(this, position);
@@ -240,7 +219,5 @@ namespace UnityEngine
             Web.Later(r.Complete);
             return r;
         }
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); Web.Later(op.Complete); return op; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Time, Debug, Application, Screen, SystemInfo, PlayerPrefs, QualitySettings, attributes.
+// Stand-in for the Unity engine: Time, Debug, Application, Screen, SystemInfo, PlayerPrefs, attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,22 +15,18 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         /// <summary>Follows the engine's unscaled clock (frames advance it), so runs are reproducible.</summary>
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - s_levelLoadTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => deltaTime;
-        static float s_levelLoadTime;
-        internal static void LevelLoaded() => s_levelLoadTime = time;
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt; unscaledTime += dt;
             deltaTime = Math.Min(dt, maximumDeltaTime) * timeScale; time += deltaTime;
         }
-        internal static void Clear() { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = s_levelLoadTime = 0; frameCount = 0; timeScale = 1; }
+        internal static void Clear() { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0; frameCount = 0; timeScale = 1; }
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
@@ -53,16 +49,12 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
         public static void LogException(Exception e, Object context) => Write(LogType.Exception, e);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float duration = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c = default, float duration = 0) { }
         public static void Break() { }
     }
 
@@ -84,7 +76,6 @@ namespace UnityEngine
         public static bool isEditor => S.isEditor;
         public static bool isMobilePlatform => S.platform == RuntimePlatform.Android || S.platform == RuntimePlatform.IPhonePlayer;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static string version => S.version;
         public static string unityVersion => "2019.4.40f1";
         public static string identifier => S.identifier;
@@ -98,7 +89,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isQuitting => Engine.QuitRequested;
         /// <summary>Calls OnApplicationQuit and sets the engine's quit flag; the player ends the run.</summary>
         public static void Quit() => Engine.Quit();
         public static void Quit(int exitCode) => Engine.Quit();
@@ -109,7 +99,6 @@ namespace UnityEngine
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
     public static class Screen
     {
@@ -118,8 +107,6 @@ namespace UnityEngine
         public static float dpi => 160f;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Rect safeArea => new Rect(0, 0, width, height);
         /// <summary>As on a phone: the resolution set is the one reported afterwards.</summary>
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
@@ -133,18 +120,7 @@ namespace UnityEngine
         public static string deviceName => Environment.MachineName;
         public static string deviceUniqueIdentifier => s_uid;
         static readonly string s_uid = Environment.MachineName.GetHashCode().ToString("x8") + "standin";
-        public static string operatingSystem => Engine.Settings.platform switch
-        {
-            RuntimePlatform.Android => "Android OS 10 / API-29",
-            RuntimePlatform.IPhonePlayer => "iOS 14.0",
-            _ => Environment.OSVersion.ToString()
-        };
         public static int systemMemorySize => Mobile ? 4096 : 16384;
-        public static int graphicsMemorySize => 1024;
-        public static string graphicsDeviceName => "StandIn GPU";
-        public static string processorType => "StandIn CPU";
-        public static int processorCount => Environment.ProcessorCount;
-        public static bool supportsGyroscope => Mobile;
     }
 
     public static class PlayerPrefs
@@ -166,23 +142,7 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => s_prefs.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
         public static string GetString(string key, string defaultValue = "") => s_prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => s_prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => s_prefs.Remove(key);
-        public static void DeleteAll() => s_prefs.Clear();
         public static void Save() { if (s_file != null) File.WriteAllText(s_file, JsonConvert.SerializeObject(s_prefs, Formatting.Indented)); }
-    }
-
-    public static class QualitySettings
-    {
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
-        public static int pixelLightCount { get; set; } = 1;
-        public static float shadowDistance { get; set; } = 40;
-        public static int masterTextureLimit { get; set; }
-        public static float lodBias { get; set; } = 1;
-        public static string[] names { get; } = { "Low", "Medium", "High" };
-        static int s_level = 2;
-        public static int GetQualityLevel() => s_level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => s_level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

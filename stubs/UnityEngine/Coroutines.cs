@@ -30,13 +30,9 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        internal float m_progress;
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : m_progress;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
-        internal void Complete() { m_done = true; m_progress = 1f; completed?.Invoke(this); }
+        internal void Complete() { m_done = true; completed?.Invoke(this); }
     }
 
     public sealed class Coroutine : YieldInstruction

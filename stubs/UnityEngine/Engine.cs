@@ -37,7 +37,7 @@ namespace UnityEngine.StandIn
         static readonly List<Invocation> s_invokes = new List<Invocation>();
         static readonly List<string> s_log = new List<string>();
         static int s_logRead;
-        class Invocation { public MonoBehaviour mb; public string method; public float time, rate; }
+        class Invocation { public MonoBehaviour mb; public string method; public float time; }
 
         public static IReadOnlyList<GameObject> Roots => s_roots;
         public static IReadOnlyList<string> LogLines => s_log;
@@ -113,15 +113,11 @@ namespace UnityEngine.StandIn
         // input feeding
         public static void KeyDown(KeyCode k) => Input.Feed(k, true);
         public static void KeyUp(KeyCode k) => Input.Feed(k, false);
-        public static void SetMousePosition(Vector2 p) => Input.FeedMouse(p);
-        public static void MouseButton(int button, bool down) => Input.FeedButton(button, down);
         public static void Touch(TouchPhase phase, Vector2 p) => Input.FeedTouch(phase, p);
-        public static void Scroll(float delta) => Input.FeedScroll(delta);
 
         // ---- internals: roots ----
         internal static void AddRoot(GameObject go) { if (!s_roots.Contains(go)) s_roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => s_roots.Remove(go);
-        internal static int RootIndex(GameObject go) => s_roots.IndexOf(go);
 
         // ---- lifecycle ----
         static void Each(string message)
@@ -216,7 +212,7 @@ namespace UnityEngine.StandIn
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string m, float t, float rate) => s_invokes.Add(new Invocation { mb = mb, method = m, time = Time.time + t, rate = rate });
+        internal static void AddInvoke(MonoBehaviour mb, string m, float t) => s_invokes.Add(new Invocation { mb = mb, method = m, time = Time.time + t });
         internal static void CancelInvoke(MonoBehaviour mb, string m) => s_invokes.RemoveAll(i => i.mb == (object)mb && (m == null || i.method == m));
         internal static bool IsInvoking(MonoBehaviour mb, string m) => s_invokes.Any(i => i.mb == (object)mb && (m == null || i.method == m));
         static void RunInvokes()
@@ -225,7 +221,7 @@ namespace UnityEngine.StandIn
             {
                 if (!i.mb.IsAlive) { s_invokes.Remove(i); continue; }
                 if (i.time > Time.time || !i.mb.gameObject.activeInHierarchy) continue;
-                if (i.rate < 0) s_invokes.Remove(i); else i.time += Math.Max(i.rate, 0.0001f);
+                s_invokes.Remove(i);
                 if (!Messages.Send(i.mb, i.method)) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }

@@ -36,22 +36,15 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
         static readonly List<(KeyCode k, bool down)> s_keyFeed = new List<(KeyCode, bool)>();
-        static Vector2 s_mouse, s_mouseFed, s_mouseDelta;
-        static float s_scroll, s_scrollFed;
+        static Vector2 s_mouse, s_mouseFed;
         static (TouchPhase phase, Vector2 pos)? s_touchFed;
         static Touch? s_touch;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static IMECompositionMode imeCompositionMode { get; set; }
-        public static string compositionString => "";
-        public static bool mousePresent => !Application.isMobilePlatform;
-        public static bool touchSupported => Application.isMobilePlatform;
 
         internal static void Feed(KeyCode k, bool down) => s_keyFeed.Add((k, down));
-        internal static void FeedMouse(Vector2 p) => s_mouseFed = p;
         internal static void FeedButton(int b, bool down) => Feed(KeyCode.Mouse0 + b, down);
-        internal static void FeedScroll(float d) => s_scrollFed += d;
         internal static void FeedTouch(TouchPhase phase, Vector2 p) { s_touchFed = (phase, p); s_mouseFed = p; if (phase == TouchPhase.Began) FeedButton(0, true); else if (phase >= TouchPhase.Ended) FeedButton(0, false); }
-        internal static void Clear() { s_held.Clear(); s_down.Clear(); s_up.Clear(); s_keyFeed.Clear(); s_touch = null; s_touchFed = null; s_mouse = s_mouseFed = s_mouseDelta = default; s_scroll = s_scrollFed = 0; }
+        internal static void Clear() { s_held.Clear(); s_down.Clear(); s_up.Clear(); s_keyFeed.Clear(); s_touch = null; s_touchFed = null; s_mouse = s_mouseFed = default; }
 
         /// <summary>Edge update at the start of a frame: fed keys become down/up for this frame.</summary>
         internal static void NewFrame()
@@ -63,8 +56,7 @@ namespace UnityEngine
                 if (down && s_held.Add(k)) s_down.Add(k);
                 else if (!down && s_held.Remove(k)) s_up.Add(k);
             }
-            s_mouseDelta = s_mouseFed - s_mouse; s_mouse = s_mouseFed;
-            s_scroll = s_scrollFed; s_scrollFed = 0;
+            s_mouse = s_mouseFed;
             if (s_touchFed != null)
             {
                 var (phase, pos) = s_touchFed.Value;
@@ -85,24 +77,9 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
-        public static bool anyKey => s_held.Count > 0;
-        public static bool anyKeyDown => s_down.Count > 0;
         public static Vector3 mousePosition => s_mouse;
-        public static Vector2 mouseScrollDelta => new Vector2(0, s_scroll);
         public static int touchCount => s_touch == null ? 0 : 1;
         public static Touch GetTouch(int index) => s_touch != null && index == 0 ? s_touch.Value : throw new ArgumentException("Index out of bounds.");
-        public static Touch[] touches => s_touch == null ? new Touch[0] : new[] { s_touch.Value };
-
-        public static float GetAxisRaw(string axis) => axis switch
-        {
-            "Horizontal" => (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1 : 0) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1 : 0),
-            "Vertical" => (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1 : 0) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1 : 0),
-            "Mouse ScrollWheel" => s_scroll,
-            "Mouse X" => s_mouseDelta.x * 0.1f,
-            "Mouse Y" => s_mouseDelta.y * 0.1f,
-            _ => throw new ArgumentException("Input Axis " + axis + " is not setup.")
-        };
-        public static float GetAxis(string axis) => GetAxisRaw(axis);
 
         static KeyCode KeyFromName(string name)
         {

@@ -75,7 +75,6 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
         public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
-        readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
         UnityWebRequestAsyncOperation m_op;
 
         public UnityWebRequest() { }
@@ -86,19 +85,11 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public Uri uri { get => Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out var u) ? u : null; set => url = value?.ToString(); }
         public string method { get; set; } = kHttpVerbGET;
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public long responseCode { get; private set; } = -1;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
-        public void SetRequestHeader(string name, string value) => m_headers[name] = value;
-        public string GetRequestHeader(string name) => m_headers.TryGetValue(name, out var v) ? v : null;
 
         /// <summary>Starts the request; it completes at the start of the next frame.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -110,7 +101,6 @@ namespace UnityEngine.Networking
         }
         void Finish()
         {
-            if (isDone) return;
             var (data, err, code) = Web.Fetch(url);
             responseCode = code;
             error = err;
@@ -119,12 +109,6 @@ namespace UnityEngine.Networking
             else if (code >= 400) downloadHandler?.Received(Encoding.UTF8.GetBytes("404 Not Found"));
             isDone = true;
             m_op.Complete();
-        }
-        public void Abort()
-        {
-            if (isDone) return;
-            error = "Request aborted"; result = Result.ConnectionError; isDone = true;
-            m_op?.Complete();
         }
         public void Dispose() { }
     }
@@ -151,13 +135,10 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public float progress => isDone ? 1f : 0f;
         public byte[] bytes => m_bytes ?? new byte[0];
         public string text => m_bytes == null ? "" : Encoding.UTF8.GetString(m_bytes);
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (m_bytes != null) t.LoadImage(m_bytes); return t; } }
         public override bool keepWaiting => !isDone;
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
     }
 }

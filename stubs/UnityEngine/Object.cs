@@ -18,7 +18,6 @@ namespace UnityEngine
         internal bool m_destroyed;
         string m_name;
         public virtual string name { get => m_name ?? ""; set => m_name = value; }
-        public int GetInstanceID() => m_id;
         internal virtual bool IsAlive => !m_destroyed;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object o) => o is Object x ? this == x : o == null && !IsAlive;
@@ -150,10 +149,6 @@ namespace UnityEngine
         {
             foreach (var t in m_transform.SelfAndDescendants().ToList()) t.gameObject.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = m_transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
         public bool CompareTag(string t) => tag == t;
 
         public static GameObject Find(string name)
@@ -176,7 +171,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.Roots.SelectMany(r => r.transform.SelfAndDescendants()).Where(t => t.gameObject.tag == tag).Select(t => t.gameObject).ToArray();
     }
@@ -226,7 +220,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_awoken, m_started, m_onEnabled;
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -245,18 +238,12 @@ namespace UnityEngine
             var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return r == null ? null : Coroutines.Start(this, r, methodName);
         }
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.Root == routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.Method == methodName);
-        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
         public bool IsInvoking() => Engine.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>Unity messages found by reflection (cached per type and name).</summary>

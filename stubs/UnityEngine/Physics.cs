@@ -24,7 +24,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         [field: SerializeField] public bool enabled { get; set; } = true;
-        [field: SerializeField] public bool isTrigger { get; set; }
         /// <summary>Distance along the ray to the collider, or -1.</summary>
         internal virtual float Hit(Ray ray) => -1f;
     }
@@ -60,7 +59,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => s_layers.TryGetValue(name, out var l) ? l : -1;
-        public static string LayerToName(int layer) => s_layers.FirstOrDefault(kv => kv.Value == layer).Key ?? "";
         public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
     }
 
@@ -68,7 +66,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -132,7 +129,6 @@ namespace UnityEngine.AI
     {
         public Vector3[] corners = new Vector3[0];
         public NavMeshPathStatus status = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
     }
 
     /// <summary>The walkable ground: the plane y = 0, without obstacles.</summary>
@@ -161,7 +157,6 @@ namespace UnityEngine.AI
         public bool updateRotation = true, isStopped;
         Vector3? m_dest;
         public bool hasPath => m_dest.HasValue;
-        public bool pathPending => false;
         public Vector3 destination { get => m_dest ?? transform.position; set => SetDestination(value); }
         public float remainingDistance => m_dest.HasValue ? Vector3.Distance(Flat(transform.position), m_dest.Value) : 0f;
         public Vector3 velocity { get; private set; }

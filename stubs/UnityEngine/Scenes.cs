@@ -9,9 +9,6 @@ namespace UnityEngine
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => Engine.Roots.ToArray();
     }
 }
 
@@ -26,24 +23,20 @@ namespace UnityEngine.SceneManagement
         static Scene s_pending;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => s_active;
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(new Scene { name = sceneName, buildIndex = -1 }, null);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(new Scene { name = "Scene" + sceneBuildIndex, buildIndex = sceneBuildIndex }, null);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { var op = new AsyncOperation(); Queue(new Scene { name = sceneName, buildIndex = -1 }, op); return op; }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { var op = new AsyncOperation(); Queue(new Scene { name = "Scene" + sceneBuildIndex, buildIndex = sceneBuildIndex }, op); return op; }
-        static void Queue(Scene s, AsyncOperation op) { s_pending = s; s_pendingOp = op ?? new AsyncOperation(); s_pendingOp.m_progress = 0.9f; }
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(new Scene { name = sceneName, buildIndex = -1 });
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(new Scene { name = "Scene" + sceneBuildIndex, buildIndex = sceneBuildIndex });
+        static void Queue(Scene s) { s_pending = s; s_pendingOp = new AsyncOperation(); }
 
-        /// <summary>At the start of a frame: a queued load (allowed to activate) destroys the roots not kept, then raises sceneLoaded.</summary>
+        /// <summary>At the start of a frame: a queued load destroys the roots not kept, then raises sceneLoaded.</summary>
         internal static void Process()
         {
-            if (s_pendingOp == null || !s_pendingOp.allowSceneActivation) return;
+            if (s_pendingOp == null) return;
             var op = s_pendingOp; var scene = s_pending; s_pendingOp = null;
             foreach (var r in Engine.Roots.ToList()) if (!r.m_dontDestroy) Engine.DestroyNow(r);
             var old = s_active;
             s_active = scene;
-            Time.LevelLoaded();
             sceneUnloaded?.Invoke(old);
             op.Complete();
             sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
@@ -64,7 +57,6 @@ namespace UnityEngine.Video
     {
         public string url { get; set; }
         public bool isLooping { get; set; }
-        public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPrepared => !string.IsNullOrEmpty(url);
         public void Play() => isPlaying = isPrepared;
