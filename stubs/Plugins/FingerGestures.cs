@@ -47,7 +47,7 @@ namespace Common.Gesture
     {
         public readonly List<Finger> Fingers = new List<Finger>();
         public Vector2 StartPosition, Position;
-        public GameObject StartSelection, Selection;
+        public GameObject StartSelection;
         public GestureRecognizer Recognizer;
     }
 

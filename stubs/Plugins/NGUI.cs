@@ -14,7 +14,6 @@ public class EventDelegate
     public EventDelegate(Callback call) { m_callback = call; }
     /// <summary>The game's form: the callback gets the given object.</summary>
     public EventDelegate(Action<GameObject> call, GameObject go) { m_callback = () => call(go); }
-    public bool isValid => m_callback != null;
     public bool Execute() { if (m_callback == null) return false; m_callback(); return true; }
     public static void Execute(List<EventDelegate> list)
     {
@@ -42,7 +41,6 @@ public class EventDelegate
     public static EventDelegate Set(List<EventDelegate> list, Callback callback) { list?.Clear(); return Add(list, callback); }
     public static void Set(List<EventDelegate> list, EventDelegate del) { list?.Clear(); if (del != null) list?.Add(del); }
     public static bool Remove(List<EventDelegate> list, Callback callback) => list != null && list.RemoveAll(d => d != null && d.m_callback == callback) > 0;
-    public static bool IsValid(List<EventDelegate> list) => list != null && list.Any(d => d != null && d.isValid);
 }
 
 public abstract class UIRect : MonoBehaviour
@@ -50,23 +48,17 @@ public abstract class UIRect : MonoBehaviour
     /// <summary>The nearest UIRect above this one.</summary>
     public UIRect parent { get { for (var t = transform.parent; t != null; t = t.parent) { var r = t.GetComponent<UIRect>(); if (r != null) return r; } return null; } }
     public abstract float alpha { get; set; }
-    public Transform cachedTransform => transform;
-    public GameObject cachedGameObject => gameObject;
 }
 
 public class UIWidget : UIRect
 {
-    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100, mHeight = 100, mDepth;
-    [SerializeField] protected Pivot mPivot = Pivot.Center;
     public Color color { get => mColor; set => mColor = value; }
     public override float alpha { get => mColor.a; set => mColor.a = value; }
     public virtual int width { get => mWidth; set => mWidth = Math.Max(2, value); }
     public virtual int height { get => mHeight; set => mHeight = Math.Max(2, value); }
     public int depth { get => mDepth; set => mDepth = value; }
-    public Pivot pivot { get => mPivot; set => mPivot = value; }
-    public Vector2 localSize => new Vector2(mWidth, mHeight);
     public void SetDimensions(int w, int h) { width = w; height = h; }
     /// <summary>Places the widget's bottom-left corner at (x, y) in its parent and sizes it.</summary>
     public void SetRect(float x, float y, float w, float h) { width = (int)w; height = (int)h; transform.localPosition = new Vector3(x + w * 0.5f, y + h * 0.5f, transform.localPosition.z); }
@@ -78,7 +70,6 @@ public class UIPanel : UIRect
     public static List<UIPanel> list = new List<UIPanel>();
     [SerializeField] float mAlpha = 1f;
     [SerializeField] int mDepth;
-    public int sortingOrder;
     public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
     public int depth { get => mDepth; set => mDepth = value; }
     void OnEnable() => list.Add(this);
@@ -88,7 +79,6 @@ public class UIPanel : UIRect
 public class UIRoot : MonoBehaviour
 {
     public static List<UIRoot> list = new List<UIRoot>();
-    public int manualWidth = 1280, manualHeight = 720;
     void OnEnable() => list.Add(this);
     void OnDisable() => list.Remove(this);
 }
@@ -99,8 +89,6 @@ public class UILabel : UIWidget
     [SerializeField] int mFontSize = 16;
     public string text { get => mText; set => mText = value ?? ""; }
     public int fontSize { get => mFontSize; set => mFontSize = value; }
-    /// <summary>The text with NGUI's [url=...], [-], [b] and color tags removed.</summary>
-    public string processedText => Regex.Replace(mText, @"\[(url=[^\]]*|/url|[0-9a-fA-F]{6}|-|b|/b|i|/i|u|/u|s|/s|c|/c)\]", "");
     /// <summary>The [url=...] link of the text under the point (the label's only link, or the first).</summary>
     public string GetUrlAtPosition(Vector3 worldPos)
     {
@@ -172,7 +160,7 @@ public class UIInput : MonoBehaviour
     public static UIInput current;
     public UILabel label;
     public int characterLimit;
-    public List<EventDelegate> onChange = new List<EventDelegate>(), onSubmit = new List<EventDelegate>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] string mValue = "";
     /// <summary>Setting a new value updates the label and runs onChange.</summary>
     public string value
@@ -189,7 +177,6 @@ public class UIInput : MonoBehaviour
             try { EventDelegate.Execute(onChange); } finally { current = prev; }
         }
     }
-    public void Submit() { var prev = current; current = this; try { EventDelegate.Execute(onSubmit); } finally { current = prev; } }
 }
 
 public class UIToggle : MonoBehaviour
@@ -279,8 +266,7 @@ public class UIScrollView : MonoBehaviour
 public class UICamera : MonoBehaviour
 {
     public static Vector3 lastWorldPosition;
-    public static Vector2 lastEventPosition;
-    public static GameObject hoveredObject, selectedObject;
+    public static GameObject hoveredObject;
     public static int currentTouchID = -100;
     /// <summary>The camera of the first UICamera in the scene (the UI camera).</summary>
     public static Camera mainCamera { get { var u = UnityEngine.Object.FindObjectOfType<UICamera>(); return u != null ? u.GetComponent<Camera>() : null; } }
@@ -343,8 +329,6 @@ public static class NGUITools
         return (p != null ? p.depth * 1000 : 0) + w.depth;
     }
     public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
-    public static bool GetActive(GameObject go) => go != null && go.activeInHierarchy;
-    public static bool GetActive(Behaviour mb) => mb != null && mb.isActiveAndEnabled;
     public static void Destroy(UnityEngine.Object obj) { if (obj is GameObject go) go.transform.parent = null; UnityEngine.Object.Destroy(obj); }
     public static void DestroyImmediate(UnityEngine.Object obj) => UnityEngine.Object.DestroyImmediate(obj);
     public static T FindInParents<T>(GameObject go) where T : Component => go == null ? null : go.GetComponentInParent<T>();

@@ -26,7 +26,6 @@ public abstract class UITweener : MonoBehaviour
             return mAmountPerDelta;
         }
     }
-    public float tweenFactor { get => mFactor; set => mFactor = Mathf.Clamp01(value); }
     public Direction direction => amountPerDelta < 0f ? Direction.Reverse : Direction.Forward;
 
     protected virtual void Start() => Update();
@@ -59,8 +58,6 @@ public abstract class UITweener : MonoBehaviour
 
     public void SetOnFinished(EventDelegate.Callback del) => EventDelegate.Set(onFinished, del);
     public void SetOnFinished(EventDelegate del) => EventDelegate.Set(onFinished, del);
-    public void AddOnFinished(EventDelegate.Callback del) => EventDelegate.Add(onFinished, del);
-    public void RemoveOnFinished(EventDelegate del) => onFinished?.Remove(del);
 
     public void Sample(float factor, bool isFinished)
     {
@@ -104,8 +101,6 @@ public abstract class UITweener : MonoBehaviour
         comp.enabled = true;
         return comp;
     }
-    public virtual void SetStartToCurrentValue() { }
-    public virtual void SetEndToCurrentValue() { }
 }
 
 public class TweenPosition : UITweener
@@ -125,8 +120,6 @@ public class TweenPosition : UITweener
         if (duration <= 0f) { c.Sample(1f, true); c.enabled = false; }
         return c;
     }
-    public override void SetStartToCurrentValue() => from = value;
-    public override void SetEndToCurrentValue() => to = value;
 }
 
 public class TweenScale : UITweener
