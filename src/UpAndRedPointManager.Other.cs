@@ -27,8 +27,8 @@ public enum EUpRedPointType
 public partial class UpAndRedPointManager
 {
     private const float CHECK_INTERVAL = 1f;
-    /// <summary>Mission data slots: the ingot-investment type, and the mask of investment tasks taken (bit = task).</summary>
-    private const int MD_YUANBAO_INVEST_TYPE = 1017, MD_YUANBAO_INVEST_TAKEN = 1018;
+    /// <summary>Mission data slot: the mask of ingot-investment tasks taken (bit = task).</summary>
+    private const int MD_YUANBAO_INVEST_TAKEN = 1018;
 
     private Dictionary<int, int> m_suitItemsDict;
     private readonly List<ETopLeftRedPointType> m_OtherRedPoints = new List<ETopLeftRedPointType>();

@@ -152,10 +152,8 @@ public class CEventManager
     public void UnRegisterEvent<T1, T2>(EEventType e, Action<T1, T2> handler) { Remove(e, handler); }
     public void UnRegisterEvent<T1, T2, T3>(EEventType e, Action<T1, T2, T3> handler) { Remove(e, handler); }
 
-    /// <summary>Events whose handlers are kept for the whole run (registered once, e.g. by WeatherManager).</summary>
-    private readonly HashSet<EEventType> m_ResidentEvents = new HashSet<EEventType>();
-    public void AddResidentEventList(EEventType e) { m_ResidentEvents.Add(e); }
-    public bool IsResidentEvent(EEventType e) { return m_ResidentEvents.Contains(e); }
+    /// <summary>Marks an event whose handlers stay for the whole run (WeatherManager's); this hub drops no handlers, so there is nothing more to keep.</summary>
+    public void AddResidentEventList(EEventType e) { }
 
     public void FireEvent(EEventType e) { Fire(e); }
     public void FireEvent(EEventType e, object arg) { Fire(e, arg); }

@@ -9,8 +9,6 @@ using UnityEngine;
 public class ServerItemProperty : ComponentBase
 {
     public const int STATE_MAINTAIN = 0;
-    public const int STATE_SMOOTH = 1;
-    public const int STATE_BUSY = 2;
     public const int STATE_NEW = 3;
     private static readonly string[] StateSprites = { "svr_state_maintain", "svr_state_smooth", "svr_state_busy", "svr_state_new" };
 

@@ -162,10 +162,6 @@ public class CameraEffectManager
     public void Hide(int type) { Showing.Remove(type); }
 }
 
-public partial class ProcessInput
-{
-}
-
 public partial class AutoSearch
 {
     public bool IsAutoSearching { get; set; }

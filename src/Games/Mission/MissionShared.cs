@@ -147,7 +147,6 @@ public partial class ObjManager
 {
     public Obj_MainPlayer m_MainPlayer { get { return MainPlayer; } }
     private readonly List<Obj_NPC> m_SceneNpcs = new List<Obj_NPC>();
-    public List<Obj_NPC> SceneNpcs { get { return m_SceneNpcs; } }
 
     /// <summary>Builds the NPCs of the scene; each offers the missions whose accept NPC it is.</summary>
     public void InitSceneNpcs(int sceneId)
