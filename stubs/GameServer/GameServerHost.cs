@@ -88,20 +88,16 @@ public partial class GameServerHost
     }
 
     /// <summary>
-    /// The one place where a packet gets its answer: a case per packet (later issues add them); any other gets none,
-    /// as CG_SynchronizeInformation, CG_ClearCopySceneCD_Ask and CG_RequestBuyGoods_Ask do for now.
+    /// Each area answers the packets it knows; any other (CG_SynchronizeInformation, CG_ClearCopySceneCD_Ask,
+    /// CG_RequestBuyGoods_Ask) gets none.
     /// </summary>
     void Answer(Client client, object packet)
     {
-        bool answered = AnswerLogin(client, packet);
-        answered = AnswerPData(client, packet) || answered;
-        answered = AnswerMission(client, packet) || answered;
-        answered = AnswerMenus(client, packet) || answered;
-        if (AnswerRedPay(client, packet) || answered) return;
-        switch (packet)
-        {
-            default: break;
-        }
+        AnswerLogin(client, packet);
+        AnswerPData(client, packet);
+        AnswerMission(client, packet);
+        AnswerMenus(client, packet);
+        AnswerRedPay(client, packet);
     }
 
     public void Send(Client client, object packet)
