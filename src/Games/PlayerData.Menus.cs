@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What the main screen's menus read of the player (issue 9): session flags "screen already
+/// What the main screen's menus read of the player: session flags "screen already
 /// opened" that switch the menu effects off, the activity bar's data objects, and the scene the
 /// player is in.
 /// </summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Games.Item;
 
 /// <summary>
-/// The player's data as issue 8's files read it: attributes, bag and equipment, function bits,
+/// The player's data as the game's code reads it: attributes, bag and equipment, function bits,
 /// god weapons, and the data objects (war pets, mounts, artifacts, wings, talents, treasure hunt,
 /// VIP investment), filled from the server's GC_SyncPlayerState. A value read under two names
 /// (m_oBackPack / BackPack, ...) is one storage.

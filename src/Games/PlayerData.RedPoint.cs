@@ -3,7 +3,7 @@ using Games.LogicObj;
 using Games.Player;
 using ProtoBuf;
 
-// The red-dot data UpAndRedPointManager reads (issue 10): the server sends it at enter game and on
+// The red-dot data UpAndRedPointManager reads: the server sends it at enter game and on
 // change (GC_SyncRedPointData); each holder answers its dot from what the server sent.
 
 [ProtoContract] public class SMDFestivalShopInfo

@@ -77,7 +77,7 @@ public partial class PlayerData
 /// <summary>Ids of the mission data slots (ints kept by the server per player).</summary>
 public enum EMissionDataId
 {
-    // The menus' slots (issue 9)
+    // The slots the main screen's menus read
     EMDI_CrossServerLastTime = 1900, EMDI_LevelCompensateId = 1901, EMDI_SYH_Jianbaoge_Id = 1902, EMDI_SYH_Niudanji_Id = 1903,
     EMDId_Range_Need_Start = 1965, EMDId_Range_Need_End = 1982, EMDId_Hidden_Range_Start = 2000, EId_LvlGift_Gift = 1910,
     EId_GongYongHuoDong_ShouChongHuoDong_FuJian = 1911,
@@ -88,7 +88,7 @@ public enum EMissionDataId
     OPERATION_KDKD_QI = 2810,
     /// <summary>The VIP recruit date, yymmdd (ArtifactData condition IsVip).</summary>
     ZhaoMuVip = 2811,
-    // Recharge and flash sale (issues 10, 11): the recharge total, the first-recharge tiers claimed (bit tier+1),
+    // Recharge and flash sale: the recharge total, the first-recharge tiers claimed (bit tier+1),
     // the ChongJi gifts claimed (bit MDIndex), the ChongJi begin time (seconds since 1970).
     EMD_MONTH_CARD_COST_FOR_RMB = 470,
     EMD_NEW_FIRST_RECHARGE = 2802,

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>The main screen's menus (issue 9): the top-left and top-right game menus and the activity bar, on their regions.</summary>
+/// <summary>The main screen's menus: the top-left and top-right game menus and the activity bar, on their regions.</summary>
 public partial class NewMianUIControlLogic
 {
     public const string TOP_LEFT_MENU_VIEW = "UI/MainUIControl/TopLeft/TopLeftMenu", TOP_RIGHT_MENU_VIEW = "UI/MainUIControl/TopRight/TopRightMenu";

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Managers GameManager builds. Those it only constructs are empty here; the issues that use
-// them add their members.
+// Managers GameManager builds, with the members their callers use (none for those it only
+// constructs).
 /// <summary>The login state: the account's chosen server, whether the notice is open.</summary>
 public class LoginData
 {

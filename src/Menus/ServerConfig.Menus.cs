@@ -4,8 +4,8 @@ using System.Reflection;
 using ProtoBuf;
 
 /// <summary>
-/// The activity windows and ids the server configures (issue 9). Sent at enter game and on change
-/// (GC_ServerConfig); a window not sent stays closed (DateTime.MinValue).
+/// The activity windows and ids the server configures for the main screen's menus. Sent at enter
+/// game and on change (GC_ServerConfig); a window not sent stays closed (DateTime.MinValue).
 /// </summary>
 public partial class ServerConfig
 {

@@ -4,7 +4,7 @@ using Games.Item;
 using Shark;
 using UnityEngine;
 
-// The screens' shared parts the recharge and flash-sale files use (issue 11): the tabbed window base,
+// The screens' shared parts the recharge and flash-sale files use: the tabbed window base,
 // title bar, right tabs, model and combat-power views, item cells, UI ids and the UIManager cache.
 
 public static partial class UIInfo

@@ -131,5 +131,5 @@ namespace Shark
     }
     public class FB_ShenQiRenZhuTypeProvider : DataInstance<FB_ShenQiRenZhuType> { }
 
-    // FB_OperationActivityList/Gift: in RedPayTables.cs (issue 10).
+    // FB_OperationActivityList/Gift: in RedPayTables.cs.
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// Tables of the red points, weather, first recharge and flash sale (issues 10, 11).
+// Tables of the red points, weather, first recharge and flash sale.
 namespace Shark
 {
     /// <summary>A suit: four shared pieces and, per class, the hair, clothes and weapon (-1 none).</summary>

@@ -134,7 +134,7 @@ public static partial class StrDictionary
 
 public static partial class Utils
 {
-    /// <summary>Scene types of the other world (FB_SceneClass.Type) and of ShenYu (issue 9's menus block some buttons there).</summary>
+    /// <summary>Scene types of the other world (FB_SceneClass.Type) and of ShenYu (the main screen's menus block some buttons there).</summary>
     public const int SCENETYPE_OTHERWORLD = 9, SCENETYPE_SHENYU = 10;
     /// <summary>Dictionary id of the "not in the other world" tip.</summary>
     public const int TIP_IN_OTHER_WORLD = 40513;

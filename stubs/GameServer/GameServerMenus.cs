@@ -1,4 +1,4 @@
-// Stand-in for the game server: the activity configuration of the main screen's menus (issue 9).
+// Stand-in for the game server: the activity configuration of the main screen's menus.
 // MenusConfig.json holds the ServerConfig windows and ids, the function-open bits and the mission
 // flags and data the activity gates read; they go to the client right after enter game, and the
 // typed commands change them and send them again.

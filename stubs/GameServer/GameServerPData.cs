@@ -1,4 +1,4 @@
-// Stand-in for the game server: the player's data (issue 8). The player's state, read from the
+// Stand-in for the game server: the player's data. The player's state, read from the
 // state file, goes to the client right after enter game; soul-stone uses and wing practise,
 // break, look change and activation are answered from it, and each packet is printed.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: red points, first recharge and flash sale (issues 10, 11). At enter game it
+// Stand-in for the game server: red points, first recharge and flash sale. At enter game it
 // sends the function bits, mission data slots (recharge total, claimed bits, ChongJi time), the red-dot data
 // and the running flash sale from RedPayState.json; it answers first-recharge claims (CG_RewardType).
 // Commands: "md ID VALUE" (a mission data slot), "item ID COUNT" (a bag count), "flag NAME 0|1" (a red-dot flag).

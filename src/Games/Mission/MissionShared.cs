@@ -7,7 +7,7 @@ using Games.LogicObj;
 using Shark;
 using UnityEngine;
 
-// Members the mission code (Shark/MissionManager.cs) calls on classes other issues own, each in a
+// Members the mission code (Shark/MissionManager.cs) calls on classes outside it, each in a
 // partial of its own class.
 
 namespace Games.LogicObj
