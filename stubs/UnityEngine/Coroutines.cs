@@ -38,8 +38,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Root;
-        internal string Method;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Wait;
         internal int WaitFrame;
@@ -53,9 +51,9 @@ namespace UnityEngine
         public enum Phase { Update, EndOfFrame, Fixed }
         static readonly List<Coroutine> s_all = new List<Coroutine>();
 
-        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner, Root = routine, Method = method };
+            var c = new Coroutine { Owner = owner };
             c.Stack.Push(routine);
             s_all.Add(c);
             Step(c);

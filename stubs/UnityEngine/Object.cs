@@ -229,14 +229,14 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Coroutines.Start(this, routine, null);
+            return Coroutines.Start(this, routine);
         }
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var m = Messages.Find(GetType(), methodName);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return r == null ? null : Coroutines.Start(this, r, methodName);
+            return r == null ? null : Coroutines.Start(this, r);
         }
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
@@ -268,7 +268,7 @@ namespace UnityEngine
             {
                 var ps = m.GetParameters();
                 var r = m.Invoke(mb, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
-                if (r is IEnumerator e && mb.IsAlive && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, e, name);
+                if (r is IEnumerator e && mb.IsAlive && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             catch (Exception e) { Debug.LogException(e); }
