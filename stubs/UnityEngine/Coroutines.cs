@@ -30,20 +30,14 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        internal float m_progress;
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : m_progress;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
-        internal void Complete() { m_done = true; m_progress = 1f; completed?.Invoke(this); }
+        internal void Complete() { m_done = true; completed?.Invoke(this); }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Root;
-        internal string Method;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Wait;
         internal int WaitFrame;
@@ -57,9 +51,9 @@ namespace UnityEngine
         public enum Phase { Update, EndOfFrame, Fixed }
         static readonly List<Coroutine> s_all = new List<Coroutine>();
 
-        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner, Root = routine, Method = method };
+            var c = new Coroutine { Owner = owner };
             c.Stack.Push(routine);
             s_all.Add(c);
             Step(c);

@@ -7,7 +7,7 @@ using Games.LogicObj;
 using Shark;
 using UnityEngine;
 
-// Members the mission code (Shark/MissionManager.cs) calls on classes other issues own, each in a
+// Members the mission code (Shark/MissionManager.cs) calls on classes outside it, each in a
 // partial of its own class.
 
 namespace Games.LogicObj
@@ -147,7 +147,6 @@ public partial class ObjManager
 {
     public Obj_MainPlayer m_MainPlayer { get { return MainPlayer; } }
     private readonly List<Obj_NPC> m_SceneNpcs = new List<Obj_NPC>();
-    public List<Obj_NPC> SceneNpcs { get { return m_SceneNpcs; } }
 
     /// <summary>Builds the NPCs of the scene; each offers the missions whose accept NPC it is.</summary>
     public void InitSceneNpcs(int sceneId)
