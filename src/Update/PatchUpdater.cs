@@ -36,8 +36,14 @@ public class PatchUpdater
             onFinished(false);
             yield break;
         }
+        PatchPath paths = ParseJson<PatchPath>(req);
+        if (paths == null)
+        {
+            onFinished(false);
+            yield break;
+        }
         Route route = null;
-        foreach (Route r in JsonMapper.ToObject<PatchPath>(req.downloadHandler.text.TrimStart('\uFEFF')).routes)
+        foreach (Route r in paths.routes)
         {
             if (r.appVer == Application.version)
                 route = r;
@@ -58,7 +64,12 @@ public class PatchUpdater
             onFinished(false);
             yield break;
         }
-        PatchCfg cfg = JsonMapper.ToObject<PatchCfg>(req.downloadHandler.text.TrimStart('\uFEFF'));
+        PatchCfg cfg = ParseJson<PatchCfg>(req);
+        if (cfg == null)
+        {
+            onFinished(false);
+            yield break;
+        }
         ReadLocalVersion();
         if (m_AppliedVersion == cfg.version)
         {
@@ -80,7 +91,8 @@ public class PatchUpdater
             }
             byte[] data = req.downloadHandler.data;
             string md5 = GetMD5(data);
-            if (!string.Equals(md5, patch.md5, StringComparison.OrdinalIgnoreCase) || data.Length != long.Parse(patch.size))
+            long size;
+            if (!string.Equals(md5, patch.md5, StringComparison.OrdinalIgnoreCase) || !long.TryParse(patch.size, out size) || data.Length != size)
             {
                 LogModule.ErrorLog("### patch " + patch.name + " refused: md5 " + md5 + " size " + data.Length
                     + ", expected md5 " + patch.md5 + " size " + patch.size);
@@ -105,6 +117,22 @@ public class PatchUpdater
         WriteLocalVersion();
         Debug.Log("patch: version " + cfg.version + " applied into " + PathConfig.Instance.PersistenPath);
         onFinished(true);
+    }
+
+    /// <summary>
+    /// A downloaded JSON file as T; null, with the error logged, where it does not parse.
+    /// </summary>
+    private static T ParseJson<T>(UnityWebRequest req) where T : class
+    {
+        try
+        {
+            return JsonMapper.ToObject<T>(req.downloadHandler.text.TrimStart('\uFEFF'));
+        }
+        catch (Exception e)
+        {
+            LogModule.ErrorLog("### patch: " + req.uri + " does not parse: " + e.Message);
+            return null;
+        }
     }
 
     private void ReadLocalVersion()

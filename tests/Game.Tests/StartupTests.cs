@@ -75,6 +75,26 @@ public class StartupTests
     }
 
     [Fact]
+    public void AnUnparsablePatchFileOrSizeStopsTheStartup()
+    {
+        string cdn = PlayerProcess.CopyCdn();
+        string routes = Path.Combine(cdn, "Formal", "BaseRes", "apple", "PatchPath.txt");
+        string cfgPath = Path.Combine(cdn, "Formal", "BaseRes", "apple", "r1", "PatchCfg.txt");
+        File.WriteAllText(cfgPath, File.ReadAllText(cfgPath).Replace("\"270\"", "\"27O\""));
+        string badSize = PlayerProcess.Run("--platform ios --cdn " + cdn + " --data " + PlayerProcess.NewDir(), Script);
+        Assert.Contains("expected md5 28af5a8e0e6fb43c817b445f7ca6ed27 size 27O", badSize);
+        Assert.Contains("startup stopped: the patch update failed", badSize);
+        File.WriteAllText(cfgPath, "{ \"version\": ");
+        string badCfg = PlayerProcess.Run("--platform ios --cdn " + cdn + " --data " + PlayerProcess.NewDir(), Script);
+        Assert.Contains("r1//PatchCfg.txt does not parse", badCfg);
+        Assert.Contains("startup stopped: the patch update failed", badCfg);
+        File.WriteAllText(routes, "routes: r1");
+        string badRoutes = PlayerProcess.Run("--platform ios --cdn " + cdn + " --data " + PlayerProcess.NewDir(), Script);
+        Assert.Contains("apple/PatchPath.txt does not parse", badRoutes);
+        Assert.Contains("startup stopped: the patch update failed", badRoutes);
+    }
+
+    [Fact]
     public void ClientConfigFlagsCountOnlyAnExactTrue()
     {
         ClientCfg cfg = JsonMapper.ToObject<ClientCfg>("{\"isformal\":\"true\",\"useThread\":\"True\",\"useUnityDL\":\"1\",\"forceudpate\":\"true\"}");
