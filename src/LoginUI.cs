@@ -752,6 +752,9 @@ public partial class LoginUI : ComponentBase
             m_beforeYYBSDKLoginPanel.SetActive(false);
         }
         InitEffects();
+        // Cleared before the sign-in branch, so that the countdown is blocked only where
+        // ShowPlacardPanel below really opens the announcement.
+        GameManager.gameManager.LoginInfo.m_isOpenedPlacardUI = false;
         // Editor, custom-account and LyQQ builds skip SDK sign-in and go straight to the
         // login-success path with an empty token.
         if (EnvUtils.IsUnity_Editor() || EnvUtils.IsCustomAccout() || EnvUtils.IsLyQQ())
@@ -795,9 +798,6 @@ public partial class LoginUI : ComponentBase
         m_GameAgreement = UserPolicy.Split('\n');
         m_GameAgreement2 = realPrivacyPolicy.Split('\n');
         #endregion
-        // Cleared here so that the countdown is not blocked unless ShowPlacardPanel really opens
-        // the announcement.
-        GameManager.gameManager.LoginInfo.m_isOpenedPlacardUI = false;
 
         // The countdown start comes from client config entry 40101. If that entry is missing, the
         // earlier values of m_CurTime and m_DefalutTime stay in effect.

@@ -277,6 +277,9 @@ public partial class LoginUI
     {
         IsCreateRoleAsked = true;
         OnClickEnetrGame();
+        // A try that stopped before connecting (maintenance, no server, no account, ...) asks nothing.
+        if (!m_bEntering)
+            IsCreateRoleAsked = false;
     }
 
     /// <summary>
@@ -327,6 +330,7 @@ public partial class LoginUI
             if (!ok)
             {
                 m_bEntering = false;
+                IsCreateRoleAsked = false;
                 m_CurTime = m_DefalutTime;
                 MessageTipManager.ShowTips(TIP_CONNECT_FAILED);
                 return;

@@ -128,6 +128,33 @@ public class LoginTests
     }
 
     [Fact]
+    public void TheDaysNoticeOnTheSecondLoginScreenStopsTheCountdown()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        string output = Play(server, "--platform android --account noticed", "click " + Panel + "EnterGameBtn\nwait 2\nkey Escape\nwait 2\n"
+            + "dump UI Root/PopUIRoot\ndump " + Panel + "CountDownLabel\n");
+        server.Stop();
+        Assert.Contains("PopUIRoot\n  PlacardRes\n", output);
+        Assert.Contains("CountDownLabel label=\"\"", output);
+    }
+
+    [Fact]
+    public void ACreateRoleTryStoppedByMaintenanceLeavesTheNextEnterAPlainOne()
+    {
+        GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
+        server.Players["veteran"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1005, Name = "老玩家", CreatePlayerId = 1, Level = 30 } } });
+        string output = Play(server, "--platform android --account veteran", "click " + Panel + "SelectedServerBtn\n"
+            + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_11\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_12\n"
+            + "click " + Panel + "CreateRoleBtn\nclick " + Panel + "SelectedServerBtn\n"
+            + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_1\n"
+            + "click " + Panel + "EnterGameBtn\nwait 2\n");
+        server.Stop();
+        Assert.Contains("tip: 服务器维护中，请稍后再试", output);
+        Assert.DoesNotContain("opened UI 90 (", output);
+        Assert.Contains("enter game: 老玩家 in scene 1", output);
+    }
+
+    [Fact]
     public void AnAccountWithARoleEntersStraightAwayAndTheServerPrintsThePackets()
     {
         StringWriter log = new StringWriter();
