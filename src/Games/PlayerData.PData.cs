@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Games.Item;
 
 /// <summary>
@@ -49,6 +50,7 @@ public partial class PlayerData
     {
         if (s.Attr != null)
         {
+            bool levelChanged = m_AttrData.Level != s.Attr.Level;
             m_AttrData.Level = s.Attr.Level;
             m_AttrData.CombatValue = s.Attr.CombatValue;
             m_AttrData.MenPai = s.Attr.MenPai;
@@ -64,8 +66,9 @@ public partial class PlayerData
             m_SuitStones.Clear();
             foreach (SMDEquipSuitStone st in s.Attr.SuitStones) GetEquipSuitStone(st.Slot).Add(new EquipSetStone { Id = st.Id, Level = st.Level });
             ShowWarPetId = s.Attr.ShowWarPetId;
+            if (levelChanged) GameManager.gameManager.MissionManager.OnLevelUp();
         }
-        if (s.BackPack != null) m_oBackPack.SetItems(s.BackPack.Items);
+        if (s.BackPack != null) ApplyBackPack(s.BackPack.Items);
         if (s.EquipPack != null) m_oEquipPack.SetItems(s.EquipPack.Items);
         if (s.WarPet != null) WarPetData.InitWarPetData(s.WarPet);
         if (s.Pet != null) PetData.Init(s.Pet);
@@ -88,5 +91,27 @@ public partial class PlayerData
         }
         // The bag and the wing feed the wing dots (WingData.OnItemChange is the bag-change hook).
         if (s.BackPack != null || s.Wing != null) WingData.OnItemChange();
+    }
+
+    /// <summary>
+    /// The bag the server sends: an item whose count grew calls the add hook, one whose count fell
+    /// the delete hook (the delayed red-point checks), and either lets the missions check their items.
+    /// </summary>
+    private void ApplyBackPack(List<SMDItem> items)
+    {
+        Dictionary<int, int> change = new Dictionary<int, int>();
+        foreach (CItem item in m_oBackPack.GetList())
+            change[item.ItemId] = change.GetValueOrDefault(item.ItemId) - item.ItemCount;
+        foreach (SMDItem item in items)
+            change[item.ItemId] = change.GetValueOrDefault(item.ItemId) + item.Count;
+        m_oBackPack.SetItems(items);
+        bool added = change.Values.Any(n => n > 0);
+        bool deleted = change.Values.Any(n => n < 0);
+        if (added)
+            GameManager.gameManager.OnItemAdd();
+        if (deleted)
+            GameManager.gameManager.OnItemDelete();
+        if (added || deleted)
+            GameManager.gameManager.MissionManager.OnItemChange();
     }
 }

@@ -349,6 +349,18 @@ public class MissionTests : IDisposable
         Assert.Null(Label(stage, 101, "Text"));
     }
 
+    [Fact]
+    public void Server_ItemCommandTakingTheItemsAMissionNeedsMovesTheNpcMark()
+    {
+        Enter();
+        Assert.True(m_Server.CommandMission("mission add 1 1"));      // the chief's own mission held: he offers 103 (5 of item 109100001)
+        Until(() => { NetworkSystem.Instance.Tick(); return Missions.IsHaveMission(1); });
+        Assert.Equal("!", Npc(1001).MissionBoard);
+        Assert.True(m_Server.CommandRedPay("item 109100001 3"));
+        Until(() => { NetworkSystem.Instance.Tick(); return Data.BackPack.GetItemCountByDataId(109100001) == 3; });
+        Assert.Equal("", Npc(1001).MissionBoard);
+    }
+
     // ---- issue 7
 
     private static bool Logged(string text) { return Engine.LogLines.Any(l => l.Contains(text)); }
