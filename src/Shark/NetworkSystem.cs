@@ -102,12 +102,13 @@ namespace Shark
 
         /// <summary>
         /// Drops any connection and connects on a background thread; onResult gets the outcome in Tick.
-        /// A new connection processes messages again.
+        /// A new connection processes messages again, and its loss goes back to login.
         /// </summary>
         public void Connect(string host, int port, Action<bool> onResult)
         {
             Reset(true);
             CanProcessMsg = true;
+            IsTrytoResetClient = false;
             TcpClient client = new TcpClient();
             m_Client = client;
             new Thread(() =>
@@ -145,6 +146,9 @@ namespace Shark
                 if (client != m_Client) return;
                 m_Client = null;
                 LogModule.ErrorLog("NetworkSystem: connection lost: " + end);
+                // The server went away (the client did not reset it itself): back to login.
+                if (!IsTrytoResetClient)
+                    GameManager.gameManager.BackToLogin();
             });
         }
 

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -152,6 +154,31 @@ public class LoginTests
         Assert.Contains("tip: 服务器维护中，请稍后再试", output);
         Assert.DoesNotContain("opened UI 90 (", output);
         Assert.Contains("enter game: 老玩家 in scene 1", output);
+    }
+
+    [Fact]
+    public void LosingTheServerInTheGameGoesBackToLoginWhereANewLoginEnters()
+    {
+        string players = TestServer.PlayersWithOneRole();
+        StringWriter log = new StringWriter();
+        GameServerHost server = GameServerHost.Start(0, players, log);
+        GameServerHost again = null;
+        System.Func<bool> entered = () => { lock (log) return log.ToString().Contains("recv CG_EnterGame"); };
+        Task restart = Task.Run(() =>                                 // the server stops once the role has entered, and starts again
+        {
+            for (int i = 0; i < 2000 && !entered(); i++) Thread.Sleep(10);
+            Thread.Sleep(500);
+            int port = server.Port;
+            server.Stop();
+            again = GameServerHost.Start(port, players, log);
+        });
+        string output = Play(server, "--platform android --account acc", "click " + Panel + "EnterGameBtn\nwait 3\ndump UI Root/BaseUIRoot\n"
+            + "click " + Panel + "EnterGameBtn\nwait 2\n");
+        restart.Wait();
+        again.Stop();
+        Assert.Contains("NetworkSystem: connection lost", output);
+        Assert.Contains("BaseUIRoot\n  LoginUI\n", output);
+        Assert.Equal(2, output.Split("enter game: 英雄 in scene 1").Length - 1);
     }
 
     [Fact]
