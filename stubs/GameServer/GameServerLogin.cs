@@ -1,4 +1,5 @@
-// Stand-in for the game server: its login side (login with the account's roles, create role, enter game).
+// Stand-in for the game server: its login side (login with the account's roles, create role, enter game, the server's clock).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -41,10 +42,33 @@ public partial class GameServerHost
                     if (!m_Accounts.TryGetValue(client, out account)) return true;
                     SMDRoleInfo entered = Roles(account).FirstOrDefault(r => r.Guid == enter.Guid);
                     if (entered != null) Send(client, new GC_EnterGame { Role = entered, SceneId = START_SCENE, PosX = START_X, PosZ = START_Z });
+                    if (entered != null) Send(client, ServerTime());
                     return true;
             }
         }
         return false;
+    }
+
+    /// <summary>How far the server's clock is from this machine's, in ticks (the "time" command).</summary>
+    long m_ClockOffset;
+
+    GC_ServerTime ServerTime()
+    {
+        return new GC_ServerTime { ServerTime = (DateTime.Now.Ticks + m_ClockOffset) / TimeSpan.TicksPerMillisecond };
+    }
+
+    /// <summary>
+    /// Typed "time +2h", "time -30m", "time now" (or a date): sets the server's clock that far from now
+    /// and sends it to the clients in the game. False for other lines.
+    /// </summary>
+    public bool CommandTime(string line)
+    {
+        string[] w = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length != 2 || w[0] != "time") return false;
+        m_ClockOffset = ConfigValue(w[1]) - DateTime.Now.Ticks;
+        lock (m_Out) m_Out.WriteLine("clock " + new DateTime(DateTime.Now.Ticks + m_ClockOffset).ToString("yyyy-MM-dd HH:mm:ss"));
+        foreach (Client client in ClientList()) if (m_Accounts.ContainsKey(client)) Send(client, ServerTime());
+        return true;
     }
 
     List<SMDRoleInfo> Roles(string account)

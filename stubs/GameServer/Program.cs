@@ -24,7 +24,7 @@ static class Program
         while ((line = Console.ReadLine()?.Trim()) != "quit")
         {
             if (line == null) Thread.Sleep(Timeout.Infinite); // no input: serve until stopped
-            else if (line != "" && !host.CommandPData(line) && !host.CommandMission(line) && !host.CommandMenus(line) && !host.CommandRedPay(line)) Console.WriteLine("unknown command: " + line + " (commands: quit, state, wing practise|break|change ID|activate ID, mission add|param|state|del ID ..., money yb|bind N, cfg NAME VALUE, funcbit|mflag|mdata N V, preview N, md ID VALUE, item ID COUNT, flag NAME 0|1)");
+            else if (line != "" && !host.CommandPData(line) && !host.CommandMission(line) && !host.CommandMenus(line) && !host.CommandRedPay(line) && !host.CommandTime(line)) Console.WriteLine("unknown command: " + line + " (commands: quit, state, wing practise|break|change ID|activate ID, mission add|param|state|del ID ..., money yb|bind N, cfg NAME VALUE, funcbit|mflag|mdata N V, preview N, md ID VALUE, item ID COUNT, flag NAME 0|1, time +2h|-30m|now)");
         }
         host.Stop();
         return 0;

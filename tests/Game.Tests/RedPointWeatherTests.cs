@@ -163,8 +163,8 @@ public class RedPointWeatherTests : IDisposable
         Assert.True(Red.CheckYuanBaoTouZiAllTaken());
     }
 
-    [Fact]
-    public void ServerChangesAnItemCountOrASlotAndTheDotsFollow()
+    /// <summary>Connected to the server stand-in as account "acc", whose role enters the game.</summary>
+    private NetworkSystem Enter()
     {
         string players = TestServer.PlayersWithOneRole();
         m_Server = GameServerHost.Start(0, players, m_ServerLog);
@@ -175,6 +175,13 @@ public class RedPointWeatherTests : IDisposable
         TestServer.Until(() => { net.Tick(); return connected != null; });
         net.SendMessage(new CG_Login { Account = "acc" });
         net.SendMessage(new CG_EnterGame { Guid = 1001 });
+        return net;
+    }
+
+    [Fact]
+    public void ServerChangesAnItemCountOrASlotAndTheDotsFollow()
+    {
+        NetworkSystem net = Enter();
         TestServer.Until(() => { net.Tick(); return Data.FestivalShopInfo6.Count > 0 && GameManager.gameManager.ServerCfg.DirectPurchaseActivities.Count > 0; });
         Tick();
         Assert.True(Red.HasOtherRedPoint(ETopLeftRedPointType.Type_MaiDianGZLY));     // bit 601 and the flag from the server
@@ -194,6 +201,16 @@ public class RedPointWeatherTests : IDisposable
     }
 
     // ---- weather
+
+    [Fact]
+    public void TheServersClockComesAtEnterGameAndItsTimeCommandMovesIt()
+    {
+        ServerTimeHelper.SetServerTime(0);
+        NetworkSystem net = Enter();
+        TestServer.Until(() => { net.Tick(); return Math.Abs(ServerTimeHelper.CurServerTime - DateTime.Now.Ticks / 10000) < 60000; });
+        Assert.True(m_Server.CommandTime("time +3h"));
+        TestServer.Until(() => { net.Tick(); return Math.Abs(ServerTimeHelper.CurServerTime - DateTime.Now.AddHours(3).Ticks / 10000) < 60000; });
+    }
 
     [Fact]
     public void SceneShaderValuesComeFromTheScenesRow()
