@@ -99,9 +99,9 @@ public class PlayerDataTests : IDisposable
             }
             BinaryReader reader = new BinaryReader(s);
             List<object> got = new List<object>();
-            for (int i = 0; i < 4; i++) got.Add(NetworkSystem.Decode(reader));
-            Assert.Equal(new[] { "GC_Login", "GC_EnterGame", "GC_SyncPlayerState", "GC_XingYuData_Ret" }, got.Select(p => p.GetType().Name));
-            GC_SyncPlayerState state = (GC_SyncPlayerState)got[2];
+            for (int i = 0; i < 5; i++) got.Add(NetworkSystem.Decode(reader));
+            Assert.Equal(new[] { "GC_Login", "GC_EnterGame", "GC_ServerTime", "GC_SyncPlayerState", "GC_XingYuData_Ret" }, got.Select(p => p.GetType().Name));
+            GC_SyncPlayerState state = (GC_SyncPlayerState)got[3];
             Assert.Equal(120, state.Attr.Level);
             Assert.Equal(2, state.WarPet.WarPetData.Count);
             Assert.Equal(int.Parse(DateTime.Now.AddDays(-10).ToString("yyyyMMdd")), state.VIPInvest.StartTime);
