@@ -10,7 +10,7 @@ using Shark;
 public partial class GameServerHost
 {
     /// <summary>
-    /// { "State": GC_SyncPlayerState, "VIPInvestDaysAgo": days before today the investment began,
+    /// { "State": GC_SyncPlayerState, "FunctionOpenBits": the function-open bits set in its attributes,
     /// "XingYu": GC_XingYuData_Ret }.
     /// </summary>
     public static string PlayerStateFile = Path.Combine(AppContext.BaseDirectory, "PlayerState.json");
@@ -18,13 +18,13 @@ public partial class GameServerHost
     const int WING_PRACTISE_EXP = 50, WING_LEVEL_EXP = 100;
     readonly Dictionary<Client, GC_SyncPlayerState> m_States = new Dictionary<Client, GC_SyncPlayerState>();
 
-    /// <summary>The state file's player, with the investment start dated from today.</summary>
+    /// <summary>The state file's player, with its function-open bits set.</summary>
     public static GC_SyncPlayerState LoadPlayerState(out GC_XingYuData_Ret xingYu)
     {
         JObject file = JObject.Parse(File.ReadAllText(PlayerStateFile));
         GC_SyncPlayerState state = file["State"].ToObject<GC_SyncPlayerState>();
-        if (state.VIPInvest != null && file["VIPInvestDaysAgo"] != null)
-            state.VIPInvest.StartTime = int.Parse(DateTime.Now.AddDays(-(int)file["VIPInvestDaysAgo"]).ToString("yyyyMMdd"));
+        state.Attr.FunctionOpen = new byte[128];
+        foreach (int bit in file["FunctionOpenBits"].ToObject<List<int>>()) BitOperator.SetBitFlag(state.Attr.FunctionOpen, bit, true);
         xingYu = file["XingYu"]?.ToObject<GC_XingYuData_Ret>();
         return state;
     }

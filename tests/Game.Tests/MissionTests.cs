@@ -353,6 +353,7 @@ public class MissionTests : IDisposable
     public void Server_ItemCommandTakingTheItemsAMissionNeedsMovesTheNpcMark()
     {
         Enter();
+        Data.ChangeJobLevel = 5;                                      // below 102's job level: of the chief's missions only 103 is offered
         Assert.True(m_Server.CommandMission("mission add 1 1"));      // the chief's own mission held: he offers 103 (5 of item 109100001)
         Until(() => { NetworkSystem.Instance.Tick(); return Missions.IsHaveMission(1); });
         Assert.Equal("!", Npc(1001).MissionBoard);
