@@ -200,26 +200,34 @@ public class GameManagerJobTests
     {
         FB_RoleBaseAttrProvider.Instance.Load("ID\tCharModelID\n1\t10\n2\t20\n");
         FB_CharModelProvider.Instance.Load("ID\tModelHeight\n10\t2\n20\t5\n");
-        ObjManager objs = Singleton<ObjManager>.Instance;
-        Obj_MainPlayer mp = ComponentFactory.Inst.CheckAndCreateComponent<Obj_MainPlayer>(new GameObject("MainPlayer"));
-        mp.ServerID = 100; mp.BaseAttr.RoleBaseID = 1; mp.DeltaHeight = 1.5f;
-        Obj_NPC npc = ComponentFactory.Inst.CheckAndCreateComponent<Obj_NPC>(new GameObject("King"));
-        npc.ServerID = 200; npc.BaseAttr.RoleBaseID = 2; npc.DeltaHeight = 3f;
-        npc.transform.position = new Vector3(10, 0, 0);
-        objs.MainPlayer = mp; objs.AddObj(mp); objs.AddObj(npc);
+        try
+        {
+            ObjManager objs = Singleton<ObjManager>.Instance;
+            Obj_MainPlayer mp = ComponentFactory.Inst.CheckAndCreateComponent<Obj_MainPlayer>(new GameObject("MainPlayer"));
+            mp.ServerID = 100; mp.BaseAttr.RoleBaseID = 1; mp.DeltaHeight = 1.5f;
+            Obj_NPC npc = ComponentFactory.Inst.CheckAndCreateComponent<Obj_NPC>(new GameObject("King"));
+            npc.ServerID = 200; npc.BaseAttr.RoleBaseID = 2; npc.DeltaHeight = 3f;
+            npc.transform.position = new Vector3(10, 0, 0);
+            objs.MainPlayer = mp; objs.AddObj(mp); objs.AddObj(npc);
 
-        GM.KingMoBaiEffect(100, 200, default(EKingMoBaiType));
-        MoBaiEffectItem beam = ComponentFactory.Inst.GetComponentInChildren<MoBaiEffectItem>(UnityInvoke.Instance.gameObject);
-        Assert.Equal(new Vector3(0, 1, 0), beam.StartPos);
-        Assert.Equal(new Vector3(10, 3, 0), beam.EndPos);
-        Assert.Equal(200, beam.KingObjId);
+            GM.KingMoBaiEffect(100, 200, default(EKingMoBaiType));
+            MoBaiEffectItem beam = ComponentFactory.Inst.GetComponentInChildren<MoBaiEffectItem>(UnityInvoke.Instance.gameObject);
+            Assert.Equal(new Vector3(0, 1, 0), beam.StartPos);
+            Assert.Equal(new Vector3(10, 3, 0), beam.EndPos);
+            Assert.Equal(200, beam.KingObjId);
 
-        BillBoard bill = new BillBoard { m_BindObj = mp.gameObject };
-        GM.BillSetAttr(bill);
-        Assert.Equal(1.5f, bill.fDeltaHeight);
-        bill.m_BindObj = npc.gameObject;
-        GM.BillSetAttr(bill);
-        Assert.Equal(3f, bill.fDeltaHeight);
-        objs.OnBackToLogin();
+            BillBoard bill = new BillBoard { m_BindObj = mp.gameObject };
+            GM.BillSetAttr(bill);
+            Assert.Equal(1.5f, bill.fDeltaHeight);
+            bill.m_BindObj = npc.gameObject;
+            GM.BillSetAttr(bill);
+            Assert.Equal(3f, bill.fDeltaHeight);
+            objs.OnBackToLogin();
+        }
+        finally
+        {
+            FB_RoleBaseAttrProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_RoleBaseAttr").text);   // the shipped rows again
+            FB_CharModelProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_CharModel").text);
+        }
     }
 }

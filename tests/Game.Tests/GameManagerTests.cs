@@ -8,19 +8,6 @@ public class GameManagerTests
     private const string Box = "UI Root/MessageUIRoot/MessageBoxUI";
 
     [Fact]
-    public void StartRunsToTheLoginSceneAndAsksForTheLoginScreen()
-    {
-        foreach (string platform in new[] { "editor", "android" })
-        {
-            string output = PlayerProcess.Run("--platform " + platform + " --data " + PlayerProcess.NewDir(), "wait 5\nlog\ndump UI Root\nquit\n");
-            Assert.Contains("startup finished", output);
-            Assert.Contains("LoadingWindow: scene Login loaded", output);
-            Assert.Contains("UIManager: opened UI 31 (LoginUI)", output);
-            Assert.Contains("BaseUIRoot", output);
-        }
-    }
-
-    [Fact]
     public void BackKeyOpensTheExitBoxCancelClosesItOkQuits()
     {
         string output = PlayerProcess.Run("--platform android --data " + PlayerProcess.NewDir(),

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
-/// The main screen's menus (issue 9), played from the player against the server stand-in: the
+/// The main screen's menus, played from the player against the server stand-in: the
 /// top-left and top-right game menus, the activity bar and its gates, folding, drop-down groups.
 /// </summary>
 public class MenuTests
@@ -68,7 +68,7 @@ public class MenuTests
         string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
             null, new[] { "cfg YunGouStartTime -1h", "cfg JuBaoPenEndTime -1m" });
         string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
-        // Open windows: pet-exp critical, merged-server exp (the slip at :1153), treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
+        // Open windows: pet-exp critical, merged-server exp, treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
         Assert.Contains("Activity1001", dumps[1]);
         Assert.Contains("Activity1013", dumps[1]);
         Assert.Contains("Activity2400", dumps[1]);

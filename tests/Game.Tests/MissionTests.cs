@@ -12,7 +12,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Missions (issues 6 and 7): the server's mission list mirrored, queries, tracker text, rewards,
+/// Missions: the server's mission list mirrored, queries, tracker text, rewards,
 /// and the flows after accept and submit, against the server stand-in. One short test a job; text
 /// rules, can-accept branches and click branches grouped.
 /// </summary>
@@ -29,7 +29,6 @@ public class MissionTests : IDisposable
         Engine.Reset();
         Engine.Boot();
         new GameManager().Awake();
-        FB_RoleBaseAttrProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_RoleBaseAttr").text);   // other tests load rows of their own
         Game.AutoSearch = new AutoSearch();
         GameObject go = new GameObject("MainPlayer");
         UnityEngine.Object.DontDestroyOnLoad(go);
@@ -120,8 +119,6 @@ public class MissionTests : IDisposable
     private void Tick(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) { NetworkSystem.Instance.Tick(); Engine.RunFrame(1f / 30); Thread.Sleep(10); } }
 
     private string ServerLog() { lock (m_ServerLog) return m_ServerLog.ToString(); }
-
-    // ---- issue 6
 
     [Fact]
     public void J1_SyncMirrorsTheServersMissionsAndSeedsTheMainMission()
@@ -353,6 +350,7 @@ public class MissionTests : IDisposable
     public void Server_ItemCommandTakingTheItemsAMissionNeedsMovesTheNpcMark()
     {
         Enter();
+        Data.ChangeJobLevel = 5;                                      // below 102's job level 6, which the state brings
         Assert.True(m_Server.CommandMission("mission add 1 1"));      // the chief's own mission held: he offers 103 (5 of item 109100001)
         Until(() => { NetworkSystem.Instance.Tick(); return Missions.IsHaveMission(1); });
         Assert.Equal("!", Npc(1001).MissionBoard);
@@ -360,8 +358,6 @@ public class MissionTests : IDisposable
         Until(() => { NetworkSystem.Instance.Tick(); return Data.BackPack.GetItemCountByDataId(109100001) == 3; });
         Assert.Equal("", Npc(1001).MissionBoard);
     }
-
-    // ---- issue 7
 
     private static bool Logged(string text) { return Engine.LogLines.Any(l => l.Contains(text)); }
 
@@ -523,7 +519,7 @@ public class MissionTests : IDisposable
         try
         {
             Assert.Equal(-1, Missions.OnMissionPathSearch(Missions.GetMissionUnit(101), false, true));   // a guild round without a guild
-            Assert.True(Logged("tip: " + StrDictionary.GetClientDictionaryString(2003095)) || Logged("no string 2003095"));
+            Assert.True(Logged("StrDictionary: no string 2003095"));                                    // the client's strings hold no tip 2003095
         }
         finally { FB_MissionBaseProvider.Instance.GetDataById(101).SubId = (int)EMission_Round_Id.EMRI_Daily; }
         FB_MissionBaseProvider.Instance.GetDataById(3).OpenUIID = UIInfo.ShopUI;
@@ -583,7 +579,7 @@ public class MissionTests : IDisposable
     }
 }
 
-/// <summary>The mission flow played from the player against the server stand-in (issue 7's check).</summary>
+/// <summary>The mission flow played from the player against the server stand-in.</summary>
 public class MissionPlayerTests
 {
     private const string Tracker = "UI Root/BaseUIRoot/NewMainUIControl/Left/Tween/MissionShortCut/Grid/";

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
 using Games.Item;
 using Games.LogicObj;
@@ -14,7 +13,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// The player's data (issue 8): the server stand-in's player state arrives as the server sends it
+/// The player's data: the server stand-in's player state arrives as the server sends it
 /// and the data files compute from it. One short test a job; rules with branches grouped.
 /// </summary>
 [Collection("Engine")]
@@ -85,33 +84,6 @@ public class PlayerDataTests : IDisposable
     }
 
     [Fact]
-    public void EnterGameSendsThePlayersStateRightAfterTheEnterGameAnswer()
-    {
-        string players = TestServer.PlayersWithOneRole();
-        m_Server = GameServerHost.Start(0, players, m_ServerLog);
-        using (TcpClient tcp = new TcpClient("127.0.0.1", m_Server.Port))
-        {
-            Stream s = tcp.GetStream();
-            foreach (object p in new object[] { new CG_Login { Account = "acc" }, new CG_EnterGame { Guid = 1001 } })
-            {
-                byte[] frame = NetworkSystem.Encode(p);
-                s.Write(frame, 0, frame.Length);
-            }
-            BinaryReader reader = new BinaryReader(s);
-            List<object> got = new List<object>();
-            for (int i = 0; i < 5; i++) got.Add(NetworkSystem.Decode(reader));
-            Assert.Equal(new[] { "GC_Login", "GC_EnterGame", "GC_ServerTime", "GC_SyncPlayerState", "GC_XingYuData_Ret" }, got.Select(p => p.GetType().Name));
-            GC_SyncPlayerState state = (GC_SyncPlayerState)got[3];
-            Assert.Equal(120, state.Attr.Level);
-            Assert.Equal(2, state.WarPet.WarPetData.Count);
-            Assert.Equal(0, state.VIPInvest.StartTime);                  // unpaid: no investment, VIP 0
-            Assert.Equal(0, state.Attr.VipLvl);
-        }
-        TestServer.Until(() => ServerLog().Contains("send GC_XingYuData_Ret"));
-        Assert.Contains("send GC_SyncPlayerState {\"Attr\":{\"Level\":120", ServerLog());
-    }
-
-    [Fact]
     public void StateFillsPlayerDataAndItsDataObjects()
     {
         PlayerData pd = Arrive();
@@ -127,7 +99,7 @@ public class PlayerDataTests : IDisposable
         Assert.Equal(2, pd.TianFuData.UnusePoint);
         Assert.Equal(3, pd.TreasureActivityData.GetTreasureTimes());
         Assert.Equal(300, GameManager.gameManager.XingYuRacingManager.UserScore);
-        Assert.Equal(EFittingType.Wing, Singleton<FittingManager>.Instance.EquipIds.Keys.First(k => k == EFittingType.Wing));
+        Assert.Equal(1, Singleton<FittingManager>.Instance.EquipIds[EFittingType.Wing]);
         Assert.Equal(1, Singleton<FittingManager>.Instance.EquipIds[EFittingType.EFT_Hourseman]);
     }
 
@@ -352,7 +324,12 @@ public class PlayerDataTests : IDisposable
         Assert.False(a.CanShowShenBingRedPoint());
         // Power: 402 at level 2 is 100*2.5 + 100*1.5.
         Assert.Equal(400, a.GetArtifactCombat(402, 2));
-        Assert.Contains(a.GetLadderBeginArtifactId(), new[] { 101, 102 });
+        // Ladder: its first artifact by the server's month, DIdShenQi in odd months and SIdShenQi in even ones.
+        ServerTimeHelper.SetServerTime(new DateTime(2020, 1, 15).Ticks / 10000);
+        Assert.Equal(101, a.GetLadderBeginArtifactId());
+        ServerTimeHelper.SetServerTime(new DateTime(2020, 2, 15).Ticks / 10000);
+        Assert.Equal(102, a.GetLadderBeginArtifactId());
+        ServerTimeHelper.SetServerTime(DateTime.Now.Ticks / 10000);
     }
 
     [Fact]

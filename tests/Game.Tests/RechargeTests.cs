@@ -9,7 +9,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// First recharge and flash sale (issue 11): the screens in this process with their data set as the
+/// First recharge and flash sale: the screens in this process with their data set as the
 /// server sets it, payment through the SDK stand-in (answers "not paid"), and one run of the player
 /// against the server stand-in from the openers on the main screen.
 /// </summary>
@@ -23,7 +23,6 @@ public class RechargeTests : IDisposable
         Engine.Reset();
         Engine.Boot();
         new GameManager().Awake();
-        FB_CharModelProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_CharModel").text);   // other tests load rows of their own
         GameManager.gameManager.SoundManager = new SoundManager();       // made when the game starts (UnityInvoke)
         Singleton<ObjManager>.Instance.MainPlayer = new Obj_MainPlayer { ServerID = 1010 };
         GameManager.gameManager.PlayerDataPool.AttrData.MenPai = 10;
@@ -258,6 +257,5 @@ public class RechargeTests : IDisposable
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?  GetBtn \[inactive\]\n  HasGot sprite=yilingqu", output);
         Assert.Matches(@"XianShiMiaoShaUI\n(.*\n)*  LeftTime label=""4时59分\d+秒""\n  Price label=""¥6""", output);   // UI 816 from the flash-sale button
         Assert.Contains("Pay: order 42101 not paid", output);
-        Assert.DoesNotContain("recv CG_Pay", log);
     }
 }

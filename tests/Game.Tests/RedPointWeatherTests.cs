@@ -12,7 +12,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Red points and weather (issue 10): UpAndRedPointManager's dots and badges as the player's data
+/// Red points and weather: UpAndRedPointManager's dots and badges as the player's data
 /// changes (grouped by the data they read), and WeatherManager's shader values, story gate, timed
 /// cycle, "weather off" preference and cutscene override in the game scene (1).
 /// </summary>
