@@ -26,9 +26,7 @@ public class InProcessGame : IDisposable
         Host.Boot(PlayerOptions.Parse(new[] { "--platform", "editor", "--version", "1.0.2.7" }));
         Host.Execute("wait 5");
         Server = GameServerHost.Start(0, null, ServerLog);
-        bool? connected = null;
-        NetworkSystem.Instance.Connect("127.0.0.1", Server.Port, ok => connected = ok);
-        for (int i = 0; i < 300 && connected == null; i++) { Engine.RunFrame(); System.Threading.Thread.Sleep(5); }
+        TestServer.Connect(Server);
     }
 
     public string Log { get { return string.Join("\n", Engine.LogLines); } }

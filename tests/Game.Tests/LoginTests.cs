@@ -14,17 +14,6 @@ public class LoginTests
     private const string Panel = Login + "LoginMount/AfterLoginPanel/";
     private const string Create = "UI Root/BaseUIRoot/CreateRoleUI/";
 
-    private static string Play(GameServerHost server, string args, string commands)
-    {
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        return PlayerProcess.Run(args + " --cdn " + cdn + " --data " + PlayerProcess.NewDir(), "wait 2\n" + commands + "quit\n");
-    }
-
     private static string EnterAs(string account)
     {
         return "input \"" + Panel + "AccountInput\" " + account + "\nclick " + Panel + "EnterGameBtn\nwait 2\n";
@@ -34,7 +23,7 @@ public class LoginTests
     public void LoginScreenShowsVersionsAgreementAndACountdownThatStopsWhileAPanelIsOpen()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string output = Play(server, "--platform editor", "dump " + Login + "BottomRight\ndump " + Panel + "CountDownLabel\n"
+        string output = TestServer.Play(server, "--platform editor", "dump " + Login + "BottomRight\ndump " + Panel + "CountDownLabel\n"
             + "click " + Login + "LoginMount/AgreementLabel/PrivacyBtn\nwait 1\ndump " + Login + "AgreementPanel\ndump " + Panel + "CountDownLabel\n"
             + "click " + Login + "AgreementPanel/CloseBtn\nclick " + Login + "LoginMount/AgreementLabel/AgreeBtn\nclick " + Panel + "EnterGameBtn\n"
             + "dump " + Login + "FirstPanel\nclick " + Login + "FirstPanel/OkBtn\ndump " + Login + "LoginMount/AgreementLabel/AgreeBtn\n");
@@ -52,7 +41,7 @@ public class LoginTests
     public void ServerListSwitchesRangesAndThePickedServerShowsWithItsTitle()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string output = Play(server, "--platform editor", "click " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n"
+        string output = TestServer.Play(server, "--platform editor", "click " + Panel + "SelectedServerBtn\ndump " + Login + "ServerMount\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_11\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_12\n"
             + "click " + Panel + "EnterGameBtn\nclick " + Panel + "SelectedServerBtn\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_2\n"
@@ -69,7 +58,7 @@ public class LoginTests
     public void NoticeShowsBothNoticesAndCloses()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string output = Play(server, "--platform editor", "click " + Login + "LoginMount/NoticeBtn\ndump UI Root/PopUIRoot\n"
+        string output = TestServer.Play(server, "--platform editor", "click " + Login + "LoginMount/NoticeBtn\ndump UI Root/PopUIRoot\n"
             + "click UI Root/PopUIRoot/PlacardRes/CloseBtn\ndump UI Root/PopUIRoot\n");
         server.Stop();
         Assert.Contains("Name label=\"Server opening\"", output);
@@ -82,9 +71,9 @@ public class LoginTests
     public void ChannelLoginAnswersWithThePlayersAccountForQQAndTheUserCentre()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string ysdk = Play(server, "--platform android --channel ysdk --account qq1", "dump " + Login + "LoginMount/BeforeLoginPanel\n"
+        string ysdk = TestServer.Play(server, "--platform android --channel ysdk --account qq1", "dump " + Login + "LoginMount/BeforeLoginPanel\n"
             + "click " + Login + "LoginMount/BeforeLoginPanel/QQBtn\nlog\n");
-        string ixvivex = Play(server, "--platform android --channel ixvivex --account iv1", "click " + Login + "LoginMount/UserCenterBtn\nlog\n");
+        string ixvivex = TestServer.Play(server, "--platform android --channel ixvivex --account iv1", "click " + Login + "LoginMount/UserCenterBtn\nlog\n");
         server.Stop();
         Assert.Contains("BeforeLoginPanel\n  QQBtn", ysdk);
         Assert.Contains("ChanConnector: QQ login as qq1", ysdk);
@@ -97,7 +86,7 @@ public class LoginTests
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, null, log);
         server.Players["other"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1001, Name = "王无忌", CreatePlayerId = 3, Level = 1 } } });
-        string output = Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/7\nwait 1\ndump " + Create + "TopRight\nclick " + Create + "Left/5\nwait 1\n"
+        string output = TestServer.Play(server, "--platform editor", EnterAs("newbie") + "click " + Create + "Left/7\nwait 1\ndump " + Create + "TopRight\nclick " + Create + "Left/5\nwait 1\n"
             + "click " + Create + "Left/5/UnBlood\nwait 1\ndump " + Create + "Left/5\nclick " + Create + "Left/5/Blood/BloodIcon\nwait 1\ndump " + Create + "Left/5\n"
             + "click " + Create + "Left2/FemaleBtn\nwait 1\n"
             + "dump " + Create + "RoleModel\ninput \"" + Create + "Bottom/NameInput\" 12345\nclick " + Create + "Bottom/EnterBtn\n"
@@ -122,7 +111,7 @@ public class LoginTests
     public void BackKeyOnCreateRoleReturnsToTheLoginScreen()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string output = Play(server, "--platform editor", EnterAs("backer") + "dump UI Root/BaseUIRoot\nkey Escape\nwait 1\ndump UI Root/BaseUIRoot\n");
+        string output = TestServer.Play(server, "--platform editor", EnterAs("backer") + "dump UI Root/BaseUIRoot\nkey Escape\nwait 1\ndump UI Root/BaseUIRoot\n");
         server.Stop();
         Assert.Contains("BaseUIRoot\n  CreateRoleUI\n", output);
         Assert.Contains("BaseUIRoot\n  LoginUI\n", output);
@@ -133,7 +122,7 @@ public class LoginTests
     public void TheDaysNoticeOnTheSecondLoginScreenStopsTheCountdown()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
-        string output = Play(server, "--platform android --account noticed", "click " + Panel + "EnterGameBtn\nwait 2\nkey Escape\nwait 2\n"
+        string output = TestServer.Play(server, "--platform android --account noticed", "click " + Panel + "EnterGameBtn\nwait 2\nkey Escape\nwait 2\n"
             + "dump UI Root/PopUIRoot\ndump " + Panel + "CountDownLabel\n");
         server.Stop();
         Assert.Contains("PopUIRoot\n  PlacardRes\n", output);
@@ -145,7 +134,7 @@ public class LoginTests
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
         server.Players["veteran"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1005, Name = "老玩家", CreatePlayerId = 1, Level = 30 } } });
-        string output = Play(server, "--platform android --account veteran", "click " + Panel + "SelectedServerBtn\n"
+        string output = TestServer.Play(server, "--platform android --account veteran", "click " + Panel + "SelectedServerBtn\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_11\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_12\n"
             + "click " + Panel + "CreateRoleBtn\nclick " + Panel + "SelectedServerBtn\n"
             + "click " + Login + "ServerMount/BtnScrollView/Grid/Range_1\nclick " + Login + "ServerMount/ServerListPanel/ScrollView/Grid/Server_1\n"
@@ -172,7 +161,7 @@ public class LoginTests
             server.Stop();
             again = GameServerHost.Start(port, players, log);
         });
-        string output = Play(server, "--platform android --account acc", "click " + Panel + "EnterGameBtn\nwait 3\ndump UI Root/BaseUIRoot\n"
+        string output = TestServer.Play(server, "--platform android --account acc", "click " + Panel + "EnterGameBtn\nwait 3\ndump UI Root/BaseUIRoot\n"
             + "click " + Panel + "EnterGameBtn\nwait 2\n");
         restart.Wait();
         again.Stop();
@@ -187,7 +176,7 @@ public class LoginTests
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, null, log);
         server.Players["veteran"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1005, Name = "老玩家", CreatePlayerId = 1, Level = 30 } } });
-        string output = Play(server, "--platform android --account veteran", "click " + Panel + "EnterGameBtn\nwait 2\ndump\n");
+        string output = TestServer.Play(server, "--platform android --account veteran", "click " + Panel + "EnterGameBtn\nwait 2\ndump\n");
         server.Stop();
         Assert.DoesNotContain("opened UI 90", output);
         Assert.Contains("LoadingWindow: scene Scene1 loaded", output);

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
@@ -23,23 +21,9 @@ public class MenuTests
     private static string Play(string commands, out string log, string[] before = null, string[] during = null, string[] entered = null)
     {
         ScriptedServerLog serverLog = new ScriptedServerLog();
-        GameServerHost server = GameServerHost.Start(0, null, serverLog);
-        serverLog.Server = server;
         serverLog.Triggers["recv CG_CancelNewIcon_Ask"] = during ?? new string[0];
         if (entered != null) serverLog.Triggers["send GC_ServerConfig"] = entered;
-        foreach (string c in before ?? new string[0]) server.CommandMenus(c);
-        server.Players["menus"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1009, Name = "菜单", CreatePlayerId = 1, Level = 30 } } });
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        string output = PlayerProcess.Run("--platform android --account menus --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 2\n" + commands + "quit\n");
-        server.Stop();
-        lock (serverLog) log = serverLog.ToString();
-        return output;
+        return serverLog.PlayInTheGame("menus", "菜单", 1009, commands, out log, before ?? new string[0]);
     }
 
     [Fact]

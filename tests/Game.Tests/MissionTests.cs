@@ -54,12 +54,6 @@ public class MissionTests : IDisposable
     private static PlayerData Data { get { return Game.PlayerDataPool; } }
     private static MissionManager Missions { get { return Game.MissionManager; } }
 
-    private static void Deliver(object packet)
-    {
-        object received = NetworkSystem.Decode(new BinaryReader(new MemoryStream(NetworkSystem.Encode(packet))));
-        packet.GetType().Assembly.GetType(packet.GetType().FullName + "Handler").GetMethod("Execute").Invoke(null, new[] { received });
-    }
-
     private static SMDMissionUnit Unit(int id, EMission_State state, params int[] param)
     {
         SMDMissionUnit u = new SMDMissionUnit { MissionId = id, State = (int)state };
@@ -74,7 +68,7 @@ public class MissionTests : IDisposable
         m.Missions.AddRange(units);
         m.Committed.Add(1);
         m.Rounds.Add(new SMDMissionRound { SubId = 1, RoundInSection = 1 });
-        Deliver(new GC_MissionSync { Missions = m });
+        TestServer.Deliver(new GC_MissionSync { Missions = m });
     }
 
     private static void Frames(float seconds) { for (float t = 0; t < seconds; t += 1f / 30) Engine.RunFrame(1f / 30); }
@@ -104,15 +98,8 @@ public class MissionTests : IDisposable
     /// <summary>Connected to the server stand-in, logged in and entered: the server's missions have come.</summary>
     private void Enter()
     {
-        string players = TestServer.PlayersWithOneRole();
-        m_Server = GameServerHost.Start(0, players, m_ServerLog);
-        NetworkSystem net = NetworkSystem.Instance;
-        net.Init();
-        bool? connected = null;
-        net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
-        Until(() => { net.Tick(); return connected != null; });
-        net.SendMessage(new CG_Login { Account = "acc" });       // the role enters at once
-        Until(() => { net.Tick(); return Missions.MissionCache != null; });
+        m_Server = TestServer.Enter(m_ServerLog);
+        Until(() => { NetworkSystem.Instance.Tick(); return Missions.MissionCache != null; });
         Data.AttrData.Level = 120;
     }
 
@@ -142,24 +129,24 @@ public class MissionTests : IDisposable
     public void J1_AddParamStateCommitAndDelFollowTheServer()
     {
         Sync();
-        Deliver(new GC_MissionAdd { Mission = Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3) });
         Assert.Equal(2, Missions.CurMainMissionId);
-        Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 2 });
+        TestServer.Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 2 });
         Assert.Equal(2, Missions.Missions.GetMissionParam(2, 3));
         Assert.Contains("Event_UpdateMissionParam 2", m_Events);
-        Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
+        TestServer.Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
         Assert.Equal(EMission_State.E_STATE_FINISH, Missions.GetMissionState(2));
         Assert.Contains("Event_MissionComplete 2", m_Events);
         Assert.Equal("?", Npc(1002).MissionBoard);
-        Deliver(new GC_MissionDel { MissionId = 2 });
-        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 2 });
+        TestServer.Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
         Assert.False(Missions.IsHaveMission(2));
         Assert.True(Missions.IsMissionHaveDone(2));
         Assert.Equal("!", Npc(1002).MissionBoard);                    // the smith now offers mission 3
-        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
         Assert.NotNull(GameObject.Find("GroupPoint_3001_1"));         // the herbs show while collecting
-        Deliver(new GC_MissionDel { MissionId = 3 });
-        Deliver(new GC_MissionAbandon { MissionId = 3 });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 3 });
+        TestServer.Deliver(new GC_MissionAbandon { MissionId = 3 });
         Assert.Null(GameObject.Find("GroupPoint_3001_1"));
     }
 
@@ -185,7 +172,7 @@ public class MissionTests : IDisposable
         Assert.False(Missions.CanAcceptMission(999));                 // no such mission
         Data.AttrData.Level = 5;
         Assert.True(Missions.CanAcceptMission(2));                    // main missions ignore the level
-        Deliver(new GC_MissionDel { MissionId = 101 });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 101 });
         Assert.False(Missions.CanAcceptMission(101));                 // level 10 needed
         Data.AttrData.Level = 120;
         Assert.True(Missions.CanAcceptMission(101));
@@ -233,12 +220,12 @@ public class MissionTests : IDisposable
         Sync(Unit(101, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 2, 0, 5), Unit(1, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 0, 0, 2));
         Assert.Equal("找铁匠谈谈", MissionManager.RegexMissionString(1));                       // #FROLEP07: scene NPC 2's name
         Assert.Equal("击杀野狼([53c7ff]2/5[-])", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(101)));
-        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
         Data.AttrData.CombatValue = 999999;
         Assert.Equal("采集草药(0/2)[FF5D6B]战力达到100万[-]", MissionManager.RegexMissionString(3));   // #C100#CEND: red below 1000000
         Data.AttrData.CombatValue = 1000000;
         Assert.Equal("采集草药(0/2)[5FFFB9]战力达到100万[-]", MissionManager.RegexMissionString(3));
-        Deliver(new GC_MissionState { MissionId = 3, State = (int)EMission_State.E_STATE_FINISH });
+        TestServer.Deliver(new GC_MissionState { MissionId = 3, State = (int)EMission_State.E_STATE_FINISH });
         Assert.StartsWith("[5FFFB9]采集草药([53c7ff]1/2[-])", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(3)));  // finished: param 0 reads 1
         Assert.Equal("采集草药([-])", MissionManager.RegexStringWithoutColor(MissionManager.RegexStringClearParam("采集草药([53c7ff]1/2[-])")));
         Assert.Equal("击杀野狼(2/5)", Missions.GetChatMissionFollowFormatTxt(101).Replace("[53c7ff]", "").Replace("[-]", ""));
@@ -262,19 +249,19 @@ public class MissionTests : IDisposable
         Assert.Equal("[f5de98][主线]初入村庄[-]", Label(stage, 1, "Title"));
         Assert.Equal("[ffffff][日常]日常任务[-]", Label(stage, 101, "Title"));
         Assert.Equal("击杀野狼([53c7ff]2/5[-])", Label(stage, 101, "Text"));
-        Deliver(new GC_MissionParam { MissionId = 101, Index = 3, Value = 4 });
+        TestServer.Deliver(new GC_MissionParam { MissionId = 101, Index = 3, Value = 4 });
         Frames(0.1f);
         Assert.Equal("击杀野狼([53c7ff]4/5[-])", Label(stage, 101, "Text"));
 
-        Deliver(new GC_MissionState { MissionId = 101, State = (int)EMission_State.E_STATE_ACCEPTED });
+        TestServer.Deliver(new GC_MissionState { MissionId = 101, State = (int)EMission_State.E_STATE_ACCEPTED });
         Missions.Missions.SetMissionParam(101, (int)EMission_Param_Index.EMPI_MissionType, (int)EMission_Round_Type.EMRT_RoundEnd);
         Missions.Missions.SetMissionState(101, (int)EMission_State.E_STATE_FINISH);
         Assert.Equal("[5FFFB9]探索完成，领取本轮奖励", Missions.GetMissionFollowFormatTxt(Missions.GetMissionUnit(101)));
 
-        Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 130) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 130) });
         Missions.SetRichangDirty();                                   // the main line waits on a level: the daily hint
         Assert.Equal((int)EStringTable.EST_RICHANG_MISSSION_HINT, Missions.GetMissionUnit(101).CommonTipStrId);
-        Deliver(new GC_MissionDel { MissionId = 4 });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 4 });
         Missions.SetMainMissionDirty();                               // a main mission not waiting: the unlocked hint
         Assert.Equal((int)EStringTable.EST_UNLOCK_MAIN_MISSION_HINT, Missions.GetMissionUnit(1).CommonTipStrId);
         Frames(0.1f);
@@ -424,19 +411,19 @@ public class MissionTests : IDisposable
     public void J4_AfterAcceptTheTrackerRefreshesGroupPointsShowAndThePlayerWalksOn()
     {
         Sync(Unit(2, EMission_State.E_STATE_FINISH));
-        Deliver(new GC_MissionDel { MissionId = 2 });
-        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 2 });
+        TestServer.Deliver(new GC_MissionCommit { MissionId = 2, Committed = true });
         m_Events.Clear();
-        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2) });
         Assert.Contains("Event_UpdateMissionShortcut", m_Events);
         Assert.NotNull(GameObject.Find("GroupPoint_3001_1"));
         Assert.Contains(new KeyValuePair<Games.GlobeDefine.GameDefine_Globe.EGuideActiveType, int>(Games.GlobeDefine.GameDefine_Globe.EGuideActiveType.GuideActive_AcceptMission, 3), Game.GuideManager.LimitChanges);
         Assert.True(m_Player.IsMoving);                               // on to the herbs
         Walk();
         Assert.True(Vector3.Distance(m_Player.transform.position, new Vector3(30, 0, 45)) < 1f);   // the collect arrival walked on to a herb
-        Deliver(new GC_MissionAdd { Mission = Unit(77, EMission_State.E_STATE_ACCEPTED) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(77, EMission_State.E_STATE_ACCEPTED) });
         Assert.Equal(14f, CameraLogic.Instance.Distance);
-        Deliver(new GC_MissionAdd { Mission = Unit(78, EMission_State.E_STATE_ACCEPTED) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(78, EMission_State.E_STATE_ACCEPTED) });
         Assert.Equal(CameraLogic.Instance.MarkedDistance, CameraLogic.Instance.Distance);
     }
 
@@ -444,13 +431,13 @@ public class MissionTests : IDisposable
     public void J5_AfterSubmitTheNextMissionsDialogOpensAndFunctionTipsForMissions74And104()
     {
         Sync(Unit(2, EMission_State.E_STATE_FINISH));
-        Deliver(new GC_MissionDel { MissionId = 2 });
-        Deliver(new GC_MissionCommit { MissionId = 2, Committed = true, ShowDialogue = true });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 2 });
+        TestServer.Deliver(new GC_MissionCommit { MissionId = 2, Committed = true, ShowDialogue = true });
         Assert.Equal(new[] { "[接受] 采集草药" }, DialogOptions());  // the smith hands out mission 3
         Assert.Equal(new[] { 2 }, Game.GuideManager.LimitChanges.Where(l => l.Key == Games.GlobeDefine.GameDefine_Globe.EGuideActiveType.GuideActive_CompleteMission).Select(l => l.Value));
-        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_FINISH) });
-        Deliver(new GC_MissionDel { MissionId = 3 });
-        Deliver(new GC_MissionCommit { MissionId = 3, Committed = true, ShowDialogue = true });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_FINISH) });
+        TestServer.Deliver(new GC_MissionDel { MissionId = 3 });
+        TestServer.Deliver(new GC_MissionCommit { MissionId = 3, Committed = true, ShowDialogue = true });
         GameObject done = UIManager.GetUIByUIInfo(UIInfo.MissionComplete);              // mission 3 has the complete screen
         Assert.Equal("采集草药", done.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal("经验x3000 绑定银两x1000 烈焰之魂x1", done.transform.Find("Reward").GetComponent<UILabel>().text);
@@ -485,10 +472,10 @@ public class MissionTests : IDisposable
         Sync(Unit(2, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 3), Unit(3, EMission_State.E_STATE_ACCEPTED, 0, 0, 0, 0, 0, 2));
         List<string> tips = new List<string>();
         CEventManager.Instance.RegisterEvent<ESpecialMessageTipType, string>(EEventType.Event_ShowSpecialTipItem, (t, text) => tips.Add(text));
-        Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 1 });
+        TestServer.Deliver(new GC_MissionParam { MissionId = 2, Index = (int)EMission_Param_Index.EMPI_CurProcess, Value = 1 });
         Assert.Equal(new[] { "击杀野狼(1/3)" }, tips);
         Game.GroupPointsManager.ActiveMissionGroupPoint(3);
-        Deliver(new GC_MissionParam { MissionId = 3, Index = (int)EMission_Param_Index.EMPI_CompleteFlag, Value = (int)EMission_Complete_State.EMCS_COMPLETE });
+        TestServer.Deliver(new GC_MissionParam { MissionId = 3, Index = (int)EMission_Param_Index.EMPI_CompleteFlag, Value = (int)EMission_Complete_State.EMCS_COMPLETE });
         Assert.True(m_Player.IsAutoCombat);
         Assert.Null(GameObject.Find("GroupPoint_3001_1"));
     }
@@ -502,13 +489,13 @@ public class MissionTests : IDisposable
         Assert.Equal(36f, Game.AutoSearch.CurPoint.PosX);
         Assert.Equal(-1, Missions.OnMissionPathSearch(Missions.GetMissionUnit(101)));      // a kill: the wolves, to fight
         Assert.Equal(new[] { 2001 }, Game.AutoSearch.CurPoint.MonsterIds);
-        Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(3, EMission_State.E_STATE_ACCEPTED) });
         Missions.OnMissionPathSearch(Missions.GetMissionUnit(3));                            // a collect: the herbs
         Assert.Equal(45f, Game.AutoSearch.CurPoint.PosZ);
         Missions.Missions.SetMissionState(3, (int)EMission_State.E_STATE_FINISH);
         Missions.OnMissionPathSearch(Missions.GetMissionUnit(3));                            // finished: the submit NPC
         Assert.Equal(24f, Game.AutoSearch.CurPoint.PosX);
-        Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED) });
+        TestServer.Deliver(new GC_MissionAdd { Mission = Unit(4, EMission_State.E_STATE_ACCEPTED) });
         Missions.LastMissionItemPos = Vector3.one;
         Missions.OnMissionAcceptedClick(Missions.GetMissionUnit(4));                          // a level: the chat links of the missions that give exp
         Assert.True(Logged("UIManager: no UI " + UIInfo.ChatViewUI));
@@ -534,7 +521,7 @@ public class MissionTests : IDisposable
         Missions.OnMissionPathSearch(Missions.GetMissionUnit(2));
         Walk(6f);
         Assert.True(m_Player.IsAutoCombat);                           // at the wolves: fight
-        Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
+        TestServer.Deliver(new GC_MissionState { MissionId = 2, State = (int)EMission_State.E_STATE_FINISH });
         Walk(6f);
         Assert.Equal(1002, m_Player.SelectTarget.BaseAttr.RoleBaseID);
         Assert.Equal(new[] { "[完成] 清剿野狼" }, DialogOptions());
@@ -592,17 +579,10 @@ public class MissionPlayerTests
         File.WriteAllText(players, "{ \"tester\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120, \"CreatePlayerId\": 1 } ] } }");
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, players, log);
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        string output = PlayerProcess.Run("--platform editor --cdn " + cdn + " --data " + PlayerProcess.NewDir(), "wait 2\n"
-            + "input \"UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/AccountInput\" tester\n"
+        string output = TestServer.Play(server, "--platform editor", "input \"UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/AccountInput\" tester\n"
             + "click UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\ndump " + Tracker.TrimEnd('/') + "\n"
             + "click " + Tracker + "Mission_1\nwait 3\ndump " + Dialog.TrimEnd('/') + "\nclick " + Dialog + "Options/Option0\nwait 4\n"
-            + "dump " + Dialog.TrimEnd('/') + "\nclick " + Dialog + "Options/Option0\nwait 2\ndump " + Dialog.TrimEnd('/') + "\nquit\n");
+            + "dump " + Dialog.TrimEnd('/') + "\nclick " + Dialog + "Options/Option0\nwait 2\ndump " + Dialog.TrimEnd('/') + "\n");
         server.Stop();
         string served;
         lock (log) served = log.ToString();

@@ -26,12 +26,7 @@ public class NetworkTests
         StringWriter log = new StringWriter();
         GameServerHost server = GameServerHost.Start(0, null, log);
         NetworkSystem.Register(typeof(NetworkTests).Assembly);
-        NetworkSystem net = NetworkSystem.Instance;
-        net.Init();
-        bool? connected = null;
-        net.Connect("127.0.0.1", server.Port, ok => connected = ok);
-        TestServer.Until(() => { net.Tick(); return connected != null; });
-        Assert.True(connected);
+        NetworkSystem net = TestServer.Connect(server);
 
         net.SendMessage(new CG_SynchronizeInformation { ClientVersion = "1.0.2.7", ModelInformation = "Pixel", DeviceInformation = "Phone" });
         TestServer.Until(() => { lock (log) return log.ToString().Contains("recv CG_SynchronizeInformation"); });

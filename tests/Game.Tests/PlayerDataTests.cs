@@ -46,26 +46,16 @@ public class PlayerDataTests : IDisposable
     {
         GC_XingYuData_Ret xingYu;
         GC_SyncPlayerState state = GameServerHost.LoadPlayerState(out xingYu);
-        Deliver(state);
-        Deliver(xingYu);
+        TestServer.Deliver(state);
+        TestServer.Deliver(xingYu);
         return Data;
-    }
-
-    private static void Deliver(object packet)
-    {
-        object received = NetworkSystem.Decode(new BinaryReader(new MemoryStream(NetworkSystem.Encode(packet))));
-        packet.GetType().Assembly.GetType(packet.GetType().FullName + "Handler").GetMethod("Execute").Invoke(null, new[] { received });
     }
 
     /// <summary>A connection to the server stand-in, which has sent the player's state (as at enter game).</summary>
     private PlayerData Connect()
     {
         m_Server = GameServerHost.Start(0, null, m_ServerLog);
-        NetworkSystem net = NetworkSystem.Instance;
-        net.Init();
-        bool? connected = null;
-        net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
-        TestServer.Until(() => { net.Tick(); return connected != null; });
+        NetworkSystem net = TestServer.Connect(m_Server);
         TestServer.Until(() => { lock (m_ServerLog) return m_ServerLog.ToString().Contains("connected"); });
         m_Server.SendPlayerStateToAll();
         TestServer.Until(() => { net.Tick(); return GameManager.gameManager.XingYuRacingManager.GroupId == 1; });

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Games.LogicObj;
-using Newtonsoft.Json.Linq;
 using Shark;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -214,20 +212,7 @@ public class RechargeTests : IDisposable
     {
         ScriptedServerLog serverLog = new ScriptedServerLog();
         serverLog.Triggers["send GC_SyncRedPointData"] = paid;
-        GameServerHost server = GameServerHost.Start(0, null, serverLog);
-        serverLog.Server = server;
-        server.Players["redpay"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1010, Name = "充值", CreatePlayerId = 1, Level = 30 } } });
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        string output = PlayerProcess.Run("--platform android --account redpay --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\n" + commands + "quit\n");
-        server.Stop();
-        lock (serverLog) log = serverLog.ToString();
-        return output;
+        return serverLog.PlayInTheGame("redpay", "充值", 1010, "wait 1\n" + commands, out log);
     }
 
     [Fact]

@@ -166,16 +166,8 @@ public class RedPointWeatherTests : IDisposable
     /// <summary>Connected to the server stand-in as account "acc", whose role enters the game.</summary>
     private NetworkSystem Enter()
     {
-        string players = TestServer.PlayersWithOneRole();
-        m_Server = GameServerHost.Start(0, players, m_ServerLog);
-        NetworkSystem net = NetworkSystem.Instance;
-        net.Init();
-        bool? connected = null;
-        net.Connect("127.0.0.1", m_Server.Port, ok => connected = ok);
-        TestServer.Until(() => { net.Tick(); return connected != null; });
-        net.SendMessage(new CG_Login { Account = "acc" });
-        net.SendMessage(new CG_EnterGame { Guid = 1001 });
-        return net;
+        m_Server = TestServer.Enter(m_ServerLog);
+        return NetworkSystem.Instance;
     }
 
     [Fact]
@@ -311,16 +303,8 @@ public class RedPointWeatherTests : IDisposable
         GameServerHost.MissionsFile = file;
         try
         {
-            m_Server = GameServerHost.Start(0, null, m_ServerLog);
-            m_Server.Players["weather"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1011, Name = "天气", CreatePlayerId = 1, Level = 30 } } });
-            string cdn = PlayerProcess.CopyCdn();
-            foreach (string tree in new[] { "dev", "multi" })
-            {
-                string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-                File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + m_Server.Port));
-            }
-            string output = PlayerProcess.Run("--platform android --account weather --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-                "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\ndump\nquit\n");
+            string log;
+            string output = new ScriptedServerLog().PlayInTheGame("weather", "天气", 1011, "wait 1\ndump\n", out log);
             Assert.Contains("lighting: keywords WEATHER_ON", output);
             Assert.Contains("  _Factor = 1\n", output);
             Assert.Contains("  _SecondFinalPower = 0.9\n", output);
