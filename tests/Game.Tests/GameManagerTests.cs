@@ -1,11 +1,14 @@
+using System;
 using Xunit;
 
 /// <summary>
 /// GameManager as UnityInvoke builds it, run from the player: one short test a job.
 /// </summary>
-public class GameManagerTests
+public class GameManagerTests : IDisposable
 {
     private const string Box = "UI Root/MessageUIRoot/MessageBoxUI";
+
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     [Fact]
     public void BackKeyOpensTheExitBoxCancelClosesItOkQuits()

@@ -8,11 +8,13 @@ using Xunit;
 /// The login screen, the server list, the notice, create role and enter game, played from the player
 /// against the server stand-in on a port the test picks (written into a copy of the CDN's server lists).
 /// </summary>
-public class LoginTests
+public class LoginTests : System.IDisposable
 {
     private const string Login = "UI Root/BaseUIRoot/LoginUI/";
     private const string Panel = Login + "LoginMount/AfterLoginPanel/";
     private const string Create = "UI Root/BaseUIRoot/CreateRoleUI/";
+
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     private static string EnterAs(string account)
     {

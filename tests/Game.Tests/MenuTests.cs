@@ -5,13 +5,15 @@ using Xunit;
 /// The main screen's menus, played from the player against the server stand-in: the
 /// top-left and top-right game menus, the activity bar and its gates, folding, drop-down groups.
 /// </summary>
-public class MenuTests
+public class MenuTests : IDisposable
 {
     private const string Main = "UI Root/BaseUIRoot/NewMainUIControl/";
     private const string Left = Main + "TopLeft/Tween/TopLeftMenu/GameMenu/";
     private const string Right = Main + "TopRight/Tween/TopRightMenu/GameMenu/";
     private const string Bar = Main + "TopRight/Tween/TopRightMenu/ActivityMenu/";
     private const string Change = "click " + Left + "Role\nwait 3\n";
+
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     /// <summary>
     /// Enters with a role, runs the commands (after "before" changed the server's configuration,

@@ -48,6 +48,7 @@ public class MissionTests : IDisposable
     {
         NetworkSystem.Instance.Reset(true);
         if (m_Server != null) m_Server.Stop();
+        PlayerProcess.RemoveDirs();
     }
 
     private static GameManager Game { get { return GameManager.gameManager; } }
@@ -567,10 +568,12 @@ public class MissionTests : IDisposable
 }
 
 /// <summary>The mission flow played from the player against the server stand-in.</summary>
-public class MissionPlayerTests
+public class MissionPlayerTests : IDisposable
 {
     private const string Tracker = "UI Root/BaseUIRoot/NewMainUIControl/Left/Tween/MissionShortCut/Grid/";
     private const string Dialog = "UI Root/PopUIRoot/NpcDialogUI/";
+
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     [Fact]
     public void ClickTheFirstMainMissionWalksToTheNpcAcceptsSubmitsAndTheNextFollows()

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
 /// <summary>
 /// Runs the player as its own process (each start gets fresh engine and game statics) with a
-/// command script, and gives back everything it printed.
+/// command script, and gives back everything it printed. The temporary folders it makes are removed
+/// by RemoveDirs, which the tests that make them call when done.
 /// </summary>
 public static class PlayerProcess
 {
@@ -21,11 +23,23 @@ public static class PlayerProcess
 
     public static string Cdn { get { return Path.Combine(RepoRoot, "stubs", "cdn"); } }
 
+    private static readonly List<string> s_Dirs = new List<string>();
+
     public static string NewDir()
     {
         string dir = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        lock (s_Dirs) s_Dirs.Add(dir);
         return dir;
+    }
+
+    public static void RemoveDirs()
+    {
+        lock (s_Dirs)
+        {
+            foreach (string dir in s_Dirs) if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            s_Dirs.Clear();
+        }
     }
 
     /// <summary>

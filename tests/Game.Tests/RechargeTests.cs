@@ -30,7 +30,7 @@ public class RechargeTests : IDisposable
         PaySdk.Orders.Clear();
     }
 
-    public void Dispose() { }
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     private static MissionContainer Missions { get { return GameManager.gameManager.MissionManager.Missions; } }
     private static GameObject Find(string path) { return GameObject.Find(path); }

@@ -44,6 +44,7 @@ public class RedPointWeatherTests : IDisposable
         PlayerPreferenceData.ShutWeatherMgr = false;
         NetworkSystem.Instance.Reset(true);
         if (m_Server != null) m_Server.Stop();
+        PlayerProcess.RemoveDirs();
     }
 
     private void OnBottomMenu() { m_BottomMenuEvents++; }

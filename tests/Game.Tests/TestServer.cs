@@ -24,7 +24,7 @@ public static class TestServer
     /// <summary>Account "acc" with role 1001, level 120.</summary>
     public static string PlayersWithOneRole()
     {
-        string players = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+        string players = Path.Combine(PlayerProcess.NewDir(), "players.json");
         File.WriteAllText(players, "{ \"acc\": { \"roles\": [ { \"Guid\": 1001, \"Name\": \"英雄\", \"Level\": 120 } ] } }");
         return players;
     }
