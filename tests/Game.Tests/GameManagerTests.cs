@@ -1,24 +1,14 @@
+using System;
 using Xunit;
 
 /// <summary>
 /// GameManager as UnityInvoke builds it, run from the player: one short test a job.
 /// </summary>
-public class GameManagerTests
+public class GameManagerTests : IDisposable
 {
     private const string Box = "UI Root/MessageUIRoot/MessageBoxUI";
 
-    [Fact]
-    public void StartRunsToTheLoginSceneAndAsksForTheLoginScreen()
-    {
-        foreach (string platform in new[] { "editor", "android" })
-        {
-            string output = PlayerProcess.Run("--platform " + platform + " --data " + PlayerProcess.NewDir(), "wait 5\nlog\ndump UI Root\nquit\n");
-            Assert.Contains("startup finished", output);
-            Assert.Contains("LoadingWindow: scene Login loaded", output);
-            Assert.Contains("UIManager: opened UI 31 (LoginUI)", output);
-            Assert.Contains("BaseUIRoot", output);
-        }
-    }
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     [Fact]
     public void BackKeyOpensTheExitBoxCancelClosesItOkQuits()

@@ -1,19 +1,19 @@
 using System;
-using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
-/// The main screen's menus (issue 9), played from the player against the server stand-in: the
+/// The main screen's menus, played from the player against the server stand-in: the
 /// top-left and top-right game menus, the activity bar and its gates, folding, drop-down groups.
 /// </summary>
-public class MenuTests
+public class MenuTests : IDisposable
 {
     private const string Main = "UI Root/BaseUIRoot/NewMainUIControl/";
     private const string Left = Main + "TopLeft/Tween/TopLeftMenu/GameMenu/";
     private const string Right = Main + "TopRight/Tween/TopRightMenu/GameMenu/";
     private const string Bar = Main + "TopRight/Tween/TopRightMenu/ActivityMenu/";
     private const string Change = "click " + Left + "Role\nwait 3\n";
+
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     /// <summary>
     /// Enters with a role, runs the commands (after "before" changed the server's configuration,
@@ -23,23 +23,9 @@ public class MenuTests
     private static string Play(string commands, out string log, string[] before = null, string[] during = null, string[] entered = null)
     {
         ScriptedServerLog serverLog = new ScriptedServerLog();
-        GameServerHost server = GameServerHost.Start(0, null, serverLog);
-        serverLog.Server = server;
         serverLog.Triggers["recv CG_CancelNewIcon_Ask"] = during ?? new string[0];
         if (entered != null) serverLog.Triggers["send GC_ServerConfig"] = entered;
-        foreach (string c in before ?? new string[0]) server.CommandMenus(c);
-        server.Players["menus"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1009, Name = "菜单", CreatePlayerId = 1, Level = 30 } } });
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        string output = PlayerProcess.Run("--platform android --account menus --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 2\n" + commands + "quit\n");
-        server.Stop();
-        lock (serverLog) log = serverLog.ToString();
-        return output;
+        return serverLog.PlayInTheGame("menus", "菜单", 1009, commands, out log, before ?? new string[0]);
     }
 
     [Fact]
@@ -68,7 +54,7 @@ public class MenuTests
         string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
             null, new[] { "cfg YunGouStartTime -1h", "cfg JuBaoPenEndTime -1m" });
         string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
-        // Open windows: pet-exp critical, merged-server exp (the slip at :1153), treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
+        // Open windows: pet-exp critical, merged-server exp, treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
         Assert.Contains("Activity1001", dumps[1]);
         Assert.Contains("Activity1013", dumps[1]);
         Assert.Contains("Activity2400", dumps[1]);

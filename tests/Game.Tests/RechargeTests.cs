@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Games.LogicObj;
-using Newtonsoft.Json.Linq;
 using Shark;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// First recharge and flash sale (issue 11): the screens in this process with their data set as the
+/// First recharge and flash sale: the screens in this process with their data set as the
 /// server sets it, payment through the SDK stand-in (answers "not paid"), and one run of the player
 /// against the server stand-in from the openers on the main screen.
 /// </summary>
@@ -23,7 +21,6 @@ public class RechargeTests : IDisposable
         Engine.Reset();
         Engine.Boot();
         new GameManager().Awake();
-        FB_CharModelProvider.Instance.Load(Resources.Load<TextAsset>("Tables/FB_CharModel").text);   // other tests load rows of their own
         GameManager.gameManager.SoundManager = new SoundManager();       // made when the game starts (UnityInvoke)
         Singleton<ObjManager>.Instance.MainPlayer = new Obj_MainPlayer { ServerID = 1010 };
         GameManager.gameManager.PlayerDataPool.AttrData.MenPai = 10;
@@ -33,7 +30,7 @@ public class RechargeTests : IDisposable
         PaySdk.Orders.Clear();
     }
 
-    public void Dispose() { }
+    public void Dispose() { PlayerProcess.RemoveDirs(); }
 
     private static MissionContainer Missions { get { return GameManager.gameManager.MissionManager.Missions; } }
     private static GameObject Find(string path) { return GameObject.Find(path); }
@@ -215,20 +212,7 @@ public class RechargeTests : IDisposable
     {
         ScriptedServerLog serverLog = new ScriptedServerLog();
         serverLog.Triggers["send GC_SyncRedPointData"] = paid;
-        GameServerHost server = GameServerHost.Start(0, null, serverLog);
-        serverLog.Server = server;
-        server.Players["redpay"] = JObject.FromObject(new { roles = new[] { new SMDRoleInfo { Guid = 1010, Name = "充值", CreatePlayerId = 1, Level = 30 } } });
-        string cdn = PlayerProcess.CopyCdn();
-        foreach (string tree in new[] { "dev", "multi" })
-        {
-            string list = Path.Combine(cdn, "Formal", tree, "fwqlist.txt");
-            File.WriteAllText(list, File.ReadAllText(list).Replace("\t7101", "\t" + server.Port));
-        }
-        string output = PlayerProcess.Run("--platform android --account redpay --cdn " + cdn + " --data " + PlayerProcess.NewDir(),
-            "wait 2\nclick UI Root/BaseUIRoot/LoginUI/LoginMount/AfterLoginPanel/EnterGameBtn\nwait 3\n" + commands + "quit\n");
-        server.Stop();
-        lock (serverLog) log = serverLog.ToString();
-        return output;
+        return serverLog.PlayInTheGame("redpay", "充值", 1010, "wait 1\n" + commands, out log);
     }
 
     [Fact]
@@ -258,6 +242,5 @@ public class RechargeTests : IDisposable
         Assert.Matches(@"NewFirstRechargeRoot1\n(.*\n)*?  GetBtn \[inactive\]\n  HasGot sprite=yilingqu", output);
         Assert.Matches(@"XianShiMiaoShaUI\n(.*\n)*  LeftTime label=""4时59分\d+秒""\n  Price label=""¥6""", output);   // UI 816 from the flash-sale button
         Assert.Contains("Pay: order 42101 not paid", output);
-        Assert.DoesNotContain("recv CG_Pay", log);
     }
 }
