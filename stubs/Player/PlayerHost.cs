@@ -40,8 +40,6 @@ public class PlayerHost
 {
     public readonly TextWriter Out;
     public GameObject Root { get; private set; }
-    /// <summary>The data folder made for this start when no --data is given (removed by Run's end).</summary>
-    public string TemporaryData { get; private set; }
     public PlayerHost(TextWriter output = null) { Out = output ?? Console.Out; }
 
     /// <summary>Sets the engine up for the options, creates the root object and adds the game's start component.</summary>
@@ -59,8 +57,8 @@ public class PlayerHost
         };
         s.isDebugBuild = s.isEditor;
         s.version = o.version;
-        TemporaryData = o.data == null ? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N").Substring(0, 8)) : null;
-        var data = Path.GetFullPath(o.data ?? TemporaryData);
+        var data = Path.GetFullPath(o.data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N").Substring(0, 8)));
+        if (o.data == null) Engine.RemoveAtExit(data);
         s.persistentDataPath = Path.Combine(data, "persistent");
         s.temporaryCachePath = Path.Combine(data, "cache");
         s.dataPath = Path.Combine(data, "Data");
@@ -108,7 +106,6 @@ public class PlayerHost
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
             if (!Execute(line)) break;
         if (!Engine.QuitRequested) Application.Quit();
-        if (TemporaryData != null && Directory.Exists(TemporaryData)) Directory.Delete(TemporaryData, true);
     }
 
     /// <summary>Runs one command (at least one frame). Returns false after quit.</summary>

@@ -58,6 +58,7 @@ namespace UnityEngine.StandIn
         {
             var s = Settings;
             var tmp = Path.Combine(Path.GetTempPath(), "standin-" + Environment.ProcessId);
+            if (s.persistentDataPath == null && !Directory.Exists(tmp)) RemoveAtExit(tmp);
             s.persistentDataPath ??= Path.Combine(tmp, "persistent");
             s.temporaryCachePath ??= Path.Combine(tmp, "cache");
             s.dataPath ??= Path.Combine(tmp, "Data");
@@ -65,6 +66,12 @@ namespace UnityEngine.StandIn
             foreach (var d in new[] { s.persistentDataPath, s.temporaryCachePath }) Directory.CreateDirectory(d);
             Screen.width = s.screenWidth; Screen.height = s.screenHeight;
             PlayerPrefs.Load(s.playerPrefsFile);
+        }
+
+        /// <summary>A temporary folder made for this process: removed when the process ends.</summary>
+        public static void RemoveAtExit(string dir)
+        {
+            AppDomain.CurrentDomain.ProcessExit += (o, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
         }
 
         /// <summary>Fresh state for tests: destroys every object, clears time, prefs, logs, input, caches.</summary>
