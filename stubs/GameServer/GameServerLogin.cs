@@ -41,8 +41,11 @@ public partial class GameServerHost
                 case CG_EnterGame enter:
                     if (!m_Accounts.TryGetValue(client, out account)) return true;
                     SMDRoleInfo entered = Roles(account).FirstOrDefault(r => r.Guid == enter.Guid);
-                    if (entered != null) Send(client, new GC_EnterGame { Role = entered, SceneId = START_SCENE, PosX = START_X, PosZ = START_Z });
-                    if (entered != null) Send(client, ServerTime());
+                    if (entered != null)
+                    {
+                        Send(client, new GC_EnterGame { Role = entered, SceneId = START_SCENE, PosX = START_X, PosZ = START_Z });
+                        Send(client, ServerTime());
+                    }
                     return true;
             }
         }
