@@ -431,7 +431,7 @@ public class WeatherManager
 
     /// <summary>
     /// Runs across frames on the shared coroutine runner. The factor rises linearly from 0 for
-    /// m_ChageTime2 seconds.
+    /// m_ChageTime2 seconds and ends at 1.
     /// </summary>
     private IEnumerator DayToNight(FB_SceneClass nSceneData)
     {
@@ -443,6 +443,7 @@ public class WeatherManager
             time += Time.deltaTime;
             yield return null;
         }
+        SetWeatherValue(1, m_CurSceneData);
     }
     #endregion
     #region MOV
@@ -488,12 +489,14 @@ public class WeatherManager
 
     /// <summary>
     /// Also reached automatically once the timeline passes m_MovMaintainFinalTime, leaving the
-    /// final factor applied.
+    /// final factor applied until the timed cycle, when it runs, pushes its own.
     /// </summary>
     private void MovFinal()
     {
         m_bIsMov = false;
         m_MovCurTime = 0;
+        // Clearing the cached factor makes the next FixedUpdate push the timed cycle's value again.
+        m_CurLightmapFactor = -1;
         SetWeatherValue(m_MovFinalFactorValue, m_CurSceneData);
     }
 

@@ -209,6 +209,10 @@ public class XingYuRacingManager
     /// </summary>
     public Dictionary<int, SMDStarCraftStarUnit> GetStarDataDic() {
         Dictionary<int, SMDStarCraftStarUnit> dic = new Dictionary<int, SMDStarCraftStarUnit>();
+        if (StarData == null)
+        {
+            return dic;
+        }
         for (int i = 0; i < StarData.Count; i++)
         {
             if (!dic.ContainsKey(StarData[i].StarID))
@@ -226,6 +230,10 @@ public class XingYuRacingManager
     public Dictionary<int, SMDStarCraftStarStatus> GetStarCraftUserRewardDic() {
 
         Dictionary<int, SMDStarCraftStarStatus> dic = new Dictionary<int, SMDStarCraftStarStatus>();
+        if (StarCraftUserReward == null)
+        {
+            return dic;
+        }
         for (int i = 0; i < StarCraftUserReward.StarStatus.Count; i++)
         {
             if (!dic.ContainsKey(StarCraftUserReward.StarStatus[i].StarID))
@@ -341,6 +349,10 @@ public class XingYuRacingManager
         List<SMDStarCraftMissionData> results = new List<SMDStarCraftMissionData>();
 
         FB_XingYuTicketMission missionList;
+        if (sMDStarCraftMissionDatas == null)
+        {
+            return results;
+        }
         for (int i = 0; i < sMDStarCraftMissionDatas.Count; i++)
         {
             missionList = FB_XingYuTicketMissionProvider.Instance.GetDataById(sMDStarCraftMissionDatas[i].StarCraftMissionId);

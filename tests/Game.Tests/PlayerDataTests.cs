@@ -426,8 +426,12 @@ public class PlayerDataTests : IDisposable
     [Fact]
     public void StarRacingStarsMissionDotAndOpenCheck()
     {
-        Arrive();
         XingYuRacingManager x = GameManager.gameManager.XingYuRacingManager;
+        Assert.Empty(x.GetCurTaskByType(2));                             // before the data: no missions, no rewards
+        Assert.Empty(x.GetStarCraftUserRewardDic());
+        x.SetXingYuData(new GC_XingYuData_Ret { StarData = null });
+        Assert.Empty(x.GetStarDataDic());
+        Arrive();
         Assert.Equal(new[] { 1, 2 }, x.StarData.Where(s => s.RewardStatus > 0).Select(s => s.StarID));
         Assert.Equal(1, x.GetSuccessStarNumByType(XingYuRacingManager.StarType.InitialStar));
         Assert.Equal(1, x.GetSuccessStarNumByType(XingYuRacingManager.StarType.level1));

@@ -291,6 +291,12 @@ public class RedPointWeatherTests : IDisposable
         Assert.InRange(Shader.GetGlobalFloat("_Factor"), 0.45f, 0.55f);
         for (int i = 0; i < 240; i++) { Engine.RunFrame(); Weather.FixedUpdate(); }    // past 16 s: ended
         Assert.Equal(0f, Shader.GetGlobalFloat("_Factor"));
+        SetCycleSecond(500);                                                         // a cutscene at night
+        Weather.FixedUpdate();
+        CEventManager.Instance.FireEvent(EEventType.Event_SpecialBeginWeatherToMOV);
+        CEventManager.Instance.FireEvent(EEventType.Event_SpecialFinalWeatherToMOV);
+        Weather.FixedUpdate();
+        Assert.Equal(1f, Shader.GetGlobalFloat("_Factor"));                          // the cycle's night again
     }
 
     [Fact]
