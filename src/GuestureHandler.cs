@@ -51,6 +51,7 @@ public class GuestureHandler : MonoBehaviour
     }
 
     private bool pinching = false;
+    private Coroutine pinchOverCoroutine = null;
 
     public bool Dragging
     {
@@ -150,6 +151,9 @@ public class GuestureHandler : MonoBehaviour
             // zooming with the other can't run together.
             if (JoyStickLogic.Instance().IsOnDragMove)
                 return;
+            // A new pinch within the last one's 0.5 s tail keeps that tail from ending it.
+            if (pinchOverCoroutine != null)
+                StopCoroutine(pinchOverCoroutine);
             Pinching = true;
             if (CameraLogic.Instance != null)
                 CameraLogic.Instance.IsCanCheckAutoSkipCollission = false;
@@ -179,7 +183,7 @@ public class GuestureHandler : MonoBehaviour
             {
                 // Pinching stays true for another 0.5 s, so the mouse-up that closes the pinch
                 // gesture is not taken as a screen click.
-                StartCoroutine(delayPinchOver());
+                pinchOverCoroutine = StartCoroutine(delayPinchOver());
             }
         }  
     }
@@ -245,8 +249,9 @@ public class GuestureHandler : MonoBehaviour
                 UIWidget se = hits[i].collider.gameObject.GetComponent<UIWidget>();
                 if (Common.Gesture.GfxUtils.IsHitVisibal(hits[i].point, hits[i].collider.gameObject))
                 {
-                    // The flag is cleared only by the next CommonMouseUp that gets past its
-                    // earlier checks. Until then, the next release is swallowed as a UI click.
+                    // The flag is cleared by the next release that CommonMouseUp gets past its
+                    // earlier checks, or that ends a joystick drag. Until then, the next release
+                    // is swallowed as a UI click.
                     m_isClickOnUILayer = true;
                     return;
                 }
@@ -264,9 +269,14 @@ public class GuestureHandler : MonoBehaviour
     {
         if (GfxLogicBrige.Instance.MainPlayerDie)
             return;
-        // A release that ends a joystick drag is never passed on as a world click.
+        // A release that ends a joystick drag is never passed on as a world click, but it still
+        // uses up the UI hit its press recorded.
         if (JoyStickLogic.Instance().IsOnDragMove)
+        {
+            if (Input.GetMouseButtonUp(0))
+                m_isClickOnUILayer = false;
             return;
+        }
         if (Input.GetMouseButtonUp(0))
         {
             CommonMouseUp(Input.mousePosition);
@@ -286,8 +296,8 @@ public class GuestureHandler : MonoBehaviour
         }
 
         // Releases after a camera drag or during a pinch, including its 0.5 s tail, are not
-        // clicks. CameraLogic.Instance is read without a null check here.
-        if (CameraLogic.Instance.IsOnDragCamera == true)
+        // clicks.
+        if (CameraLogic.Instance != null && CameraLogic.Instance.IsOnDragCamera == true)
             return;
 
         if (instance.Pinching == true)

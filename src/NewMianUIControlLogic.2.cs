@@ -8,15 +8,12 @@ public partial class NewMianUIControlLogic  : ComponentBase
 
 	#region 主框架加载
 	/// <summary>
-	/// Loads the chat room panel under the left region. Unlike the other loaders, a null callback
-	/// skips the AddCallBackFunc check entirely, so every call without a callback starts a new
-	/// prefab load.
+	/// Loads the chat room panel under the left region. The callback, even when null, goes to
+	/// AddCallBackFunc first; a true result means the load is covered and no new load starts.
 	/// </summary>
 	public void _OpenChatRoom(LoadCallBack delfunc = null)
     {
-		 // Only a non-null callback can be queued here; when AddCallBackFunc accepts it, the load
-		 // is already handled and nothing else happens.
-		 if(delfunc != null && AddCallBackFunc((int)MainPanelEnum.ChatRoom, delfunc))
+		 if(AddCallBackFunc((int)MainPanelEnum.ChatRoom, delfunc))
 		 {
 			
 		 }

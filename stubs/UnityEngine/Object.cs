@@ -239,6 +239,8 @@ namespace UnityEngine
             return r == null ? null : Coroutines.Start(this, r);
         }
 
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
+
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);

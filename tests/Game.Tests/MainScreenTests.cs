@@ -132,6 +132,11 @@ public class MainScreenTests
         main._OpenSkillRoot(go => { skill = go; late++; });
         Assert.Equal(1, late);
         Assert.Equal("SkillRoot", skill.name);
+        GameObject chat = null;
+        main._OpenChatRoom();
+        main._OpenChatRoom(go => chat = go);
+        Assert.Same(GameObject.Find(Main + "/Left/Tween/ChatRoomRoot"), chat);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Dump(Main + "/Left"), "ChatRoomRoot"));
     }
 
     [Fact]
@@ -191,5 +196,24 @@ public class MainScreenTests
         Engine.RunFor(6f);
         Assert.True((Player - marker).magnitude < 0.01f);
         Assert.True((player - marker).magnitude > 1f);
+
+        // A pinch right after another zooms as far as the first.
+        float d0 = CameraLogic.Instance.Distance;
+        m_Game.Host.Execute("gesture pinch -60 0.3");
+        float d1 = CameraLogic.Instance.Distance;
+        m_Game.Host.Execute("gesture pinch -60 1");
+        Assert.Equal(d1 - d0, CameraLogic.Instance.Distance - d1, 0.01f);
+        Engine.RunFor(0.6f);
+
+        // A press on the joystick released while the keys drive it does not swallow the next click.
+        Engine.KeyDown(KeyCode.W);
+        m_Game.Host.Execute("touch down 180 180");
+        m_Game.Host.Execute("touch up 180 180");
+        Engine.KeyUp(KeyCode.W);
+        Engine.RunFor(0.5f);
+        m_Game.Host.Execute("gesture tap 640 450");
+        Engine.RunFor(0.2f);
+        Assert.NotEqual(marker, GameObject.Find("GameWorld/ClickEffect").transform.position);
+        Engine.RunFor(6f);
     }
 }
