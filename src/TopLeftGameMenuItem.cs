@@ -163,7 +163,7 @@ public class TopLeftGameMenuItem : ComponentBase
 
             if(!m_ShrinkBtn.activeSelf)
                 m_ShrinkBtn.SetActive(true);
-            m_ShrinkBtn.transform.eulerAngles = new Vector3(0, 0, 180);
+            m_ShrinkBtn.transform.eulerAngles = m_IsOpen ? m_OpenRotate : m_CloseRotate;
         }
         else
         {
@@ -514,7 +514,10 @@ public class TopLeftGameMenuItem : ComponentBase
         // The toggle hides its red dot while the menu is open; the dot is kept in
         // m_bShouSuoRedPoint and only appears once the menu collapses.
         if (m_Data.Type == (int) EMenumType.Type_Invalid && m_IsOpen)
+        {
+            m_bShouSuoRedPoint = true;
             return;
+        }
         if (!m_RedPoint.activeSelf)
         {
             m_bShouSuoRedPoint = true;
