@@ -1944,13 +1944,13 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         serverOpenDate = serverOpenDate.AddDays(tianshu);//7
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
 
-        TimeSpan ts = (serverOpenDate - curDate);
-        if (serverOpenDate >= curDate)
+        TimeSpan ts = (curDate - serverOpenDate);
+        if (curDate >= serverOpenDate)
         {
-            // The window starts one minute after the open date plus the current day-of-month in
-            // days. It lasts one day.
-            DateTime meiTEStart = serverOpenDate.AddDays((int)curDate.Day).AddMinutes(1);
-            DateTime meiteEnd = serverOpenDate.AddDays((int)curDate.Day + 1);
+            // From then on the window of each day starts one minute after that day's midnight and
+            // ends at the next midnight.
+            DateTime meiTEStart = serverOpenDate.AddDays(ts.Days).AddMinutes(1);
+            DateTime meiteEnd = serverOpenDate.AddDays(ts.Days + 1);
             if (curDate >= meiTEStart && curDate < meiteEnd)
             {
                 var data = FB_ActivityBaseProvider.Instance.GetDataById(2200);

@@ -60,6 +60,7 @@ public class MenuTests : IDisposable
         Assert.Contains("Activity2400", dumps[1]);
         Assert.Contains("Activity3310", dumps[1]);
         Assert.Contains("Activity2803", dumps[1]);   // group 23's open activity (ActivityTimeManager)
+        Assert.Contains("Activity2200", dumps[1]);   // the daily deal, each day from the server's eighth day
         Assert.DoesNotContain("Activity1002", dumps[1]);
         Assert.DoesNotContain("Activity1301", dumps[1]);
         // The server opened YunGou and closed the treasure bowl's window: the bar follows at once.
