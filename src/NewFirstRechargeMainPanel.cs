@@ -152,6 +152,9 @@ public class NewFirstRechargeMainPanel : PopUIControl
     void SwitchTab(int tabIndex)
     {
         m_rightTabs.SwitchTab(tabIndex);
+        // The chosen tier id is saved before its page Awakes, because NewFirstRechargePanel.GetTab
+        // reads it to decide which gift to show.
+        GameManager.gameManager.PlayerDataPool.NewFirstTabID = tabID + tabIndex;
 
         switch ((TabType)tabIndex)
         {
@@ -167,9 +170,5 @@ public class NewFirstRechargeMainPanel : PopUIControl
             default:
                 break;
         }
-        // The chosen tier id is saved before its page Awakes, because NewFirstRechargePanel.GetTab
-        // reads it to decide which gift to show.
-        GameManager.gameManager.PlayerDataPool.NewFirstTabID = tabID + tabIndex;
-
     }
 }
