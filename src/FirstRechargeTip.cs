@@ -97,12 +97,12 @@ public class FirstRechargeTip : ComponentBase
 
     public void OnClickClose()
     {
-        UIManager.CloseUI(UIInfo.RechargeTip);
+        OnTweenOver();
     }
 
     public void OnClickRecharge()
     {
-        UIManager.CloseUI(UIInfo.RechargeTip);
+        OnTweenOver();
         UIManager.ShowUI(UIInfo.NewFirstRechargePanel);
     }
 }

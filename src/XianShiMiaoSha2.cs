@@ -181,11 +181,11 @@ public class XianShiMiaoSha2 : ComponentBase
         {
             cha = beginTime - nowTime;
             StringBuilder builder = MyStrBuilder.Get();
-            // Days are not shown; the hour part is omitted when it is zero, and hundredths come
-            // from Milliseconds/10, so 3m5.42s shows as 03:05.42.
-            if (cha.Hours != 0)
+            // Days count in the hours; the hour part is omitted when it is zero, and hundredths
+            // come from Milliseconds/10, so 3m5.42s shows as 03:05.42.
+            if ((int)cha.TotalHours != 0)
             {
-                builder.Append(cha.Hours);
+                builder.Append((int)cha.TotalHours);
                 builder.Append(":");
             }
             builder.Append(cha.Minutes.ToString("D2"));

@@ -147,9 +147,9 @@ public class XianShiMiaoSha2Enter : ComponentBase
                 System.TimeSpan cha = beginTime - nowTime;
                 StringBuilder builder = MyStrBuilder.Get();
                 builder.Append("[ff5d6b]");
-                if (cha.Hours != 0)
+                if ((int)cha.TotalHours != 0)
                 {
-                    builder.Append(cha.Hours);
+                    builder.Append((int)cha.TotalHours);
                     builder.Append(":");
                 }
                 builder.Append(cha.Minutes.ToString("D2"));

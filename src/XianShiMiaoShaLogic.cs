@@ -97,7 +97,7 @@ public class XianShiMiaoShaLogic : ComponentBase
                 string strText = timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
                 m_LeftTime.text = strText;
             }
-            else if (timeSpan.Seconds >= 0)
+            else if (timeSpan.Ticks >= 0)
             {
                 string strText = timeSpan.Seconds + Utils.Second;
                 m_LeftTime.text = strText;
@@ -208,7 +208,7 @@ public class XianShiMiaoShaLogic : ComponentBase
     {
         // An id of -1 is a broadcast that always disables the button; any other id must match this
         // pack's RMB id.
-        if (id != -1 && id != m_RMB.ID)
+        if (id != -1 && (m_RMB == null || id != m_RMB.ID))
         {
             return;
         }
