@@ -112,6 +112,7 @@ public class ClientCfg
         {
             OnCallBack(request);
         }
+        request.Dispose();
     }
 
     //平台渠道配置
@@ -126,6 +127,7 @@ public class ClientCfg
         {          
             try
             {                
+                MyClientCfg = null;
                 var result = request.downloadHandler.text;
                 if (string.IsNullOrEmpty(request.error))
                 {
@@ -206,7 +208,7 @@ public class ClientCfg
     }
 
     /// <summary>
-    /// Stays null until a download finds an entry for this platform.
+    /// Null until a download finds an entry for this platform; each download's answer sets it anew.
     /// </summary>
     static public ClientCfg MyClientCfg { get; private set; } 
 }

@@ -1141,7 +1141,7 @@ public class CreateRoleUILogic : ComponentBase
 
         if (m_IsInsetSymbol)
         {
-            checkMark = UnityEngine.Random.Range(0, 2);
+            checkMark = UnityEngine.Random.Range(0, 3);
             switch (checkMark)
             {
                 case 0:

@@ -145,6 +145,7 @@ public class HotfixCfgMgr
         {
             LogModule.ErrorLog("### DownSvrTitleCfgCo  " + req.error + " " + cfgUrl);
         }
+        req.Dispose();
     }
 
     private void InitHotFixCfg(string jsonStr)

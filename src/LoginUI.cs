@@ -93,6 +93,7 @@ public partial class LoginUI : ComponentBase
     #region 背景动画变量属性
     private GameObject m_fengmianModel;
     private GameObject m_Mask;
+    private bool m_CGChecked = false;                   //set once CheckAndPlayCG has decided on the video
     #endregion
 
     #region 倒计时变量 
@@ -175,8 +176,9 @@ public partial class LoginUI : ComponentBase
     }
 
     /// <summary>
-    /// Downloads a title texture and caches it under its URL. On failure nothing is cached, and
-    /// servers using that title are shown without a texture.
+    /// Downloads a title texture and caches it under its URL, unless the URL is already cached or
+    /// the UI was destroyed meanwhile. On failure nothing is cached, and servers using that title are
+    /// shown without a texture.
     /// </summary>
     private IEnumerator DownCDNTex(string url)
     {
@@ -184,12 +186,14 @@ public partial class LoginUI : ComponentBase
         yield return req;
         if (string.IsNullOrEmpty(req.error))
         {
-            m_TexDict.Add(url, req.texture);
+            if (null != m_TexDict && !m_TexDict.ContainsKey(url))
+                m_TexDict.Add(url, req.texture);
         }
         else
         {
             LogModule.ErrorLog("### DownSvrTitleCfgCo  " + req.error + " " + url);
         }
+        req.Dispose();
     }
 
     /// <summary>
@@ -362,11 +366,13 @@ public partial class LoginUI : ComponentBase
     /// </summary>
     IEnumerator CheckAndPlayCG()
     {
-        string cgUrl = $"file://{Application.streamingAssetsPath + "/start02.mp4"}";
+        string cgUrl = Application.streamingAssetsPath + "/start02.mp4";
+        if (!cgUrl.Contains("://")) cgUrl = "file://" + cgUrl;
 
         UnityWebRequest req = UnityWebRequest.Get(cgUrl);
         yield return req.SendWebRequest();
         bool IsUseCG = string.IsNullOrEmpty(req.error);
+        req.Dispose();
         Transform bgTr = this.transform.Find("bg");
         // Without the background node there is nothing to swap for the video, so the video is
         // skipped.
@@ -379,6 +385,7 @@ public partial class LoginUI : ComponentBase
             videoPlayerControl.SetVideoPlayerSoundVolume(PlayerPreferenceData.BGMVolume);
             videoPlayerControl.BeginVideoPlayer();
         }
+        m_CGChecked = true;
     }
 
     private bool IsIOSAndTiShen()
@@ -478,14 +485,15 @@ public partial class LoginUI : ComponentBase
             logoObj.gameObject.SetActive(true);
             logoTex.mainTexture = DownloadHandlerTexture.GetContent(uwr);
         }
+        uwr.Dispose();
         logoTex.MakePixelPerfect();
     }
 
     IEnumerator WaitForVideoPlayer()
     {
-        // Waits until the video is actually playing before removing the mask. When no video is set
-        // up, the mask is removed on the first check.
-        while (null != videoPlayerControl && !videoPlayerControl.videoPlayer.isPlaying)
+        // Waits until the video check is done and, when it set up a video, until the video is
+        // actually playing before removing the mask.
+        while (!m_CGChecked || (null != videoPlayerControl && !videoPlayerControl.videoPlayer.isPlaying))
         {
             yield return new WaitForEndOfFrame();
         }

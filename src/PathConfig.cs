@@ -140,7 +140,8 @@ public class PathConfig
 
     public string GetAppDataURL(string relatedPath)
     {
-        return string.Format("file://{0}", Application.streamingAssetsPath + relatedPath);
+        string path = Application.streamingAssetsPath + relatedPath;
+        return path.Contains("://") ? path : string.Format("file://{0}", path);
 
     }
 

@@ -11,7 +11,8 @@ public class VideoPlayerControl : MonoBehaviour
     void Awake()
     {
         videoPlayer = gameObject.AddComponent<VideoPlayer>();
-        videoPlayer.url = "file://" + Application.streamingAssetsPath + "/start02.mp4";
+        videoPlayer.url = Application.streamingAssetsPath + "/start02.mp4";
+        if (!videoPlayer.url.Contains("://")) videoPlayer.url = "file://" + videoPlayer.url;
         videoPlayer.isLooping = true;
     }
 
