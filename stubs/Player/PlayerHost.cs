@@ -62,7 +62,7 @@ public class PlayerHost
         s.persistentDataPath = Path.Combine(data, "persistent");
         s.temporaryCachePath = Path.Combine(data, "cache");
         s.dataPath = Path.Combine(data, "Data");
-        s.streamingAssetsPath = Path.Combine(s.dataPath, "StreamingAssets");
+        s.streamingAssetsPath = (o.platform == "android" ? "jar:file://" : "") + Path.Combine(s.dataPath, "StreamingAssets"); // Android's carries its scheme
         s.urlMap[PlayerOptions.CdnPrefix] = Path.GetFullPath(o.cdn ?? FindCdn());
         s.playerPrefsFile = o.prefs == null ? null : Path.GetFullPath(o.prefs);
         if (o.channel != null) ChannelSdk.ChannelId = o.channel;

@@ -9,7 +9,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.StandIn
 {
-    /// <summary>Web requests: mapped URL prefixes and file:// read local files; work completes on the next frame.</summary>
+    /// <summary>Web requests: mapped URL prefixes, file:// and jar:file:// read local files; work completes on the next frame.</summary>
     internal static class Web
     {
         static readonly List<(int frame, Action done)> s_pending = new List<(int, Action)>();
@@ -31,6 +31,7 @@ namespace UnityEngine.StandIn
             if (q >= 0) url = url.Substring(0, q);
             string path = null;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = url.Substring(7);
+            else if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase)) path = url.Substring(11);
             else
                 foreach (var m in Engine.Settings.urlMap.OrderByDescending(m => m.Key.Length))
                     if (url.StartsWith(m.Key, StringComparison.OrdinalIgnoreCase)) { path = m.Value + "/" + url.Substring(m.Key.Length); break; }

@@ -40,6 +40,16 @@ public class LoginTests : System.IDisposable
     }
 
     [Fact]
+    public void TheIntroVideoFromAndroidsStreamingAssetsReplacesTheBackground()
+    {
+        string data = PlayerProcess.NewDir();
+        Directory.CreateDirectory(Path.Combine(data, "Data", "StreamingAssets"));
+        File.WriteAllText(Path.Combine(data, "Data", "StreamingAssets", "start02.mp4"), "video");
+        string output = PlayerProcess.Run("--platform android --data " + data, "wait 2\ndump UI Root/BaseUIRoot/LoginUI\nquit\n");
+        Assert.Contains("LoginUI\n  bg [inactive]\n", output);
+    }
+
+    [Fact]
     public void ServerListSwitchesRangesAndThePickedServerShowsWithItsTitle()
     {
         GameServerHost server = GameServerHost.Start(0, null, new StringWriter());
