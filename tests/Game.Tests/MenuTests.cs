@@ -51,8 +51,10 @@ public class MenuTests : IDisposable
     public void ActivityGatesByWindow()
     {
         string log;
+        // The daily deal's window skips each day's first minute: a run then takes the server's clock past it.
+        string[] before = DateTime.Now.TimeOfDay < TimeSpan.FromMinutes(2) ? new[] { "time +2m" } : null;
         string output = Play("dump " + Bar + "MenuRoot\n" + Change + "dump " + Bar + "MenuRoot\n", out log,
-            null, new[] { "cfg YunGouStartTime -1h", "cfg JuBaoPenEndTime -1m" });
+            before, new[] { "cfg YunGouStartTime -1h", "cfg JuBaoPenEndTime -1m" });
         string[] dumps = output.Split(new[] { "MenuRoot\n" }, StringSplitOptions.None);
         // Open windows: pet-exp critical, merged-server exp, treasure bowl, chong-ji gift; closed: YunGou (later), card rank (past).
         Assert.Contains("Activity1001", dumps[1]);

@@ -446,6 +446,7 @@ public class PlayerDataTests : IDisposable
         Assert.False(x.GetTaskRedPointByType(1));
         // Open check (true: closed): the switch, then the season window.
         ServerConfig cfg = GameManager.gameManager.ServerCfg;
+        ServerTimeHelper.SetServerTime(DateTime.Now.Ticks / 10000);
         Assert.True(x.CheckFuncOpenTime(false));
         cfg.IsShenYuOpen = true;
         cfg.StarCraftStartTime = DateTime.Now.AddDays(-1);
