@@ -366,8 +366,7 @@ public partial class LoginUI : ComponentBase
     /// </summary>
     IEnumerator CheckAndPlayCG()
     {
-        string cgUrl = Application.streamingAssetsPath + "/start02.mp4";
-        if (!cgUrl.Contains("://")) cgUrl = "file://" + cgUrl;
+        string cgUrl = PathConfig.Instance.GetAppDataURL("/start02.mp4");
 
         UnityWebRequest req = UnityWebRequest.Get(cgUrl);
         yield return req.SendWebRequest();

@@ -11,8 +11,7 @@ public class VideoPlayerControl : MonoBehaviour
     void Awake()
     {
         videoPlayer = gameObject.AddComponent<VideoPlayer>();
-        videoPlayer.url = Application.streamingAssetsPath + "/start02.mp4";
-        if (!videoPlayer.url.Contains("://")) videoPlayer.url = "file://" + videoPlayer.url;
+        videoPlayer.url = PathConfig.Instance.GetAppDataURL("/start02.mp4");
         videoPlayer.isLooping = true;
     }
 
