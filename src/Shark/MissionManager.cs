@@ -624,10 +624,10 @@ namespace Shark
             // The parameter order follows the ShowUI call: chapter string, NPC, mission id,
             // chapter name string.
             int nChapterID = (int)param[0];
-            int nname = (int)param[3];
-            int npcSimpleID = (int)param[2];
+            int nChapterNameID = (int)param[3];
+            int nMissionId = (int)param[2];
             Obj_NPC npc = param[1] as Obj_NPC;
-            CEventManager.Instance.FireEvent<int, int, int,Obj_NPC>(EEventType.Event_InitEndStoryUI, nChapterID, nname, npcSimpleID,npc);
+            CEventManager.Instance.FireEvent<int, int, int,Obj_NPC>(EEventType.Event_InitEndStoryUI, nChapterID, nChapterNameID, nMissionId,npc);
         }
 
         public void OnMissionAbandon(int nMissionId)
