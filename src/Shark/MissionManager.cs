@@ -2935,9 +2935,9 @@ namespace Shark
 
             // "#F<func>P<nn>" is replaced by a name or value looked up from mission param nn by
             // GetStrWithFunc.
-            if (Regex.IsMatch(strDict, constStr1))
+            if (Regex.IsMatch(strDict, funcParamPattern))
             {
-                MatchCollection mc = Regex.Matches(strDict, constStr1);
+                MatchCollection mc = Regex.Matches(strDict, funcParamPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -2954,9 +2954,9 @@ namespace Shark
                 }
             }
             // 替换#Pxx为任务参数
-            if (Regex.IsMatch(strDict, constStr2))
+            if (Regex.IsMatch(strDict, paramPattern))
             {
-                MatchCollection mc = Regex.Matches(strDict, constStr2);
+                MatchCollection mc = Regex.Matches(strDict, paramPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 int i = 0;
                 while (enumerator.MoveNext())
@@ -2980,9 +2980,9 @@ namespace Shark
                 }
             }
 
-            if (Regex.IsMatch(strDict, constStr5))
+            if (Regex.IsMatch(strDict, combatPowerPattern))
             {
-                MatchCollection mc = Regex.Matches(strDict, constStr5);
+                MatchCollection mc = Regex.Matches(strDict, combatPowerPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -3022,9 +3022,9 @@ namespace Shark
 
         public static string RegexParamColor(string str)
         {
-            if (Regex.IsMatch(str, constStr3))
+            if (Regex.IsMatch(str, counterPattern))
             {
-                MatchCollection mc = Regex.Matches(str, constStr3);
+                MatchCollection mc = Regex.Matches(str, counterPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -3041,9 +3041,9 @@ namespace Shark
 
         public static string RegexStringClearParam(string str)
         {
-            if (Regex.IsMatch(str, constStr3))
+            if (Regex.IsMatch(str, counterPattern))
             {
-                MatchCollection mc = Regex.Matches(str, constStr3);
+                MatchCollection mc = Regex.Matches(str, counterPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -3060,9 +3060,9 @@ namespace Shark
         
         public static string RegexStringWithoutColor(string str)
         {
-            if (Regex.IsMatch(str, constStr4))
+            if (Regex.IsMatch(str, colorTagPattern))
             {
-                MatchCollection mc = Regex.Matches(str, constStr4);
+                MatchCollection mc = Regex.Matches(str, colorTagPattern);
                 IEnumerator enumerator = mc.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -3133,16 +3133,16 @@ namespace Shark
 
         public Vector3 LastMissionItemPos { get; set; }
         public int LastItemMissionId { get; set; }
-        private static string constStr1 = "#F(.+?)P(..)";
-        private static string constStr2 = "#P(..)";
+        private static string funcParamPattern = "#F(.+?)P(..)";
+        private static string paramPattern = "#P(..)";
         /// <summary>
-        /// constStr3 matches "done/total" counters, which get the param color or are removed;
-        /// constStr4 matches six-character NGUI color tags.
+        /// counterPattern matches "done/total" counters, which get the param color or are removed;
+        /// colorTagPattern matches six-character NGUI color tags.
         /// </summary>
-        private static string constStr3 = "[0-9]+/[0-9]+";
-        private static string constStr4 = "\\[......\\]";
+        private static string counterPattern = "[0-9]+/[0-9]+";
+        private static string colorTagPattern = "\\[......\\]";
 
-        private static string constStr5 = "#C(.+)#CEND";
+        private static string combatPowerPattern = "#C(.+)#CEND";
 
         public void SetMainMissionDirty()
         {
