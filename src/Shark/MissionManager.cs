@@ -1173,7 +1173,7 @@ namespace Shark
             Dictionary<int, MissionUnit>.KeyCollection.Enumerator Iter = this.Missions.MissionDict.Keys.GetEnumerator();
             while (Iter.MoveNext())
             {
-                int nMissionId = Convert.ToInt32(Iter.Current);
+                int nMissionId = Iter.Current;
                 FB_MissionBase vMissionBase;
                 if (missionBaseData.TryGetValue(nMissionId, out vMissionBase) == false)
                 {
@@ -1201,7 +1201,7 @@ namespace Shark
         {
             for (int i = 0; i < oNpc.m_listMissionID.Count; ++i)
             {
-                int missionID = Convert.ToInt32(oNpc.m_listMissionID[i]);
+                int missionID = oNpc.m_listMissionID[i];
                 FB_MissionBase vMissionBase;
                 if (missionBaseData.TryGetValue(missionID, out vMissionBase) == true)
                 {
@@ -1325,7 +1325,7 @@ namespace Shark
             FB_MissionBase vMissionBase = null;
             for (int i = 0; i < oNpc.m_listMissionID.Count; ++i)
             {
-                missionID = Convert.ToInt32(oNpc.m_listMissionID[i]);
+                missionID = oNpc.m_listMissionID[i];
                 if (missionBaseData.TryGetValue(missionID, out vMissionBase) == true)
                 {
                     if (vMissionBase != null)
@@ -1347,7 +1347,7 @@ namespace Shark
         {
             for (int i = 0; i < oNpc.m_listMissionID.Count; ++i)
             {
-                int missionID = Convert.ToInt32(oNpc.m_listMissionID[i]);
+                int missionID = oNpc.m_listMissionID[i];
                 if (missionID == nMissionId)
                 {
                     FB_MissionBase vMissionBase;
@@ -1753,7 +1753,7 @@ namespace Shark
                 float y = vMissionBase.AccepteNpcPosY;
                 float z = vMissionBase.AccepteNpcPosZ;
                 int nCSceneId = vMissionBase.AccepteNpcSceneID;
-                int nNpcId = (int)vMissionBase.AcceptDataID;
+                int nNpcId = vMissionBase.AcceptDataID;
                 FB_RoleBaseAttr vNpcData = FB_RoleBaseAttrProvider.Instance.GetDataById(nNpcId);
                 if (vNpcData != null)
                 {
@@ -1787,7 +1787,7 @@ namespace Shark
                     float y = vMissionBase.AccepteNpcPosY;
                     float z = vMissionBase.AccepteNpcPosZ;
                     int nCSceneId = vMissionBase.AccepteNpcSceneID;
-                    int nNpcId = (int)vMissionBase.AcceptDataID;
+                    int nNpcId = vMissionBase.AcceptDataID;
                     FB_RoleBaseAttr vNpcData = FB_RoleBaseAttrProvider.Instance.GetDataById(nNpcId);
                     if (vNpcData != null)
                     {
@@ -1954,7 +1954,7 @@ namespace Shark
                     float y = vMissionBase.TargetNpcPosY;
                     int nCSceneId = vMissionBase.TargetNpcSceneID;
 
-                    int nNpcId = (int)vMissionBase.TargetDataID;
+                    int nNpcId = vMissionBase.TargetDataID;
 
                     AutoSearchPoint vPoint = null;
                     FB_RoleBaseAttr vNpcData = null;
@@ -2082,9 +2082,9 @@ namespace Shark
                                     // middle part (remainder by OneMillion, then divided by
                                     // OneThousand), and Z is the remainder by OneThousand. Height
                                     // is left at 0 for the path finder.
-                                    nCSceneId = (int)unit.Param[4] / (int)EScenePathData.OneMillion;
-                                    x = (int)unit.Param[4] % (int)EScenePathData.OneMillion / (int)EScenePathData.OneThousand;
-                                    z = (int)unit.Param[4] % (int)EScenePathData.OneThousand;
+                                    nCSceneId = unit.Param[(int)EMission_Param_Index.EMPI_NExtPointToTargetSceneID] / (int)EScenePathData.OneMillion;
+                                    x = unit.Param[(int)EMission_Param_Index.EMPI_NExtPointToTargetSceneID] % (int)EScenePathData.OneMillion / (int)EScenePathData.OneThousand;
+                                    z = unit.Param[(int)EMission_Param_Index.EMPI_NExtPointToTargetSceneID] % (int)EScenePathData.OneThousand;
                                     y = 0.0f;
                                 }
 
@@ -2138,7 +2138,7 @@ namespace Shark
                                     z = vMissionBase.CompleteNpcPosZ;
                                     y = vMissionBase.CompleteNpcPosY;
                                     nCSceneId = vMissionBase.CompleteNpcSceneID;
-                                    nNpcId = (int)vMissionBase.CompleteDataID;
+                                    nNpcId = vMissionBase.CompleteDataID;
                                     vNpcData = FB_RoleBaseAttrProvider.Instance.GetDataById(nNpcId);
                                     if (vNpcData != null)
                                     {
@@ -2277,7 +2277,7 @@ namespace Shark
                 float y = vMissionBase.CompleteNpcPosY;
                 int nCSceneId = vMissionBase.CompleteNpcSceneID;
 
-                int nNpcId = (int)vMissionBase.CompleteDataID;
+                int nNpcId = vMissionBase.CompleteDataID;
                 if (nNpcId != -1)
                 {
                     FB_RoleBaseAttr vNpcData = FB_RoleBaseAttrProvider.Instance.GetDataById(nNpcId);
