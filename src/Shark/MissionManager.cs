@@ -761,11 +761,11 @@ namespace Shark
                     {
                         // The fly-bus target point is read from the BusPos row picked by the
                         // mission's index in BusConst.MissionIds.
-                        Vector3 nPos = BusConst.BusPos[nFlyBusIndex][BusConst.BusPos[nFlyBusIndex].Length - 1];
+                        Vector3 vPos = BusConst.BusPos[nFlyBusIndex][BusConst.BusPos[nFlyBusIndex].Length - 1];
 
-                        float x = nPos.x;
-                        float y = nPos.y;
-                        float z = nPos.z;
+                        float x = vPos.x;
+                        float y = vPos.y;
+                        float z = vPos.z;
                         int nCSceneId = GameManager.gameManager.RunningScene;
                         AutoSearchPoint vPoint = new AutoSearchPoint(nCSceneId, x, z, 0, vUnit.MissionId, y, false);
                         // When the bus run ends, Mission_Submit_Bus gets nMissionId as objs[0] and
@@ -1483,11 +1483,11 @@ namespace Shark
 
             while (Iter.MoveNext())
             {
-                int m_nMissionId = Iter.Current;
+                int nMissionId = Iter.Current;
 
-                if (missionBaseData.ContainsKey(m_nMissionId))
+                if (missionBaseData.ContainsKey(nMissionId))
                 {
-                    FB_MissionBase vMissionBase = missionBaseData[m_nMissionId];
+                    FB_MissionBase vMissionBase = missionBaseData[nMissionId];
 
                     if (vMissionBase.LogicType == (int)EMission_Logic_Type.E_LOGIC_ENTER_AREA)
                     {
@@ -1501,13 +1501,13 @@ namespace Shark
 
                         if (areaId == vMissionData.TargetAreaId && vMissionData.TargetSceneID == sceneId)
                         {
-                            return m_nMissionId;
+                            return nMissionId;
                         }
                     }
                 }
                 else
                 {
-                    LogModule.ErrorLog(string.Format("任务id:{0},在MissionBase表中未配置.", m_nMissionId));
+                    LogModule.ErrorLog(string.Format("任务id:{0},在MissionBase表中未配置.", nMissionId));
                 }
             }
 
@@ -1965,8 +1965,8 @@ namespace Shark
                     switch (vMissionBase.LogicType)
                     {
                         case (int)EMission_Logic_Type.E_LOGIC_LEVEL:
-                            List<int> nMissionId = GameManager.gameManager.UpAndRedPointManager.GetLevelMissionList();
-                            if (nMissionId.Count > 0)
+                            List<int> vLevelMissionList = GameManager.gameManager.UpAndRedPointManager.GetLevelMissionList();
+                            if (vLevelMissionList.Count > 0)
                             {
                                 // The chat link popup is placed at the last clicked tracker item,
                                 // converted into the first UI root's local space.
@@ -2071,11 +2071,11 @@ namespace Shark
                             }
                             break;
                         case (int)EMission_Logic_Type.E_LOGIC_COLLECT_ITEM:
-                            FB_MissionCollectItem vMissionData1 = FB_MissionCollectItemProvider.Instance.GetDataById(vMissionBase.LogicID);
-                            if (vMissionData1 != null)
+                            FB_MissionCollectItem vMissionCollectItem = FB_MissionCollectItemProvider.Instance.GetDataById(vMissionBase.LogicID);
+                            if (vMissionCollectItem != null)
                             {
 
-                                if (vMissionData1.RandomPosID != -1)
+                                if (vMissionCollectItem.RandomPosID != -1)
                                 {
                                     // Random-position collect missions pack the target into
                                     // Param[4]. The scene is the quotient by OneMillion, X is the
@@ -2092,10 +2092,10 @@ namespace Shark
 
                                 if (unit.Param[(int)EMission_Param_Index.EMPI_MissionType] == (int)EMission_Round_Type.EMRT_PerfectCollect)
                                 {
-                                    vPoint.InitMonsterSearch(vMissionData1.MonsterID);
+                                    vPoint.InitMonsterSearch(vMissionCollectItem.MonsterID);
 
                                     GameManager.gameManager.AutoSearch.BuildPath(vPoint, vMissionBase.IsUseMount,
-                                    vMissionBase.IsUseFlyPath, 2.0f, OnAutoSearchFinish_SelectMonster, unit.MissionId, vMissionData1.MonsterID);
+                                    vMissionBase.IsUseFlyPath, 2.0f, OnAutoSearchFinish_SelectMonster, unit.MissionId, vMissionCollectItem.MonsterID);
                                 }
                                 else
                                 {
@@ -2105,17 +2105,17 @@ namespace Shark
                                         GameManager.gameManager.AutoSearch.BuildPath(vPoint, vMissionBase.IsUseMount,
                                            vMissionBase.IsUseFlyPath, 2.0f,
                                            OnAutoSearchFinish_CollectItem, vMissionBase.IsUseFlyPath,
-                                           vMissionBase.IsUseMount, vMissionData1.GroupPointID,
-                                           vMissionData1.GroupPointCount - Missions.GetMissionParam(unit.MissionId, (int)EMission_Param_Index.EMPI_HaveCollectedItemNum),
+                                           vMissionBase.IsUseMount, vMissionCollectItem.GroupPointID,
+                                           vMissionCollectItem.GroupPointCount - Missions.GetMissionParam(unit.MissionId, (int)EMission_Param_Index.EMPI_HaveCollectedItemNum),
                                            unit.MissionId);
                                 }
                             }
                             break;
                         case (int)EMission_Logic_Type.E_LOGIC_USE_ITEM:
-                            FB_MissionUseItem vMissionData2 = FB_MissionUseItemProvider.Instance.GetDataById(vMissionBase.LogicID);
-                            if (vMissionData2 != null)
+                            FB_MissionUseItem vMissionUseItem = FB_MissionUseItemProvider.Instance.GetDataById(vMissionBase.LogicID);
+                            if (vMissionUseItem != null)
                             {
-                                CItem vItem = GameManager.gameManager.PlayerDataPool.BackPack.GetItemByItemId(vMissionData2.ItemID);
+                                CItem vItem = GameManager.gameManager.PlayerDataPool.BackPack.GetItemByItemId(vMissionUseItem.ItemID);
                                 if (vItem != null)
                                 {
                                     // 非冷却
@@ -3256,10 +3256,10 @@ namespace Shark
                 case EScript_Logic_Type.E_TARGET_102_KILL_MONSTER:
                 case EScript_Logic_Type.E_TARGET_104_COLLECT_ITEM:
                     {
-                        int nGroupId = vUnit.Param[(int)EMission_Param_Index.EMPI_TargetNpcId];
-                        if (nGroupId != -1)
+                        int nSceneNpcId = vUnit.Param[(int)EMission_Param_Index.EMPI_TargetNpcId];
+                        if (nSceneNpcId != -1)
                         {
-                            FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nGroupId);
+                            FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nSceneNpcId);
                             if (vNpcTransmitData != null)
                             {
                                 int nCSceneId = vNpcTransmitData.SceneID;
@@ -3281,7 +3281,7 @@ namespace Shark
                 case EScript_Logic_Type.E_TARGET_103_COLLECT_ITEM:
                     {
                         int nGroupPointId = vUnit.Param[(int)EMission_Param_Index.EMPI_TargetNpcId];
-                        int nConstPoint = vUnit.Param[(int)EMission_Param_Index.EMPI_CopySceneId];
+                        int nCollectCount = vUnit.Param[(int)EMission_Param_Index.EMPI_CopySceneId];
                         if (nGroupPointId != -1)
                         {
                             FB_SceneGroupPoint vSceneGroupPoint = FB_SceneGroupPointProvider.Instance.GetDataById(nGroupPointId);
@@ -3292,11 +3292,11 @@ namespace Shark
                                 float z = vSceneGroupPoint.PosZ;
                                 float y = 0.0f;
                                 AutoSearchPoint vPoint = new AutoSearchPoint(nCSceneId, x, z, 0, vUnit.MissionId, y, bUseShoe);
-                                int nFPid = vSceneGroupPoint.GroupPointID;
+                                int nGroupId = vSceneGroupPoint.GroupPointID;
                                 if (!Singleton<ObjManager>.Instance.MainPlayer.IsSkillProgressing)
                                     GameManager.gameManager.AutoSearch.BuildPath(vPoint, vMissionBase.IsUseMount, vMissionBase.IsUseFlyPath, 2.0f,
                                         OnAutoSearchFinish_CollectItem, vMissionBase.IsUseFlyPath, vMissionBase.IsUseMount,
-                                        nFPid, nConstPoint - Missions.GetMissionParam(vUnit.MissionId, (int)EMission_Param_Index.EMPI_HaveCollectedItemNum)
+                                        nGroupId, nCollectCount - Missions.GetMissionParam(vUnit.MissionId, (int)EMission_Param_Index.EMPI_HaveCollectedItemNum)
                                         , vUnit.MissionId);
                             }
                         }
@@ -3357,13 +3357,13 @@ namespace Shark
                             break;
                         }
                         // 目标NPCid, 有则进行自动寻路
-                        int nGroupId = vUnit.Param[(int)EMission_Param_Index.EMPI_TargetNpcId];
+                        int nSceneNpcId = vUnit.Param[(int)EMission_Param_Index.EMPI_TargetNpcId];
                         // 副本id, 自动寻路时进入副本
-                        int nChangeId = vUnit.Param[(int)EMission_Param_Index.EMPI_CopySceneId];
+                        int nCopySceneId = vUnit.Param[(int)EMission_Param_Index.EMPI_CopySceneId];
 
-                        if (nGroupId != -1)
+                        if (nSceneNpcId != -1)
                         {
-                            FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nGroupId);
+                            FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nSceneNpcId);
                             if (vNpcTransmitData != null)
                             {
                                 int nCSceneId = vNpcTransmitData.SceneID;
@@ -3383,12 +3383,12 @@ namespace Shark
                         else
                         {
                             // 未进入对应副本
-                            if (FB_CopySceneLimitProvider.Instance.GetDataById(nChangeId).SceneId != GameManager.gameManager.RunningScene)
+                            if (FB_CopySceneLimitProvider.Instance.GetDataById(nCopySceneId).SceneId != GameManager.gameManager.RunningScene)
                             {
                                 Singleton<StoryManager>.Instance.IsStoryRes = true;
                                 CG_RequestGoToCopyScene vMsg = new CG_RequestGoToCopyScene();
                                 vMsg.Accept = true;
-                                vMsg.CopySceneId = nChangeId;
+                                vMsg.CopySceneId = nCopySceneId;
                                 NetworkSystem.Instance.SendMessage(vMsg);
                             }
                         }
@@ -3430,10 +3430,10 @@ namespace Shark
                     return;
             }
             int nCSceneId;
-            int nGroupId = vUnit.Param[(int)EMission_Param_Index.EMPI_DestinationNpcId];
-            if (nGroupId > 0)
+            int nSceneNpcId = vUnit.Param[(int)EMission_Param_Index.EMPI_DestinationNpcId];
+            if (nSceneNpcId > 0)
             {
-                FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nGroupId);
+                FB_SceneNpc vNpcTransmitData = FB_SceneNpcProvider.Instance.GetDataById(nSceneNpcId);
                 if (vNpcTransmitData != null)
                 {
                     nCSceneId = vNpcTransmitData.SceneID;
