@@ -60,7 +60,7 @@ namespace Games.LogicObj
 
         private UnityEngine.AI.NavMeshAgent Agent
         {
-            get { UnityEngine.AI.NavMeshAgent a = gameObject != null ? gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>() : null; return a != null && a.enabled ? a : null; }
+            get { UnityEngine.AI.NavMeshAgent agent = gameObject != null ? gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>() : null; return agent != null && agent.enabled ? agent : null; }
         }
 
         /// <summary>Walks to the point (by the NavMeshAgent when the player has one) and calls onArrive within stopRange of it.</summary>
@@ -203,8 +203,8 @@ public partial class ObjManager
         foreach (Obj_NPC npc in m_SceneNpcs)
         {
             if (npc == null || npc.gameObject == null || !npc.IsMonster || npc.BaseAttr.RoleBaseID != roleBaseId) continue;
-            float d = MainPlayer != null ? Vector3.Distance(MainPlayer.transform.position, npc.transform.position) : 0;
-            if (d < bestDist) { best = npc; bestDist = d; }
+            float dist = MainPlayer != null ? Vector3.Distance(MainPlayer.transform.position, npc.transform.position) : 0;
+            if (dist < bestDist) { best = npc; bestDist = dist; }
         }
         return best;
     }

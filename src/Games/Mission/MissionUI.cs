@@ -155,7 +155,7 @@ public class NpcDialogLogic : ComponentBase
     public override void Awake()
     {
         m_Attr = GetAttrList();
-        for (int i = 0; i < 4; i++) { int n = i; m_Attr.m_lstUIButton[i].onClick.Add(new EventDelegate(() => Singleton<DialogCore>.Instance.OnOption(n))); }
+        for (int i = 0; i < 4; i++) { int index = i; m_Attr.m_lstUIButton[i].onClick.Add(new EventDelegate(() => Singleton<DialogCore>.Instance.OnOption(index))); }
         m_Attr.m_lstUIButton[4].onClick.Add(new EventDelegate(() => UIManager.CloseUI(UIInfo.NpcDialogUI)));
         Refresh();
     }
