@@ -1,5 +1,5 @@
-// Mission enums and constants: only the names the game's files use; values chosen here and
-// used by the mission tables (src/Resources/Tables/FB_Mission*.txt) and the server stand-in.
+// Mission enums and constants; their values are used by the mission tables
+// (src/Resources/Tables/FB_Mission*.txt) and the game server.
 
 namespace Games.Mission { }
 namespace Games.SceneInstanceRules { }

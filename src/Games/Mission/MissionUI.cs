@@ -5,7 +5,7 @@ using Games.LogicObj;
 using Shark;
 using UnityEngine;
 
-// Screens, dialogs and stories the mission flows use. Screens the first commit does not hold are
+// Screens, dialogs and stories the mission flows use. Screens the client has no view for are
 // asked for by id through UIManager; with no FB_UIInfo row the ask fails and the flow goes on.
 
 public static partial class UIInfo
