@@ -72,14 +72,14 @@ namespace Shark
 
         public void AddEffect(int nMissionSceneEffectId)
         {
-            Obj_MissionSceneEffectClient objChar = null;
+            Obj_MissionSceneEffectClient objEffect = null;
             GameObject objGo;
             if (m_MissionSceneEffectDict.TryGetValue(nMissionSceneEffectId, out objGo))
             {
                 // An existing effect object is reused and played again instead of being created
                 // twice.
-                objChar = ObjFactory.Inst.CheckAndCreateObj<Obj_MissionSceneEffectClient>(objGo, true);
-                objChar.Play();
+                objEffect = ObjFactory.Inst.CheckAndCreateObj<Obj_MissionSceneEffectClient>(objGo, true);
+                objEffect.Play();
             }
             else
             {
@@ -100,8 +100,8 @@ namespace Shark
             GameObject objGo;
             if (m_MissionSceneEffectDict.TryGetValue(nMissionSceneEffectId, out objGo))
             {
-                Obj_MissionSceneEffectClient objChar = ObjFactory.Inst.CheckAndCreateObj<Obj_MissionSceneEffectClient>(objGo, true);
-                objChar.Stop();
+                Obj_MissionSceneEffectClient objEffect = ObjFactory.Inst.CheckAndCreateObj<Obj_MissionSceneEffectClient>(objGo, true);
+                objEffect.Stop();
                 // The entry is removed before the object is destroyed, so the map never holds a
                 // destroyed object.
                 m_MissionSceneEffectDict.Remove(nMissionSceneEffectId);
