@@ -11,7 +11,7 @@ public class AcBaseMenu
     public EMissionFlagId mfId;
 }
 
-/// <summary>The activity bar's other part: the chong-ji gift button.</summary>
+/// <summary>The activity bar's chong-ji gift button, and the gates its buttons ask.</summary>
 public partial class TopRightActivityMenuUILogic
 {
     public const int CHONGJI_GIFT_ACTIVITY_ID = 3310;
@@ -45,12 +45,12 @@ public partial class TopRightActivityMenuUILogic
         Action gate;
         if (!m_AddOnlyGates.TryGetValue(nActivityID, out gate))
             return true;
-        List<FB_ActivityBase> list = m_RunTimeDataList;
-        m_RunTimeDataList = list.FindAll(d => d.ID != nActivityID);
+        List<FB_ActivityBase> savedList = m_RunTimeDataList;
+        m_RunTimeDataList = savedList.FindAll(d => d.ID != nActivityID);
         gate();
         bool open = IsContains(nActivityID);
         if (open)
-            m_RunTimeDataList = list;
+            m_RunTimeDataList = savedList;
         return open;
     }
 }
