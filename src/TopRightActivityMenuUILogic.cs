@@ -375,7 +375,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
 
     private List<FB_ActivityBase> GetTimeLimitActivity()
     {
-        List<FB_ActivityBase> tmpFuntionList = new List<FB_ActivityBase>();
+        List<FB_ActivityBase> activityList = new List<FB_ActivityBase>();
 
         List<FB_ActivityBase> fullList = FB_ActivityBaseProvider.Instance.ListData;
 
@@ -402,20 +402,20 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 continue;
             }
 
-            tmpFuntionList.Add(item);
+            activityList.Add(item);
         }
         
-        return tmpFuntionList;
+        return activityList;
     }
 
     private List<FB_ActivityBase> GetCurDayTimeLimitActivity()
     {
         bool bSeverOpenedThreeDay;
-        int nSeverThreeDay;
+        int nServerDay;
         int nDay;
-        bSeverOpenedThreeDay = ActivityUtils.SeverOpenedThreeDay(out nSeverThreeDay, out nDay);
+        bSeverOpenedThreeDay = ActivityUtils.SeverOpenedThreeDay(out nServerDay, out nDay);
 
-        List<FB_ActivityBase> tmpFuntionList = new List<FB_ActivityBase>();
+        List<FB_ActivityBase> activityList = new List<FB_ActivityBase>();
         List<FB_ActivityBase> fullList = FB_ActivityBaseProvider.Instance.ListData;
 
         for (int i = 0; i < fullList.Count; ++i)
@@ -442,9 +442,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 {
                     continue;
                 }
-                if (CheckType9CanAdd(bSeverOpenedThreeDay, item, nSeverThreeDay))
+                if (CheckType9CanAdd(bSeverOpenedThreeDay, item, nServerDay))
                 {
-                    tmpFuntionList.Add(item);
+                    activityList.Add(item);
                 }
             }
             else if (item.ActivityType == 2)
@@ -469,9 +469,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                         // Open-time entries carry the weekday in the ten-thousands digit. For
                         // example, 30000 means Wednesday; the remainder is ignored here. An entry
                         // of -1 is an unused slot.
-                        int tmpDay = item.GetOpenTimeList(j) / 10000;
+                        int nWeekDay = item.GetOpenTimeList(j) / 10000;
 
-                        if (tmpDay == m_DayOfWeek)
+                        if (nWeekDay == m_DayOfWeek)
                         {
                             bAdd = true;
                             break;
@@ -496,7 +496,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     {
                         // For fixed server-open activities, only the first open-time entry counts.
                         // Its day part must equal the day count reported by SeverOpenedThreeDay.
-                        if (nSeverThreeDay != item.GetOpenTimeList(0) / 10000)
+                        if (nServerDay != item.GetOpenTimeList(0) / 10000)
                         {
                             continue;
                         }
@@ -508,9 +508,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                         {
                             if (item.GetOpenTimeList(j) == -1)
                                 continue;
-                            int tmpDay = item.GetOpenTimeList(j) / 10000;
+                            int nWeekDay = item.GetOpenTimeList(j) / 10000;
 
-                            if (tmpDay == m_DayOfWeek)
+                            if (nWeekDay == m_DayOfWeek)
                             {
                                 bAdd = true;
                                 break;
@@ -523,11 +523,11 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     }
                     
                 }
-                tmpFuntionList.Add(item);
+                activityList.Add(item);
             }
         }
 
-        return tmpFuntionList;    
+        return activityList;    
     }
 
     /// <summary>
