@@ -2427,10 +2427,10 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
     public void AddOrDelAcBaseMenu(int acId, DateTime tStart, DateTime tEnd, EFunctionOpenID funcOpenId = (EFunctionOpenID)(-100), EMissionFlagId mfId = (EMissionFlagId) (-1))
     {
         // 功能性或者MF判断
-        if ((int) funcOpenId != (int) (-100) && !BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, (int) funcOpenId)) {
+        if ((int) funcOpenId != -100 && !BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, (int) funcOpenId)) {
             return;
         }
-        if ((int) mfId != (int) (-1) && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((mfId))) {
+        if ((int) mfId != -1 && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((mfId))) {
             return;
         }
 
