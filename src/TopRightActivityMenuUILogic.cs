@@ -1797,8 +1797,8 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         // The end time is extended by one day, so the activity still shows during the whole
         // configured end date.
-        DateTime tmp = severConfig.StarWishEndTime.AddDays(1);
-        if (curDate >= severConfig.StarWishStartTime && curDate < tmp && severConfig.StarWishId == nActivityBaseId)
+        DateTime endTime = severConfig.StarWishEndTime.AddDays(1);
+        if (curDate >= severConfig.StarWishStartTime && curDate < endTime && severConfig.StarWishId == nActivityBaseId)
         {
             if (!IsContains(nActivityBaseId))
             {
@@ -1827,8 +1827,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
 
         ServerConfig severConfig = GameManager.gameManager.ServerCfg;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
-        DateTime tmp = severConfig.GreetingCardEndTime;
-        if (curDate >= severConfig.GreetingCardStartTime && curDate < tmp && severConfig.GreetingCardId == activityId)
+        if (curDate >= severConfig.GreetingCardStartTime && curDate < severConfig.GreetingCardEndTime && severConfig.GreetingCardId == activityId)
         {
             if (!IsContains(activityId))
             {
