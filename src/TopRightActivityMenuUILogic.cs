@@ -957,7 +957,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
     /// </summary>
     public void AddHunLiMenu()
     {
-        List<FB_MarrySceneInfo> tmpValue = FB_MarrySceneInfoProvider.Instance.ListData;
+        List<FB_MarrySceneInfo> sceneInfoList = FB_MarrySceneInfoProvider.Instance.ListData;
 
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         DateTime tmpcurDate = new DateTime(ServerTimeHelper.CurServerTime*10000);
@@ -967,20 +967,20 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         int tmpCurnum = curDate.Hour*10000 + curDate.Minute*100 + curDate.Second;
         int tmpTimenum = tmpcurDate.Hour*10000 + tmpcurDate.Minute*100 + tmpcurDate.Second;
 
-        for (int i=0;i<tmpValue.Count;i++)
+        for (int i=0;i<sceneInfoList.Count;i++)
         {
-            FB_MarrySceneInfo data = tmpValue[i];
+            FB_MarrySceneInfo data = sceneInfoList[i];
             if (data == null)
                 continue;
 
             if (tmpCurnum > data.StartTime && tmpTimenum < data.EndTime)
             {
-                var data1 = FB_ActivityBaseProvider.Instance.GetDataById(1011);
-                if (data1 != null)
+                var hunLiData = FB_ActivityBaseProvider.Instance.GetDataById(1011);
+                if (hunLiData != null)
                 {
                     if (!IsContains(1011))
                     {
-                        m_RunTimeDataList.Add(data1);
+                        m_RunTimeDataList.Add(hunLiData);
                     }
 
                 }
