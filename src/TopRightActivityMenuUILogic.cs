@@ -2506,7 +2506,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             return;
         }
 
-        bool bSHAdd = false;
+        bool bShow = false;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         if (curDate >= sConfig.JianBaoGeStartTime && curDate < sConfig.JianBaoGeEndTime)
         {
@@ -2514,7 +2514,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             int nServerLevel = GameManager.gameManager.PlayerDataPool.ServerLevel;
             if (nServerLevel >= fbData.LevelLimit)
             {
-                bSHAdd = true;
+                bShow = true;
 
                 if (!IsContains(nActivityBaseId))
                 {
@@ -2522,7 +2522,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 }
             }
         }
-        if (!bSHAdd)
+        if (!bShow)
         {
             ActivityMenuItem itemMenuData = GetMenuItem(nActivityBaseId);
             RecycleItem(itemMenuData);
@@ -2549,17 +2549,17 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             return;
         }
 
-        bool bSHAdd = false;
+        bool bShow = false;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         if (curDate >= sConfig.NiuDanJiStartTime && curDate < sConfig.NiuDanJiEndTime)
         {
-            bSHAdd = true;
+            bShow = true;
             if (!IsContains(nActivityBaseId))
             {
                 m_RunTimeDataList.Add(data);
             }
         }
-        if (!bSHAdd)
+        if (!bShow)
         {
             ActivityMenuItem itemMenuData = GetMenuItem(nActivityBaseId);
             RecycleItem(itemMenuData);
