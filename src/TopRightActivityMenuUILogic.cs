@@ -3333,10 +3333,10 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 RaycastHit[] results = Physics.RaycastAll(ray);
                 foreach (var item in results)
                 {
-                    GameObject obj = item.collider.gameObject;
+                    GameObject hitObject = item.collider.gameObject;
                     // This assumes every hit collider has a parent transform.
-                    string parentName = obj.transform.parent.name;
-                    if (obj.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
+                    string parentName = hitObject.transform.parent.name;
+                    if (hitObject.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
                     {
                         isClose = false;
                         break;
@@ -3364,9 +3364,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     RaycastHit[] results = Physics.RaycastAll(ray);
                     foreach (var item in results)
                     {
-                        GameObject obj = item.collider.gameObject;
-                        string parentName = obj.transform.parent.name;
-                        if (obj.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
+                        GameObject hitObject = item.collider.gameObject;
+                        string parentName = hitObject.transform.parent.name;
+                        if (hitObject.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
                         {
                             isClose = false;
                             break;
