@@ -142,10 +142,10 @@ public static class ActivityUtils
     }
 
     /// <summary>A flash-sale style activity: its group (21, 23, 25, 26) is open with this base id.</summary>
-    public static bool IsXianshiActOopen(int actBaseId, int type)
+    public static bool IsXianshiActOopen(int actBaseId, int group)
     {
         ActivityTimeManager mgr = Player.ActivityTimeManager;
-        return mgr.GetOpenActivityByGroup(type) && mgr.GetActivityABId(type) == actBaseId;
+        return mgr.GetOpenActivityByGroup(group) && mgr.GetActivityABId(group) == actBaseId;
     }
 }
 
