@@ -109,8 +109,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         m_YunYingActivityList = new List<FB_ActivityBase>();
         m_TmpDataList = new List<FB_ActivityBase>();
 
-        var tmpAttribute = GetAttrList();
-        List<GameObject> tmpObjList = tmpAttribute.m_lstGameObj;
+        List<GameObject> tmpObjList = GetAttrList().m_lstGameObj;
 
         m_MenuRoot = tmpObjList[0];
         m_ItemRoot = tmpObjList[1];
