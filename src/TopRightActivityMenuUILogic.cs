@@ -109,8 +109,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         m_YunYingActivityList = new List<FB_ActivityBase>();
         m_TmpDataList = new List<FB_ActivityBase>();
 
-        var tmpAttribute = GetAttrList();
-        List<GameObject> tmpObjList = tmpAttribute.m_lstGameObj;
+        List<GameObject> tmpObjList = GetAttrList().m_lstGameObj;
 
         m_MenuRoot = tmpObjList[0];
         m_ItemRoot = tmpObjList[1];
@@ -375,7 +374,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
 
     private List<FB_ActivityBase> GetTimeLimitActivity()
     {
-        List<FB_ActivityBase> tmpFuntionList = new List<FB_ActivityBase>();
+        List<FB_ActivityBase> activityList = new List<FB_ActivityBase>();
 
         List<FB_ActivityBase> fullList = FB_ActivityBaseProvider.Instance.ListData;
 
@@ -402,20 +401,20 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 continue;
             }
 
-            tmpFuntionList.Add(item);
+            activityList.Add(item);
         }
         
-        return tmpFuntionList;
+        return activityList;
     }
 
     private List<FB_ActivityBase> GetCurDayTimeLimitActivity()
     {
         bool bSeverOpenedThreeDay;
-        int nSeverThreeDay;
+        int nServerDay;
         int nDay;
-        bSeverOpenedThreeDay = ActivityUtils.SeverOpenedThreeDay(out nSeverThreeDay, out nDay);
+        bSeverOpenedThreeDay = ActivityUtils.SeverOpenedThreeDay(out nServerDay, out nDay);
 
-        List<FB_ActivityBase> tmpFuntionList = new List<FB_ActivityBase>();
+        List<FB_ActivityBase> activityList = new List<FB_ActivityBase>();
         List<FB_ActivityBase> fullList = FB_ActivityBaseProvider.Instance.ListData;
 
         for (int i = 0; i < fullList.Count; ++i)
@@ -442,9 +441,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 {
                     continue;
                 }
-                if (CheckType9CanAdd(bSeverOpenedThreeDay, item, nSeverThreeDay))
+                if (CheckType9CanAdd(bSeverOpenedThreeDay, item, nServerDay))
                 {
-                    tmpFuntionList.Add(item);
+                    activityList.Add(item);
                 }
             }
             else if (item.ActivityType == 2)
@@ -469,9 +468,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                         // Open-time entries carry the weekday in the ten-thousands digit. For
                         // example, 30000 means Wednesday; the remainder is ignored here. An entry
                         // of -1 is an unused slot.
-                        int tmpDay = item.GetOpenTimeList(j) / 10000;
+                        int nWeekDay = item.GetOpenTimeList(j) / 10000;
 
-                        if (tmpDay == m_DayOfWeek)
+                        if (nWeekDay == m_DayOfWeek)
                         {
                             bAdd = true;
                             break;
@@ -496,7 +495,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     {
                         // For fixed server-open activities, only the first open-time entry counts.
                         // Its day part must equal the day count reported by SeverOpenedThreeDay.
-                        if (nSeverThreeDay != item.GetOpenTimeList(0) / 10000)
+                        if (nServerDay != item.GetOpenTimeList(0) / 10000)
                         {
                             continue;
                         }
@@ -508,9 +507,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                         {
                             if (item.GetOpenTimeList(j) == -1)
                                 continue;
-                            int tmpDay = item.GetOpenTimeList(j) / 10000;
+                            int nWeekDay = item.GetOpenTimeList(j) / 10000;
 
-                            if (tmpDay == m_DayOfWeek)
+                            if (nWeekDay == m_DayOfWeek)
                             {
                                 bAdd = true;
                                 break;
@@ -523,11 +522,11 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     }
                     
                 }
-                tmpFuntionList.Add(item);
+                activityList.Add(item);
             }
         }
 
-        return tmpFuntionList;    
+        return activityList;    
     }
 
     /// <summary>
@@ -957,7 +956,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
     /// </summary>
     public void AddHunLiMenu()
     {
-        List<FB_MarrySceneInfo> tmpValue = FB_MarrySceneInfoProvider.Instance.ListData;
+        List<FB_MarrySceneInfo> sceneInfoList = FB_MarrySceneInfoProvider.Instance.ListData;
 
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         DateTime tmpcurDate = new DateTime(ServerTimeHelper.CurServerTime*10000);
@@ -967,20 +966,20 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         int tmpCurnum = curDate.Hour*10000 + curDate.Minute*100 + curDate.Second;
         int tmpTimenum = tmpcurDate.Hour*10000 + tmpcurDate.Minute*100 + tmpcurDate.Second;
 
-        for (int i=0;i<tmpValue.Count;i++)
+        for (int i=0;i<sceneInfoList.Count;i++)
         {
-            FB_MarrySceneInfo data = tmpValue[i];
+            FB_MarrySceneInfo data = sceneInfoList[i];
             if (data == null)
                 continue;
 
             if (tmpCurnum > data.StartTime && tmpTimenum < data.EndTime)
             {
-                var data1 = FB_ActivityBaseProvider.Instance.GetDataById(1011);
-                if (data1 != null)
+                var hunLiData = FB_ActivityBaseProvider.Instance.GetDataById(1011);
+                if (hunLiData != null)
                 {
                     if (!IsContains(1011))
                     {
-                        m_RunTimeDataList.Add(data1);
+                        m_RunTimeDataList.Add(hunLiData);
                     }
 
                 }
@@ -1797,8 +1796,8 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         // The end time is extended by one day, so the activity still shows during the whole
         // configured end date.
-        DateTime tmp = severConfig.StarWishEndTime.AddDays(1);
-        if (curDate >= severConfig.StarWishStartTime && curDate < tmp && severConfig.StarWishId == nActivityBaseId)
+        DateTime endTime = severConfig.StarWishEndTime.AddDays(1);
+        if (curDate >= severConfig.StarWishStartTime && curDate < endTime && severConfig.StarWishId == nActivityBaseId)
         {
             if (!IsContains(nActivityBaseId))
             {
@@ -1827,8 +1826,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
 
         ServerConfig severConfig = GameManager.gameManager.ServerCfg;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
-        DateTime tmp = severConfig.GreetingCardEndTime;
-        if (curDate >= severConfig.GreetingCardStartTime && curDate < tmp && severConfig.GreetingCardId == activityId)
+        if (curDate >= severConfig.GreetingCardStartTime && curDate < severConfig.GreetingCardEndTime && severConfig.GreetingCardId == activityId)
         {
             if (!IsContains(activityId))
             {
@@ -2427,10 +2425,10 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
     public void AddOrDelAcBaseMenu(int acId, DateTime tStart, DateTime tEnd, EFunctionOpenID funcOpenId = (EFunctionOpenID)(-100), EMissionFlagId mfId = (EMissionFlagId) (-1))
     {
         // 功能性或者MF判断
-        if ((int) funcOpenId != (int) (-100) && !BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, (int) funcOpenId)) {
+        if ((int) funcOpenId != -100 && !BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, (int) funcOpenId)) {
             return;
         }
-        if ((int) mfId != (int) (-1) && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((mfId))) {
+        if ((int) mfId != -1 && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((mfId))) {
             return;
         }
 
@@ -2507,7 +2505,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             return;
         }
 
-        bool bSHAdd = false;
+        bool bShow = false;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         if (curDate >= sConfig.JianBaoGeStartTime && curDate < sConfig.JianBaoGeEndTime)
         {
@@ -2515,7 +2513,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             int nServerLevel = GameManager.gameManager.PlayerDataPool.ServerLevel;
             if (nServerLevel >= fbData.LevelLimit)
             {
-                bSHAdd = true;
+                bShow = true;
 
                 if (!IsContains(nActivityBaseId))
                 {
@@ -2523,7 +2521,7 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 }
             }
         }
-        if (!bSHAdd)
+        if (!bShow)
         {
             ActivityMenuItem itemMenuData = GetMenuItem(nActivityBaseId);
             RecycleItem(itemMenuData);
@@ -2550,17 +2548,17 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
             return;
         }
 
-        bool bSHAdd = false;
+        bool bShow = false;
         DateTime curDate = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         if (curDate >= sConfig.NiuDanJiStartTime && curDate < sConfig.NiuDanJiEndTime)
         {
-            bSHAdd = true;
+            bShow = true;
             if (!IsContains(nActivityBaseId))
             {
                 m_RunTimeDataList.Add(data);
             }
         }
-        if (!bSHAdd)
+        if (!bShow)
         {
             ActivityMenuItem itemMenuData = GetMenuItem(nActivityBaseId);
             RecycleItem(itemMenuData);
@@ -3334,10 +3332,10 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                 RaycastHit[] results = Physics.RaycastAll(ray);
                 foreach (var item in results)
                 {
-                    GameObject obj = item.collider.gameObject;
+                    GameObject hitObject = item.collider.gameObject;
                     // This assumes every hit collider has a parent transform.
-                    string parentName = obj.transform.parent.name;
-                    if (obj.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
+                    string parentName = hitObject.transform.parent.name;
+                    if (hitObject.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
                     {
                         isClose = false;
                         break;
@@ -3365,9 +3363,9 @@ public partial class TopRightActivityMenuUILogic : ComponentBase
                     RaycastHit[] results = Physics.RaycastAll(ray);
                     foreach (var item in results)
                     {
-                        GameObject obj = item.collider.gameObject;
-                        string parentName = obj.transform.parent.name;
-                        if (obj.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
+                        GameObject hitObject = item.collider.gameObject;
+                        string parentName = hitObject.transform.parent.name;
+                        if (hitObject.CompareTag("FunctionMenu") && (parentName.Equals("DropGrid") || parentName.Equals("MenuRoot") || parentName.Equals("DropList")))
                         {
                             isClose = false;
                             break;
