@@ -663,7 +663,7 @@ public class GameManager
         NewSkillManager = new NewSkillSceneManager();
         ButtonSoundVolume = 1.0f;
         // -1 keeps the screen from sleeping.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Input.imeCompositionMode = IMECompositionMode.On;
 
         UIAnchor.checkExternScreenNotLimit = Utils.IsExternScreenNotLimit;
@@ -1215,36 +1215,36 @@ public class GameManager
                 m_OriginalHeight = Screen.currentResolution.height;
             }
 
-            float sw = 1.0f;
+            float qualityScale = 1.0f;
             switch ((EGameQualitySetting)PlayerPreferenceData.GameFrameQuality)
             {
                 case EGameQualitySetting.VeryHigh:
-                    sw = 1.0f;
+                    qualityScale = 1.0f;
                     break;
 
                 case EGameQualitySetting.High:
-                    sw = 0.9f;
+                    qualityScale = 0.9f;
                     break;
 
                 case EGameQualitySetting.Medium:
-                    sw = 0.8f;
+                    qualityScale = 0.8f;
                     break;
 
                 case EGameQualitySetting.Low:
-                    sw = 0.7f;
+                    qualityScale = 0.7f;
                     break;
             }
 
             // Returns early when the quality factor has not changed, which avoids a needless
             // SetResolution, for example on every resume. The comparison is with the stored scale,
-            // so after MinHeight clamping it may differ from sw and the resolution is set again.
-            if (sw == m_fScale)
+            // so after MinHeight clamping it may differ from qualityScale and the resolution is set again.
+            if (qualityScale == m_fScale)
                 return;
 
             // Clamp example: a 900-high screen on Low gives 0.7*900 = 630, which is below 720, so
             // the scale becomes 720/900 = 0.8. On a screen shorter than 720 the ratio would go
             // above 1, so it is capped at 1 and the game never upscales.
-            if (sw * m_OriginalHeight < MinHeight)
+            if (qualityScale * m_OriginalHeight < MinHeight)
             {
                 m_fScale = MinHeight*1.0f / m_OriginalHeight;
                 if (m_fScale > 1)
@@ -1252,7 +1252,7 @@ public class GameManager
             }
             else
             {
-                m_fScale = sw;
+                m_fScale = qualityScale;
             }
 
             int nWidth = (int)(m_OriginalWidth * m_fScale);
@@ -1300,7 +1300,7 @@ public class GameManager
 
                 // Scene 0 is treated as the login scene, where back closes login sub-panels before
                 // anything else.
-                if (gameManager.RunningScene == 0)
+                if (gameManager.RunningScene == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN)
                 {
                     if (id == 31)
                     {
@@ -1388,7 +1388,7 @@ public class GameManager
 			return;
 		}
 
-		if (gameManager.RunningScene == 0)
+		if (gameManager.RunningScene == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN)
 		{
 			ChanConnector.ExitGame();
 		}
@@ -1784,15 +1784,14 @@ public class GameManager
     /// When the server is newer, it queues function event 16 once. int.Parse throws on non-numeric
     /// parts.
     /// </summary>
-    public void CheckUpdate(string nVersion)
+    public void CheckUpdate(string serverBuild)
     {
-        if (!string.IsNullOrEmpty(nVersion))
+        if (!string.IsNullOrEmpty(serverBuild))
         {
-            string server = nVersion;
-            string[] update = GfxLogicBrige.Instance.GameVersion.Split(new char[] { '.' });
-            if (3 < update.Length)
+            string[] clientVersion = GfxLogicBrige.Instance.GameVersion.Split(new char[] { '.' });
+            if (3 < clientVersion.Length)
             {
-                if (int.Parse(server) > int.Parse(update[3]))
+                if (int.Parse(serverBuild) > int.Parse(clientVersion[3]))
                 {
                     if (!FuncEventManager.IsContainsCurList(16))
                     {
