@@ -1456,18 +1456,18 @@ public class GameManager
                 return false;
             }
 
-            int nData = gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)data.CoolDownTimeMDID);
-            if (nData != 0)
+            int nPackedTime = gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)data.CoolDownTimeMDID);
+            if (nPackedTime != 0)
             {
                 // The stored value packs MMDDhhmmss into an int. For example, 1231235959 gives
                 // month 12, day 31, 23:59:59. The year is not stored, so the current server year
                 // is assumed.
                 int year = curTime.Year;
-                int month = nData / 100000000;
-                int day = (nData % 100000000) / 1000000;
-                int hour = (nData % 1000000) / 10000;
-                int min = (nData % 10000) / 100;
-                int sec = nData % 100;
+                int month = nPackedTime / 100000000;
+                int day = (nPackedTime % 100000000) / 1000000;
+                int hour = (nPackedTime % 1000000) / 10000;
+                int min = (nPackedTime % 10000) / 100;
+                int sec = nPackedTime % 100;
                 System.DateTime copyTime = new System.DateTime(year, month, day, hour, min, sec);
                 // Duration() takes the absolute value, so a stored time that falls after the
                 // current time also counts as elapsed distance.
@@ -1584,20 +1584,20 @@ public class GameManager
         {
             if (ActiveScene.FakeObjRoot != null)
             {
-                Camera tempCamera = ActiveScene.FakeObjRoot.GetComponent<Camera>();
-                if (tempCamera != null)
+                Camera fakeCamera = ActiveScene.FakeObjRoot.GetComponent<Camera>();
+                if (fakeCamera != null)
                 {
-                    tempCamera.targetTexture = FakeTexture;
+                    fakeCamera.targetTexture = FakeTexture;
                 }
             }
 
             if (ActiveScene.TeamFakeObjRoot != null)
             {
 
-                Camera tempCamera = ActiveScene.TeamFakeObjRoot.GetComponent<Camera>();
-                if (tempCamera != null)
+                Camera fakeCamera = ActiveScene.TeamFakeObjRoot.GetComponent<Camera>();
+                if (fakeCamera != null)
                 {
-                    tempCamera.targetTexture = FakeTexture;
+                    fakeCamera.targetTexture = FakeTexture;
                 }
             }
         }
@@ -1606,19 +1606,19 @@ public class GameManager
         // texture switched to the new one. Textures under other roots are not touched.
         if (bIsChanged)
         {
-            List<UITexture> tempList = new List<UITexture>();
-            UITexture[] tempTeture = (UIRoot.list[0]).transform.GetComponentsInChildren<UITexture>();
-            for (int i = 0; i < tempTeture.Length; i++)
+            List<UITexture> oldTextureUsers = new List<UITexture>();
+            UITexture[] uiTextures = (UIRoot.list[0]).transform.GetComponentsInChildren<UITexture>();
+            for (int i = 0; i < uiTextures.Length; i++)
             {
-                if (tempTeture[i].mainTexture == last)
+                if (uiTextures[i].mainTexture == last)
                 {
-                    tempList.Add(tempTeture[i]);
+                    oldTextureUsers.Add(uiTextures[i]);
                 }
             }
 
-            for (int i = 0; i < tempList.Count; ++i)
+            for (int i = 0; i < oldTextureUsers.Count; ++i)
             {
-                tempList[i].mainTexture = FakeTexture;
+                oldTextureUsers[i].mainTexture = FakeTexture;
             }
         }
 
@@ -1817,14 +1817,14 @@ public class GameManager
     /// <summary>
     /// The bridge is told only when the value changes.
     /// </summary>
-    public void SetAutocombat(bool bFlag)
+    public void SetAutocombat(bool bAutoCombat)
     {
-        if (bFlag != IsAutoCombat)
+        if (bAutoCombat != IsAutoCombat)
         {
-            GfxLogicBrige.Instance.IsAutocombat = bFlag;
+            GfxLogicBrige.Instance.IsAutocombat = bAutoCombat;
         }
 
-        IsAutoCombat = bFlag;
+        IsAutoCombat = bAutoCombat;
 
     }
 
@@ -2045,10 +2045,10 @@ public class GameManager
 
         if (nCurrentSceneId == 112)
         {
-            List<int> temp = MyListPool<int>.Get();
-            temp.Add(800124);
+            List<int> effectIds = MyListPool<int>.Get();
+            effectIds.Add(800124);
 
-            ShowSceneEffect(temp);
+            ShowSceneEffect(effectIds);
         }
     }
 
@@ -2058,12 +2058,12 @@ public class GameManager
 
         if (nCurrentSceneId == 112)
         {
-            List<int> temp = MyListPool<int>.Get();
-            temp.Add(800124);
-            temp.Add(800120);
-            temp.Add(800121);
-            temp.Add(800122);
-            RemoveSceneEffect(temp);
+            List<int> effectIds = MyListPool<int>.Get();
+            effectIds.Add(800124);
+            effectIds.Add(800120);
+            effectIds.Add(800121);
+            effectIds.Add(800122);
+            RemoveSceneEffect(effectIds);
         }
     }
 
