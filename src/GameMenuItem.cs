@@ -303,8 +303,8 @@ public class GameMenuItem : ComponentBase
                 if (!m_EffectIcon.activeSelf) m_EffectIcon.SetActive(true);
             }
 
-            FB_FunctionBase baseTemp = FB_FunctionBaseProvider.Instance.GetDataById(522);
-            if (baseTemp==null)
+            FB_FunctionBase functionInfoBase = FB_FunctionBaseProvider.Instance.GetDataById(522);
+            if (functionInfoBase==null)
             {
                 // Returning here skips the bubble and the new-tag logic below for this item.
                 return;
@@ -312,9 +312,9 @@ public class GameMenuItem : ComponentBase
             // With the tag already set from function 522, the generic new-tag lookup below is
             // skipped.
             bIsFind = true;
-            if (baseTemp.MFId >= (int)EMissionFlagId.EId_Range_Start && baseTemp.MFId<= (int)EMissionFlagId.EId_Range_End)
+            if (functionInfoBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionInfoBase.MFId<= (int)EMissionFlagId.EId_Range_End)
             {
-                if (baseTemp.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)baseTemp.MFId))
+                if (functionInfoBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionInfoBase.MFId))
                 {
                     if (!m_NewIcon.activeSelf) m_NewIcon.SetActive(true);
                 }
@@ -420,29 +420,29 @@ public class GameMenuItem : ComponentBase
         // Only items without a fixed new-tag source reach the table-driven lookup below.
         if (bIsFind) { return; }
 
-        FB_FunctionBase baseData = null;
-        bool m_DimondTabFunctionIdList = false;
-        bool NewIconData = false;
-        FB_UIInfo infoTemp = FB_UIInfoProvider.Instance.GetDataById(vData.UIInfo);
-        if (infoTemp != null)
+        FB_FunctionBase firstFunctionBase = null;
+        bool isHasFirstItem = false;
+        bool isShowNewIcon = false;
+        FB_UIInfo uiInfo = FB_UIInfoProvider.Instance.GetDataById(vData.UIInfo);
+        if (uiInfo != null)
         {
             // If any tab function id is set, the tab list decides the tag and FunctionBaseID is
             // ignored. The first tab with a raised flag is enough.
-            for (int i = 0; i < infoTemp.DimondTabFunctionIdListLength; i++)
+            for (int i = 0; i < uiInfo.DimondTabFunctionIdListLength; i++)
             {
-                if (infoTemp.GetDimondTabFunctionIdList(i) != -1)
+                if (uiInfo.GetDimondTabFunctionIdList(i) != -1)
                 {
-                    m_DimondTabFunctionIdList = true;
-                    baseData = FB_FunctionBaseProvider.Instance.GetDataById(infoTemp.GetDimondTabFunctionIdList(i));
-                    if (baseData==null)
+                    isHasFirstItem = true;
+                    firstFunctionBase = FB_FunctionBaseProvider.Instance.GetDataById(uiInfo.GetDimondTabFunctionIdList(i));
+                    if (firstFunctionBase==null)
                     {
                         continue;
                     }
-                    if (baseData.MFId >= (int)EMissionFlagId.EId_Range_Start && baseData.MFId <= (int)EMissionFlagId.EId_Range_End)
+                    if (firstFunctionBase.MFId >= (int)EMissionFlagId.EId_Range_Start && firstFunctionBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                     {
-                        if (baseData.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)baseData.MFId))
+                        if (firstFunctionBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)firstFunctionBase.MFId))
                         {
-                            NewIconData = true;
+                            isShowNewIcon = true;
                             break;
                         }
                     }
@@ -450,20 +450,20 @@ public class GameMenuItem : ComponentBase
             }
         }
 
-        if (!m_DimondTabFunctionIdList)
+        if (!isHasFirstItem)
         {
             if (vData.FunctionBaseID != -1)
             {
-                FB_FunctionBase iID3 = FB_FunctionBaseProvider.Instance.GetDataById(vData.FunctionBaseID);
-                if (iID3==null)
+                FB_FunctionBase functionBase = FB_FunctionBaseProvider.Instance.GetDataById(vData.FunctionBaseID);
+                if (functionBase==null)
                 {
                     // When the function row is missing, the method returns before the tag is
                     // written, so the tag keeps its previous state.
                     return;
                 }
-                if (iID3.MFId >= (int)EMissionFlagId.EId_Range_Start && iID3.MFId <= (int)EMissionFlagId.EId_Range_End)
+                if (functionBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                 {
-                    NewIconData = iID3.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)iID3.MFId);
+                    isShowNewIcon = functionBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionBase.MFId);
                 }
             }
             else
@@ -472,13 +472,13 @@ public class GameMenuItem : ComponentBase
             }
         }
          // This overwrites the SetActive(false) above. When there are no tabs and no function id,
-         // NewIconData is still false.
-         m_NewIcon.SetActive(NewIconData);
+         // isShowNewIcon is still false.
+         m_NewIcon.SetActive(isShowNewIcon);
 
         //共用活动的登录好礼特殊处理，不弹出图标上的NEW
         if (vData.ID == (int)EActivityId.EId_GongYongHuoDong_DengLuHaoLi_Main)
         {
-            NewIconData = false;
+            isShowNewIcon = false;
             List<FB_MondayLuckDrawItem> mondayLuckDrawItemList = FB_MondayLuckDrawItemProvider.Instance.ListData;
             for (int i = 0; i < mondayLuckDrawItemList.Count; i++)
             {
@@ -488,12 +488,12 @@ public class GameMenuItem : ComponentBase
                     if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= mondayLuckDrawItemList[i].UnlockLevel
                         && GameManager.gameManager.MissionManager.Missions.GetMissionDataById(mondayLuckDrawItemList[i].ShowNewMDId) == 0)
                     {
-                        NewIconData = true;
+                        isShowNewIcon = true;
                     }
                 }
             }
 
-            m_NewIcon.SetActive(NewIconData);
+            m_NewIcon.SetActive(isShowNewIcon);
         }
     }
 
@@ -994,32 +994,32 @@ public class GameMenuItem : ComponentBase
         // tab list, and the tag hides right away without waiting for a reply.
         if (m_Data.FunctionBaseID != -1)
         {
-            FB_FunctionBase iID3 = FB_FunctionBaseProvider.Instance.GetDataById(m_Data.FunctionBaseID);
-            if (iID3==null)
+            FB_FunctionBase functionInfoBase = FB_FunctionBaseProvider.Instance.GetDataById(m_Data.FunctionBaseID);
+            if (functionInfoBase==null)
             {
                 return;
             }
-            bool m_DimondTabFunctionIdList = false;
-            FB_UIInfo infoTemp = FB_UIInfoProvider.Instance.GetDataById(m_Data.UIInfo);
-            if (infoTemp != null)
+            bool isHasFirstItem = false;
+            FB_UIInfo uiInfo = FB_UIInfoProvider.Instance.GetDataById(m_Data.UIInfo);
+            if (uiInfo != null)
             {
-                for (int i = 0; i < infoTemp.DimondTabFunctionIdListLength; i++)
+                for (int i = 0; i < uiInfo.DimondTabFunctionIdListLength; i++)
                 {
-                    if (infoTemp.GetDimondTabFunctionIdList(i) != -1)
+                    if (uiInfo.GetDimondTabFunctionIdList(i) != -1)
                     {
-                        m_DimondTabFunctionIdList = true;
+                        isHasFirstItem = true;
                         break;
                     }
                 }
             }
-            if (!m_DimondTabFunctionIdList)
+            if (!isHasFirstItem)
             {
-                if (iID3.MFId >= (int)EMissionFlagId.EId_Range_Start && iID3.MFId <= (int)EMissionFlagId.EId_Range_End)
+                if (functionInfoBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionInfoBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                 {
-                    if (iID3.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)iID3.MFId))
+                    if (functionInfoBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionInfoBase.MFId))
                     {
                         CG_CancelNewIcon_Ask msgRef = new CG_CancelNewIcon_Ask();
-                        msgRef.MFId = iID3.MFId;
+                        msgRef.MFId = functionInfoBase.MFId;
                         NetworkSystem.Instance.SendMessage(msgRef);
                         if (m_NewIcon.activeSelf) m_NewIcon.SetActive(false);
                     }
