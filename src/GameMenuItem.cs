@@ -76,7 +76,7 @@ public class GameMenuItem : ComponentBase
 
     UIButton m_MenuBtn;
 
-    private AttributeList vScripy;
+    private AttributeList m_Attr;
     public override void Awake()
     {
         InitAttr();
@@ -107,25 +107,25 @@ public class GameMenuItem : ComponentBase
         m_TweemAlpha.duration = 0.1f;
         m_TweemAlpha.PlayForward();
     
-        Vector3 mStartPos = Vector3.zero;
+        Vector3 startPos = Vector3.zero;
         Vector3 curPos = transform.localPosition;
         // Index packs row and column as row*10 + column. For example, Index 13 is row 1, column 3,
         // giving start x -174 and end x -114. For rows other than 1 and 2, the start stays at the
         // origin.
         if (this.Index/10 == 1)
         {
-            mStartPos = new Vector3(-1 * (this.Index % 10) * 58, curPos.y, 0f);
+            startPos = new Vector3(-1 * (this.Index % 10) * 58, curPos.y, 0f);
         }
         else if (this.Index/10 == 2)
         {
-            mStartPos = new Vector3(-1 * (this.Index%10) * 58, curPos.y, 0f);
+            startPos = new Vector3(-1 * (this.Index%10) * 58, curPos.y, 0f);
         }
 
         // Closing slides the item 60 units right while it fades to 0 over 0.1 s. OnOpen plays the
         // same tween in reverse to bring it back.
-        Vector3 mEndPos = new Vector3(mStartPos.x + 60, mStartPos.y, mStartPos.z);
-        m_TweenPosition.from = mStartPos;
-        m_TweenPosition.to = mEndPos;
+        Vector3 endPos = new Vector3(startPos.x + 60, startPos.y, startPos.z);
+        m_TweenPosition.from = startPos;
+        m_TweenPosition.to = endPos;
         m_TweenPosition.duration = 0.1f;
         
         m_TweenPosition.PlayForward();
@@ -175,9 +175,9 @@ public class GameMenuItem : ComponentBase
         // The slots in the attribute list must keep this order: 0 icon, 1 shrink button, 2 red
         // dot, 3 effect root, 4 new tag, 5 bubble, 6 close tweens, 7 name sprite, 8 effect icon, 9
         // open tweens. Calling this again after the first time does nothing.
-        if (vScripy != null) { return; }
-        vScripy = GetAttrList();
-        List<GameObject> uIList = vScripy.m_lstGameObj;
+        if (m_Attr != null) { return; }
+        m_Attr = GetAttrList();
+        List<GameObject> uIList = m_Attr.m_lstGameObj;
 
         if (m_MenuIcon == null)
         {
@@ -283,7 +283,7 @@ public class GameMenuItem : ComponentBase
             ControlEffect(false);
         }
 
-        if(vData.ID == 18)
+        if(vData.ID == (int)EFunctionType.EFunctionType_KaiFuPaiHang)
         {
             if (!GameManager.gameManager.PlayerDataPool.IsOpenKaiFuPaiHang)
             {
@@ -377,7 +377,7 @@ public class GameMenuItem : ComponentBase
             }
         }
 
-        if (vData.ID == 10)
+        if (vData.ID == (int)EFunctionType.EFunctionType_FirstRecharge)
         {
             m_MenuIcon.spriteName = null;
             if (!m_IsInitEffect)
@@ -392,7 +392,7 @@ public class GameMenuItem : ComponentBase
                 ControlEffect_FirstRecharge(true);
             }
         }
-        if (vData.ID == 57)
+        if (vData.ID == (int)EFunctionType.EFunctionType_FirstRechargeNew)
         {
             m_MenuIcon.spriteName = null;
             if (!m_IsInitEffect)
@@ -601,11 +601,11 @@ public class GameMenuItem : ComponentBase
             // day 456 with 3 uses. Only when the refresh check returns the stored day is the count
             // kept; otherwise the day has rolled over and the count is 0.
             int nowDay = TimeCheckHelp.CheckRefreshTime(mdData / 100, ERefreshType.ERefreshType_Day);
-            int resDay = nowDay == (mdData / 100) ? (mdData % 100) : 0;
+            int usedCount = nowDay == (mdData / 100) ? (mdData % 100) : 0;
             int totalCount = limitData.AttendTimes;
             // The red dot shows while uses left today are above zero. For example, AttendTimes 3
-            // and resDay 2 gives true, and resDay 3 gives false.
-            if (totalCount > resDay)
+            // and usedCount 2 gives true, and usedCount 3 gives false.
+            if (totalCount > usedCount)
             {
                 bIsShowRedPoint = true;
             }
@@ -631,7 +631,7 @@ public class GameMenuItem : ComponentBase
         // ServerTimeHelper.CurServerTime is treated as milliseconds: times 10000 gives .NET ticks
         // (100 ns each) counted from 0001-01-01. The value must be on that same epoch, not Unix
         // time, or the date comes out wrong.
-        DateTime nowTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
+        DateTime nowTime = new DateTime(ServerTimeHelper.CurServerTime * TimeSpan.TicksPerMillisecond);
         TimeSpan span = serverOpenTime - nowTime;
         // Casting TotalDays truncates toward zero, so a span of -0.5 days gives 0 and still counts
         // as open. The rank therefore stays open through the whole sixth day after the opening
@@ -889,7 +889,7 @@ public class GameMenuItem : ComponentBase
         }
         else if (m_Data.Type == (int)EMenumType.Type_Pvp)
         {
-            FB_SceneClass sceneItem = FB_SceneClassProvider.Instance.GetDataById((int)GameManager.gameManager.RunningScene);
+            FB_SceneClass sceneItem = FB_SceneClassProvider.Instance.GetDataById(GameManager.gameManager.RunningScene);
             if (sceneItem == null)
             {
                 MessageTipManager.ShowTips(12021);
@@ -1088,9 +1088,9 @@ public class GameMenuItem : ComponentBase
             return false;
         }
         bool bIsShow = false;
-        List<FB_ShenQiRenZhuClass> mClassList = FB_ShenQiRenZhuClassProvider.Instance.ListData;
+        List<FB_ShenQiRenZhuClass> classList = FB_ShenQiRenZhuClassProvider.Instance.ListData;
         FB_ShenQiRenZhuClass tempData = null;
-        for (int i = 0; i < mClassList.Count; i++)
+        for (int i = 0; i < classList.Count; i++)
         {
             // The loop walks classes in list order and stops at the first class whose
             // predecessor's reward is not yet activated. Only the earliest unfinished class and
@@ -1100,10 +1100,10 @@ public class GameMenuItem : ComponentBase
             {
                 break;
             }
-            tempData = mClassList[i];
+            tempData = classList[i];
             if (tempData == null) continue;
-            int m_TypeMaxCount = 0;
-            int m_TypeOverCount = 0;
+            int typeCount = 0;
+            int finishedCount = 0;
             for (int j = 0; j < tempData.TypeIdListLength; j++)
             {
                 if (tempData.GetTypeIdList(j) == -1)
@@ -1115,16 +1115,16 @@ public class GameMenuItem : ComponentBase
                 {
                     FB_ShenQiRenZhuType tempSubData = FB_ShenQiRenZhuTypeProvider.Instance.GetDataById(tempData.GetTypeIdList(j));
                     if (tempSubData == null) continue;
-                    m_TypeMaxCount += 1;
+                    typeCount += 1;
                     if (!GameManager.gameManager.PlayerDataPool.ArtifactData.IsArtifactActivated(tempData.RewardId))
                     {
                         // Each hidden mission-data slot holds the bits for one group of 100 type
                         // ids. For example, ID 305 reads slot Hidden_Range_Start + 2 and tests bit
                         // 5. The bit index uses ID % 10, so only the last digit picks the bit.
-                        int nMissionData = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.EMDId_Hidden_Range_Start + (int)(tempSubData.ID / 100) - 1);
+                        int nMissionData = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.EMDId_Hidden_Range_Start + tempSubData.ID / 100 - 1);
                         if (BitOperator.GetBitFlag(nMissionData, tempSubData.ID % 10))
                         {
-                            m_TypeOverCount += 1;
+                            finishedCount += 1;
                         }
                         else
                         {                            
@@ -1138,7 +1138,7 @@ public class GameMenuItem : ComponentBase
 
             // When every listed type is finished but the reward is still unclaimed, the dot shows.
             // A class with zero valid types also matches here (0 == 0).
-            if (m_TypeMaxCount == m_TypeOverCount)
+            if (typeCount == finishedCount)
             {
                 bIsShow = true;
             }
@@ -1150,15 +1150,15 @@ public class GameMenuItem : ComponentBase
     public bool IsLevelUpGift()
     {
         bool IsShow = false;
-        List<FB_OperationActivityList> temp = FB_OperationActivityListProvider.Instance.ListData;
-        for (int i = 0; i < temp.Count; i++)
+        List<FB_OperationActivityList> activityList = FB_OperationActivityListProvider.Instance.ListData;
+        for (int i = 0; i < activityList.Count; i++)
         {
-            FB_OperationActivityList tempData = temp[i];
+            FB_OperationActivityList tempData = activityList[i];
             if (GameManager.gameManager.PlayerDataPool.AttrData.Level < tempData.OpenLevel) {
             }
             else if (tempData.GiftType == 1)
             {
-                int m_MissionData = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.EId_LvlGift_Gift);
+                int takenGiftBits = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.EId_LvlGift_Gift);
                 List<FB_OperationActivityGift> datalist = MyListPool<FB_OperationActivityGift>.Get();
                 List<FB_OperationActivityGift> itemList = FB_OperationActivityGiftProvider.Instance.ListData;
 
@@ -1178,7 +1178,7 @@ public class GameMenuItem : ComponentBase
                     // its position among gifts of this type in table order, so reordering the gift
                     // table changes which bit and which limit slot (GetLvlGiftLimit(j)) belong to
                     // each gift.
-                    if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= datalist[j].Param && !BitOperator.GetBitFlag(m_MissionData, j)
+                    if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= datalist[j].Param && !BitOperator.GetBitFlag(takenGiftBits, j)
                         && (datalist[j].NumLimit == -1 || GameManager.gameManager.PlayerDataPool.GetLvlGiftLimit(j) < datalist[j].NumLimit))
                     {
                         IsShow = true;
