@@ -197,7 +197,7 @@ public class TopLeftGameMenuItem : ComponentBase
             ControlEffect(false);
         }
 
-        if (vData.ID == 18)
+        if (vData.ID == (int)EFunctionType.EFunctionType_KaiFuPaiHang)
         {
             if (!GameManager.gameManager.PlayerDataPool.IsOpenKaiFuPaiHang)
             {
@@ -231,7 +231,7 @@ public class TopLeftGameMenuItem : ComponentBase
 
             // Only mission flag ids from 400 to 799 are read as "new" badge flags; ids outside
             // that range never change the badge.
-            if (functionInfoBase.MFId >= 400 && functionInfoBase.MFId <= 799)
+            if (functionInfoBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionInfoBase.MFId <= (int)EMissionFlagId.EId_Range_End)
             {
                 if (functionInfoBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionInfoBase.MFId))
                 {
@@ -245,7 +245,7 @@ public class TopLeftGameMenuItem : ComponentBase
             }
         }
 
-        if (vData.ID == 57)
+        if (vData.ID == (int)EFunctionType.EFunctionType_FirstRechargeNew)
         {
             m_MenuIcon.spriteName = null;
 
@@ -288,7 +288,7 @@ public class TopLeftGameMenuItem : ComponentBase
                     firstFunctionBase = FB_FunctionBaseProvider.Instance.GetDataById(uiInfo.GetDimondTabFunctionIdList(i));
                     if (firstFunctionBase == null)
                         continue;
-                    if (firstFunctionBase.MFId >= 400 && firstFunctionBase.MFId <= 799)
+                    if (firstFunctionBase.MFId >= (int)EMissionFlagId.EId_Range_Start && firstFunctionBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                     {
                         if (firstFunctionBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)firstFunctionBase.MFId))
                         {
@@ -305,11 +305,11 @@ public class TopLeftGameMenuItem : ComponentBase
             if (vData.FunctionBaseID != -1)
             {
                 FB_FunctionBase functionBase = FB_FunctionBaseProvider.Instance.GetDataById(vData.FunctionBaseID);
-                // A missing function row stops the method before line 300, so the badge keeps its
-                // previous state.
+                // A missing function row stops the method before the badge is set, so the badge
+                // keeps its previous state.
                 if(functionBase == null)
                     return;
-                if (functionBase.MFId >= 400 && functionBase.MFId <= 799)
+                if (functionBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                 {
                     isShowNewIcon = functionBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionBase.MFId);
                 }
@@ -328,7 +328,7 @@ public class TopLeftGameMenuItem : ComponentBase
             List<FB_MondayLuckDrawItem> fbMondayLuckDrawItemList = FB_MondayLuckDrawItemProvider.Instance.ListData;
             for (int i = 0; i < fbMondayLuckDrawItemList.Count; i++)
             {
-                if (fbMondayLuckDrawItemList[i].ShowNewMDId >= 1965 && fbMondayLuckDrawItemList[i].ShowNewMDId <= 1982)
+                if (fbMondayLuckDrawItemList[i].ShowNewMDId >= (int)EMissionDataId.EMDId_Range_Need_Start && fbMondayLuckDrawItemList[i].ShowNewMDId <= (int)EMissionDataId.EMDId_Range_Need_End)
                 {
                     if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= fbMondayLuckDrawItemList[i].UnlockLevel)
                     {
@@ -349,11 +349,11 @@ public class TopLeftGameMenuItem : ComponentBase
     /// </summary>
     private void ControlEffect(bool bIsShow)
     {
-        if (m_Data.ID == 18)
+        if (m_Data.ID == (int)EFunctionType.EFunctionType_KaiFuPaiHang)
         {
             ControlEffect_KaiFuPaiHang(bIsShow);
         }
-        else if (m_Data.ID == 57)
+        else if (m_Data.ID == (int)EFunctionType.EFunctionType_FirstRechargeNew)
         {
             ControlEffect_FirstRechargeNew(bIsShow);
         }
@@ -478,7 +478,7 @@ public class TopLeftGameMenuItem : ComponentBase
 
         // ServerTimeHelper.CurServerTime is multiplied by 10000 to make DateTime ticks (100ns
         // each), so it is read as milliseconds counted from 0001-01-01, the DateTime epoch.
-        DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
+        DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * TimeSpan.TicksPerMillisecond);
 
         // The cast truncates toward zero, so a current time up to a day past openDate+6 still
         // gives 0 and counts as open; e.g. 0.5 days late gives -0.5, which becomes 0.
@@ -610,14 +610,14 @@ public class TopLeftGameMenuItem : ComponentBase
         }
 
         //新手特效
-        if (m_Data.ID == 18)
+        if (m_Data.ID == (int)EFunctionType.EFunctionType_KaiFuPaiHang)
         {
             //点击开服排行后，特效消失
             GameManager.gameManager.PlayerDataPool.IsOpenKaiFuPaiHang = true;
             ControlEffect_KaiFuPaiHang(false);
         }
         
-        if (m_Data.ID == 57)
+        if (m_Data.ID == (int)EFunctionType.EFunctionType_FirstRechargeNew)
         {
             GameManager.gameManager.PlayerDataPool.IsOpenRechargeNew = true;
             ControlEffect_FirstRechargeNew(false);
@@ -651,7 +651,7 @@ public class TopLeftGameMenuItem : ComponentBase
 
             if (!isHasFirstItem)
             {
-                if (functionInfoBase.MFId >= 400 && functionInfoBase.MFId <= 799)
+                if (functionInfoBase.MFId >= (int)EMissionFlagId.EId_Range_Start && functionInfoBase.MFId <= (int)EMissionFlagId.EId_Range_End)
                 {
                     if (functionInfoBase.IsShowNewIcon && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)functionInfoBase.MFId))
                     {
