@@ -108,8 +108,7 @@ public class ComponentBase
 
     public GameObject Instantiate(GameObject prefab, Transform parent)
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab, parent);
-        return go;
+        return UnityEngine.Object.Instantiate(prefab, parent);
     }
 
     public void DestroyObject(UnityEngine.Object obj)

@@ -190,9 +190,9 @@ public class FrameCheck
 public class PillarLogicHelper
 {
     public GameObject Effect1, Effect2, Effect3, AniObj, SelfObj, TargetObj;
-    public void Init(GameObject e1, GameObject e2, GameObject e3, GameObject aniObj, GameObject selfObj, GameObject targetObj)
+    public void Init(GameObject effect1, GameObject effect2, GameObject effect3, GameObject aniObj, GameObject selfObj, GameObject targetObj)
     {
-        Effect1 = e1; Effect2 = e2; Effect3 = e3; AniObj = aniObj; SelfObj = selfObj; TargetObj = targetObj;
+        Effect1 = effect1; Effect2 = effect2; Effect3 = effect3; AniObj = aniObj; SelfObj = selfObj; TargetObj = targetObj;
     }
 }
 
@@ -332,7 +332,7 @@ public class QQGameWebSocket
     public void ExitGame() { }
 }
 
-/// <summary>Calls on the Android activity; the stand-in engine quits for "quit".</summary>
+/// <summary>Calls on the Android activity; "quit" quits the application.</summary>
 public static class AndroidFuction
 {
     public static T CallUnityPlayerActivityMethod<T>(string method)
