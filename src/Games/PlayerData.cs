@@ -43,8 +43,8 @@ namespace Games.Player
 
         public long GetMoney(MONEYTYPE type)
         {
-            long n;
-            return m_Money.TryGetValue(type, out n) ? n : 0;
+            long money;
+            return m_Money.TryGetValue(type, out money) ? money : 0;
         }
 
         public void SetMoney(MONEYTYPE type, long value) { m_Money[type] = value; }
@@ -105,8 +105,8 @@ public partial class MissionContainer
 
     public int GetMissionDataById(int id)
     {
-        int v;
-        return m_MissionData.TryGetValue(id, out v) ? v : 0;
+        int value;
+        return m_MissionData.TryGetValue(id, out value) ? value : 0;
     }
 
     public void SetMissionDataById(int id, int value) { m_MissionData[id] = value; }

@@ -32,8 +32,8 @@ namespace Games.Item
         public void SetItems(List<SMDItem> items)
         {
             m_Items.Clear();
-            foreach (SMDItem s in items)
-                m_Items.Add(new CItem { ItemId = s.ItemId, ItemCount = s.Count, StartCount = s.StarCount, Component = s.Component, ActiveTime = s.ActiveTime });
+            foreach (SMDItem smdItem in items)
+                m_Items.Add(new CItem { ItemId = smdItem.ItemId, ItemCount = smdItem.Count, StartCount = smdItem.StarCount, Component = smdItem.Component, ActiveTime = smdItem.ActiveTime });
         }
 
         public int GetItemCountByDataId(int dataId)
