@@ -663,7 +663,7 @@ public class GameManager
         NewSkillManager = new NewSkillSceneManager();
         ButtonSoundVolume = 1.0f;
         // -1 keeps the screen from sleeping.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Input.imeCompositionMode = IMECompositionMode.On;
 
         UIAnchor.checkExternScreenNotLimit = Utils.IsExternScreenNotLimit;
@@ -1215,36 +1215,36 @@ public class GameManager
                 m_OriginalHeight = Screen.currentResolution.height;
             }
 
-            float sw = 1.0f;
+            float qualityScale = 1.0f;
             switch ((EGameQualitySetting)PlayerPreferenceData.GameFrameQuality)
             {
                 case EGameQualitySetting.VeryHigh:
-                    sw = 1.0f;
+                    qualityScale = 1.0f;
                     break;
 
                 case EGameQualitySetting.High:
-                    sw = 0.9f;
+                    qualityScale = 0.9f;
                     break;
 
                 case EGameQualitySetting.Medium:
-                    sw = 0.8f;
+                    qualityScale = 0.8f;
                     break;
 
                 case EGameQualitySetting.Low:
-                    sw = 0.7f;
+                    qualityScale = 0.7f;
                     break;
             }
 
             // Returns early when the quality factor has not changed, which avoids a needless
             // SetResolution, for example on every resume. The comparison is with the stored scale,
-            // so after MinHeight clamping it may differ from sw and the resolution is set again.
-            if (sw == m_fScale)
+            // so after MinHeight clamping it may differ from qualityScale and the resolution is set again.
+            if (qualityScale == m_fScale)
                 return;
 
             // Clamp example: a 900-high screen on Low gives 0.7*900 = 630, which is below 720, so
             // the scale becomes 720/900 = 0.8. On a screen shorter than 720 the ratio would go
             // above 1, so it is capped at 1 and the game never upscales.
-            if (sw * m_OriginalHeight < MinHeight)
+            if (qualityScale * m_OriginalHeight < MinHeight)
             {
                 m_fScale = MinHeight*1.0f / m_OriginalHeight;
                 if (m_fScale > 1)
@@ -1252,7 +1252,7 @@ public class GameManager
             }
             else
             {
-                m_fScale = sw;
+                m_fScale = qualityScale;
             }
 
             int nWidth = (int)(m_OriginalWidth * m_fScale);
@@ -1300,7 +1300,7 @@ public class GameManager
 
                 // Scene 0 is treated as the login scene, where back closes login sub-panels before
                 // anything else.
-                if (gameManager.RunningScene == 0)
+                if (gameManager.RunningScene == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN)
                 {
                     if (id == 31)
                     {
@@ -1388,7 +1388,7 @@ public class GameManager
 			return;
 		}
 
-		if (gameManager.RunningScene == 0)
+		if (gameManager.RunningScene == (int)GameDefine_Globe.SCENE_DEFINE.SCENE_LOGIN)
 		{
 			ChanConnector.ExitGame();
 		}
@@ -1456,18 +1456,18 @@ public class GameManager
                 return false;
             }
 
-            int nData = gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)data.CoolDownTimeMDID);
-            if (nData != 0)
+            int nPackedTime = gameManager.MissionManager.Missions.GetMissionDataById((EMissionDataId)data.CoolDownTimeMDID);
+            if (nPackedTime != 0)
             {
                 // The stored value packs MMDDhhmmss into an int. For example, 1231235959 gives
                 // month 12, day 31, 23:59:59. The year is not stored, so the current server year
                 // is assumed.
                 int year = curTime.Year;
-                int month = nData / 100000000;
-                int day = (nData % 100000000) / 1000000;
-                int hour = (nData % 1000000) / 10000;
-                int min = (nData % 10000) / 100;
-                int sec = nData % 100;
+                int month = nPackedTime / 100000000;
+                int day = (nPackedTime % 100000000) / 1000000;
+                int hour = (nPackedTime % 1000000) / 10000;
+                int min = (nPackedTime % 10000) / 100;
+                int sec = nPackedTime % 100;
                 System.DateTime copyTime = new System.DateTime(year, month, day, hour, min, sec);
                 // Duration() takes the absolute value, so a stored time that falls after the
                 // current time also counts as elapsed distance.
@@ -1584,20 +1584,20 @@ public class GameManager
         {
             if (ActiveScene.FakeObjRoot != null)
             {
-                Camera tempCamera = ActiveScene.FakeObjRoot.GetComponent<Camera>();
-                if (tempCamera != null)
+                Camera fakeCamera = ActiveScene.FakeObjRoot.GetComponent<Camera>();
+                if (fakeCamera != null)
                 {
-                    tempCamera.targetTexture = FakeTexture;
+                    fakeCamera.targetTexture = FakeTexture;
                 }
             }
 
             if (ActiveScene.TeamFakeObjRoot != null)
             {
 
-                Camera tempCamera = ActiveScene.TeamFakeObjRoot.GetComponent<Camera>();
-                if (tempCamera != null)
+                Camera fakeCamera = ActiveScene.TeamFakeObjRoot.GetComponent<Camera>();
+                if (fakeCamera != null)
                 {
-                    tempCamera.targetTexture = FakeTexture;
+                    fakeCamera.targetTexture = FakeTexture;
                 }
             }
         }
@@ -1606,19 +1606,19 @@ public class GameManager
         // texture switched to the new one. Textures under other roots are not touched.
         if (bIsChanged)
         {
-            List<UITexture> tempList = new List<UITexture>();
-            UITexture[] tempTeture = (UIRoot.list[0]).transform.GetComponentsInChildren<UITexture>();
-            for (int i = 0; i < tempTeture.Length; i++)
+            List<UITexture> oldTextureUsers = new List<UITexture>();
+            UITexture[] uiTextures = (UIRoot.list[0]).transform.GetComponentsInChildren<UITexture>();
+            for (int i = 0; i < uiTextures.Length; i++)
             {
-                if (tempTeture[i].mainTexture == last)
+                if (uiTextures[i].mainTexture == last)
                 {
-                    tempList.Add(tempTeture[i]);
+                    oldTextureUsers.Add(uiTextures[i]);
                 }
             }
 
-            for (int i = 0; i < tempList.Count; ++i)
+            for (int i = 0; i < oldTextureUsers.Count; ++i)
             {
-                tempList[i].mainTexture = FakeTexture;
+                oldTextureUsers[i].mainTexture = FakeTexture;
             }
         }
 
@@ -1784,15 +1784,14 @@ public class GameManager
     /// When the server is newer, it queues function event 16 once. int.Parse throws on non-numeric
     /// parts.
     /// </summary>
-    public void CheckUpdate(string nVersion)
+    public void CheckUpdate(string serverBuild)
     {
-        if (!string.IsNullOrEmpty(nVersion))
+        if (!string.IsNullOrEmpty(serverBuild))
         {
-            string server = nVersion;
-            string[] update = GfxLogicBrige.Instance.GameVersion.Split(new char[] { '.' });
-            if (3 < update.Length)
+            string[] clientVersion = GfxLogicBrige.Instance.GameVersion.Split(new char[] { '.' });
+            if (3 < clientVersion.Length)
             {
-                if (int.Parse(server) > int.Parse(update[3]))
+                if (int.Parse(serverBuild) > int.Parse(clientVersion[3]))
                 {
                     if (!FuncEventManager.IsContainsCurList(16))
                     {
@@ -1818,14 +1817,14 @@ public class GameManager
     /// <summary>
     /// The bridge is told only when the value changes.
     /// </summary>
-    public void SetAutocombat(bool bFlag)
+    public void SetAutocombat(bool bAutoCombat)
     {
-        if (bFlag != IsAutoCombat)
+        if (bAutoCombat != IsAutoCombat)
         {
-            GfxLogicBrige.Instance.IsAutocombat = bFlag;
+            GfxLogicBrige.Instance.IsAutocombat = bAutoCombat;
         }
 
-        IsAutoCombat = bFlag;
+        IsAutoCombat = bAutoCombat;
 
     }
 
@@ -2046,10 +2045,10 @@ public class GameManager
 
         if (nCurrentSceneId == 112)
         {
-            List<int> temp = MyListPool<int>.Get();
-            temp.Add(800124);
+            List<int> effectIds = MyListPool<int>.Get();
+            effectIds.Add(800124);
 
-            ShowSceneEffect(temp);
+            ShowSceneEffect(effectIds);
         }
     }
 
@@ -2059,12 +2058,12 @@ public class GameManager
 
         if (nCurrentSceneId == 112)
         {
-            List<int> temp = MyListPool<int>.Get();
-            temp.Add(800124);
-            temp.Add(800120);
-            temp.Add(800121);
-            temp.Add(800122);
-            RemoveSceneEffect(temp);
+            List<int> effectIds = MyListPool<int>.Get();
+            effectIds.Add(800124);
+            effectIds.Add(800120);
+            effectIds.Add(800121);
+            effectIds.Add(800122);
+            RemoveSceneEffect(effectIds);
         }
     }
 
