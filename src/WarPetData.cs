@@ -301,9 +301,9 @@ public class WarPetData
             if (GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(lstWarPetUnLockTab[i].ItemId) >= lstWarPetUnLockTab[i].ItemNum)
             {
                 bool isFind = false;
-                for (int a = 0; a < m_lstWarPet.Count; a++)
+                for (int j = 0; j < m_lstWarPet.Count; j++)
                 {
-                    if (m_lstWarPet[a].TabId == lstWarPetUnLockTab[i].ID)
+                    if (m_lstWarPet[j].TabId == lstWarPetUnLockTab[i].ID)
                     {
                         isFind = true;
                     }
@@ -320,9 +320,9 @@ public class WarPetData
     public bool WarPetLevelUpTabsCanShowRedPoint_Decomposes()
     {
         var lst = GetDecomposeItemList();
-        bool Val = lst.Count != 0;
+        bool result = lst.Count != 0;
         RecycleDItemLst(lst);
-        return Val;
+        return result;
     }
 
     /// <summary>
@@ -707,16 +707,16 @@ public class WarPetData
     /// <returns></returns>
     public List<SMDWarPetData> GetChuanChengWarPetSeletList(long guid, long curSelectId = 0)
     {
-        List<SMDWarPetData> mTempWarPetDatas = new List<SMDWarPetData>();
+        List<SMDWarPetData> selectList = new List<SMDWarPetData>();
         for (int i = 0; i < m_lstWarPet.Count; i++)
         {//过滤:传承的目标战宠 和 被传承的战宠 以及 当前携带的战宠
             // Leaves out the source pet, the current target and the shown pet.
             if (m_lstWarPet[i].Guid != curSelectId && m_lstWarPet[i].Guid != guid && m_lstWarPet[i].Guid != Singleton<ObjManager>.GetInstance().MainPlayer.ShowWarPetId)
             {
-                mTempWarPetDatas.Add(m_lstWarPet[i]);
+                selectList.Add(m_lstWarPet[i]);
             }
         }
-        return mTempWarPetDatas;
+        return selectList;
     }
 
     /// <summary>
@@ -825,16 +825,16 @@ public class WarPetData
     /// Sorts by decompose type high to low, then item quality high to low; every item must have a
     /// decompose row.
     /// </summary>
-    private int SortFenJieItem(Games.Item.CItem FB_1, Games.Item.CItem FB_2)
+    private int SortFenJieItem(Games.Item.CItem x, Games.Item.CItem y)
     {
-        var itematr1 = FB_WarPetItemDecomposeProvider.Instance.GetDataById(FB_1.ItemId);
-        var itematr2 = FB_WarPetItemDecomposeProvider.Instance.GetDataById(FB_2.ItemId);
+        var itematr1 = FB_WarPetItemDecomposeProvider.Instance.GetDataById(x.ItemId);
+        var itematr2 = FB_WarPetItemDecomposeProvider.Instance.GetDataById(y.ItemId);
         if (itematr1.Type != itematr2.Type)
         {
             return itematr2.Type - itematr1.Type;
         }
 
-        return FB_2.GetCommonItemTab.Quality - FB_1.GetCommonItemTab.Quality;
+        return y.GetCommonItemTab.Quality - x.GetCommonItemTab.Quality;
     }
 
     /// <summary>
@@ -867,10 +867,10 @@ public class WarPetData
         StringBuilder stb = MyStrBuilder.Get();
         for (int i = 0; i < itemIdlst.Count; i++)
         {
-            FB_CommonItem blevel = FB_CommonItemProvider.Instance.GetDataById(itemIdlst[i]);
-            if (blevel == null)
+            FB_CommonItem itemTab = FB_CommonItemProvider.Instance.GetDataById(itemIdlst[i]);
+            if (itemTab == null)
                 continue;
-            colorStr = Utils.GetFellowNameColor(blevel.Quality);
+            colorStr = Utils.GetFellowNameColor(itemTab.Quality);
             // Lists at most ten items, then appends the overflow text once and stops; items
             // skipped for a missing row still count toward the ten.
             if (i < 10)
@@ -880,7 +880,7 @@ public class WarPetData
                 stb.Append("]");
                 stb.Append(colorStr);
                 stb.Append("[");
-                stb.Append(blevel.Name);
+                stb.Append(itemTab.Name);
                 stb.Append("]");
                 stb.Append(ColorEnd);
                 stb.Append("[/url]");
@@ -971,16 +971,16 @@ public class WarPetData
         return false;
     }
 
-    public bool CanShowLevelUpSkillRedPoint(int i)
+    public bool CanShowLevelUpSkillRedPoint(int index)
     {
-        int curSKillLevel = GetWarPetSkillLevelByIndex(Singleton<ObjManager>.GetInstance().MainPlayer.ShowWarPetId, i);
-        int tempSkllId = GetWarPetSkillTabIdByIndex(Singleton<ObjManager>.GetInstance().MainPlayer.ShowWarPetId, i);
-        var skillTab = FB_WarPetSkillProvider.Instance.GetDataById(tempSkllId);
+        int curSKillLevel = GetWarPetSkillLevelByIndex(Singleton<ObjManager>.GetInstance().MainPlayer.ShowWarPetId, index);
+        int skillTabId = GetWarPetSkillTabIdByIndex(Singleton<ObjManager>.GetInstance().MainPlayer.ShowWarPetId, index);
+        var skillTab = FB_WarPetSkillProvider.Instance.GetDataById(skillTabId);
 
         if (curSKillLevel >= skillTab.MaxLevel) return false;
         // The cost row for the next level is skillTabId * 1000 + level + 1; a missing skill row
         // would throw on MaxLevel.
-        var CostItemTab = FB_WarPetSkillLevelUpProvider.Instance.GetDataById(tempSkllId * 1000 + 1 + curSKillLevel);
+        var CostItemTab = FB_WarPetSkillLevelUpProvider.Instance.GetDataById(skillTabId * 1000 + 1 + curSKillLevel);
         if (CostItemTab == null) return false;
         if (GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(CostItemTab.CostItemId) >= CostItemTab.CostItemNum) return true;
         return false;
@@ -1215,10 +1215,10 @@ public class WarPetData
                         {
                             // When the list is empty it is returned without a recycle call; the
                             // cached list is simply cleared on the next call.
-                            var temp = GetNotTacticalList();
-                            if (temp.Count > 0)
+                            var notTacticalList = GetNotTacticalList();
+                            if (notTacticalList.Count > 0)
                             {
-                                RecycleTacticallLst(temp);
+                                RecycleTacticallLst(notTacticalList);
                                 return true;
                             }
                         }
@@ -1367,12 +1367,12 @@ public class WarPetData
             for (int i = 0; i < BagEquipList.Count; i++)
             {
                 SMDWarPetEquipData compareWith = null;
-                FB_WarPetEquip attrValue = null;
+                FB_WarPetEquip equipTab = null;
                 for (int j = 0; j < targetWarPetData.EquipedList.Count; j++)
                 {
-                    attrValue = FB_WarPetEquipProvider.Instance.GetDataById(targetWarPetData.EquipedList[j].TabId);
-                    if (attrValue == null) continue;
-                    if (attrValue.Component == BagEquipList[i].Component)
+                    equipTab = FB_WarPetEquipProvider.Instance.GetDataById(targetWarPetData.EquipedList[j].TabId);
+                    if (equipTab == null) continue;
+                    if (equipTab.Component == BagEquipList[i].Component)
                     {
                         compareWith = targetWarPetData.EquipedList[j];
                         break;
@@ -1540,20 +1540,20 @@ public class WarPetData
                 if (FB != null)
                 {
                     var attrTab = FB_WarPetEquipProvider.Instance.GetDataById(WarPetList[i].EquipedList[j].TabId);
-                    var fs = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(FB.GetCostItemIdList(0));
+                    var firstCostCount = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(FB.GetCostItemIdList(0));
                     // A negative second cost id means the row has a single cost; otherwise both
                     // costs must be met, and the star must be below the item's MaxStar.
                     if (FB.GetCostItemIdList(1) < 0)
                     {
-                        if (fs >= FB.GetCostItemNumList(0) && WarPetList[i].EquipedList[j].StarLevel < attrTab.MaxStar)
+                        if (firstCostCount >= FB.GetCostItemNumList(0) && WarPetList[i].EquipedList[j].StarLevel < attrTab.MaxStar)
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var ss = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(FB.GetCostItemIdList(1));
-                        if (fs >= FB.GetCostItemNumList(0) && ss >= FB.GetCostItemNumList(1) && WarPetList[i].EquipedList[j].StarLevel < attrTab.MaxStar)
+                        var secondCostCount = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(FB.GetCostItemIdList(1));
+                        if (firstCostCount >= FB.GetCostItemNumList(0) && secondCostCount >= FB.GetCostItemNumList(1) && WarPetList[i].EquipedList[j].StarLevel < attrTab.MaxStar)
                         {
                             return true;
                         }
