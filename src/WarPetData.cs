@@ -1618,8 +1618,7 @@ public class WarPetData
         }
         // Convert.ToInt32 rounds to the nearest value with ties to even, so 12.5 becomes 12 and
         // 13.5 becomes 14.
-        int nReturn = System.Convert.ToInt32(fValue);
-        return nReturn;
+        return System.Convert.ToInt32(fValue);
     }
 
     #endregion
