@@ -580,21 +580,21 @@ namespace Games.Pet
             // Parts 8, 9 and 10 each get three slots starting at 0, one per center position,
             // before the owned steps fill them in.
             m_CacheCurSkillDict.Clear();
-            List<int> pi = new List<int>();
-            pi.Add(0);
-            pi.Add(0);
-            pi.Add(0);
-            m_CacheCurSkillDict.Add(8, pi);
-            List<int> two = new List<int>();
-            two.Add(0);
-            two.Add(0);
-            two.Add(0);
-            m_CacheCurSkillDict.Add(9, two);
-            List<int> third = new List<int>();
-            third.Add(0);
-            third.Add(0);
-            third.Add(0);
-            m_CacheCurSkillDict.Add(10, third);
+            List<int> part8Skills = new List<int>();
+            part8Skills.Add(0);
+            part8Skills.Add(0);
+            part8Skills.Add(0);
+            m_CacheCurSkillDict.Add(8, part8Skills);
+            List<int> part9Skills = new List<int>();
+            part9Skills.Add(0);
+            part9Skills.Add(0);
+            part9Skills.Add(0);
+            m_CacheCurSkillDict.Add(9, part9Skills);
+            List<int> part10Skills = new List<int>();
+            part10Skills.Add(0);
+            part10Skills.Add(0);
+            part10Skills.Add(0);
+            m_CacheCurSkillDict.Add(10, part10Skills);
             
             for (int i = 0; i < m_ShengLingList.Count; i++)
             {
@@ -795,16 +795,16 @@ namespace Games.Pet
             if (data != null)
             {
                 // Activation applies only to parts the player does not own yet.
-                bool bFind = true;
+                bool bNotOwned = true;
                 for (int i = 0; i < m_ShengLingList.Count; i++)
                 {
                     if (m_ShengLingList[i].Id == nItemId)
                     {
-                        bFind = false;
+                        bNotOwned = false;
                         break;
                     }
                 }
-                if (bFind)
+                if (bNotOwned)
                 {
                     if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= data.UnlockLevel)
                     {
@@ -835,12 +835,12 @@ namespace Games.Pet
             {
                 // Level rows use 100000 + id * 1000 + Level. The next row must exist, so a maxed
                 // part shows no hint, and the cost comes from the current row.
-                FB_ShengLingLevelUp data1 = FB_ShengLingLevelUpProvider.Instance.GetDataById(100000 + nItemId * 1000 + data.Level);
-                FB_ShengLingLevelUp data2 = FB_ShengLingLevelUpProvider.Instance.GetDataById(100000 + nItemId * 1000 + data.Level + 1);
-                if (data1 != null && data2 != null)
+                FB_ShengLingLevelUp curLevelData = FB_ShengLingLevelUpProvider.Instance.GetDataById(100000 + nItemId * 1000 + data.Level);
+                FB_ShengLingLevelUp nextLevelData = FB_ShengLingLevelUpProvider.Instance.GetDataById(100000 + nItemId * 1000 + data.Level + 1);
+                if (curLevelData != null && nextLevelData != null)
                 {
-                    int itemCnt = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(data1.ItemId);
-                    if (itemCnt >= data1.ItemCount)
+                    int itemCnt = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(curLevelData.ItemId);
+                    if (itemCnt >= curLevelData.ItemCount)
                     {
                         bRet = true;
                     }
@@ -857,12 +857,12 @@ namespace Games.Pet
             if (data != null)
             {
                 // The same rule applies to steps, using the 200000-based rows keyed by Step.
-                FB_ShengLingLevelUp data1 = FB_ShengLingLevelUpProvider.Instance.GetDataById(200000 + nItemId * 1000 + data.Step);
-                FB_ShengLingLevelUp data2 = FB_ShengLingLevelUpProvider.Instance.GetDataById(200000 + nItemId * 1000 + data.Step + 1);
-                if (data1 != null && data2 != null)
+                FB_ShengLingLevelUp curStepData = FB_ShengLingLevelUpProvider.Instance.GetDataById(200000 + nItemId * 1000 + data.Step);
+                FB_ShengLingLevelUp nextStepData = FB_ShengLingLevelUpProvider.Instance.GetDataById(200000 + nItemId * 1000 + data.Step + 1);
+                if (curStepData != null && nextStepData != null)
                 {
-                    int itemCnt = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(data1.ItemId);
-                    if (itemCnt >= data1.ItemCount)
+                    int itemCnt = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(curStepData.ItemId);
+                    if (itemCnt >= curStepData.ItemCount)
                     {
                         bRet = true;
                     }
@@ -912,7 +912,7 @@ namespace Games.Pet
                 {
                     continue;
                 }
-                bool bCorrect = false;
+                bool bUnmet = false;
                 for (int k = 0; k < cd.UnLockTypeListLength; k++)
                 {
                     int type = cd.GetUnLockTypeList(k);
@@ -930,13 +930,13 @@ namespace Games.Pet
                             // minimum player level.
                             if (!BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, value))
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                         case 1:
                             if (GameManager.gameManager.PlayerDataPool.AttrData.Level < value)
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                         case 2:
@@ -944,11 +944,11 @@ namespace Games.Pet
                             // gives 2 and fails.
                             if (GameManager.gameManager.PlayerDataPool.ChangeJobId % 10 < 3)
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                     }
-                    if (bCorrect)
+                    if (bUnmet)
                     {
                         break;
                     }
@@ -956,7 +956,7 @@ namespace Games.Pet
                 // Rows are walked in table order, and the walk stops at the first active row with
                 // an unmet condition. The chosen row is the last one before it, so later rows are
                 // never tried even if they qualify.
-                if (bCorrect)
+                if (bUnmet)
                 {
                     break;
                 }
@@ -990,7 +990,7 @@ namespace Games.Pet
                 {
                     continue;
                 }
-                bool bCorrect = false;
+                bool bUnmet = false;
                 for (int k = 0; k < cd.UnLockTypeListLength; k++)
                 {
                     int type = cd.GetUnLockTypeList(k);
@@ -1006,29 +1006,29 @@ namespace Games.Pet
                         case 1:
                             if (GameManager.gameManager.PlayerDataPool.AttrData.Level < value)
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                         case 2:
                             if (GameManager.gameManager.PlayerDataPool.PetData.GetAllShengLingEquipLvl() < value)
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                         case 3:
                             if (GameManager.gameManager.PlayerDataPool.PetData.GetCenterShengLingLvl() < value)
                             {
-                                bCorrect = true;
+                                bUnmet = true;
                             }
                             break;
                     }
-                    if (bCorrect)
+                    if (bUnmet)
                     {
                         break;
                     }
                 }
                 // Same walk as the boss count: the first active row that fails ends the search.
-                if (bCorrect)
+                if (bUnmet)
                 {
                     break;
                 }
