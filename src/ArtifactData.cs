@@ -167,7 +167,7 @@ public class ArtifactData
                 }
             case (int)EArtifactConditionType.DeityCornerstone_UsedEquipStarHoie: // 任意1个部位的装备上，镶嵌起n颗某类型宝石
                 {
-                    int temTotalStoneType = 0;
+                    int temTotalStoneLevel = 0;
                     // Stones are summed over the first 10 slots and matched on stone id param. It
                     // returns as soon as the running level total reaches num.
                     for (int i = 0; i < 10; i++)
@@ -178,10 +178,10 @@ public class ArtifactData
                         for(int j = 0 ; j < temEquipSetStoneList.Count; j++)
                         {
                             if (temEquipSetStoneList[j].Id == param)
-                                temTotalStoneType += temEquipSetStoneList[j].Level;
+                                temTotalStoneLevel += temEquipSetStoneList[j].Level;
                         }
                         //如果有满足条件的，提前结束
-                        if (temTotalStoneType >= num)
+                        if (temTotalStoneLevel >= num)
                         {
                             return true;
                         }
@@ -194,8 +194,7 @@ public class ArtifactData
                 }
             case (int)EArtifactConditionType.DeityCornerstone_IsDut: //今日是否活动是刚果打倒凯笛
                 {
-                    int time = GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.OPERATION_KDKD_QI);
-                    return time > 0;
+                    return GameManager.gameManager.MissionManager.Missions.GetMissionDataById((int)EMissionDataId.OPERATION_KDKD_QI) > 0;
                 }
             case (int)EArtifactConditionType.DeityCornerstone_IsChallenge:  //是否闯天关
                 {
@@ -370,11 +369,11 @@ public class ArtifactData
         temSb.Append("/");
         temSb.Append(Utils.GetShenQiRenZhuTagString(shownnum));
         temSb.Append(")");
-        string str3 = temSb.ToString();
+        string countText = temSb.ToString();
         MyStrBuilder.Recycle(temSb);
         // Red when short of the target, green otherwise. The bracketed hex codes are color tags in
         // the label markup.
-        return (curnum < shownnum) ? "[FF5D6B]" + str3 : "[5FFFB9]" + str3;
+        return (curnum < shownnum) ? "[FF5D6B]" + countText : "[5FFFB9]" + countText;
     }
     #endregion
 
@@ -441,7 +440,7 @@ public class ArtifactData
     {
         // The hundreds digit of the id picks the branch: 3xx and 5xx go to the god-weapon checks,
         // 2xx never shows a dot, and any other id must already be unlocked.
-        if (nId / 100 == 3)
+        if (nId / 100 == (int)EArtifactClass.Class_ShenBing)
         {
             return ShenBingCanLevelUp(nId);
         }
@@ -449,7 +448,7 @@ public class ArtifactData
         {
             return false;
         }
-        else if (nId / 100 == 5)
+        else if (nId / 100 == (int)EArtifactClass.Class_ZhuShen)
         {
             return ZhuShenCanLevelUp(nId);
         }
@@ -523,7 +522,7 @@ public class ArtifactData
     #region 仙器&神器
     private int GetArtifactCountByClass(int nClass)
     {
-        int cout = 0;
+        int count = 0;
         for (int i = 0; i < ArtifactList.Count; i++)
         {
             FB_ArtifactBase ArtifactBase = FB_ArtifactBaseProvider.Instance.GetDataById(ArtifactList[i].Id);
@@ -533,10 +532,10 @@ public class ArtifactData
             }
             if (ArtifactBase.Class == nClass)
             {
-                cout++;
+                count++;
             }
         }
-        return cout;
+        return count;
 
     }
     public bool CanLevelUp(SMDArtifactUnit vUnit)
@@ -594,9 +593,9 @@ public class ArtifactData
             return false;
         for (int i = 0; i < temFB_GodWeaponBase.ItemIDListLength; i++)
         {
-            int num = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(i));
+            int itemCount = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(i));
             // Having 10 or more of any listed material is enough for a dot.
-            if (num >= 10)
+            if (itemCount >= 10)
                 return true;
         }
         FB_GodWeaponLevel temFB_GodWeaponJinJieLevel = FB_GodWeaponLevelProvider.Instance.GetDataById(nId * 10000);
@@ -647,8 +646,8 @@ public class ArtifactData
                         if (tem_FB_GodWeaponQhLevel.Exp == -1)
                             continue;
 
-                        int num = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(j));
-                        if (num >= 10)
+                        int itemCount = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(j));
+                        if (itemCount >= 10)
                         {
                             temIsCanLevelUp = true;
                             // This break only leaves the material loop. Later table entries are
@@ -747,8 +746,8 @@ public class ArtifactData
             return false;
         for (int i = 0; i < temFB_GodWeaponBase.ItemIDListLength; i++)
         {
-            int num = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(i));
-            if (num >= 10)
+            int itemCount = GameManager.gameManager.PlayerDataPool.BackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(i));
+            if (itemCount >= 10)
                 return true;
         }
         FB_GodWeaponLevel temFB_GodWeaponJinJieLevel = FB_GodWeaponLevelProvider.Instance.GetDataById(nId * 10000);
@@ -790,8 +789,8 @@ public class ArtifactData
                         if (tem_FB_GodWeaponQhLevel.Exp == -1)
                             continue;
 
-                        int num = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(j));
-                        if (num >= 10)
+                        int itemCount = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(temFB_GodWeaponBase.GetItemIDList(j));
+                        if (itemCount >= 10)
                         {
                             temIsCanLevelUp = true;
                             break;
