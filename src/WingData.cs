@@ -36,8 +36,7 @@ public class WingData
         {
             if (WinBaseData != null)
             {
-                int nWingPowerMax = WinBaseData.WingPowerMax;
-                return nWingPowerMax;
+                return WinBaseData.WingPowerMax;
             }
             else return -1;
         }
@@ -126,8 +125,8 @@ public class WingData
     /// </summary>
     public void Pratise(int nType, eWingBigLevel bigLevel, eWingSmallLevel smallLevel, int exp,int addExp)
     {
-        eWingBigLevel wingBigLevel = WingBigLevel;
-        eWingSmallLevel wingSmallLevel = WingSmallLevel;
+        eWingBigLevel oldBigLevel = WingBigLevel;
+        eWingSmallLevel oldSmallLevel = WingSmallLevel;
 
         WingBigLevel = bigLevel;
         WingSmallLevel = smallLevel;
@@ -136,7 +135,7 @@ public class WingData
         // Type 4 never shows the level-up tip.
         if (nType != 4)//锤炼
         {
-            if (wingBigLevel != this.WingBigLevel || wingSmallLevel != this.WingSmallLevel)
+            if (oldBigLevel != this.WingBigLevel || oldSmallLevel != this.WingSmallLevel)
             {//提示
                 MessageTipManager.ShowTips(1303);
             }
@@ -144,7 +143,7 @@ public class WingData
 
         // Config, player wing id and red dots refresh only on a level change or when config was
         // never loaded.
-        if (null == WinBaseData || wingBigLevel != this.WingBigLevel || wingSmallLevel != this.WingSmallLevel)
+        if (null == WinBaseData || oldBigLevel != this.WingBigLevel || oldSmallLevel != this.WingSmallLevel)
         {
             WinBaseData = GetWingDataByLevel(WingBigLevel, WingSmallLevel);
             if (Singleton<ObjManager>.GetInstance().MainPlayer != null)
@@ -364,14 +363,14 @@ public class WingData
             // A break item id of 0 means no item is needed.
             if (WinBaseData.BreakItemID == 0)return true;
             // Called with the current levels, so this reads the current row, not the next one.
-            FB_WingBase nextData  = GetWingDataByLevel( WingBigLevel, WingSmallLevel );
-            if (nextData == null) return false;
+            FB_WingBase levelData  = GetWingDataByLevel( WingBigLevel, WingSmallLevel );
+            if (levelData == null) return false;
 
-            if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= nextData.LevelLimit)
+            if (GameManager.gameManager.PlayerDataPool.AttrData.Level >= levelData.LevelLimit)
             {
 
-                int nItemCount = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(nextData.BreakItemID);
-                return nItemCount >= nextData.BreakItem;
+                int nItemCount = GameManager.gameManager.PlayerDataPool.m_oBackPack.GetItemCountByDataId(levelData.BreakItemID);
+                return nItemCount >= levelData.BreakItem;
             }
             else
             {
