@@ -105,7 +105,7 @@ public class TianFuData
     /// </summary>
     public int GetTypePoint(int nType)
     {
-        int nNum = 0;
+        int nPoint = 0;
         for (int i=0;i<m_TianFuList.Count;i++)
         {
             SMDTianFuUnit refData = m_TianFuList[i];
@@ -115,11 +115,11 @@ public class TianFuData
 
             if (refCfg.Type == nType)
             {
-                nNum += refData.Level;
+                nPoint += refData.Level;
             }
         }
 
-        return nNum;
+        return nPoint;
     }
 
     /// <summary>
@@ -166,14 +166,14 @@ public class TianFuData
                 case ETianFuUnlockType.TianFuPointLimit:
                     int nType = refCfg.GetUnLockIdList(i);
                     // Needs at least the configured total level already spent in that talent type.
-                    int nNum = GetTypePoint(nType);
-                    if (nNum < refCfg.GetUnLockValueList(i))
+                    int nTypePoint = GetTypePoint(nType);
+                    if (nTypePoint < refCfg.GetUnLockValueList(i))
                     {
                         if (isShowTips)
                         {
                             // Type 1 picks one label and every other type picks the second.
-                            string str = nType == 1 ? StrDictionary.GetClientDictionaryString(1672018) : StrDictionary.GetClientDictionaryString(1672019);
-                            MessageTipManager.ShowTips(4107,str);
+                            string strTypeName = nType == 1 ? StrDictionary.GetClientDictionaryString(1672018) : StrDictionary.GetClientDictionaryString(1672019);
+                            MessageTipManager.ShowTips(4107,strTypeName);
                         }
                         return false;
                     }
@@ -255,10 +255,8 @@ public class TianFuData
 
     public bool CanShowCombatUpBtn()
     {
-        bool bHint;
-        bHint = CanAnyLevelUp();
         // The button also needs at least 5 unspent points, on top of some talent being able to
         // level.
-        return bHint && UnusePoint >= 5;
+        return CanAnyLevelUp() && UnusePoint >= 5;
     }
 }
