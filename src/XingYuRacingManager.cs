@@ -153,8 +153,8 @@ public class XingYuRacingManager
         }
     }
 
-    public void UpdateJiJieInfo(SMDStarCraftJiJieInfo JiJieInfo) {
-        jiJieInfo = JiJieInfo;
+    public void UpdateJiJieInfo(SMDStarCraftJiJieInfo info) {
+        jiJieInfo = info;
     }
 
 
@@ -348,19 +348,19 @@ public class XingYuRacingManager
     {
         List<SMDStarCraftMissionData> results = new List<SMDStarCraftMissionData>();
 
-        FB_XingYuTicketMission missionList;
+        FB_XingYuTicketMission missionCfg;
         if (sMDStarCraftMissionDatas == null)
         {
             return results;
         }
         for (int i = 0; i < sMDStarCraftMissionDatas.Count; i++)
         {
-            missionList = FB_XingYuTicketMissionProvider.Instance.GetDataById(sMDStarCraftMissionDatas[i].StarCraftMissionId);
-            if (null == missionList)
+            missionCfg = FB_XingYuTicketMissionProvider.Instance.GetDataById(sMDStarCraftMissionDatas[i].StarCraftMissionId);
+            if (null == missionCfg)
             {
                 continue;
             }
-            if (missionList.Type == btnType)
+            if (missionCfg.Type == btnType)
             {
                 results.Add(sMDStarCraftMissionDatas[i]);
             }
