@@ -80,8 +80,7 @@ public partial class UpAndRedPointManager
     //祈福红点
     public bool CheckActivityPrayRedPoint()
     {
-        bool isOk = GameManager.gameManager.PlayerDataPool.ActivityPrayData.CheckChangeShopRedPoint();
-        return isOk;
+        return GameManager.gameManager.PlayerDataPool.ActivityPrayData.CheckChangeShopRedPoint();
     }
     public bool CheckBlackCardSevenDayCard()
     {
@@ -174,19 +173,19 @@ public partial class UpAndRedPointManager
         bool isOk = false;
         for (int i = 0; i < GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits.Count; i++)
         {
-            FB_TaoZhuangBase temp = FB_TaoZhuangBaseProvider.Instance.GetDataById(GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].BaseID);
-            if (temp != null)
+            FB_TaoZhuangBase suitBase = FB_TaoZhuangBaseProvider.Instance.GetDataById(GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].BaseID);
+            if (suitBase != null)
             {
                 bool isMeet = false;
 
-                int unLockNum = GetUnLockNum(temp);
+                int unLockNum = GetUnLockNum(suitBase);
                 // A negative SuitID means no tier of this suit is active yet, so the first tier is
                 // BaseID*100+1, e.g. base 12 gives tier 1201. Otherwise the next tier is the
                 // current SuitID+1.
                 if (GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].SuitID < 0)
                 {
-                    int TempID = GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].BaseID * 100 + 1;
-                    FB_TaoZhuangAttr attr = FB_TaoZhuangAttrProvider.Instance.GetDataById(TempID);
+                    int attrId = GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].BaseID * 100 + 1;
+                    FB_TaoZhuangAttr attr = FB_TaoZhuangAttrProvider.Instance.GetDataById(attrId);
                     if (attr != null)
                     {
                         if (unLockNum >= attr.Quantity)
@@ -197,8 +196,8 @@ public partial class UpAndRedPointManager
                 }
                 else
                 {
-                    int TempID = GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].SuitID + 1;
-                    FB_TaoZhuangAttr attr = FB_TaoZhuangAttrProvider.Instance.GetDataById(TempID);
+                    int attrId = GameManager.gameManager.PlayerDataPool.CollectSuitData.Suits[i].SuitID + 1;
+                    FB_TaoZhuangAttr attr = FB_TaoZhuangAttrProvider.Instance.GetDataById(attrId);
                     if (attr != null)
                     {
                         if (unLockNum >= attr.Quantity)
@@ -231,57 +230,57 @@ public partial class UpAndRedPointManager
     /// Counts the unlocked pieces of a suit: four shared item slots (0-3) plus the hair, clothes
     /// and weapon for the player's sect (slots 4-6). The value -1 marks an empty slot.
     /// </summary>
-    private int GetUnLockNum(FB_TaoZhuangBase m_data)
+    private int GetUnLockNum(FB_TaoZhuangBase suitBase)
     {
         if (m_suitItemsDict == null)
         {
             m_suitItemsDict = new Dictionary<int, int>();
         }
         m_suitItemsDict.Clear();
-        if (m_data.GetItemIdList(0) != -1)
+        if (suitBase.GetItemIdList(0) != -1)
         {
             // Dictionary.Add throws if two slots hold the same item id, so the table must not
             // repeat an id within a suit.
-            m_suitItemsDict.Add(m_data.GetItemIdList(0), 0);
+            m_suitItemsDict.Add(suitBase.GetItemIdList(0), 0);
         }
-        if (m_data.GetItemIdList(1) != -1)
+        if (suitBase.GetItemIdList(1) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetItemIdList(1), 1);
+            m_suitItemsDict.Add(suitBase.GetItemIdList(1), 1);
         }
-        if (m_data.GetItemIdList(2) != -1)
+        if (suitBase.GetItemIdList(2) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetItemIdList(2), 2);
+            m_suitItemsDict.Add(suitBase.GetItemIdList(2), 2);
         }
-        if (m_data.GetItemIdList(3) != -1)
+        if (suitBase.GetItemIdList(3) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetItemIdList(3), 3);
+            m_suitItemsDict.Add(suitBase.GetItemIdList(3), 3);
         }
         int PlayerMenPai = CollectSuitUILogic.GetTabDataIndexByMenPai();
-        if (m_data.GetMenPaiHairList(PlayerMenPai) != -1)
+        if (suitBase.GetMenPaiHairList(PlayerMenPai) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetMenPaiHairList(PlayerMenPai), 4);
+            m_suitItemsDict.Add(suitBase.GetMenPaiHairList(PlayerMenPai), 4);
         }
-        if (m_data.GetMenPaiClothesList(PlayerMenPai) != -1)
+        if (suitBase.GetMenPaiClothesList(PlayerMenPai) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetMenPaiClothesList(PlayerMenPai), 5);
+            m_suitItemsDict.Add(suitBase.GetMenPaiClothesList(PlayerMenPai), 5);
         }
-        if (m_data.GetMenPaiWeaponList(PlayerMenPai) != -1)
+        if (suitBase.GetMenPaiWeaponList(PlayerMenPai) != -1)
         {
-            m_suitItemsDict.Add(m_data.GetMenPaiWeaponList(PlayerMenPai), 6);
+            m_suitItemsDict.Add(suitBase.GetMenPaiWeaponList(PlayerMenPai), 6);
         }
-        int GetNum = 0;
+        int unLockNum = 0;
         foreach (int key in m_suitItemsDict.Keys)
         {
             bool itemIsActive = CollectSuitUILogic.IsUnlock(key, m_suitItemsDict[key]);
             if (itemIsActive)
             {
-                GetNum += 1;
+                unLockNum += 1;
             }
         }
         // The shared dictionary is cleared before and after use, so no call sees another call's
         // entries.
         m_suitItemsDict.Clear();
-        return GetNum;
+        return unLockNum;
     }
     //判断宿命是否有解锁红点
     public void CheckDestinyBloodRedPoint()
@@ -327,13 +326,11 @@ public partial class UpAndRedPointManager
     }
     public bool CheckActivityZaDanRedPoint()
     {
-        bool isOk = GameManager.gameManager.PlayerDataPool.ActivityZaDanData.CheckActivityEggRedPoint();
-        return isOk;
+        return GameManager.gameManager.PlayerDataPool.ActivityZaDanData.CheckActivityEggRedPoint();
     }
     public bool CheckActivityAppleRedPoint()
     {
-        bool isOk = GameManager.gameManager.PlayerDataPool.ActivityZaDanData.CheckActivityAppleRedPoint();
-        return isOk;
+        return GameManager.gameManager.PlayerDataPool.ActivityZaDanData.CheckActivityAppleRedPoint();
     }
     //百万基金
     public bool BaiWanJiJieRedPoint()
@@ -397,9 +394,9 @@ public partial class UpAndRedPointManager
     //举报红点
     public bool JuBaoRedPoint()
     {
-        bool isFirst = GameManager.gameManager.PlayerDataPool.JubaoData.IsPenRedPoint();
-        bool isSecond = GameManager.gameManager.PlayerDataPool.JubaoData.IsFuDaiRedPoint();
-        return isFirst | isSecond;
+        bool isPen = GameManager.gameManager.PlayerDataPool.JubaoData.IsPenRedPoint();
+        bool isFuDai = GameManager.gameManager.PlayerDataPool.JubaoData.IsFuDaiRedPoint();
+        return isPen | isFuDai;
     }
     //VIP特权礼包红点
     public bool CheckVIPHaoLiRedPoint()
