@@ -20,7 +20,7 @@ public enum EUpRedPointType
 }
 
 /// <summary>
-/// The other part of the red-point manager: Update runs every check once a second (and at once on
+/// The update part of the red-point manager: Update runs every check once a second (and at once on
 /// Event_CheckAllRedPoint), keeps the bottom menu's dots and the list of badges due, and fires
 /// Event_UpdateActivityMenuRedPoint when that list changes.
 /// </summary>
