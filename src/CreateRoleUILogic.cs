@@ -980,8 +980,8 @@ public class CreateRoleUILogic : ComponentBase
             return mSurname;
         }
 
-        int vMaleNameNum = vFB_RoleName.SurnnameNum;
-        int vRandNameIndex = UnityEngine.Random.Range(0, vMaleNameNum);
+        int vSurnnameNum = vFB_RoleName.SurnnameNum;
+        int vRandNameIndex = UnityEngine.Random.Range(0, vSurnnameNum);
         vFB_RoleName = FB_RoleNameProvider.Instance.GetDataById(vRandNameIndex);
         if (vFB_RoleName != null)
         {
@@ -1034,8 +1034,8 @@ public class CreateRoleUILogic : ComponentBase
             return mFName;
         }
 
-        int vMaleNameNum = vFB_RoleName.FemaleNameNum;
-        int vRandNameIndex = UnityEngine.Random.Range(0, vMaleNameNum);
+        int vFemaleNameNum = vFB_RoleName.FemaleNameNum;
+        int vRandNameIndex = UnityEngine.Random.Range(0, vFemaleNameNum);
         vFB_RoleName = FB_RoleNameProvider.Instance.GetDataById(vRandNameIndex);
         if (vFB_RoleName != null)
         {
@@ -1060,8 +1060,8 @@ public class CreateRoleUILogic : ComponentBase
             return mPreSymbol;
         }
 
-        int vMaleNameNum = vFB_RoleName.PreSymbolNum;
-        int vRandNameIndex = UnityEngine.Random.Range(0, vMaleNameNum);
+        int vPreSymbolNum = vFB_RoleName.PreSymbolNum;
+        int vRandNameIndex = UnityEngine.Random.Range(0, vPreSymbolNum);
         vFB_RoleName = FB_RoleNameProvider.Instance.GetDataById(vRandNameIndex);
         if (vFB_RoleName != null)
         {
@@ -1086,8 +1086,8 @@ public class CreateRoleUILogic : ComponentBase
             return mMidSymbol;
         }
 
-        int vMaleNameNum = vFB_RoleName.MidSymbolNum;
-        int vRandNameIndex = UnityEngine.Random.Range(0, vMaleNameNum);
+        int vMidSymbolNum = vFB_RoleName.MidSymbolNum;
+        int vRandNameIndex = UnityEngine.Random.Range(0, vMidSymbolNum);
         vFB_RoleName = FB_RoleNameProvider.Instance.GetDataById(vRandNameIndex);
         if (vFB_RoleName != null)
         {
@@ -1112,8 +1112,8 @@ public class CreateRoleUILogic : ComponentBase
             return mPostSymbol;
         }
 
-        int vMaleNameNum = vFB_RoleName.PostSymbolNum;
-        int vRandNameIndex = UnityEngine.Random.Range(0, vMaleNameNum);
+        int vPostSymbolNum = vFB_RoleName.PostSymbolNum;
+        int vRandNameIndex = UnityEngine.Random.Range(0, vPostSymbolNum);
         vFB_RoleName = FB_RoleNameProvider.Instance.GetDataById(vRandNameIndex);
         if (vFB_RoleName != null)
         {
