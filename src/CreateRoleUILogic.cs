@@ -386,15 +386,15 @@ public class CreateRoleUILogic : ComponentBase
         return vIndex;
     }
 
-    private int GetIndexById(int nIndex)
+    private int GetIndexById(int nId)
     {
-        int vindex = -1;
+        int vId = -1;
         for (int i = 0; i < m_LeftBtnList.Length; i++)
         {
             var vGo = m_LeftBtnList[i];
-            if (Int32.TryParse(vGo.name, out vindex))
+            if (Int32.TryParse(vGo.name, out vId))
             {
-                if (vindex == nIndex)
+                if (vId == nId)
                 {
                     return i;
                 }
@@ -645,7 +645,7 @@ public class CreateRoleUILogic : ComponentBase
             return;
         }
 
-        bool m_unlawful = true;
+        bool isLawful = true;
         m_NameFont.RequestCharactersInTexture(playName);
         CharacterInfo ch;
         char[] cs = playName.ToCharArray();
@@ -654,12 +654,12 @@ public class CreateRoleUILogic : ComponentBase
             m_NameFont.GetCharacterInfo(cs[i], out ch);
             if (ch.maxX == 1 && ch.maxY == 1 && ch.minX == -1 && ch.minY == -1 && cs[i]!=' '&&cs[i]!=(char)12288)
             {
-                m_unlawful = false;
+                isLawful = false;
                 break;
             }
         }
 
-        if (!m_unlawful)
+        if (!isLawful)
         {
             MessageTipManager.ShowTips(11304);
             CEventManager.Instance.FireEvent(EEventType.Event_CreateCharError_SameName);
@@ -740,7 +740,7 @@ public class CreateRoleUILogic : ComponentBase
         }
     }
 
-    private void CreatePlayer(string username, int num)
+    private void CreatePlayer(string username, int nameValue)
     {
         SMDKneadFaceFinalData vKneadFaceData = null;
         MeshControlHelper vMashHelper =
