@@ -462,10 +462,10 @@ public partial class LoginUI : ComponentBase
         }
         string url = textureFile;
         if (textureFile.IndexOf("://") == -1) {
-            string DataPath = Application.streamingAssetsPath;
+            string dataPath = Application.streamingAssetsPath;
             // If the streaming assets path is empty, it is rebuilt under the data path.
-            if (DataPath == "") DataPath = Application.dataPath + "/StreamingAssets/";
-            url = Path.Combine(DataPath, textureFile);
+            if (dataPath == "") dataPath = Application.dataPath + "/StreamingAssets/";
+            url = Path.Combine(dataPath, textureFile);
         } 
         
         if (!url.Contains("://")) url = "file://" + url;
@@ -576,10 +576,10 @@ public partial class LoginUI : ComponentBase
             SetGameArgeement(false);
         }
     }
-    private void SetGameArgeement(bool flag)
+    private void SetGameArgeement(bool isAgree)
     {
-        m_ClickSprite.SetActive(flag);
-        PlayerPreferenceData.IsAgreeGameAgreement = flag;
+        m_ClickSprite.SetActive(isAgree);
+        PlayerPreferenceData.IsAgreeGameAgreement = isAgree;
     }
        
     #region 公告正文
