@@ -480,7 +480,6 @@ public partial class LoginUI : ComponentBase
         }
         else
         {
-            UITexture tex = logoObj.GetComponent<UITexture>();
             logoObj.gameObject.SetActive(true);
             logoTex.mainTexture = DownloadHandlerTexture.GetContent(uwr);
         }
@@ -821,23 +820,21 @@ public partial class LoginUI : ComponentBase
 
     private void CountDown(object o)
     {
-        var CountDownTimeLab = m_CountDownTimeLab;
-        var LoginData = GameManager.gameManager.LoginInfo;
         // The countdown runs only while no announcement, server list, agreement prompt or
         // agreement panel is open, and only while m_CurTime is above -1.
-        if (m_CurTime > -1 && LoginData.m_isOpenedPlacardUI == false && m_serverMount.activeSelf == false && m_SecondPanel.activeSelf == false && m_FirstPanel.activeSelf == false && m_Panel.activeSelf == false)
+        if (m_CurTime > -1 && GameManager.gameManager.LoginInfo.m_isOpenedPlacardUI == false && m_serverMount.activeSelf == false && m_SecondPanel.activeSelf == false && m_FirstPanel.activeSelf == false && m_Panel.activeSelf == false)
         {
             // At zero the label shows 0, agreement is turned on if it was off, and the game is
             // entered. Entering the game needs the agreement flag set.
             if (m_CurTime <= 0)
             {
-                CountDownTimeLab.text = StrDictionary.GetClientDictionaryString(30631, 0);
+                m_CountDownTimeLab.text = StrDictionary.GetClientDictionaryString(30631, 0);
                 if(!PlayerPreferenceData.IsAgreeGameAgreement){SetGameArgeement(true);}
                 OnClickEnetrGame();
             }
             else
             {
-                CountDownTimeLab.text = StrDictionary.GetClientDictionaryString(30631, m_CurTime);
+                m_CountDownTimeLab.text = StrDictionary.GetClientDictionaryString(30631, m_CurTime);
                 // Counts down one per timer tick. With a configured start of 5, the label shows 5,
                 // 4, 3, 2, 1 and then 0 on the sixth tick, which also enters the game.
                 m_CurTime -= 1;
@@ -851,7 +848,7 @@ public partial class LoginUI : ComponentBase
             if (m_CurTime != m_DefalutTime)
             {
                 m_CurTime = m_DefalutTime;
-                CountDownTimeLab.text = "";
+                m_CountDownTimeLab.text = "";
             }
         }
         
