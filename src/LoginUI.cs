@@ -868,7 +868,7 @@ public partial class LoginUI : ComponentBase
     private void StartSDKLogin()
     {
         // Records the click time for the SDK login cooldown.
-        fLastClickTime2 = Time.time;
+        fLastSDKLoginTime = Time.time;
         if (!EnvUtils.IsUnity_Editor() && !EnvUtils.IsCustomAccout())
             ChanConnector.StartLogin();
     }

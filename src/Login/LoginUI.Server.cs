@@ -26,7 +26,7 @@ public partial class LoginUI
     private GameObject m_ResPlaCard;
     private GameObject m_GOPlacard;
     private VideoPlayerControl videoPlayerControl;
-    private float fLastClickTime2 = -NEXT_PRESS_TIME_DELAY;
+    private float fLastSDKLoginTime = -NEXT_PRESS_TIME_DELAY;
     private int m_CurTime = -1;
     private int m_DefalutTime = -1;
     private string UserPolicy = "";
@@ -297,7 +297,7 @@ public partial class LoginUI
         }
         if (!EnvUtils.IsUnity_Editor() && !EnvUtils.IsCustomAccout() && !EnvUtils.IsLyQQ() && !ChanConnector.s_IsLogined)
         {
-            if (Time.time - fLastClickTime2 > NEXT_PRESS_TIME_DELAY)
+            if (Time.time - fLastSDKLoginTime > NEXT_PRESS_TIME_DELAY)
                 StartSDKLogin();
             return;
         }
