@@ -140,8 +140,8 @@ public partial class LoginUI
             maxId = Mathf.Max(maxId, s.IndexNumber);
         for (int begin = (maxId - 1) / SERVER_RANGE * SERVER_RANGE + 1; begin >= 1; begin -= SERVER_RANGE)
         {
-            int b = begin, end = begin + SERVER_RANGE - 1;
-            if (!m_ServerList.Exists(s => s.IndexNumber >= b && s.IndexNumber <= end))
+            int end = begin + SERVER_RANGE - 1;
+            if (!m_ServerList.Exists(s => s.IndexNumber >= begin && s.IndexNumber <= end))
                 continue;
             Transform tab = tabs.Find("Range_" + begin);
             GameObject go = tab != null ? tab.gameObject : Instantiate(template, tabs);
