@@ -145,7 +145,7 @@ public class ClientCfg
                             // is blank.
                             channel = channel == null ? "" :channel;
                                 var All = JsonMapper.ToObject<ClientCfg[]>(cfgJson.ToJson());
-                            ClientCfg AllPlatform = null;
+                            ClientCfg platformDefault = null;
                                 // An exact channel match wins and ends the loop. Otherwise the
                                 // last "default" or blank-channel entry seen for this platform is
                                 // the fallback.
@@ -157,7 +157,7 @@ public class ClientCfg
                                     // both default and the app's own channel is taken at once.
                                     if ((info.channel == "default" || string.IsNullOrEmpty(info.channel)))
                                     {
-                                        AllPlatform = info;
+                                        platformDefault = info;
                                     }
                                         if (channel == info.channel)
                                         {
@@ -169,7 +169,7 @@ public class ClientCfg
                             // Use the platform default only when no entry matched the channel.
                             if(MyClientCfg == null)
                             {
-                                MyClientCfg = AllPlatform;
+                                MyClientCfg = platformDefault;
                             }
                             if (MyClientCfg != null)
                                 {
