@@ -88,17 +88,17 @@ public class URLConfig
     public string GetSecServerListURL()
     {
 
-        string _str = "";
+        string url = "";
         // Before RefixURL runs the prefix is only "/Test", so this takes the android list.
         if (m_prefixPlatform.Contains("android"))
         {
-            _str = "https://res.cdn.example/shengwang100/Formal/yyb" + m_ServerListURL;
+            url = "https://res.cdn.example/shengwang100/Formal/yyb" + m_ServerListURL;
         }
         else
         {
-            _str = "https://res.cdn.example/shengwang100/Formal/android" + m_ServerListURL;
+            url = "https://res.cdn.example/shengwang100/Formal/android" + m_ServerListURL;
         }
-        return _str;
+        return url;
     }
 
     //星魂服列表
