@@ -32,7 +32,7 @@ public static class ChanConnector
     }
 
     /// <summary>
-    /// Signs in with the channel SDK; the stand-in answers at once with the player's account. YSDK waits
+    /// Signs in with the channel SDK, which answers at once with the player's account. YSDK waits
     /// for the player's choice of QQ or WeChat.
     /// </summary>
     public static void StartLogin()
@@ -85,7 +85,7 @@ public static class ChanConnector
         LogModule.DebugLog("ChanConnector: back to login");
     }
 
-    /// <summary>Leaves the game through the channel; the channel stand-in confirms at once and the game quits.</summary>
+    /// <summary>Leaves the game through the channel; the channel confirms at once and the game quits.</summary>
     public static void ExitGame()
     {
         LogModule.DebugLog("ChanConnector: exit game");
@@ -93,7 +93,7 @@ public static class ChanConnector
         else UnityEngine.Application.Quit();
     }
 
-    /// <summary>A YSDK feature page (the forum, "bbs"); the stand-in SDK only logs it.</summary>
+    /// <summary>A YSDK feature page (the forum, "bbs"); only logged.</summary>
     public static void YSDKPerformFeature(string feature)
     {
         LogModule.DebugLog("ChanConnector: YSDK feature " + feature);

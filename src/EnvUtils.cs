@@ -46,7 +46,7 @@ public static class EnvUtils
         return Application.platform == RuntimePlatform.WebGLPlayer;
     }
 
-    /// <summary>The editor loading from asset bundles; the stand-in editor loads from Resources.</summary>
+    /// <summary>The editor loading from asset bundles; off, so the editor loads from Resources.</summary>
     public static bool IsEDITOR_ABMOD()
     {
         return false;
