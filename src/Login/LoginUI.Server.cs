@@ -26,7 +26,7 @@ public partial class LoginUI
     private GameObject m_ResPlaCard;
     private GameObject m_GOPlacard;
     private VideoPlayerControl videoPlayerControl;
-    private float fLastClickTime2 = -NEXT_PRESS_TIME_DELAY;
+    private float fLastSDKLoginTime = -NEXT_PRESS_TIME_DELAY;
     private int m_CurTime = -1;
     private int m_DefalutTime = -1;
     private string UserPolicy = "";
@@ -140,8 +140,8 @@ public partial class LoginUI
             maxId = Mathf.Max(maxId, s.IndexNumber);
         for (int begin = (maxId - 1) / SERVER_RANGE * SERVER_RANGE + 1; begin >= 1; begin -= SERVER_RANGE)
         {
-            int b = begin, end = begin + SERVER_RANGE - 1;
-            if (!m_ServerList.Exists(s => s.IndexNumber >= b && s.IndexNumber <= end))
+            int end = begin + SERVER_RANGE - 1;
+            if (!m_ServerList.Exists(s => s.IndexNumber >= begin && s.IndexNumber <= end))
                 continue;
             Transform tab = tabs.Find("Range_" + begin);
             GameObject go = tab != null ? tab.gameObject : Instantiate(template, tabs);
@@ -297,7 +297,7 @@ public partial class LoginUI
         }
         if (!EnvUtils.IsUnity_Editor() && !EnvUtils.IsCustomAccout() && !EnvUtils.IsLyQQ() && !ChanConnector.s_IsLogined)
         {
-            if (Time.time - fLastClickTime2 > NEXT_PRESS_TIME_DELAY)
+            if (Time.time - fLastSDKLoginTime > NEXT_PRESS_TIME_DELAY)
                 StartSDKLogin();
             return;
         }
