@@ -21,7 +21,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 {
        		// The callback receives the instantiated prefab; the last three arguments are ignored
        		// by every loader in this class.
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\ChatRoomRoot", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\ChatRoomRoot", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -66,7 +66,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		else
 		{
 
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\MissionShortCut", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\MissionShortCut", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -99,7 +99,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		else
 		{
 
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\FreeVipTipUI", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\FreeVipTipUI", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -130,7 +130,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
         else
         {
 
-            UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\FindExpBallBtn", (instGo, b, c, d) => {
+            UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\FindExpBallBtn", (instGo, _, _, _) => {
                 Transform inst = instGo.transform;
 
         //根节点设置
@@ -161,7 +161,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
         }
         else
         {
-            UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\XianShiMiaoSha2UI", (instGo, b, c, d) =>
+            UIManager.LoadUIPrefab("UI\\MainUIControl\\Left\\XianShiMiaoSha2UI", (instGo, _, _, _) =>
             {
 				Transform inst = instGo.transform;
 
@@ -192,7 +192,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\ChatUI", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\ChatUI", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -221,7 +221,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\PlayerExpRoot", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\PlayerExpRoot", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -250,7 +250,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\SystemNoticeUI", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\SystemNoticeUI", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -280,7 +280,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
         }
         else
         {
-            UIManager.LoadUIPrefab("UI\\MainUIControl\\Top\\AutoFindWayUI", (instGo, b, c, d) => {
+            UIManager.LoadUIPrefab("UI\\MainUIControl\\Top\\AutoFindWayUI", (instGo, _, _, _) => {
                 Transform inst = instGo.transform;
 
                 //根节点设置
@@ -313,7 +313,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
         }
         else
         {
-            UIManager.LoadUIPrefab("UI\\MainUIControl\\Center\\AutoCambatPanel", (instGo, b, c, d) => {
+            UIManager.LoadUIPrefab("UI\\MainUIControl\\Center\\AutoCambatPanel", (instGo, _, _, _) => {
                 Transform inst = instGo.transform;
 
                 //根节点设置
@@ -343,7 +343,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		}
 		else
 		{
-           	UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\LimitActivityRoot", (instGo, b, c, d) => {
+           	UIManager.LoadUIPrefab("UI\\MainUIControl\\Bottom\\LimitActivityRoot", (instGo, _, _, _) => {
            		Transform inst = instGo.transform;
 
            		//根节点设置
@@ -378,7 +378,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		}
 		else
 		{
-           	UIManager.LoadUIPrefab("UI\\Marry\\CenterMarryUI", (instGo, b, c, d) => {
+           	UIManager.LoadUIPrefab("UI\\Marry\\CenterMarryUI", (instGo, _, _, _) => {
            		Transform inst = instGo.transform;
 
            		//根节点设置
@@ -410,7 +410,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\Ride", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\Ride", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -440,7 +440,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\FlyTakeOff", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\FlyTakeOff", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -470,7 +470,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\TopLeft\\PhoneInfo", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\TopLeft\\PhoneInfo", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -500,7 +500,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\JoyStickRoot", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomLeft\\JoyStickRoot", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -527,7 +527,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\FlyRoot", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\FlyRoot", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -556,7 +556,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\SkillRoot", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\SkillRoot", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -586,7 +586,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\NoticeUI", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\BottomRight\\NoticeUI", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
@@ -641,7 +641,7 @@ public partial class NewMianUIControlLogic  : ComponentBase
 		 }
 		 else
 		 {
-       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Top\\Target_Player", (instGo, b,c,d) => {
+       		UIManager.LoadUIPrefab("UI\\MainUIControl\\Top\\Target_Player", (instGo, _, _, _) => {
        			Transform inst = instGo.transform;
 
        			//根节点设置
