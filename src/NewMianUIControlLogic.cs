@@ -13,7 +13,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	{
 		if (Singleton<ObjManager>.Instance.MainPlayer.IsFlying)
 		{
-			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 189);
+			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.FlyRoot);
 			if (objByAnchor != null)
 			{
 				TweenPosition component = objByAnchor.GetComponent<TweenPosition>();
@@ -35,7 +35,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseFlyRoot()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 189);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.FlyRoot);
 		if (objByAnchor != null)
 		{
 			TweenPosition component = objByAnchor.GetComponent<TweenPosition>();
@@ -52,7 +52,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private void ShowSkillRoot()
 	{
 		CEventManager.Instance.FireEvent(EEventType.Event_ControlMenuEffect_Blood, true);
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.SkillRoot);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -62,7 +62,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseSkillRoot()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.SkillRoot);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -76,7 +76,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void ShowAutoEquip()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 91);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.AutoEquipUI);
 		if (!(objByAnchor == null) && IsMainUIShowing())
 		{
 			Transform child = objByAnchor.transform.GetChild(0);
@@ -97,7 +97,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseAutoEquip()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 91);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.AutoEquipUI);
 		if (objByAnchor != null)
 		{
 			Transform child = objByAnchor.transform.GetChild(0);
@@ -113,7 +113,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowBossAttention()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 240);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.BossAttentionUI);
 		if (!(objByAnchor == null) && IsMainUIShowing())
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -124,7 +124,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseBossAttention()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 240);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.BossAttentionUI);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -141,33 +141,33 @@ public partial class NewMianUIControlLogic : ComponentBase
 		GameObject gameObject = NGUITools.AddChild(m_CenterRoot, m_Center_CollectItemUI, false);
 		ResetObjName(gameObject);
 		CheckAndAddComp<GroupPointCollectLogic>(gameObject);
-		m_CenterDict.Add(191, gameObject);
+		m_CenterDict.Add((int)MainPanelEnum.CollectItemUI, gameObject);
 		GameObject gameObject2 = NGUITools.AddChild(m_CenterRoot, m_Center_EventQueueUI, false);
 		ResetObjName(gameObject2);
 		CheckAndAddComp<EventQueueUILogic>(gameObject2);
-		m_CenterDict.Add(193, gameObject2);
+		m_CenterDict.Add((int)MainPanelEnum.EventQueueUI, gameObject2);
 		m_progressBarGo = NGUITools.AddChild(m_CenterRoot, m_Center_ProgressBarUI, false);
 		ResetObjName(m_progressBarGo);
 		CheckAndAddComp<ProgressBarLogic>(m_progressBarGo);
-		m_CenterDict.Add(196, m_progressBarGo);
+		m_CenterDict.Add((int)MainPanelEnum.ProgressBarUI, m_progressBarGo);
 		GameObject gameObject3 = NGUITools.AddChild(m_CenterRoot, m_Bottom_MissionDesc, false);
 		ResetObjName(gameObject3);
 		CheckAndAddComp<MissionBottomDesc>(gameObject3);
-		m_CenterDict.Add(307, gameObject3);
+		m_CenterDict.Add((int)MainPanelEnum.BottomMissionDesc, gameObject3);
 		GameObject gameObject4 = NGUITools.AddChild(m_CenterRoot, m_Center_NpcPaoPao, false);
 		ResetObjName(gameObject4);
 		CheckAndAddComp<StroyPaoPaoLogic>(gameObject4);
-		m_CenterDict.Add(339, gameObject4);
+		m_CenterDict.Add((int)MainPanelEnum.NpcPaoPao, gameObject4);
 		GameObject gameObject5 = NGUITools.AddChild(m_CenterRoot, m_Center_PassiveSkillUI, false);
 		ResetObjName(gameObject5);
 		CheckAndAddComp<PassiveSkillPanelLogic>(gameObject5);
-		m_CenterDict.Add(475, gameObject5);
+		m_CenterDict.Add((int)MainPanelEnum.PassiveSkillUI, gameObject5);
 		// The KuaFu panel starts hidden and above the screen. Its four inner tweens are cached for
 		// the slide-out and reset methods, and each child path must exist.
 		GameObject gameObject6 = NGUITools.AddChild(m_CenterRoot, m_Center_KuaFuActivity, false);
 		CheckAndAddComp<KuaFuActivityUILogic>(gameObject6);
 		ResetObjName(gameObject6);
-		m_CenterDict.Add(453, gameObject6);
+		m_CenterDict.Add((int)MainPanelEnum.KuaFuActivity, gameObject6);
 		gameObject6.SetActive(false);
 		gameObject6.transform.localPosition = m_TopOut;
 		m_KuaFuActivityLeftTween = gameObject6.transform.Find("Left/Tween").GetComponent<TweenPosition>();
@@ -238,7 +238,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowEventQueue()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 193);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.EventQueueUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -251,7 +251,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseEventQueue()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 193);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.EventQueueUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -264,7 +264,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowNpcPaoPao()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 339);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.NpcPaoPao);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -277,7 +277,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseNpcPaoPao()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 339);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.NpcPaoPao);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -290,7 +290,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowBottomMission()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 307);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.BottomMissionDesc);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -303,7 +303,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseBottomMission()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 307);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.BottomMissionDesc);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -319,7 +319,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void ShowPassiveSkillPanel()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 475);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.PassiveSkillUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -332,7 +332,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ClosePassiveSkillPanel()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 475);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.PassiveSkillUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -472,7 +472,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = m_ClosePos;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayForward();
@@ -605,7 +605,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = m_ClosePos;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayForward();
@@ -695,7 +695,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = Vector3.zero;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayReverse();
@@ -712,7 +712,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private bool IsMainUIShowing()
 	{
 		// Throws if this anchor object is missing.
-		if (GetObjByAnchor(EMainUIAchorType.Type_TopLeft, 206).transform.localPosition == Vector3.zero)
+		if (GetObjByAnchor(EMainUIAchorType.Type_TopLeft, (int)MainPanelEnum.TopLeftAnchor).transform.localPosition == Vector3.zero)
 		{
 			return true;
 		}
@@ -727,16 +727,16 @@ public partial class NewMianUIControlLogic : ComponentBase
 	{
 		if (!BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, 57))
 		{
-			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, 198);
+			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
 			objByAnchor.transform.localPosition = m_ClosePos;
 			CEventManager.Instance.FireEvent(EEventType.Event_OnMainChatClose);
-			GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, 184);
+			GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
 			objByAnchor2.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, 207);
+			GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
 			objByAnchor3.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, 200);
+			GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
 			objByAnchor4.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, 201);
+			GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
 			objByAnchor5.transform.localPosition = m_ClosePos;
 			m_CenterRoot.transform.localPosition = m_ClosePos;
 		}
@@ -744,15 +744,15 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowCommonUI()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, 198);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
 		objByAnchor.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, 184);
+		GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
 		objByAnchor2.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, 207);
+		GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
 		objByAnchor3.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, 200);
+		GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
 		objByAnchor4.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, 201);
+		GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
 		objByAnchor5.transform.localPosition = Vector3.zero;
 		m_CenterRoot.transform.localPosition = Vector3.zero;
 	}
