@@ -138,42 +138,42 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void InitCenter()
 	{
-		GameObject gameObject = NGUITools.AddChild(m_CenterRoot, m_Center_CollectItemUI, false);
-		ResetObjName(gameObject);
-		CheckAndAddComp<GroupPointCollectLogic>(gameObject);
-		m_CenterDict.Add((int)MainPanelEnum.CollectItemUI, gameObject);
-		GameObject gameObject2 = NGUITools.AddChild(m_CenterRoot, m_Center_EventQueueUI, false);
-		ResetObjName(gameObject2);
-		CheckAndAddComp<EventQueueUILogic>(gameObject2);
-		m_CenterDict.Add((int)MainPanelEnum.EventQueueUI, gameObject2);
+		GameObject collectItemGo = NGUITools.AddChild(m_CenterRoot, m_Center_CollectItemUI, false);
+		ResetObjName(collectItemGo);
+		CheckAndAddComp<GroupPointCollectLogic>(collectItemGo);
+		m_CenterDict.Add((int)MainPanelEnum.CollectItemUI, collectItemGo);
+		GameObject eventQueueGo = NGUITools.AddChild(m_CenterRoot, m_Center_EventQueueUI, false);
+		ResetObjName(eventQueueGo);
+		CheckAndAddComp<EventQueueUILogic>(eventQueueGo);
+		m_CenterDict.Add((int)MainPanelEnum.EventQueueUI, eventQueueGo);
 		m_progressBarGo = NGUITools.AddChild(m_CenterRoot, m_Center_ProgressBarUI, false);
 		ResetObjName(m_progressBarGo);
 		CheckAndAddComp<ProgressBarLogic>(m_progressBarGo);
 		m_CenterDict.Add((int)MainPanelEnum.ProgressBarUI, m_progressBarGo);
-		GameObject gameObject3 = NGUITools.AddChild(m_CenterRoot, m_Bottom_MissionDesc, false);
-		ResetObjName(gameObject3);
-		CheckAndAddComp<MissionBottomDesc>(gameObject3);
-		m_CenterDict.Add((int)MainPanelEnum.BottomMissionDesc, gameObject3);
-		GameObject gameObject4 = NGUITools.AddChild(m_CenterRoot, m_Center_NpcPaoPao, false);
-		ResetObjName(gameObject4);
-		CheckAndAddComp<StroyPaoPaoLogic>(gameObject4);
-		m_CenterDict.Add((int)MainPanelEnum.NpcPaoPao, gameObject4);
-		GameObject gameObject5 = NGUITools.AddChild(m_CenterRoot, m_Center_PassiveSkillUI, false);
-		ResetObjName(gameObject5);
-		CheckAndAddComp<PassiveSkillPanelLogic>(gameObject5);
-		m_CenterDict.Add((int)MainPanelEnum.PassiveSkillUI, gameObject5);
+		GameObject missionDescGo = NGUITools.AddChild(m_CenterRoot, m_Bottom_MissionDesc, false);
+		ResetObjName(missionDescGo);
+		CheckAndAddComp<MissionBottomDesc>(missionDescGo);
+		m_CenterDict.Add((int)MainPanelEnum.BottomMissionDesc, missionDescGo);
+		GameObject npcPaoPaoGo = NGUITools.AddChild(m_CenterRoot, m_Center_NpcPaoPao, false);
+		ResetObjName(npcPaoPaoGo);
+		CheckAndAddComp<StroyPaoPaoLogic>(npcPaoPaoGo);
+		m_CenterDict.Add((int)MainPanelEnum.NpcPaoPao, npcPaoPaoGo);
+		GameObject passiveSkillGo = NGUITools.AddChild(m_CenterRoot, m_Center_PassiveSkillUI, false);
+		ResetObjName(passiveSkillGo);
+		CheckAndAddComp<PassiveSkillPanelLogic>(passiveSkillGo);
+		m_CenterDict.Add((int)MainPanelEnum.PassiveSkillUI, passiveSkillGo);
 		// The KuaFu panel starts hidden and above the screen. Its four inner tweens are cached for
 		// the slide-out and reset methods, and each child path must exist.
-		GameObject gameObject6 = NGUITools.AddChild(m_CenterRoot, m_Center_KuaFuActivity, false);
-		CheckAndAddComp<KuaFuActivityUILogic>(gameObject6);
-		ResetObjName(gameObject6);
-		m_CenterDict.Add((int)MainPanelEnum.KuaFuActivity, gameObject6);
-		gameObject6.SetActive(false);
-		gameObject6.transform.localPosition = m_TopOut;
-		m_KuaFuActivityLeftTween = gameObject6.transform.Find("Left/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityTopRightTween = gameObject6.transform.Find("TopRight/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityBottomTween = gameObject6.transform.Find("Bottom/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityBottomRightTween = gameObject6.transform.Find("BottomRight/Tween").GetComponent<TweenPosition>();
+		GameObject kuaFuActivityGo = NGUITools.AddChild(m_CenterRoot, m_Center_KuaFuActivity, false);
+		CheckAndAddComp<KuaFuActivityUILogic>(kuaFuActivityGo);
+		ResetObjName(kuaFuActivityGo);
+		m_CenterDict.Add((int)MainPanelEnum.KuaFuActivity, kuaFuActivityGo);
+		kuaFuActivityGo.SetActive(false);
+		kuaFuActivityGo.transform.localPosition = m_TopOut;
+		m_KuaFuActivityLeftTween = kuaFuActivityGo.transform.Find("Left/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityTopRightTween = kuaFuActivityGo.transform.Find("TopRight/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityBottomTween = kuaFuActivityGo.transform.Find("Bottom/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityBottomRightTween = kuaFuActivityGo.transform.Find("BottomRight/Tween").GetComponent<TweenPosition>();
 	}
 
 	private void MainUIMaskFaceOut(Action action)
@@ -727,33 +727,33 @@ public partial class NewMianUIControlLogic : ComponentBase
 	{
 		if (!BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, 57))
 		{
-			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
-			objByAnchor.transform.localPosition = m_ClosePos;
+			GameObject leftMenu = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
+			leftMenu.transform.localPosition = m_ClosePos;
 			CEventManager.Instance.FireEvent(EEventType.Event_OnMainChatClose);
-			GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
-			objByAnchor2.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
-			objByAnchor3.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
-			objByAnchor4.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
-			objByAnchor5.transform.localPosition = m_ClosePos;
+			GameObject bottomLeftMenu = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
+			bottomLeftMenu.transform.localPosition = m_ClosePos;
+			GameObject topRightMenu = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
+			topRightMenu.transform.localPosition = m_ClosePos;
+			GameObject topActivity = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
+			topActivity.transform.localPosition = m_ClosePos;
+			GameObject topNotice = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
+			topNotice.transform.localPosition = m_ClosePos;
 			m_CenterRoot.transform.localPosition = m_ClosePos;
 		}
 	}
 
 	private void ShowCommonUI()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
-		objByAnchor.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
-		objByAnchor2.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
-		objByAnchor3.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
-		objByAnchor4.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
-		objByAnchor5.transform.localPosition = Vector3.zero;
+		GameObject leftMenu = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
+		leftMenu.transform.localPosition = Vector3.zero;
+		GameObject bottomLeftMenu = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
+		bottomLeftMenu.transform.localPosition = Vector3.zero;
+		GameObject topRightMenu = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
+		topRightMenu.transform.localPosition = Vector3.zero;
+		GameObject topActivity = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
+		topActivity.transform.localPosition = Vector3.zero;
+		GameObject topNotice = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
+		topNotice.transform.localPosition = Vector3.zero;
 		m_CenterRoot.transform.localPosition = Vector3.zero;
 	}
 }
