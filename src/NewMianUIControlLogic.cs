@@ -507,7 +507,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 			return;
 		}
 		// time is in milliseconds; 500 becomes 0.5 seconds for every tween below.
-		float num = (float)time / 1000f;
+		float duration = time / 1000f;
 		CEventManager.Instance.FireEvent(EEventType.Event_OpenSkillEffectRoot, false);
 		m_bIsTweenEnd = false;
 		m_bIsClose = true;
@@ -515,31 +515,31 @@ public partial class NewMianUIControlLogic : ComponentBase
 		// The linear method and new duration stay on the shared fade-out tween after this call, so
 		// later fades also use them.
 		components[0].method = UITweener.Method.Linear;
-		components[0].duration = num;
+		components[0].duration = duration;
 		components[0].enabled = true;
 		components[0].ResetToBeginning();
 		components[0].PlayForward();
 		m_TopTweenPosition.enabled = true;
-		m_TopTweenPosition.duration = num;
+		m_TopTweenPosition.duration = duration;
 		m_TopTweenPosition.PlayForward();
 		m_TopRightTweenPosition.enabled = true;
-		m_TopRightTweenPosition.duration = num;
+		m_TopRightTweenPosition.duration = duration;
 		m_TopRightTweenPosition.PlayForward();
 		m_TopLeftTweenPosition.enabled = true;
-		m_TopLeftTweenPosition.duration = num;
+		m_TopLeftTweenPosition.duration = duration;
 		m_TopLeftTweenPosition.PlayForward();
 		m_BottomTweenPosition.enabled = true;
-		m_BottomTweenPosition.duration = num;
+		m_BottomTweenPosition.duration = duration;
 		m_BottomTweenPosition.PlayForward();
 		m_BottomLeftTweenPosition.enabled = true;
-		m_BottomLeftTweenPosition.duration = num;
+		m_BottomLeftTweenPosition.duration = duration;
 		m_BottomLeftTweenPosition.PlayForward();
 		m_BottomRightTweenPosition.onFinished.Clear();
 		m_BottomRightTweenPosition.enabled = true;
-		m_BottomRightTweenPosition.duration = num;
+		m_BottomRightTweenPosition.duration = duration;
 		m_BottomRightTweenPosition.PlayForward();
 		m_LeftTweenPostion.enabled = true;
-		m_LeftTweenPostion.duration = num;
+		m_LeftTweenPostion.duration = duration;
 		m_LeftTweenPostion.PlayForward();
 		CloseAutoEquip();
 		CloseBossAttention();
@@ -562,7 +562,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			return;
 		}
-		float num = (float)time / 1000f;
+		float duration = time / 1000f;
 		CEventManager.Instance.FireEvent(EEventType.Event_OpenSkillEffectRoot, false);
 		m_bIsTweenEnd = false;
 		m_bIsClose = true;
@@ -571,26 +571,26 @@ public partial class NewMianUIControlLogic : ComponentBase
 		components[0].ResetToBeginning();
 		components[0].PlayForward();
 		m_TopTweenPosition.enabled = true;
-		m_TopTweenPosition.duration = num;
+		m_TopTweenPosition.duration = duration;
 		m_TopTweenPosition.PlayForward();
 		m_TopRightTweenPosition.enabled = true;
-		m_TopRightTweenPosition.duration = num;
+		m_TopRightTweenPosition.duration = duration;
 		m_TopRightTweenPosition.PlayForward();
 		m_TopLeftTweenPosition.enabled = true;
-		m_TopLeftTweenPosition.duration = num;
+		m_TopLeftTweenPosition.duration = duration;
 		m_TopLeftTweenPosition.PlayForward();
 		m_BottomTweenPosition.enabled = true;
-		m_BottomTweenPosition.duration = num;
+		m_BottomTweenPosition.duration = duration;
 		m_BottomTweenPosition.PlayForward();
 		m_BottomLeftTweenPosition.enabled = true;
-		m_BottomLeftTweenPosition.duration = num;
+		m_BottomLeftTweenPosition.duration = duration;
 		m_BottomLeftTweenPosition.PlayForward();
 		m_BottomRightTweenPosition.onFinished.Clear();
 		m_BottomRightTweenPosition.enabled = true;
-		m_BottomRightTweenPosition.duration = num;
+		m_BottomRightTweenPosition.duration = duration;
 		m_BottomRightTweenPosition.PlayForward();
 		m_LeftTweenPostion.enabled = true;
-		m_LeftTweenPostion.duration = num;
+		m_LeftTweenPostion.duration = duration;
 		m_LeftTweenPostion.PlayForward();
 		CloseAutoEquip();
 		CloseBossAttention();
@@ -622,7 +622,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ResetSpecialForMainUI(int time)
 	{
-		ResetSpecialForMainUI((float)time / 1000f);
+		ResetSpecialForMainUI(time / 1000f);
 	}
 
 	/// <summary>
