@@ -375,7 +375,7 @@ public class JoyStickLogic : MonoBehaviour
         // We need to actually hit an object
         hits = Physics.RaycastAll(UICamera.mainCamera.ScreenPointToRay(position));
         int ui_depth = -1;
-        int terrain_depth = -1;
+        int joystick_depth = -1;
         for ( int i = 0; i < hits.Length; i++ )
         {
             GameObject go = hits[i].collider.gameObject;
@@ -385,28 +385,28 @@ public class JoyStickLogic : MonoBehaviour
                 {
                     continue;
                 }
-                int tmp = NGUITools.CalculateRaycastDepth(go);
-                if (ui_depth < tmp)
+                int depth = NGUITools.CalculateRaycastDepth(go);
+                if (ui_depth < depth)
                 {
-                    ui_depth = tmp;
+                    ui_depth = depth;
                 }
             }
             else if (go.layer == UILayerDefine.UICONT || go.layer == 19)
             {
                 ui_depth = -1;
-                terrain_depth = -1;
+                joystick_depth = -1;
                 break;
             }
             else if( go.layer == UILayerDefine.UIJoyStick )
             {
-                terrain_depth = NGUITools.CalculateRaycastDepth(go);
+                joystick_depth = NGUITools.CalculateRaycastDepth(go);
                 hit = hits[i];
             }
         }
 
         // The joystick is taken only if it was hit and lies above every visible UI hit. The depth
         // check >= 0 requires an actual joystick hit.
-        if (terrain_depth >= 0 && terrain_depth > ui_depth)
+        if (joystick_depth >= 0 && joystick_depth > ui_depth)
         {
             if (GfxPlayerPrefsData.JoyStickSet == 0)
             {
@@ -508,18 +508,18 @@ public class JoyStickLogic : MonoBehaviour
     {
         currentPos = position;
         centerSprite.position = UICamera.mainCamera.ScreenToWorldPoint(currentPos);
-        Vector3 tmpDir = centerSprite.localPosition - backSprite.localPosition;
-        Vector3 dir = tmpDir.normalized;
-        float sqrDist = tmpDir.sqrMagnitude;
+        Vector3 thumbOffset = centerSprite.localPosition - backSprite.localPosition;
+        Vector3 dir = thumbOffset.normalized;
+        float sqrDist = thumbOffset.sqrMagnitude;
 
         // This is the signed 2D angle from screen up to the thumb direction, used to point the
         // arrow. For example, straight right gives -90.
         double cross = Vector3.up.x * dir.y - dir.x * Vector3.up.y;
         double dot = Vector3.up.x * dir.x + Vector3.up.y * dir.y;
-        var tmpVery = Vector3.zero;
+        var arrowAngles = Vector3.zero;
         var angle = System.Math.Atan2(cross, dot) * (180 / System.Math.PI);
-        tmpVery.z = (float)angle;
-        mArrow.localEulerAngles = tmpVery;
+        arrowAngles.z = (float)angle;
+        mArrow.localEulerAngles = arrowAngles;
 
         // Inside the 10-unit dead zone the arrow turns but no movement is sent.
         if (sqrDist < minRange * minRange)
@@ -531,17 +531,17 @@ public class JoyStickLogic : MonoBehaviour
         {
             // Past 50 units the base is pulled along behind the thumb, so the stick never reads
             // longer than maxRange.
-            Vector3 tmp = -dir * maxRange;
-            tmp += centerSprite.localPosition;
-            backSprite.localPosition = tmp;
+            Vector3 backPos = -dir * maxRange;
+            backPos += centerSprite.localPosition;
+            backSprite.localPosition = backPos;
         }
 
         if (GfxLogicBrige.Instance.IsInSky())
         {
             dir = dir.normalized;
-            float angle2 = CalculaAngle(-dir.y, dir.x);
+            float flyAngle = CalculaAngle(-dir.y, dir.x);
             CameraLogic.Instance.StopAutoPathingCamera();
-            _DragInSky(angle2);
+            _DragInSky(flyAngle);
         }
         else
         {
