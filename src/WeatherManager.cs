@@ -24,7 +24,7 @@ public class WeatherManager
     /// <summary>
     /// Length in seconds of the one-off day-to-night fade run by DayToNight.
     /// </summary>
-    private double m_ChageTime2 = 5;
+    private double m_DayToNightTime = 5;
     /// <summary>
     /// Story gates. Below m_DayMissionId the scene stays day, below m_NightMissionId it is night,
     /// and from there on it follows server time.
@@ -35,7 +35,7 @@ public class WeatherManager
 
     private DateTime m_StartTime;
     private double m_Time = 0;
-    private DateTime m_SeverTime = new DateTime();
+    private DateTime m_CycleBaseTime = new DateTime();
     private double m_TickTime = 0;
     
     private double m_AllDayTime;
@@ -77,12 +77,12 @@ public class WeatherManager
         m_bSync = false;
         // The server time is scaled by 10000 into DateTime ticks.
         m_StartTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
-        m_SeverTime = DateTime.Parse("2018/11/24  9:41:40");
+        m_CycleBaseTime = DateTime.Parse("2018/11/24  9:41:40");
 
         // 360 + 120 + 40 * 2 = 560 seconds per full cycle.
         m_AllDayTime = m_DayTime + m_NightTime + m_ChangeTime * 2;
 
-        TimeSpan span = (m_StartTime - m_SeverTime);
+        TimeSpan span = (m_StartTime - m_CycleBaseTime);
         m_Time = span.TotalSeconds;
 
         // Wraps elapsed seconds into one cycle; for example, 1200 s gives 1200 % 560 = 80.
@@ -147,7 +147,7 @@ public class WeatherManager
             if (bEnterScene)
             {
                 // Entering the scene jumps straight to night, while progress made inside the scene
-                // fades over m_ChageTime2 seconds.
+                // fades over m_DayToNightTime seconds.
                 SetWeatherValue(1, m_CurSceneData);
             }
             else
@@ -431,14 +431,14 @@ public class WeatherManager
 
     /// <summary>
     /// Runs across frames on the shared coroutine runner. The factor rises linearly from 0 for
-    /// m_ChageTime2 seconds and ends at 1.
+    /// m_DayToNightTime seconds and ends at 1.
     /// </summary>
     private IEnumerator DayToNight(FB_SceneClass nSceneData)
     {
         double time = 0;
-        while (time < m_ChageTime2)
+        while (time < m_DayToNightTime)
         {
-            float value = (float)(time / m_ChageTime2);
+            float value = (float)(time / m_DayToNightTime);
             SetWeatherValue(value, m_CurSceneData);
             time += Time.deltaTime;
             yield return null;
