@@ -95,8 +95,8 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private void RegisterEvents(bool on)
 	{
 		CEventManager ev = CEventManager.Instance;
-		Action<EEventType, Action> reg = (e, a) => { if (on) ev.RegisterEvent(e, a); else ev.UnRegisterEvent(e, a); };
-		Action<EEventType, Action<int>> regInt = (e, a) => { if (on) ev.RegisterEvent(e, a); else ev.UnRegisterEvent(e, a); };
+		Action<EEventType, Action> reg = (e, handler) => { if (on) ev.RegisterEvent(e, handler); else ev.UnRegisterEvent(e, handler); };
+		Action<EEventType, Action<int>> regInt = (e, handler) => { if (on) ev.RegisterEvent(e, handler); else ev.UnRegisterEvent(e, handler); };
 		reg(EEventType.Event_MainPlayerDie, MoveUIByDead);
 		reg(EEventType.Event_MainPlayerRelive, ResetSpecialForMainUI);
 		reg(EEventType.Event_MoveSpecialForMainUI, MoveSpecialForMainUI);
