@@ -13,7 +13,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	{
 		if (Singleton<ObjManager>.Instance.MainPlayer.IsFlying)
 		{
-			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 189);
+			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.FlyRoot);
 			if (objByAnchor != null)
 			{
 				TweenPosition component = objByAnchor.GetComponent<TweenPosition>();
@@ -35,7 +35,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseFlyRoot()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 189);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.FlyRoot);
 		if (objByAnchor != null)
 		{
 			TweenPosition component = objByAnchor.GetComponent<TweenPosition>();
@@ -52,7 +52,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private void ShowSkillRoot()
 	{
 		CEventManager.Instance.FireEvent(EEventType.Event_ControlMenuEffect_Blood, true);
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.SkillRoot);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -62,7 +62,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseSkillRoot()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 190);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.SkillRoot);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -76,7 +76,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void ShowAutoEquip()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 91);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.AutoEquipUI);
 		if (!(objByAnchor == null) && IsMainUIShowing())
 		{
 			Transform child = objByAnchor.transform.GetChild(0);
@@ -97,7 +97,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseAutoEquip()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 91);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.AutoEquipUI);
 		if (objByAnchor != null)
 		{
 			Transform child = objByAnchor.transform.GetChild(0);
@@ -113,7 +113,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowBossAttention()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 240);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.BossAttentionUI);
 		if (!(objByAnchor == null) && IsMainUIShowing())
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -124,7 +124,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseBossAttention()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, 240);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.TYpe_BottomRight, (int)MainPanelEnum.BossAttentionUI);
 		if (objByAnchor != null)
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -138,42 +138,42 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void InitCenter()
 	{
-		GameObject gameObject = NGUITools.AddChild(m_CenterRoot, m_Center_CollectItemUI, false);
-		ResetObjName(gameObject);
-		CheckAndAddComp<GroupPointCollectLogic>(gameObject);
-		m_CenterDict.Add(191, gameObject);
-		GameObject gameObject2 = NGUITools.AddChild(m_CenterRoot, m_Center_EventQueueUI, false);
-		ResetObjName(gameObject2);
-		CheckAndAddComp<EventQueueUILogic>(gameObject2);
-		m_CenterDict.Add(193, gameObject2);
+		GameObject collectItemGo = NGUITools.AddChild(m_CenterRoot, m_Center_CollectItemUI, false);
+		ResetObjName(collectItemGo);
+		CheckAndAddComp<GroupPointCollectLogic>(collectItemGo);
+		m_CenterDict.Add((int)MainPanelEnum.CollectItemUI, collectItemGo);
+		GameObject eventQueueGo = NGUITools.AddChild(m_CenterRoot, m_Center_EventQueueUI, false);
+		ResetObjName(eventQueueGo);
+		CheckAndAddComp<EventQueueUILogic>(eventQueueGo);
+		m_CenterDict.Add((int)MainPanelEnum.EventQueueUI, eventQueueGo);
 		m_progressBarGo = NGUITools.AddChild(m_CenterRoot, m_Center_ProgressBarUI, false);
 		ResetObjName(m_progressBarGo);
 		CheckAndAddComp<ProgressBarLogic>(m_progressBarGo);
-		m_CenterDict.Add(196, m_progressBarGo);
-		GameObject gameObject3 = NGUITools.AddChild(m_CenterRoot, m_Bottom_MissionDesc, false);
-		ResetObjName(gameObject3);
-		CheckAndAddComp<MissionBottomDesc>(gameObject3);
-		m_CenterDict.Add(307, gameObject3);
-		GameObject gameObject4 = NGUITools.AddChild(m_CenterRoot, m_Center_NpcPaoPao, false);
-		ResetObjName(gameObject4);
-		CheckAndAddComp<StroyPaoPaoLogic>(gameObject4);
-		m_CenterDict.Add(339, gameObject4);
-		GameObject gameObject5 = NGUITools.AddChild(m_CenterRoot, m_Center_PassiveSkillUI, false);
-		ResetObjName(gameObject5);
-		CheckAndAddComp<PassiveSkillPanelLogic>(gameObject5);
-		m_CenterDict.Add(475, gameObject5);
+		m_CenterDict.Add((int)MainPanelEnum.ProgressBarUI, m_progressBarGo);
+		GameObject missionDescGo = NGUITools.AddChild(m_CenterRoot, m_Bottom_MissionDesc, false);
+		ResetObjName(missionDescGo);
+		CheckAndAddComp<MissionBottomDesc>(missionDescGo);
+		m_CenterDict.Add((int)MainPanelEnum.BottomMissionDesc, missionDescGo);
+		GameObject npcPaoPaoGo = NGUITools.AddChild(m_CenterRoot, m_Center_NpcPaoPao, false);
+		ResetObjName(npcPaoPaoGo);
+		CheckAndAddComp<StroyPaoPaoLogic>(npcPaoPaoGo);
+		m_CenterDict.Add((int)MainPanelEnum.NpcPaoPao, npcPaoPaoGo);
+		GameObject passiveSkillGo = NGUITools.AddChild(m_CenterRoot, m_Center_PassiveSkillUI, false);
+		ResetObjName(passiveSkillGo);
+		CheckAndAddComp<PassiveSkillPanelLogic>(passiveSkillGo);
+		m_CenterDict.Add((int)MainPanelEnum.PassiveSkillUI, passiveSkillGo);
 		// The KuaFu panel starts hidden and above the screen. Its four inner tweens are cached for
 		// the slide-out and reset methods, and each child path must exist.
-		GameObject gameObject6 = NGUITools.AddChild(m_CenterRoot, m_Center_KuaFuActivity, false);
-		CheckAndAddComp<KuaFuActivityUILogic>(gameObject6);
-		ResetObjName(gameObject6);
-		m_CenterDict.Add(453, gameObject6);
-		gameObject6.SetActive(false);
-		gameObject6.transform.localPosition = m_TopOut;
-		m_KuaFuActivityLeftTween = gameObject6.transform.Find("Left/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityTopRightTween = gameObject6.transform.Find("TopRight/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityBottomTween = gameObject6.transform.Find("Bottom/Tween").GetComponent<TweenPosition>();
-		m_KuaFuActivityBottomRightTween = gameObject6.transform.Find("BottomRight/Tween").GetComponent<TweenPosition>();
+		GameObject kuaFuActivityGo = NGUITools.AddChild(m_CenterRoot, m_Center_KuaFuActivity, false);
+		CheckAndAddComp<KuaFuActivityUILogic>(kuaFuActivityGo);
+		ResetObjName(kuaFuActivityGo);
+		m_CenterDict.Add((int)MainPanelEnum.KuaFuActivity, kuaFuActivityGo);
+		kuaFuActivityGo.SetActive(false);
+		kuaFuActivityGo.transform.localPosition = m_TopOut;
+		m_KuaFuActivityLeftTween = kuaFuActivityGo.transform.Find("Left/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityTopRightTween = kuaFuActivityGo.transform.Find("TopRight/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityBottomTween = kuaFuActivityGo.transform.Find("Bottom/Tween").GetComponent<TweenPosition>();
+		m_KuaFuActivityBottomRightTween = kuaFuActivityGo.transform.Find("BottomRight/Tween").GetComponent<TweenPosition>();
 	}
 
 	private void MainUIMaskFaceOut(Action action)
@@ -238,7 +238,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowEventQueue()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 193);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.EventQueueUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -251,7 +251,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseEventQueue()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 193);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.EventQueueUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -264,7 +264,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowNpcPaoPao()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 339);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.NpcPaoPao);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -277,7 +277,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseNpcPaoPao()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 339);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.NpcPaoPao);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -290,7 +290,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ShowBottomMission()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 307);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.BottomMissionDesc);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -303,7 +303,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void CloseBottomMission()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 307);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.BottomMissionDesc);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -319,7 +319,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	/// </summary>
 	private void ShowPassiveSkillPanel()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 475);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.PassiveSkillUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = Vector3.zero;
@@ -332,7 +332,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ClosePassiveSkillPanel()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 475);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.PassiveSkillUI);
 		if (!(objByAnchor == null))
 		{
 			objByAnchor.transform.localPosition = m_ClosePos;
@@ -472,7 +472,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = m_ClosePos;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayForward();
@@ -507,7 +507,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 			return;
 		}
 		// time is in milliseconds; 500 becomes 0.5 seconds for every tween below.
-		float num = (float)time / 1000f;
+		float duration = time / 1000f;
 		CEventManager.Instance.FireEvent(EEventType.Event_OpenSkillEffectRoot, false);
 		m_bIsTweenEnd = false;
 		m_bIsClose = true;
@@ -515,31 +515,31 @@ public partial class NewMianUIControlLogic : ComponentBase
 		// The linear method and new duration stay on the shared fade-out tween after this call, so
 		// later fades also use them.
 		components[0].method = UITweener.Method.Linear;
-		components[0].duration = num;
+		components[0].duration = duration;
 		components[0].enabled = true;
 		components[0].ResetToBeginning();
 		components[0].PlayForward();
 		m_TopTweenPosition.enabled = true;
-		m_TopTweenPosition.duration = num;
+		m_TopTweenPosition.duration = duration;
 		m_TopTweenPosition.PlayForward();
 		m_TopRightTweenPosition.enabled = true;
-		m_TopRightTweenPosition.duration = num;
+		m_TopRightTweenPosition.duration = duration;
 		m_TopRightTweenPosition.PlayForward();
 		m_TopLeftTweenPosition.enabled = true;
-		m_TopLeftTweenPosition.duration = num;
+		m_TopLeftTweenPosition.duration = duration;
 		m_TopLeftTweenPosition.PlayForward();
 		m_BottomTweenPosition.enabled = true;
-		m_BottomTweenPosition.duration = num;
+		m_BottomTweenPosition.duration = duration;
 		m_BottomTweenPosition.PlayForward();
 		m_BottomLeftTweenPosition.enabled = true;
-		m_BottomLeftTweenPosition.duration = num;
+		m_BottomLeftTweenPosition.duration = duration;
 		m_BottomLeftTweenPosition.PlayForward();
 		m_BottomRightTweenPosition.onFinished.Clear();
 		m_BottomRightTweenPosition.enabled = true;
-		m_BottomRightTweenPosition.duration = num;
+		m_BottomRightTweenPosition.duration = duration;
 		m_BottomRightTweenPosition.PlayForward();
 		m_LeftTweenPostion.enabled = true;
-		m_LeftTweenPostion.duration = num;
+		m_LeftTweenPostion.duration = duration;
 		m_LeftTweenPostion.PlayForward();
 		CloseAutoEquip();
 		CloseBossAttention();
@@ -562,7 +562,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			return;
 		}
-		float num = (float)time / 1000f;
+		float duration = time / 1000f;
 		CEventManager.Instance.FireEvent(EEventType.Event_OpenSkillEffectRoot, false);
 		m_bIsTweenEnd = false;
 		m_bIsClose = true;
@@ -571,26 +571,26 @@ public partial class NewMianUIControlLogic : ComponentBase
 		components[0].ResetToBeginning();
 		components[0].PlayForward();
 		m_TopTweenPosition.enabled = true;
-		m_TopTweenPosition.duration = num;
+		m_TopTweenPosition.duration = duration;
 		m_TopTweenPosition.PlayForward();
 		m_TopRightTweenPosition.enabled = true;
-		m_TopRightTweenPosition.duration = num;
+		m_TopRightTweenPosition.duration = duration;
 		m_TopRightTweenPosition.PlayForward();
 		m_TopLeftTweenPosition.enabled = true;
-		m_TopLeftTweenPosition.duration = num;
+		m_TopLeftTweenPosition.duration = duration;
 		m_TopLeftTweenPosition.PlayForward();
 		m_BottomTweenPosition.enabled = true;
-		m_BottomTweenPosition.duration = num;
+		m_BottomTweenPosition.duration = duration;
 		m_BottomTweenPosition.PlayForward();
 		m_BottomLeftTweenPosition.enabled = true;
-		m_BottomLeftTweenPosition.duration = num;
+		m_BottomLeftTweenPosition.duration = duration;
 		m_BottomLeftTweenPosition.PlayForward();
 		m_BottomRightTweenPosition.onFinished.Clear();
 		m_BottomRightTweenPosition.enabled = true;
-		m_BottomRightTweenPosition.duration = num;
+		m_BottomRightTweenPosition.duration = duration;
 		m_BottomRightTweenPosition.PlayForward();
 		m_LeftTweenPostion.enabled = true;
-		m_LeftTweenPostion.duration = num;
+		m_LeftTweenPostion.duration = duration;
 		m_LeftTweenPostion.PlayForward();
 		CloseAutoEquip();
 		CloseBossAttention();
@@ -605,7 +605,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = m_ClosePos;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayForward();
@@ -622,7 +622,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 
 	private void ResetSpecialForMainUI(int time)
 	{
-		ResetSpecialForMainUI((float)time / 1000f);
+		ResetSpecialForMainUI(time / 1000f);
 	}
 
 	/// <summary>
@@ -695,7 +695,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 		{
 			UIManager.GetUIByUIInfo(300).transform.localPosition = Vector3.zero;
 		}
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, 453);
+		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Center, (int)MainPanelEnum.KuaFuActivity);
 		if (objByAnchor != null && objByAnchor.activeSelf)
 		{
 			m_KuaFuActivityLeftTween.PlayReverse();
@@ -712,7 +712,7 @@ public partial class NewMianUIControlLogic : ComponentBase
 	private bool IsMainUIShowing()
 	{
 		// Throws if this anchor object is missing.
-		if (GetObjByAnchor(EMainUIAchorType.Type_TopLeft, 206).transform.localPosition == Vector3.zero)
+		if (GetObjByAnchor(EMainUIAchorType.Type_TopLeft, (int)MainPanelEnum.TopLeftAnchor).transform.localPosition == Vector3.zero)
 		{
 			return true;
 		}
@@ -727,33 +727,33 @@ public partial class NewMianUIControlLogic : ComponentBase
 	{
 		if (!BitOperator.GetBitFlag(GameManager.gameManager.PlayerDataPool.FunctionOpen, 57))
 		{
-			GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, 198);
-			objByAnchor.transform.localPosition = m_ClosePos;
+			GameObject leftMenu = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
+			leftMenu.transform.localPosition = m_ClosePos;
 			CEventManager.Instance.FireEvent(EEventType.Event_OnMainChatClose);
-			GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, 184);
-			objByAnchor2.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, 207);
-			objByAnchor3.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, 200);
-			objByAnchor4.transform.localPosition = m_ClosePos;
-			GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, 201);
-			objByAnchor5.transform.localPosition = m_ClosePos;
+			GameObject bottomLeftMenu = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
+			bottomLeftMenu.transform.localPosition = m_ClosePos;
+			GameObject topRightMenu = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
+			topRightMenu.transform.localPosition = m_ClosePos;
+			GameObject topActivity = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
+			topActivity.transform.localPosition = m_ClosePos;
+			GameObject topNotice = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
+			topNotice.transform.localPosition = m_ClosePos;
 			m_CenterRoot.transform.localPosition = m_ClosePos;
 		}
 	}
 
 	private void ShowCommonUI()
 	{
-		GameObject objByAnchor = GetObjByAnchor(EMainUIAchorType.Type_Left, 198);
-		objByAnchor.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor2 = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, 184);
-		objByAnchor2.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor3 = GetObjByAnchor(EMainUIAchorType.Type_TopRight, 207);
-		objByAnchor3.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor4 = GetObjByAnchor(EMainUIAchorType.Type_Top, 200);
-		objByAnchor4.transform.localPosition = Vector3.zero;
-		GameObject objByAnchor5 = GetObjByAnchor(EMainUIAchorType.Type_Top, 201);
-		objByAnchor5.transform.localPosition = Vector3.zero;
+		GameObject leftMenu = GetObjByAnchor(EMainUIAchorType.Type_Left, (int)MainPanelEnum.LeftMenu);
+		leftMenu.transform.localPosition = Vector3.zero;
+		GameObject bottomLeftMenu = GetObjByAnchor(EMainUIAchorType.Type_BottomLeft, (int)MainPanelEnum.BottomLeftMenu);
+		bottomLeftMenu.transform.localPosition = Vector3.zero;
+		GameObject topRightMenu = GetObjByAnchor(EMainUIAchorType.Type_TopRight, (int)MainPanelEnum.TopRightMenu);
+		topRightMenu.transform.localPosition = Vector3.zero;
+		GameObject topActivity = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopActivity);
+		topActivity.transform.localPosition = Vector3.zero;
+		GameObject topNotice = GetObjByAnchor(EMainUIAchorType.Type_Top, (int)MainPanelEnum.TopNotice);
+		topNotice.transform.localPosition = Vector3.zero;
 		m_CenterRoot.transform.localPosition = Vector3.zero;
 	}
 }
