@@ -32,11 +32,10 @@ public class FirstRechargeTip : ComponentBase
         // When the recharge menu button is found, the position tween targets its position in root
         // space, so the prompt shrinks toward that button; when it is missing, the tween keeps its
         // authored target.
-        var table = UIRoot.list[0].transform.Find("BaseUIRoot/NewMainUI/TopRight/MiniMapRoot/MiniMapPanel/Top/TopRightMenu/MenuRoot/ChongzhiBth");
-        if (table != null)
+        var rechargeBtn = UIRoot.list[0].transform.Find("BaseUIRoot/NewMainUI/TopRight/MiniMapRoot/MiniMapPanel/Top/TopRightMenu/MenuRoot/ChongzhiBth");
+        if (rechargeBtn != null)
         {
-            Vector3 v = UIRoot.list[0].transform.InverseTransformPoint(table.position);
-            tweenPos.to = v;
+            tweenPos.to = UIRoot.list[0].transform.InverseTransformPoint(rechargeBtn.position);
         }
         // Awake calls OnEnable itself so the first display is filled in during Awake as well.
         OnEnable();
@@ -55,8 +54,8 @@ public class FirstRechargeTip : ComponentBase
         // clientConfig is reassigned here, so the model config read above is never used.
         clientConfig = FB_ClientConfigProvider.Instance.GetDataById(m_PowerId);
 
-        GameObject p_Panel = NGUITools.GetChild(m_CombatRoot, itemRoot01, mCombatPowerPrefab);
-        m_CombatShow = this.CheckAndAddComp<CombatShow>(p_Panel);
+        GameObject combatPower = NGUITools.GetChild(m_CombatRoot, itemRoot01, mCombatPowerPrefab);
+        m_CombatShow = this.CheckAndAddComp<CombatShow>(combatPower);
         if (clientConfig != null)
         {
             m_CombatShow.SetCombat(clientConfig.Param, false, true);
