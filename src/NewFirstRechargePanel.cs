@@ -148,15 +148,15 @@ public class NewFirstRechargePanel : ComponentBase
         CItem cItem = new CItem();
         // The first cell is the job-specific gift, chosen with the same MenPai / 10 - 1 index as
         // the model.
-        int JobIndex = vTab.GetGiftJobIDList(GameManager.gameManager.PlayerDataPool.AttrData.MenPai / 10 - 1);
-        GameObject gameObject = NGUITools.GetChild(m_ItemGrid.gameObject, itemRoot01, m_Item);
-        UIItemCtrl uiItem = this.CheckAndAddComp<UIItemCtrl>(gameObject);
-        cItem.ItemId = JobIndex;
+        int jobGiftId = vTab.GetGiftJobIDList(GameManager.gameManager.PlayerDataPool.AttrData.MenPai / 10 - 1);
+        GameObject jobItem = NGUITools.GetChild(m_ItemGrid.gameObject, itemRoot01, m_Item);
+        UIItemCtrl uiItem = this.CheckAndAddComp<UIItemCtrl>(jobItem);
+        cItem.ItemId = jobGiftId;
         cItem.ItemCount = vTab.GiftJobNum;
         uiItem.ChangeItem(cItem, m_BitNum);
         uiItem.ChangeItem(cItem, m_BitNum);
         uiItem.SetBtnOnClickNoneBtnAndNoneGetPath();
-        gameObject.transform.localPosition = new Vector3(0, 0, -1500);
+        jobItem.transform.localPosition = new Vector3(0, 0, -1500);
         for (int i = 0; i < vTab.GiftIDListLength; i++)
         {
             // A -1 id or count marks an empty slot in the gift list and is skipped.
@@ -164,10 +164,10 @@ public class NewFirstRechargePanel : ComponentBase
             {
                 GameObject item = NGUITools.GetChild(m_ItemGrid.gameObject, itemRoot01, m_Item);
                 UIItemCtrl detailCtrl = this.CheckAndAddComp<UIItemCtrl>(item);
-                CItem temp = new CItem();
-                temp.ItemId = vTab.GetGiftIDList(i);
-                temp.ItemCount = vTab.GetGiftNumList(i);
-                detailCtrl.ChangeItem(temp, m_BitNum);
+                CItem giftItem = new CItem();
+                giftItem.ItemId = vTab.GetGiftIDList(i);
+                giftItem.ItemCount = vTab.GetGiftNumList(i);
+                detailCtrl.ChangeItem(giftItem, m_BitNum);
                 detailCtrl.SetBtnOnClickNoneBtnAndNoneGetPath();
                 item.transform.localPosition = new Vector3(0, 0, -1500);
             }
@@ -244,7 +244,7 @@ public class NewFirstRechargePanel : ComponentBase
         // claimed bit.
         int index = vTab.ID - 699;
         CG_RewardType vMsg = new CG_RewardType();
-        vMsg.Type = 16;
+        vMsg.Type = GC_RewardType_RetHandler.TYPE_NEW_FIRST_RECHARGE;
         vMsg.nParam1 = index;
         NetworkSystem.Instance.SendMessage(vMsg);
     }
