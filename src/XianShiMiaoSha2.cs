@@ -157,8 +157,8 @@ public class XianShiMiaoSha2 : ComponentBase
             Games.Item.CItem cItem = new Games.Item.CItem();
             cItem.ItemId = data.GetItemIdList(i);
             cItem.ItemCount = data.GetItemCountList(i);
-            GameObject obj = NGUITools.GetChild(m_Grid.gameObject, m_ItemRoot01, m_Item);
-            UIItemCtrl ctrl = CheckAndAddComp<UIItemCtrl>(obj, true);
+            GameObject item = NGUITools.GetChild(m_Grid.gameObject, m_ItemRoot01, m_Item);
+            UIItemCtrl ctrl = CheckAndAddComp<UIItemCtrl>(item, true);
             ctrl.gameObject.SetActive(true);
             ctrl.ChangeItem(cItem, m_BitNum);
             ctrl.SetBtnOnClickNoneBtnAndNoneGetPath();
