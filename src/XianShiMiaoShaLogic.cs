@@ -84,23 +84,19 @@ public class XianShiMiaoShaLogic : ComponentBase
             // lands in the last else and shows the ended text.
             if (timeSpan.Days > 0)
             {
-                string strText = timeSpan.Days + Utils.Day + timeSpan.Hours + Utils.Hour + timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
-                m_LeftTime.text = strText;
+                m_LeftTime.text = timeSpan.Days + Utils.Day + timeSpan.Hours + Utils.Hour + timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
             }
             else if (timeSpan.Hours > 0)
             {
-                string strText = timeSpan.Hours + Utils.Hour + timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
-                m_LeftTime.text = strText;
+                m_LeftTime.text = timeSpan.Hours + Utils.Hour + timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
             }
             else if (timeSpan.Minutes > 0)
             {
-                string strText = timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
-                m_LeftTime.text = strText;
+                m_LeftTime.text = timeSpan.Minutes + Utils.Minute + timeSpan.Seconds + Utils.Second;
             }
             else if (timeSpan.Ticks >= 0)
             {
-                string strText = timeSpan.Seconds + Utils.Second;
-                m_LeftTime.text = strText;
+                m_LeftTime.text = timeSpan.Seconds + Utils.Second;
             }
             else
             {
