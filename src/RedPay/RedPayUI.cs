@@ -31,12 +31,12 @@ public partial class UIManager
     /// <summary>The value cached for the screen being opened (AddCacheUIInfoToUI), else the last cached one; -1 when none.</summary>
     public static int GetCacheUIInfo()
     {
-        int v;
-        if (CacheUIInfoToUI.TryGetValue(s_OpeningUI, out v)) { CacheUIInfoToUI.Remove(s_OpeningUI); return v; }
+        int cached;
+        if (CacheUIInfoToUI.TryGetValue(s_OpeningUI, out cached)) { CacheUIInfoToUI.Remove(s_OpeningUI); return cached; }
         if (CacheUIInfo.Count == 0) return -1;
-        v = CacheUIInfo[CacheUIInfo.Count - 1];
+        cached = CacheUIInfo[CacheUIInfo.Count - 1];
         CacheUIInfo.RemoveAt(CacheUIInfo.Count - 1);
-        return v;
+        return cached;
     }
 
     public static void SetLabel(UILabel label, string text) { if (label != null) label.text = text; }
@@ -111,9 +111,9 @@ public class UICommonTitle : ComponentBase
 
     public override void OnDestroy() { CEventManager.Instance.UnRegisterEvent(EEventType.Event_UpdateYuanBao, UpdateMoney); }
 
-    public void SetMoney(MONEYTYPE a, MONEYTYPE b, MONEYTYPE c)
+    public void SetMoney(MONEYTYPE money0, MONEYTYPE money1, MONEYTYPE money2)
     {
-        m_Money = new[] { a, b, c };
+        m_Money = new[] { money0, money1, money2 };
         UpdateMoney();
     }
 
