@@ -38,7 +38,7 @@ using ProtoBuf;
     [ProtoMember(1)] public int CurrentStage;
     [ProtoMember(2)] public List<VipHaoliStage> Stages = new List<VipHaoliStage>();
     /// <summary>Stage i, or null past the stages sent.</summary>
-    public VipHaoliStage[] Data { get { VipHaoliStage[] a = new VipHaoliStage[System.Math.Max(CurrentStage, Stages.Count)]; Stages.CopyTo(a); return a; } }
+    public VipHaoliStage[] Data { get { VipHaoliStage[] stages = new VipHaoliStage[System.Math.Max(CurrentStage, Stages.Count)]; Stages.CopyTo(stages); return stages; } }
 }
 
 /// <summary>A collected suit: its base id and the tier reached (SuitID, -1 none).</summary>
@@ -112,7 +112,7 @@ public class JubaoData
 
 public static class RedPointDataExtensions
 {
-    public static bool CheckRongYaoAwakeRedPoint(this AvatarData a) { return GameManager.gameManager.PlayerDataPool.RedPointFlags.RongYaoAwake; }
+    public static bool CheckRongYaoAwakeRedPoint(this AvatarData avatar) { return GameManager.gameManager.PlayerDataPool.RedPointFlags.RongYaoAwake; }
     /// <summary>A direct-purchase pack is open and not yet bought.</summary>
     public static bool CheckActivityRedPointByBaseId(this ActivityDaZhiGouData d, int baseId) { return d.IsOpenActivityByBaseId(baseId) && !d.IsBought(baseId); }
     public static bool CheckMergeRankRedPoint(this MergeConsumeRankData d, int baseId) { return d.IsOpenActivityByBaseId(baseId); }
