@@ -129,18 +129,18 @@ public class CEventManager
     public static readonly CEventManager Instance = new CEventManager();
     private readonly Dictionary<EEventType, List<Delegate>> m_Handlers = new Dictionary<EEventType, List<Delegate>>();
 
-    private void Add(EEventType e, Delegate d)
+    private void Add(EEventType e, Delegate handler)
     {
-        if (d == null) return;
+        if (handler == null) return;
         List<Delegate> list;
         if (!m_Handlers.TryGetValue(e, out list)) m_Handlers[e] = list = new List<Delegate>();
-        if (!list.Contains(d)) list.Add(d);
+        if (!list.Contains(handler)) list.Add(handler);
     }
 
-    private void Remove(EEventType e, Delegate d)
+    private void Remove(EEventType e, Delegate handler)
     {
         List<Delegate> list;
-        if (d != null && m_Handlers.TryGetValue(e, out list)) list.Remove(d);
+        if (handler != null && m_Handlers.TryGetValue(e, out list)) list.Remove(handler);
     }
 
     public void RegisterEvent(EEventType e, Action handler) { Add(e, handler); }
@@ -168,13 +168,13 @@ public class CEventManager
     {
         List<Delegate> list;
         if (!m_Handlers.TryGetValue(e, out list) || list.Count == 0) return;
-        foreach (Delegate d in list.ToArray())
+        foreach (Delegate handler in list.ToArray())
         {
-            ParameterInfo[] ps = d.Method.GetParameters();
+            ParameterInfo[] ps = handler.Method.GetParameters();
             object[] call = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
                 call[i] = i < args.Length && args[i] != null ? args[i] : (ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null);
-            try { d.DynamicInvoke(call); }
+            try { handler.DynamicInvoke(call); }
             catch (TargetInvocationException ex) { LogModule.ErrorLog(e + ": " + ex.InnerException); }
         }
     }
