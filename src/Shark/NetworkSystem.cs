@@ -45,7 +45,7 @@ namespace Shark
         }
 
         /// <summary>
-        /// The packet as one frame; the server stand-in sends with it too.
+        /// The packet as one frame.
         /// </summary>
         public static byte[] Encode(object packet)
         {
