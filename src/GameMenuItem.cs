@@ -631,7 +631,7 @@ public class GameMenuItem : ComponentBase
         // ServerTimeHelper.CurServerTime is treated as milliseconds: times 10000 gives .NET ticks
         // (100 ns each) counted from 0001-01-01. The value must be on that same epoch, not Unix
         // time, or the date comes out wrong.
-        DateTime nowTime = new DateTime(ServerTimeHelper.CurServerTime * TimeSpan.TicksPerMillisecond);
+        DateTime nowTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         TimeSpan span = serverOpenTime - nowTime;
         // Casting TotalDays truncates toward zero, so a span of -0.5 days gives 0 and still counts
         // as open. The rank therefore stays open through the whole sixth day after the opening

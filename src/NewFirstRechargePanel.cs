@@ -244,7 +244,7 @@ public class NewFirstRechargePanel : ComponentBase
         // claimed bit.
         int index = vTab.ID - 699;
         CG_RewardType vMsg = new CG_RewardType();
-        vMsg.Type = GC_RewardType_RetHandler.TYPE_NEW_FIRST_RECHARGE;
+        vMsg.Type = 16;
         vMsg.nParam1 = index;
         NetworkSystem.Instance.SendMessage(vMsg);
     }

@@ -478,7 +478,7 @@ public class TopLeftGameMenuItem : ComponentBase
 
         // ServerTimeHelper.CurServerTime is multiplied by 10000 to make DateTime ticks (100ns
         // each), so it is read as milliseconds counted from 0001-01-01, the DateTime epoch.
-        DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * TimeSpan.TicksPerMillisecond);
+        DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
 
         // The cast truncates toward zero, so a current time up to a day past openDate+6 still
         // gives 0 and counts as open; e.g. 0.5 days late gives -0.5, which becomes 0.

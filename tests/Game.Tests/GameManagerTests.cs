@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// GameManager as UnityInvoke builds it, run from the player: one short test a job.
+/// GameManager as UnityInvoke builds it, run from the player.
 /// </summary>
 public class GameManagerTests : IDisposable
 {

@@ -13,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// Missions: the server's mission list mirrored, queries, tracker text, rewards,
-/// and the flows after accept and submit, against the server stand-in. One short test a job; text
+/// and the flows after accept and submit, against the server stand-in; text
 /// rules, can-accept branches and click branches grouped.
 /// </summary>
 [Collection("Engine")]

@@ -14,7 +14,7 @@ using Xunit;
 
 /// <summary>
 /// The player's data: the server stand-in's player state arrives as the server sends it
-/// and the data files compute from it. One short test a job; rules with branches grouped.
+/// and the data files compute from it; rules with branches grouped.
 /// </summary>
 [Collection("Engine")]
 public class PlayerDataTests : IDisposable

@@ -42,15 +42,15 @@ public class InProcessGame : IDisposable
     public void Dispose() { NetworkSystem.Instance.Reset(true); Server.Stop(); }
 }
 
-/// <summary>GameManager's jobs, in the game as UnityInvoke builds it.</summary>
+/// <summary>GameManager in the game as UnityInvoke builds it, run in this process.</summary>
 [Collection("InProcessGame")]
-public class GameManagerJobTests
+public class GameManagerInProcessTests
 {
     private const string Box = "UI Root/MessageUIRoot/MessageBoxUI";
     private readonly InProcessGame m_Game;
     private GameManager GM { get { return GameManager.gameManager; } }
 
-    public GameManagerJobTests(InProcessGame game) { m_Game = game; }
+    public GameManagerInProcessTests(InProcessGame game) { m_Game = game; }
 
     private static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
