@@ -69,6 +69,7 @@ public class GameManagerInProcessTests
         Assert.True(NetworkSystem.Instance.IsTrytoResetClient);
         NetworkSystem.Instance.IsTrytoResetClient = false;
         NetworkSystem.Instance.CanProcessMsg = true;
+        TestServer.Connect(m_Game.Server); // the reset closed the fixture's connection, which the other tests use
     }
 
     [Fact]
